@@ -1,0 +1,9 @@
+using UnityEngine;
+using Network.Notify;
+
+/// <summary>
+/// Holds no parts of its own; it exists as a separate component type.
+/// </summary>
+public class BattleEnemyRoboOption : BattleNormalRoboOption {
+
+}
