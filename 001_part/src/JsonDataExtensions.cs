@@ -8,7 +8,7 @@ public static class JsonDataExtensions
 	/// <summary>
 	/// Returns null instead of throwing when the text is not valid JSON.
 	/// </summary>
-	public static JsonData ToObject( string str )
+	public static JsonData ToObject( this string str )
 	{
 		try {
 			return JsonMapper.ToObject( str );
@@ -55,6 +55,6 @@ public static class JsonDataExtensions
 	/// </summary>
 	public static bool IsTypeNull( this JsonData data )
 	{
-		return data.GetJsonType() == JsonType.Null;
+		return data.GetJsonType() == JsonType.None;
 	}
 }

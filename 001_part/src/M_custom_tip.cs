@@ -8,6 +8,15 @@ using System.Collections.Generic;
 [Serializable]
 public class M_custom_tip : ParamBase
 {
+    /// <summary>
+    /// type_id values by effect. CONSTANT_ON, the always-active type whose stats the chip list
+    /// starts on its second row, is taken to be the all-status chip (ChipTable.ChipType.ALL).
+    /// </summary>
+    public static class CHIP_TYPE_FLAG
+    {
+        public const int CONSTANT_ON = (int)ChipTable.ChipType.ALL;
+    }
+
     public string id;
     public string name;
     public string rarity;

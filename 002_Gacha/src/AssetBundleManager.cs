@@ -346,7 +346,7 @@ public class AssetBundleManager : SingletonMonoBehaviour<AssetBundleManager>
         yield return StartCoroutine(DownloadResource(AssetBundleName, proc));
     }
 
-    public void UnloadAssetBundle(string resource_name, bool unloadAllLoadedObject)
+    public void UnloadAssetBundle(string resource_name, bool unloadAllLoadedObject = false)
     {
         string name = Path.GetFileNameWithoutExtension(resource_name);
         ConverResourceNameToAssetBundleName( ref name );
@@ -516,6 +516,7 @@ public class AssetBundleManager : SingletonMonoBehaviour<AssetBundleManager>
 	    AD_HOC = 0,
 	    BATTLE = 1,
 	    RESIDENT = 2,
+	    AUTO = 3,
     }
 
     /// <summary>

@@ -116,6 +116,7 @@ public class BattleEffects : MonoBehaviour {
 
         return Play(s_instance.m_effectHashTable[_name] as GameObject, _pos, _ang);
     }
+    public static GameObject Play(string _name, Vector3 _pos) { return Play(_name, _pos, Quaternion.identity); }
 
     /***********************
      * エフェクト削除

@@ -422,7 +422,7 @@ public class BattleEnemyRobo : BattleNormalRobo
 			if (m_shotTarget) {
 				TurnToTarget(m_shotTarget);
 				if (CheckShotAngle(m_shotTarget, ShotAngle)) {
-					if (CheckShotDist(m_shotTarget, ShotRange) && CheckShotState(m_shotTarget) && CheckShotWall(m_shotTarget))
+					if (CheckShotDist(m_shotTarget, ShotRange) && CheckShotState(m_shotTarget, true) && CheckShotWall(m_shotTarget))
 					{
 						Shot(m_shotTarget);
 					} else {
@@ -579,7 +579,7 @@ public class BattleEnemyRobo : BattleNormalRobo
 								if (m_targetBlackList.Contains(_player)) {
 									continue;
 								}
-								if (!CheckShotState(_player)) {
+								if (!CheckShotState(_player, false)) {
 									continue;
 								}
 								// Reservoir sampling: the n-th eligible player replaces the pick
@@ -861,7 +861,7 @@ public class BattleEnemyRobo : BattleNormalRobo
 	{
 		List<GameObject> _playerList = GetCheckRockonPlayerList(m_curAI);
 		if (_playerList.Count > 0) {
-			m_shotTarget = CheckRockon(m_shotTarget, _playerList);
+			m_shotTarget = CheckRockon(m_shotTarget, _playerList, float.MaxValue, true, true, true, true, false);
 		} else {
 			// With no candidates from the AI, any player within SearchRange may be picked, or
 			// within the shot range parameter when SearchRange is negative.
@@ -885,7 +885,7 @@ public class BattleEnemyRobo : BattleNormalRobo
 			foreach (GameObject _obj in this.BattleManager.PlayerRoboList) {
 				BattlePlayerRobo _robo = _obj.GetComponent<BattlePlayerRobo>();
 				if (_robo.IsDead() == false) {
-					if (_robo.AttackType == RoboAttackType.Kinsetsu) {
+					if (_robo.AttackType == RoboAttackType.Kinsetu) {
 						_list.Add(_obj);
 					}
 				}

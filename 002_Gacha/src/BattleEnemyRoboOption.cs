@@ -1,5 +1,4 @@
 using UnityEngine;
-using Network.Notify;
 
 /// <summary>
 /// Holds no parts of its own; it exists as a separate component type.

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Util;
 /// <summary>
 /// Treasure box placed on the battle map; opens once when a player robo stands inside its enlarged
 /// trigger area with no BattleWall between them.

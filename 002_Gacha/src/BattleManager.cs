@@ -949,7 +949,7 @@ public class BattleManager : MonoBehaviour {
 		if( StageCreater.GetRaidInfoList().Count == 0){
 			isRareRaid = true;
 		}
-		SoundPlayer.PlaySE(isRareRaid? Sound.SE.SE082_BOSS_APPEARANCE :Sound.SE.SE081_BOSS_APPEARANCE);
+		SoundPlayer.PlaySE(isRareRaid? Sound.SE.SE083_RAID_ALERT_RARE :Sound.SE.SE082_RAID_ALERT);
 
 		while( !end ){
 			yield return null;
@@ -1166,7 +1166,7 @@ public class BattleManager : MonoBehaviour {
 			}
 			
 			{
-				var result = win ? PopUpManager.RESULT_TYPE.WIN : PopUpManager.RESULT_TYPE.LOSE;
+				var result = win ? PopUpManager.RESULT_TYPE.win : PopUpManager.RESULT_TYPE.lose;
 				if (!win)
 					if( BattleSetting.instance.m_BattleType == BattleSetting.BATTLE_TYPE.RAID )
 						result = PopUpManager.RESULT_TYPE.withdrawl;
@@ -1177,7 +1177,7 @@ public class BattleManager : MonoBehaviour {
 				}
 				var resultCutin = PopUpManager.Instance.StartResult(result);
 
-				SoundPlayer.PlayBGM(win ? Sound.BGM.BGM024_BT_CLEAR : Sound.BGM.BGM025_BT_FAILED, false);
+				SoundPlayer.PlayBGM(win ? Sound.BGM.BGM_BTL_JINGLE_WIN : Sound.BGM.BGM_BTL_JINGLE_LOSE, false);
 
 				yield return new WaitForSeconds(0.5f);
 				
@@ -2918,7 +2918,7 @@ public class BattleManager : MonoBehaviour {
 			BattleManager.Instance.RoboSkillManager.OnFilterCamera.gameObject.SetActive( true );
 			foreach( GameObject robo in PlayerRoboList ){
 				BattleChara chara = robo.GetComponent<BattleChara>();
-				chara.SetLayerOnFilter();
+				chara.SetLayerOnFilter( true );
 			}
 		}
 	}

@@ -1,7 +1,5 @@
 using UnityEngine;
 
-using BattleAnimation;
-using Network.Response;
 
 /// <summary>
 /// Receiving side of a PvP CPU robot: it follows the destination and attack target sent by the

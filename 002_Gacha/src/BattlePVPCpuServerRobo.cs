@@ -1,7 +1,5 @@
 using UnityEngine;
 
-using BattleAnimation;
-using Network;
 
 /// <summary>
 /// Sending side of a PvP CPU robot: it broadcasts each change of destination and attack target.

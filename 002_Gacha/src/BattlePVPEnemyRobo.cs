@@ -1,15 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using BattleAnimation;
 
-using BackKey;
-using Network;
-using Network.Epsilon08Module;
-using CentralServerLibrary;
-using Network.Notify;
-using Network.Response;
-using Network.Util;
 
 /// <summary>
 /// The RPCs below need a NetworkView on the same object.

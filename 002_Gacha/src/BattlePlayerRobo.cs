@@ -140,7 +140,7 @@ public class BattlePlayerRobo : BattleNormalRobo
 		switch (this.m_state)
 		{
 		case BattlePlayerRobo.RoboState.Idle:
-			this.NavMeshAgent.radius = Mathf.Lerp(this.NavMeshAgent.radius, BattlePlayerRobo.RadiusOnWait, this.RadiusOnMoveFadeSpeed);
+			this.NavMeshAgent.radius = Mathf.Lerp(this.NavMeshAgent.radius, BattlePlayerRobo.RadiusOnWait, RadiusOnMoveFadeSpeed);
 			this.NavMeshAgent.avoidancePriority = BattlePlayerRobo.NavMeshPriority;
 			this.NavMeshAgent.updateRotation = false;
 			if (this.m_forceShotTarget)
@@ -207,7 +207,7 @@ public class BattlePlayerRobo : BattleNormalRobo
 			break;
 
 		case BattlePlayerRobo.RoboState.Shot:
-			this.NavMeshAgent.radius = Mathf.Lerp(this.NavMeshAgent.radius, BattlePlayerRobo.RadiusOnWait, this.RadiusOnMoveFadeSpeed);
+			this.NavMeshAgent.radius = Mathf.Lerp(this.NavMeshAgent.radius, BattlePlayerRobo.RadiusOnWait, RadiusOnMoveFadeSpeed);
 			this.NavMeshAgent.avoidancePriority = BattlePlayerRobo.NavMeshPriority;
 			this.NavMeshAgent.updateRotation = false;
 			if (this.IsDuringAttackMotion())
@@ -578,12 +578,12 @@ public class BattlePlayerRobo : BattleNormalRobo
 		}
 	}
 
-	public override void OnPause(BattleManager.PauseType _type)
+	public override void OnPause(PauseType _type)
 	{
 		base.OnPause(_type);
 	}
 
-	public override void OnResume(BattleManager.PauseType _type)
+	public override void OnResume(PauseType _type)
 	{
 		base.OnResume(_type);
 	}

@@ -1095,7 +1095,7 @@ public class BattleRobo : BattleChara
 	//--------------------------
 	//	爆発予約
 	//--------------------------
-	protected void AddBomb( int _bombNum,float _scale,float _space,float _shakeStr,float _shakeTime,bool _isDeadBomb, bool _resetQueue ){
+	protected void AddBomb( int _bombNum,float _scale,float _space,float _shakeStr,float _shakeTime,bool _isDeadBomb = false, bool _resetQueue = true ){
 		//爆発予定のキューをクリア
 		if(_resetQueue){
 			m_bombQueue.Clear();

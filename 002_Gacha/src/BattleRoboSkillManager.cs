@@ -391,12 +391,12 @@ public class BattleRoboSkillManager : MonoBehaviour
                 }
                 else
                 {
-                    Vector3 pos = m_curChara.gameObject.transform.position;
+                    Vector3 charaPos = m_curChara.gameObject.transform.position;
                     float range = m_tmpSkill.GetTotalRange();
 
                     // The error effect is a disc of diameter range*2 on the robo's layer, so it
                     // shows the skill's reach from the robo's position.
-                    m_areaOverEffect = BattleEffects.Play("SkillRangeError", pos, Quaternion.identity);
+                    m_areaOverEffect = BattleEffects.Play("SkillRangeError", charaPos, Quaternion.identity);
                     m_areaOverEffect.transform.localScale = new Vector3(range * 2, 1, range * 2);
                     m_areaOverEffect.layer = m_curChara.gameObject.layer;
 
@@ -655,9 +655,9 @@ public class BattleRoboSkillManager : MonoBehaviour
                             // バーストスキル連鎖中にキャンセル
                             m_curChara.OnRoboSkillEnd(true);
 
-                            Vector3 pos = m_chainBurstPlayerList[0].gameObject.transform.position;
+                            Vector3 leaderPos = m_chainBurstPlayerList[0].gameObject.transform.position;
 
-                            BattleManager.BattleCamera.SetSpot(pos, CameraZoomOnSkill, 0.2f);
+                            BattleManager.BattleCamera.SetSpot(leaderPos, CameraZoomOnSkill, 0.2f);
                             
                             m_step = SkillStep.ChainBurstTouchWait;
                              SoundPlayer.PlaySE(Sound.SE.SE077_CB_1);

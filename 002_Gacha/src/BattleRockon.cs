@@ -36,7 +36,7 @@ public class BattleRockon : MonoBehaviour
     {
         if (m_target)
         {
-            if (SingletonMonoBehaviour<BattleConfig>.Instance.RockonPos == BattleConfig.PosType.Pos3D)
+            if (SingletonMonoBehaviour<BattleConfig>.Instance.RockonPos == BattleConfig.RockonDispPos.Land)
             {
                 Vector3 pos = m_target.transform.position;
                 pos.y = 0.3f;
@@ -52,7 +52,7 @@ public class BattleRockon : MonoBehaviour
                 Vector3 myPos = m_player.GetComponent<BattleChara>().CenterTrans.position;
                 Vector3 targetPos = m_target.GetComponent<BattleChara>().CenterTrans.position;
                 
-                if (SingletonMonoBehaviour<BattleConfig>.Instance.RockonPos == BattleConfig.PosType.Pos3D)
+                if (SingletonMonoBehaviour<BattleConfig>.Instance.RockonPos == BattleConfig.RockonDispPos.Land)
                 {
                     myPos.y = 0.1f;
                     targetPos.y = 0.1f;
@@ -99,9 +99,9 @@ public class BattleRockon : MonoBehaviour
         // retarget.
         if(!m_isAttach)
         {
-            if(m_isPlayerActive || _isSkill || SingletonMonoBehaviour<BattleConfig>.Instance.RockonDisp == BattleConfig.DispType.Target)
+            if(m_isPlayerActive || _isSkill || SingletonMonoBehaviour<BattleConfig>.Instance.RockonDisp == BattleConfig.RockonDispType.Always)
             {
-                if (SingletonMonoBehaviour<BattleConfig>.Instance.RockonPos == BattleConfig.PosType.Pos3D)
+                if (SingletonMonoBehaviour<BattleConfig>.Instance.RockonPos == BattleConfig.RockonDispPos.Land)
                 {
                     MeshRenderer.enabled = true;
                 }
@@ -139,7 +139,7 @@ public class BattleRockon : MonoBehaviour
             m_player = null;
             m_target = null;
 
-            if (SingletonMonoBehaviour<BattleConfig>.Instance.RockonPos == BattleConfig.PosType.Pos3D)
+            if (SingletonMonoBehaviour<BattleConfig>.Instance.RockonPos == BattleConfig.RockonDispPos.Land)
             {
                 MeshRenderer.enabled = false;
             }
@@ -164,7 +164,7 @@ public class BattleRockon : MonoBehaviour
     public void SetPlayerActive(bool _isPlyaerActive)
     {
         // In Target display mode visibility follows attach alone, so this call is ignored.
-        if( SingletonMonoBehaviour<BattleConfig>.Instance.RockonDisp == BattleConfig.DispType.Target )
+        if( SingletonMonoBehaviour<BattleConfig>.Instance.RockonDisp == BattleConfig.RockonDispType.Always )
         {
             return;
         }
@@ -173,7 +173,7 @@ public class BattleRockon : MonoBehaviour
         // Hiding always applies; showing happens only while attached.
         if(!_isPlyaerActive || m_isAttach)
         {
-            if (SingletonMonoBehaviour<BattleConfig>.Instance.RockonPos == BattleConfig.PosType.Pos3D)
+            if (SingletonMonoBehaviour<BattleConfig>.Instance.RockonPos == BattleConfig.RockonDispPos.Land)
             {
                 MeshRenderer.enabled = _isPlyaerActive;
             }

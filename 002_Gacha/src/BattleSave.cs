@@ -130,7 +130,7 @@ public class BattleSave: BattleSaveDefine
 	/// <summary>
 	/// f[^|
 	/// </summary>
-	public static bool Delete(int section)
+	public static bool Delete(int section = SECTION_ALL)
 	{
 		bool result = true;
 

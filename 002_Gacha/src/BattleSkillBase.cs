@@ -55,6 +55,8 @@ public abstract class BattleSkillBase : MonoBehaviour
 	    None,
 		First,
 		Member,
+		NotChain = None,	// the skill subclasses' names for None
+		OFF = None,
 	}
 
 	public abstract bool IsSelectTargetPhase();

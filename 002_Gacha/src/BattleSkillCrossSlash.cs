@@ -101,8 +101,8 @@ public class BattleSkillCrossSlash : BattleSkillCircleBase {
 			// The receiver is restored only after the effect is gone and 0.4 seconds have passed.
 			if( !m_skillEffect ) {
 				if( m_stepCnt >= 0.4f ) {
-					RoboAnimEventReceiver rare = Robo.RoboModel.gameObject.GetComponentInChildren<RoboAnimEventReceiver>();
-					rare.SendTarget = m_defAnimEventReceiveTarget;
+					RoboAnimEventReceiver restoreReceiver = Robo.RoboModel.gameObject.GetComponentInChildren<RoboAnimEventReceiver>();
+					restoreReceiver.SendTarget = m_defAnimEventReceiveTarget;
 					m_stepOnSkillExec = SkillStep.End;
 				}
 				else {

@@ -106,8 +106,8 @@ public class BattleSkillMultiRocket : BattleSkillCircleBase
 			if(m_stepCnt >= 0.7f){
 				m_stepCnt = 0.0f;
 				//ロボアニメーション終了通知を戻す
-				RoboAnimEventReceiver receiver = Robo.RoboModel.gameObject.GetComponentInChildren<RoboAnimEventReceiver>();
-				receiver.SendTarget = m_defAnimEventReceiveTarget;
+				RoboAnimEventReceiver restoreReceiver = Robo.RoboModel.gameObject.GetComponentInChildren<RoboAnimEventReceiver>();
+				restoreReceiver.SendTarget = m_defAnimEventReceiveTarget;
 				m_stepOnSkillExec = SkillStep.End;
 			}else{
 				m_stepCnt += Time.deltaTime;

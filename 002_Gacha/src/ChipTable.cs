@@ -1,9 +1,26 @@
-using MaterialUI;
 
 
 //=================================================================
 class ChipTable
 {
+	/// <summary>
+	/// M_custom_tip.type_id values (the numbers MenuDetailDialog, DrawIcon.GetChipIconId and the
+	/// equip-chip summary switch on).
+	/// </summary>
+	public enum ChipType
+	{
+		HP = 1,					// 耐久 (value1)
+		POWER,					// 攻撃 (value1)
+		SPEED,					// 機動 (value1)
+		ALL,					// 全ステータス (value1..3)
+		LIFE_UP,				// スキルレベル
+		LIFE_BACK,				// スキルタイマー
+		DAMAGE_DOWN,			// 弱点ガード
+		PROTECT_LIMIT_BREAK,	// リミットブレイク (レベル上限)
+		GET_MONEY,				// 獲得資金
+		GET_EXP,				// 獲得経験値
+	}
+
 	//	=================================================================
 	// Data GET
 	public static M_custom_tip[] Get()

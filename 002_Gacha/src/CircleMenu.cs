@@ -1320,9 +1320,9 @@ if (m_MenuActiveIcon.GetFrame() < 30)
 		return false;
 	}
 
-	public void SetEnable( bool flg )
+	public void SetEnable( bool enable )
 	{
-		m_Enable = flg;
+		m_Enable = enable;
 	}
 
 

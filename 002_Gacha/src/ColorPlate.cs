@@ -50,9 +50,9 @@ public class ColorPlate : MonoBehaviour {
     public void SetPosition(Vector3 pos) {
         gameObject.transform.localPosition = pos;
     }
-    public void SetVisible(bool flg)
+    public void SetVisible(bool visible)
     {
-        gameObject.SetActive(flg);
+        gameObject.SetActive(visible);
     }
 
 }

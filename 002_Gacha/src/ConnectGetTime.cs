@@ -7,7 +7,7 @@ using LitJson;
 /// </summary>
 public class ConnectGetTime : ConnectBase
 {
-	public ConnectGetTime( MonoBehaviour scene, Callback proc )
+	public ConnectGetTime( MonoBehaviour scene, Callback proc = null )
 	{
 		Dictionary<string,string> param =  new Dictionary<string,string>();
 		param.Add( "uuid", PlayerPrefs.GetString( "uuid" ));

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 
-using TableDataBase;
 using LitJson;
 
 //	イベント詳細取得

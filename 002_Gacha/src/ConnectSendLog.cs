@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public class ConnectSendLog : ConnectBase
 {
-	public ConnectSendLog(MonoBehaviour scene, Callback proc)
+	public ConnectSendLog(MonoBehaviour scene, Callback proc = null)
 	{
 		Dictionary<string,string> request = new Dictionary<string, string> ();
 		request.Add("uuid", PlayerPrefs.GetString("uuid"));

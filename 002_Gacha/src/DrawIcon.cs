@@ -66,7 +66,27 @@ public class DrawIcon
 		SELECT_EFFECT,
 		SELECT_NUMBER,
 		RAID_ATTACKER,
-		MAX
+		MAX,
+
+		// Values the pilot list passes as ints: PILOT is the level argument of the library
+		// pilot's ConvertArgToDrawItem (1, as the robot library uses); TAKEOFF is compared with
+		// DrawItem.DATA.DATA_TYPE (the take-off slot).
+		PILOT = 1,
+		TAKEOFF = (int)DrawItem.DATA_TYPE.TAKEOFF,
+	}
+
+	// Key of DrawItem.data holding the pilot id.
+	public enum DATA
+	{
+		PILOT = (int)DrawItem.DATA.PILOT_ID,
+	}
+
+	// Pilot library state stored under DrawItem.DATA.ZUKAN_STATE (the DrawItem.ZUKAN_STATE values).
+	public enum STATUS
+	{
+		LOCK = (int)DrawItem.ZUKAN_STATE.CLOSE,
+		PROGRESS = (int)DrawItem.ZUKAN_STATE.HALF,
+		CLEAR = (int)DrawItem.ZUKAN_STATE.FULL,
 	}
 
 	/// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using ParamCalc;
 
 /// <summary>
 /// All fields live in one dictionary keyed by (int)DATA. A field not written by the converter used
@@ -77,8 +76,22 @@ internal class DrawItem {
     , CALC_VALUE                         /// 計算結果用
 
     , SORT_PRIORITY                      /// サポートダイアログのソートの優先度  @see enum SortPriority
+    , EXP_COMBINE                        // 合成時の獲得経験値 (combine sort and thumbnail)
+    , IS_MISSING                         // 未入手か (robot library: 1 = no dictionary record)
+    , IS_UNKNOWN                         // 不明か (dogtag library)
+    , NUM                                // 所持数 (dogtag)
+    , PARAM                              // 図鑑で表示するパラメータ (pilot library thumbnail)
+    , DICTIONARY_NUMBER                  // 図鑑番号 (robot library thumbnail)
 
     , MAX                                /// データの最大数
+
+    // Other names the list code uses for keys above; they sit after MAX so MAX stays the key count.
+    , GENERAL                  = DATA_TYPE
+    , IS_SELECTABLE            = SELECTABLE
+    , KEY                      = USER_TRAILKRIEGER_ID
+    , ROBOT_ID                 = TRAILKRIEGER_ID
+    , USER_HAS_PILOT_ID        = PILOT_ID
+    , USER_HAS_TRAILKRIEGER_ID = USER_TRAILKRIEGER_ID
   };
 
   /// <summary>
@@ -140,6 +153,26 @@ internal class DrawItem {
       CLOSE                /// 全閉
       , HALF               /// 半開
       , FULL               /// 全開
+  };
+
+  /// <summary>
+  /// Keys of data under the names the sell list uses; each is the DATA key of that value.
+  /// </summary>
+  public enum DATA_INDEX {
+    _TYPE       = (int)DATA.DATA_TYPE
+    , _TRAIL_ID = (int)DATA.USER_TRAILKRIEGER_ID
+    , _PARTS_ID = (int)DATA.USER_PARTS_ID
+    , _CHIP_ID  = (int)DATA.USER_CHIP_ID
+    , _PRICE    = (int)DATA.SELL_PRICE
+    , _RARITY   = (int)DATA.RARITY
+  };
+
+  /// <summary>
+  /// Pilot kinds stored under DATA.DATA_TYPE that the pilot list opens a detail view for.
+  /// </summary>
+  public enum TYPE {
+    MATERIAL_PILOT_NORMAL      = (int)DATA_TYPE.DRAW_PILOT
+    , MATERIAL_PILOT_CHALLENGE = (int)DATA_TYPE.USER_HAS_PILOT
   };
 
   /// <summary>

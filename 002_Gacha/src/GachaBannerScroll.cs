@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using GachaInfoTempData;
 
 internal class BannerTex
 {
@@ -183,7 +182,7 @@ internal class GachaBannerScroll
 		}
 	}
 	
-	public void ScrollUpdate(bool scrollEnable)
+	public void ScrollUpdate(bool scrollEnable = true)
 	{
 		TouchCollisionManager tcm = TouchCollisionManager.Instance;
 		// During an iTween slide, touch input and the auto timer are paused until m_SlideTimer

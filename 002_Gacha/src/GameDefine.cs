@@ -2,6 +2,26 @@ using UnityEngine;
 
 public class GameDefine
 {
+    /// <summary>
+    /// Frame ranges of the shop link buttons: pressed 10-13, released 14-19, as the other shop
+    /// buttons play them.
+    /// </summary>
+    public enum ShopButtonAnim
+    {
+        TOUCH_S = 10,
+        TOUCH_E = 13,
+        RELEASE_S = 14,
+        RELEASE_E = 19,
+    }
+
+    /// <summary>
+    /// Unit kinds as stored under DrawItem.DATA.DATA_TYPE (a machine is an owned robot).
+    /// </summary>
+    public enum UNIT_TYPE
+    {
+        MACHINE = (int)DrawItem.DATA_TYPE.USER_HAS_TRAILKRIEGER,
+    }
+
     public static readonly Color32 TEXT_COLOR = new Color32(93, 60, 60, 255);
     public static readonly Color  COLOR_DARK_RED = new Color(0.7f, 0f, 0f, 1.0f);
 

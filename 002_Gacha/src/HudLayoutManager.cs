@@ -3,8 +3,6 @@ using System.Collections;
 using System;
 using System.Collections.Generic;
 using Sound;
-using Jig.Battle;
-using CameraDemo;
 
 /// <summary>
 /// Screen-edge HUD controller: slides the nine anchor groups in and out, drives base gauges and the

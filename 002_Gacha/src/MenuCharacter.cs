@@ -675,7 +675,7 @@ public class MenuCharacter : MenuSprite
     }
 
     //=========================================================================
-    public void InitUser(T_other_user_status user, bool is_touch, bool view_raid_attacker, int col_index = 0)
+    public void InitUser(T_other_user_status user, bool is_touch, bool view_raid_attacker = false, int col_index = 0)
     {
         m_OtherUser = user;
 
@@ -794,7 +794,7 @@ public class MenuCharacter : MenuSprite
     }
 
     //=========================================================================
-    public void SetDetail(MenuSceneMain scene, GameObject parent, Boolean protect)
+    public void SetDetail(MenuSceneMain scene, GameObject parent, Boolean protect = false)
     {
         Detail = true;
         m_ParentScene = scene;

@@ -95,7 +95,7 @@ public class MenuDetailDialog : MonoBehaviour
 		return prefab;
 	}
 
-	public void SetIn(DetailItem item, int id, bool enable_favorite_btn)
+	public void SetIn(DetailItem item, int id, bool enable_favorite_btn = false)
 	{
 		SetInitIn(item, id, -1, enable_favorite_btn);
 	}

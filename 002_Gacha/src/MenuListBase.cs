@@ -7,6 +7,29 @@ using UnityEngine;
 /// </summary>
 internal abstract class MenuListBase
 {
+	/// <summary>
+	/// Sort priorities a SortPriorityProc returns: 1 first, 3 last.
+	/// </summary>
+	public enum ENABLE_TO_BATTLE_PRIORITY
+	{
+		LOW = 3,
+	}
+
+	// List phases for SetListPhase: 1 is SCROLL in every subclass's LIST_PHASE (the list takes
+	// touches and scrolls).
+	public static class ListPhase
+	{
+		public const int Normal = 1;
+	}
+	public static class PHASE
+	{
+		public const int SELECT = 1;
+	}
+	public static class Phase
+	{
+		public const int SCROLL_ONLY = 1;
+	}
+
 	public enum ListItem
 	{
 		Pilot,
@@ -250,7 +273,7 @@ internal abstract class MenuListBase
 	/// <summary>
 	/// データID(indexの順番)を積極してインデックス取得
 	/// </summary>
-	public int GetDataIdx(int id, bool is_user_id)
+	public int GetDataIdx(int id, bool is_user_id = false)
 	{
 		if(m_ItemDataList == null){
 			return -1;
@@ -263,13 +286,13 @@ internal abstract class MenuListBase
 		// return -1.
 		switch(m_ListItem){
 		case ListItem.Pilot:
-			targetId = is_user_id ? (int)DrawItem.DATA_TYPE.USER_HAS_PILOT : (int)DrawItem.DATA_TYPE.PILOT;
+			targetId = is_user_id ? (int)DrawItem.DATA_TYPE.USER_HAS_PILOT : (int)DrawItem.DATA_TYPE.DRAW_PILOT;
 			break;
 		case ListItem.Trail:
-			targetId = is_user_id ? (int)DrawItem.DATA_TYPE.USER_HAS_TRAILKRIEGER : (int)DrawItem.DATA_TYPE.TRAILKRIEGER;
+			targetId = is_user_id ? (int)DrawItem.DATA_TYPE.USER_HAS_TRAILKRIEGER : (int)DrawItem.DATA_TYPE.DRAW_TRAILKRIEGER;
 			break;
 		case ListItem.Plan:
-			targetId = is_user_id ? (int)DrawItem.DATA_TYPE.USER_HAS_TRAILPLAN : (int)DrawItem.DATA_TYPE.TRAILPLAN;
+			targetId = is_user_id ? (int)DrawItem.DATA_TYPE.USER_HAS_TRAILPLAN : (int)DrawItem.DATA_TYPE.DRAW_TRAILPLAN;
 			break;
 		default: 
 			return -1;
@@ -616,19 +639,19 @@ internal abstract class MenuListBase
 			}
 			break;
 		case DrawItem.DATA_TYPE.USER_HAS_TRAILPLAN:
-			T_user_has_robot_plan user_plan = UserHasTrailPlanManager.Get(item.data[(int)DrawItem.DATA.USER_HAS_TRAILPLAN_ID]);
+			T_user_has_robot_plan user_plan = UserHasTrailPlanManager.Get(item.data[(int)DrawItem.DATA.USER_TRAILPLAN_ID]);
 			if(user_plan != null && user_plan.is_new){
 				isNew = true;
 			}
 			break;
 		case DrawItem.DATA_TYPE.USER_HAS_PARTS:
-			T_user_has_robot_parts user_parts = UserHasPartsManager.Get(item.data[(int)DrawItem.DATA.USER_HAS_PARTS_ID]);
+			T_user_has_robot_parts user_parts = UserHasPartsManager.Get(item.data[(int)DrawItem.DATA.USER_PARTS_ID]);
 			if(user_parts != null && user_parts.is_new){
 				isNew = true;
 			}
 			break;
 		case DrawItem.DATA_TYPE.USER_HAS_CHIP:
-			T_user_has_custom_tip user_chip = UserHasChipManager.Get(item.data[(int)DrawItem.DATA.USER_HAS_CHIP_ID]);
+			T_user_has_custom_tip user_chip = UserHasChipManager.Get(item.data[(int)DrawItem.DATA.USER_CHIP_ID]);
 			if(user_chip != null && bool.Parse(user_chip.is_protected)){
 				isProtected = true;
 			}
@@ -638,7 +661,7 @@ internal abstract class MenuListBase
 			break;
 		case DrawItem.DATA_TYPE.DRAW_DOGTAG:
 		case DrawItem.DATA_TYPE.USER_HAS_DOGTAG:
-			UserHasDogtagData user_dogtag = UserHasDogtagManager.Get(item.data[(int)DrawItem.DATA.USER_HAS_DOGTAG_ID].ToString());
+			UserHasDogtagData user_dogtag = UserHasDogtagManager.Get(item.data[(int)DrawItem.DATA.USER_DOGTAG_ID].ToString());
 			if(user_dogtag != null && user_dogtag.is_new){
 				isNew = true;
 			}
@@ -651,11 +674,11 @@ internal abstract class MenuListBase
 			obj.SetSpriteProtected();
 			// The icon flags are written back into item.data, so the FAVORITE sort uses
 			// ENABLE_ICON_PROTECTED as set on the last draw.
-			item.data[(int)DrawItem.DATA.ENABLE_ICON_PROTECTED] = 1;
+			item.data[(int)DrawItem.DATA.IS_FAVORITE] = 1;
 		}
 		if(isProtected == false){
 			obj.SetSpriteActive(DrawIcon.TYPE.PROTECTED, false);
-			item.data[(int)DrawItem.DATA.ENABLE_ICON_PROTECTED] = 0;
+			item.data[(int)DrawItem.DATA.IS_FAVORITE] = 0;
 		}
 		
 		// NEWアイコン
@@ -663,22 +686,22 @@ internal abstract class MenuListBase
 			if(obj.m_RootSprite != null){
 				obj.m_RootSprite.SetRenderEnable(true);
 			}
-			item.data[(int)DrawItem.DATA.ENABLE_ICON_NEW] = 1;
+			item.data[(int)DrawItem.DATA.IS_NEW] = 1;
 		}
 		else{
 			if(obj.m_RootSprite != null){
 				obj.m_RootSprite.SetRenderEnable(false);
 			}
-			item.data[(int)DrawItem.DATA.ENABLE_ICON_NEW] = 0;
+			item.data[(int)DrawItem.DATA.IS_NEW] = 0;
 		}
 		
 		// 個々のアイコン
 		bool isProc = false;
 		// Every selectable state other than SELECTABLE hides all the other icons. Entries with no
 		// SELLABLE key, or with SELECTABLE, get the full reset below.
-		if(item.data.ContainsKey((int)DrawItem.DATA.SELLABLE)){
-			int select_enable = item.data[(int)DrawItem.DATA.SELLABLE];
-			if(select_enable != (int)DrawItem.SELECTABLE.SELECTABLE){
+		if(item.data.ContainsKey((int)DrawItem.DATA.SELECTABLE)){
+			int select_enable = item.data[(int)DrawItem.DATA.SELECTABLE];
+			if(select_enable != (int)DrawItem.SELECTABLE.CAN){
 				isProc = true;
 				switch((DrawItem.SELECTABLE)select_enable){
 				case DrawItem.SELECTABLE.GRAY_OUT:
@@ -728,42 +751,42 @@ internal abstract class MenuListBase
 					break;
 					
 				default:
-					if(select_enable >= (int)DrawItem.SELECTABLE.ALREADY_MIN && select_enable <= (int)DrawItem.SELECTABLE.ALREADY_MAX){
+					if(select_enable >= (int)DrawItem.SELECTABLE.ALREADY_SELECT_NUMBER && select_enable <= (int)DrawItem.SELECTABLE.ALREADY_SELECT_NUMBER_END){
 						obj.SetGrayOut(m_ListItem, false);
 						obj.SetSpriteSelectNumber();
 						// Numbered states take up a range of values. The offset from the range
 						// minimum is the frame index of the number sprite.
-						obj.m_IconSprites[DrawIcon.TYPE.SELECT_NUMBER].Stop(select_enable - (int)DrawItem.SELECTABLE.ALREADY_MIN);	// 1始まりノンドロップダウン配列添え字
+						obj.m_IconSprites[DrawIcon.TYPE.SELECT_NUMBER].Stop(select_enable - (int)DrawItem.SELECTABLE.ALREADY_SELECT_NUMBER);	// 1始まりノンドロップダウン配列添え字
 						obj.SetSpriteActive(DrawIcon.TYPE.PARTY, false);
 						obj.SetSpriteActive(DrawIcon.TYPE.SELECTED,	false);
 						obj.SetSpriteActive(DrawIcon.TYPE.NOT_SELECT, false);
 						obj.SetSpriteActive(DrawIcon.TYPE.PARTY_MEMBER, false);
 						obj.SetSpriteActive(DrawIcon.TYPE.PARTY_LEADER, false);
 					}
-					else if(select_enable >= (int)DrawItem.SELECTABLE.ALREADY_GRAY_OUT_MIN && select_enable <= (int)DrawItem.SELECTABLE.ALREADY_GRAY_OUT_MAX){
+					else if(select_enable >= (int)DrawItem.SELECTABLE.ALREADY_SELECT_NUMBER_GRAY_OUT && select_enable <= (int)DrawItem.SELECTABLE.ALREADY_SELECT_NUMBER_END_GRAY_OUT){
 						obj.SetGrayOut(m_ListItem, true);
 						obj.SetSpriteSelectNumber();
-						obj.m_IconSprites[DrawIcon.TYPE.SELECT_NUMBER].Stop(select_enable - (int)DrawItem.SELECTABLE.ALREADY_GRAY_OUT_MIN);	// 1始まりノンドロップダウン配列添え字
+						obj.m_IconSprites[DrawIcon.TYPE.SELECT_NUMBER].Stop(select_enable - (int)DrawItem.SELECTABLE.ALREADY_SELECT_NUMBER_GRAY_OUT);	// 1始まりノンドロップダウン配列添え字
 						obj.SetSpriteActive(DrawIcon.TYPE.PARTY, false);
 						obj.SetSpriteActive(DrawIcon.TYPE.SELECTED,	false);
 						obj.SetSpriteActive(DrawIcon.TYPE.NOT_SELECT, false);
 						obj.SetSpriteActive(DrawIcon.TYPE.PARTY_MEMBER, false);
 						obj.SetSpriteActive(DrawIcon.TYPE.PARTY_LEADER, false);
 					}
-					else if(select_enable >= (int)DrawItem.SELECTABLE.ALREADY_PARTY_MEMBER_MIN && select_enable <= (int)DrawItem.SELECTABLE.ALREADY_PARTY_MEMBER_MAX){
+					else if(select_enable >= (int)DrawItem.SELECTABLE.ALREADY_PARTY_MEMBER && select_enable <= (int)DrawItem.SELECTABLE.ALREADY_PARTY_MEMBER_END){
 						obj.SetGrayOut(m_ListItem, false);
 						// Party member ranges are turned into a party number that starts at 1. For
 						// example, MIN+2 gives party 3.
-						obj.SetSpriteSelectPartyMember(select_enable - (int)DrawItem.SELECTABLE.ALREADY_PARTY_MEMBER_MIN + 1);	// 1始まりのPartyNumber
+						obj.SetSpriteSelectPartyMember(select_enable - (int)DrawItem.SELECTABLE.ALREADY_PARTY_MEMBER + 1);	// 1始まりのPartyNumber
 						obj.SetSpriteActive(DrawIcon.TYPE.PARTY, false);
 						obj.SetSpriteActive(DrawIcon.TYPE.SELECTED,	false);
 						obj.SetSpriteActive(DrawIcon.TYPE.NOT_SELECT, false);
 						obj.SetSpriteActive(DrawIcon.TYPE.PARTY_LEADER, false);
 						obj.SetSpriteActive(DrawIcon.TYPE.SELECT_NUMBER, false);
 					}
-					else if(select_enable >= (int)DrawItem.SELECTABLE.ALREADY_PARTY_MEMBER_GRAY_OUT_MIN && select_enable <= (int)DrawItem.SELECTABLE.ALREADY_PARTY_MEMBER_GRAY_OUT_MAX){
+					else if(select_enable >= (int)DrawItem.SELECTABLE.ALREADY_PARTY_MEMBER_GRAY_OUT && select_enable <= (int)DrawItem.SELECTABLE.ALREADY_PARTY_MEMBER_END_GRAY_OUT){
 						obj.SetGrayOut(m_ListItem, true);
-						obj.SetSpriteSelectPartyMember(select_enable - (int)DrawItem.SELECTABLE.ALREADY_PARTY_MEMBER_GRAY_OUT_MIN + 1);	// 1始まりのPartyNumber
+						obj.SetSpriteSelectPartyMember(select_enable - (int)DrawItem.SELECTABLE.ALREADY_PARTY_MEMBER_GRAY_OUT + 1);	// 1始まりのPartyNumber
 						obj.SetSpriteActive(DrawIcon.TYPE.PARTY, false);
 						obj.SetSpriteActive(DrawIcon.TYPE.SELECTED,	false);
 						obj.SetSpriteActive(DrawIcon.TYPE.NOT_SELECT, false);
@@ -804,7 +827,7 @@ internal abstract class MenuListBase
 		
 			for(int i = 0; i<itemsNum; ++i){
 				// Runs before UpdateDrawItem so the redraw reads fresh SELLABLE values.
-				m_ItemDataList[i].data[(int)DrawItem.DATA.SELLABLE] = (int)m_IsSelectableProc(m_ItemDataList[i]);
+				m_ItemDataList[i].data[(int)DrawItem.DATA.SELECTABLE] = (int)m_IsSelectableProc(m_ItemDataList[i]);
 			}
 		}
 
@@ -898,7 +921,7 @@ internal abstract class MenuListBase
 			}
 			
 			break;
-		case GameDefine.SORT_RULE.GET:				targetKey	= (int)DrawItem.DATA.GET_SEQ;		isDesc = true;	break;
+		case GameDefine.SORT_RULE.GET:				targetKey	= (int)DrawItem.DATA.GET_ORDER;		isDesc = true;	break;
 		case GameDefine.SORT_RULE.LEVEL:			targetKey	= (int)DrawItem.DATA.LEVEL;			isDesc = true;	break;
 		case GameDefine.SORT_RULE.RARITY:			targetKey	= (int)DrawItem.DATA.RARITY;		isDesc = true;	break;
 		case GameDefine.SORT_RULE.LIFE:				targetKey	= (int)DrawItem.DATA.LIFE;			isDesc = true;	break;	// 数値が入ってるはず
@@ -909,7 +932,7 @@ internal abstract class MenuListBase
 		case GameDefine.SORT_RULE.TYPE_COMBAT:		targetKey	= (int)DrawItem.DATA.BATTLE_TYPE;	break;	// 値比較が必要
 		case GameDefine.SORT_RULE.TYPE_CANNON:		targetKey	= (int)DrawItem.DATA.BATTLE_TYPE;	break;
 		case GameDefine.SORT_RULE.TYPE_SHOT:		targetKey	= (int)DrawItem.DATA.BATTLE_TYPE;	break;
-		case GameDefine.SORT_RULE.FAVORITE:			targetKey	= (int)DrawItem.DATA.ENABLE_ICON_PROTECTED;		isDesc = true;	break;
+		case GameDefine.SORT_RULE.FAVORITE:			targetKey	= (int)DrawItem.DATA.IS_FAVORITE;		isDesc = true;	break;
 		case GameDefine.SORT_RULE.PRICE:			targetKey	= (int)DrawItem.DATA.SELL_PRICE;	isDesc = true;	break;
 		case GameDefine.SORT_RULE.ROBO_TYPE:		targetKey	= (int)DrawItem.DATA.ROBO_TYPE;		break;
 		case GameDefine.SORT_RULE.PARTS_TYPE:		targetKey	= (int)DrawItem.DATA.PARTS_TYPE;	break;
@@ -919,7 +942,7 @@ internal abstract class MenuListBase
 		case GameDefine.SORT_RULE.WEAK_GARD:		targetKey	= (int)DrawItem.DATA.WEAK_GARD;		isDesc = true;	break;
 		case GameDefine.SORT_RULE.LIMIT_BREAK:		targetKey	= (int)DrawItem.DATA.LIMIT_BREAK;	isDesc = true;	break;
 		case GameDefine.SORT_RULE.OTHER_CHIP:		targetKey	= (int)DrawItem.DATA.OTHER_CHIP;	isDesc = true;	break;
-		case GameDefine.SORT_RULE.AIUEO:			targetKey	= (int)DrawItem.DATA.AIUEO;			break;
+		case GameDefine.SORT_RULE.AIUEO:			targetKey	= (int)DrawItem.DATA.NAME_ID;			break;
 		case GameDefine.SORT_RULE.UNIT_LIFE:
 			targetKey = (int)DrawItem.DATA.CALC_VALUE;	isDesc = true;	
 			switch((DrawItem.DATA_TYPE)m_ItemDataList[0].data[(int)DrawItem.DATA.DATA_TYPE]){
@@ -1035,7 +1058,7 @@ internal abstract class MenuListBase
 		default:
 			Debug.Log("未実装ソート！！！");
 			// An unknown rule falls back to get order, ascending, because isDesc stays false.
-			targetKey = (int)DrawItem.DATA.GET_SEQ;
+			targetKey = (int)DrawItem.DATA.GET_ORDER;
 			break;
 		}
 
@@ -1057,7 +1080,7 @@ internal abstract class MenuListBase
 		// SORT_IDX records the final position, including the takeoff entry, so it matches the
 		// index into m_ItemDataList.
 		foreach(var item in m_ItemDataList){
-			item.data[(int)DrawItem.DATA.SORT_IDX] = idx;
+			item.data[(int)DrawItem.DATA.DRAW_INDEX] = idx;
 			idx++;
 		}
 	}
@@ -1142,8 +1165,8 @@ internal abstract class MenuListBase
 		switch(type){
 		case DrawItem.DATA_TYPE.USER_HAS_PILOT:			key = is_user_id ? (int)DrawItem.DATA.USER_HAS_PILOT_ID		: (int)DrawItem.DATA.USER_HAS_PILOT_ID;		break;
 		case DrawItem.DATA_TYPE.USER_HAS_TRAILKRIEGER:	key = is_user_id ? (int)DrawItem.DATA.USER_HAS_TRAILKRIEGER_ID : (int)DrawItem.DATA.TRAILKRIEGER_ID;	break;
-		case DrawItem.DATA_TYPE.USER_HAS_PARTS:			key = is_user_id ? (int)DrawItem.DATA.USER_HAS_PARTS_ID 	: (int)DrawItem.DATA.PARTS_ID;		break;
-		case DrawItem.DATA_TYPE.USER_HAS_CHIP:			key = is_user_id ? (int)DrawItem.DATA.USER_HAS_CHIP_ID 		: (int)DrawItem.DATA.CHIP_ID;		break;
+		case DrawItem.DATA_TYPE.USER_HAS_PARTS:			key = is_user_id ? (int)DrawItem.DATA.USER_PARTS_ID 	: (int)DrawItem.DATA.PARTS_ID;		break;
+		case DrawItem.DATA_TYPE.USER_HAS_CHIP:			key = is_user_id ? (int)DrawItem.DATA.USER_CHIP_ID 		: (int)DrawItem.DATA.CHIP_ID;		break;
 		}
 		
 		return key;
@@ -1549,7 +1572,7 @@ internal abstract class MenuListBase
 			}
 			break;
 		case DrawItem.DATA.SLOT_NUM:
-			text = item.data[(int)DrawItem.DATA.EQUIP_SLOT_NUM].ToString() + "/" + iconNumber.ToString();
+			text = item.data[(int)DrawItem.DATA.EQUIP_NUM].ToString() + "/" + iconNumber.ToString();
 			break;
 		
 		// パーツ

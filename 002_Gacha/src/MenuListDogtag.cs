@@ -5,6 +5,11 @@ using UnityEngine;
 /// </summary>
 internal class MenuListDogtag : MenuListBase {
 
+	// Loop count of list_waku_card_ssa (played once, as the other lists do).
+	enum CARD {
+		CARD_GOLD = 1,
+	}
+
 	public const	float	DOGTAG_ICON_HEIGHT	= 170.0f;	//!< アイコン表示時の要素の高さ
 	public const	float	DOGTAG_ICON_WIDTH	= 120.0f;	//!< アイコン表示時の要素の幅
 	public const	float	DOGTAG_ICON_PARAM_HEIGHT	= 80.0f;
@@ -208,7 +213,7 @@ internal class MenuListDogtag : MenuListBase {
 
 				if (m_IsSelectableProc != null) {
 					// The selectable state is stored as 1 or 0 only when a callback is set.
-					item.data[(int)DrawItem.DATA.IS_SELECTABLE] = (m_IsSelectableProc(item)) ? 1 : 0;
+					item.data[(int)DrawItem.DATA.IS_SELECTABLE] = (m_IsSelectableProc(item) != DrawItem.SELECTABLE.CAN) ? 1 : 0;
 				}
                 
                 m_ItemDataList.Add(item);
@@ -255,7 +260,7 @@ internal class MenuListDogtag : MenuListBase {
 
         M_dog_tag dogtag = null;
         // The master row is looked up by the ARG value as a string key.
-        dogtag = DogtagTable.Get(item_data.data[(int)DrawItem.DATA.ARG].ToString());
+        dogtag = DogtagTable.Get(item_data.data[(int)DrawItem.DATA.DOGTAG_ID].ToString());
 		
 		// A null root marks a fresh draw object, so the collision and the layer must be set up
 		// below.
@@ -264,14 +269,14 @@ internal class MenuListDogtag : MenuListBase {
 			layer_change	= true;
 
 			//土台部分初期化
-			item.m_Root = MenuScene.InstantiateMenuSsSprite();
+			item.m_Root = MenuSceneBase.InstantiateMenuSsSprite();
 			item.m_Root.transform.parent		= m_ListItemManager.GetItemRoot().transform;
 			item.m_Root.transform.localPosition	= Vector3.zero;
 		}
 
 		//当たり判定部分。
 		if (item.m_Obj == null) {	//当たり判定Renderは描画しない。
-			item.m_Obj = MenuScene.InstantiateMenuSsSprite();
+			item.m_Obj = MenuSceneBase.InstantiateMenuSsSprite();
 			item.m_Obj.transform.parent = item.m_Root.transform;
 
 			item.m_IconSprites = new System.Collections.Generic.Dictionary<DrawIcon.TYPE, MenuSprite>();
@@ -283,7 +288,7 @@ internal class MenuListDogtag : MenuListBase {
 		//情報表示の背景
         if (item.m_InfoBG == null)
         {
-            var bg = MenuScene.InstantiateMenuSsSprite();
+            var bg = MenuSceneBase.InstantiateMenuSsSprite();
             bg.transform.parent = item.m_Obj.transform;
             item.m_InfoBG = bg.GetComponent<MenuSprite>();
             item.m_InfoBG.ChangeAnime("ssa/Menu/List/assets/list_waku_card_ssa", (int)CARD.CARD_GOLD);
@@ -298,8 +303,8 @@ internal class MenuListDogtag : MenuListBase {
             // One text per PARAM entry before MAX: the name and the owned count.
             for (int i = 0, enum_max = (int)PARAM.MAX; i < enum_max; i++)
             {
-                var txt_param = MenuScene.InstantiateMenuText();
-                MenuScene.SetLayer(txt_param, m_Layer, true);
+                var txt_param = MenuSceneBase.InstantiateMenuText();
+                MenuSceneBase.SetLayer(txt_param, m_Layer, true);
                 txt_param.transform.parent = item.m_Obj.transform;
                 item.m_InfoParams[i] = txt_param.GetComponent<MenuText>();
                 item.m_InfoParams[i].SetAnchor(TextAnchor.MiddleLeft);
@@ -373,7 +378,7 @@ internal class MenuListDogtag : MenuListBase {
 		item.m_Root.transform.localPosition = pos;
 		
 		// A true result means icon objects were created, so the layer is reapplied below.
-		if (item.SetIconDogtag(item_data.data[(int)DrawItem.DATA.ICON]) == true) {
+		if (item.SetIconDogtag(item_data.data[(int)DrawItem.DATA.DOGTAG_ID]) == true) {
 			layer_change	= true;
 		}
 
@@ -393,7 +398,7 @@ internal class MenuListDogtag : MenuListBase {
 
 		// The layer is set after all children exist so that new objects are included.
 		if (layer_change == true) {
-			MenuScene.SetLayer(item.m_Root, m_Layer);
+			MenuSceneBase.SetLayer(item.m_Root, m_Layer);
 		}
 
 		// Touch handlers are attached only once, when the draw object is first built.
@@ -409,8 +414,8 @@ internal class MenuListDogtag : MenuListBase {
         //サムネ下にテキストを出す
         if (item.m_IconParam == null)
         {
-            var txt = MenuScene.InstantiateMenuTextBlink();
-            MenuScene.SetLayer(txt, m_Layer);
+            var txt = MenuSceneBase.InstantiateMenuTextBlink();
+            MenuSceneBase.SetLayer(txt, m_Layer);
             txt.transform.parent = item.m_Obj.transform;
             // The text sits 80 units below the icon centre, in front of it on z.
             txt.transform.localPosition = new Vector3(0.0f, -DOGTAG_ICON_PARAM_HEIGHT, -50);

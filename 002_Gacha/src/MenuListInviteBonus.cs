@@ -4,6 +4,16 @@ using System.Collections.Generic;
 //! 友達紹介ボーナス一覧
 internal class MenuListInviteBonus : MenuListBase {
 
+	// blank_line of MenuListItemManager.Init: no blank line before the bonus list.
+	enum LIST_ORDER {
+		INVITEBOUNUS = 0,
+	}
+
+	// The item kind stored under DrawItem.DATA.DATA_TYPE for a bonus panel.
+	enum PanelParts {
+		INVITE_BONUS = (int)DrawItem.DATA_TYPE.INVITE_BONUS,
+	}
+
 	public const	float	ITEM_ICON_HEIGHT	= 190.0f;	//アイコン表示時の要素の高さ
 	public const	float	ITEM_ICON_WIDTH		= 120.0f;	//アイコン表示時の要素の幅
 	public const	float	ITEM_ICON_PARAM_HEIGHT	= 65.0f;
@@ -110,7 +120,7 @@ internal class MenuListInviteBonus : MenuListBase {
 			m_FontMaterial[sc] = new Material(font.transform.FindChild("Text").GetComponent<MeshRenderer>().material);
 			// The temporary text object only supplies the material and is destroyed once it is
 			// copied.
-			Destroy(font);
+			Object.Destroy(font);
 			switch(sc) {
 			case FontColor.White:
 				m_FontMaterial[sc].color = new Color(1.0f, 1.0f, 1.0f);
@@ -233,7 +243,7 @@ internal class MenuListInviteBonus : MenuListBase {
 			var item = new DrawItem();
 
 			// Marks the item so that shared drawing code treats it as an invite-bonus panel.
-			item.data[(int)DrawItem.DATA.CARD_RARELITY] = (int)PanelParts.INVITE_BONUS;
+			item.data[(int)DrawItem.DATA.DATA_TYPE] = (int)PanelParts.INVITE_BONUS;
             // DrawItemSet looks the entry up again by this number turned back into a string, so
             // the key must survive the parse.
             item.data[(int)DrawItem.DATA.INVITE_NUM]	= int.Parse(entries[i].invite_count);
@@ -243,15 +253,15 @@ internal class MenuListInviteBonus : MenuListBase {
 			} 
 
 			if (m_IsSelectableProc != null) {
-				item.data[(int)DrawItem.DATA.IS_SELECTABLE] = (m_IsSelectableProc(item)) ? 1 : 0;
+				item.data[(int)DrawItem.DATA.IS_SELECTABLE] = (m_IsSelectableProc(item) != DrawItem.SELECTABLE.CAN) ? 1 : 0;
 			} else {
 				item.data[(int)DrawItem.DATA.IS_SELECTABLE] = 0;
 			}
 			if (m_SortPriorityProc != null) {
-				item.data[(int)DrawItem.DATA.DISP_PRIORITY] = m_SortPriorityProc(item);
+				item.data[(int)DrawItem.DATA.SORT_PRIORITY] = m_SortPriorityProc(item);
 			} else {
                 // Without a priority callback every item gets the same priority, 2.
-                item.data[(int)DrawItem.DATA.DISP_PRIORITY] = 2;
+                item.data[(int)DrawItem.DATA.SORT_PRIORITY] = 2;
 			}
 
 			m_ItemDataList.Add(item);
@@ -298,14 +308,14 @@ internal class MenuListInviteBonus : MenuListBase {
 			layer_change	= true;
 
 			//土台部分初期化
-			item.m_Root = MenuScene.InstantiateMenuSsSprite();
+			item.m_Root = MenuSceneBase.InstantiateMenuSsSprite();
 			item.m_Root.transform.parent		= m_ListItemManager.GetItemRoot().transform;
 			item.m_Root.transform.localPosition	= Vector3.zero;
 		}
 
 		//当たり判定部分。
 		if (item.m_Obj == null) {	//当たり判定Renderは描画しない。
-			item.m_Obj = MenuScene.InstantiateMenuSsSprite();
+			item.m_Obj = MenuSceneBase.InstantiateMenuSsSprite();
 			item.m_Obj.transform.parent = item.m_Root.transform;
 
 			item.m_IconSprites = new System.Collections.Generic.Dictionary<DrawIcon.TYPE, MenuSprite>();
@@ -344,7 +354,7 @@ internal class MenuListInviteBonus : MenuListBase {
 		DrawItemUpdate(item, request_data_index);
 
 		if (layer_change == true) {
-			MenuScene.SetLayer(item.m_Root, m_Layer);
+			MenuSceneBase.SetLayer(item.m_Root, m_Layer);
 		}
 
 		if (is_create_col) {
@@ -365,7 +375,7 @@ internal class MenuListInviteBonus : MenuListBase {
 			// there are two values.
 			for (int i = 0, param_max = 2; i < param_max; i++) {
 				GameObject txt = MenuSceneBase.InstantiateMenuText();
-				MenuScene.SetLayer(txt, m_Layer);
+				MenuSceneBase.SetLayer(txt, m_Layer);
 				txt.transform.parent = item.m_Obj.transform;
 				txt.transform.localPosition = new Vector3(0.0f, - ITEM_ICON_PARAM_HEIGHT, -50.0f);
 				item.m_IconParams[i] = txt.GetComponent<MenuText>();

@@ -784,7 +784,7 @@ class MenuListItemManager {
          * @brief       グレーアウト設定.
          * @date        2014/11/5
          */
-		public void SetGrayOut(MenuListBase.ListItem list_item, bool gray_out){
+		internal void SetGrayOut(MenuListBase.ListItem list_item, bool gray_out){
 			switch(list_item){
 			case(MenuListBase.ListItem.Pilot):
 				if(m_IconSprites.ContainsKey(DrawIcon.TYPE.FRAME)){
@@ -1440,7 +1440,7 @@ class MenuListItemManager {
 		m_PlaySE = enable;
 	}
 
-	public float GetCalcScrollHeight (int item_idx_max, int line_item_num, float item_height, int blank_line) {
+	public float GetCalcScrollHeight (int item_idx_max, int line_item_num, float item_height, int blank_line = 0) {
 		float height = 0;
 		// Integer division counts full rows, and a partial row adds one more. Example: 10 items at
 		// 4 per row, 1 blank line and row height 100 give (2 + 1 + 1) * 100 = 400.

@@ -119,7 +119,7 @@ internal class MenuListParts
         this.m_ItemDataList = new List<DrawItem>();
         this.InitDataList(rule);
         this.m_ListItemManager = new MenuListItemManager();
-        this.m_ListItemManager.Init(this.m_ItemName, this.m_ItemNumOneLine, new UnityEngine.Vector2(this.GetItemWidth(), this.GetItemHeight()), this.m_ItemMax, scroll_y, ofs, size, new MenuListItemManager.DelegateUpdateItem(this.DrawItemUpdate), new MenuListItemManager.DelegateSetItem(this.DrawItemSet), new MenuListItemManager.DelegateClearItem(this.DrawItemClear), false, 0);
+        this.m_ListItemManager.Init(this.m_ItemName, this.m_ItemNumOneLine, new UnityEngine.Vector2(this.GetItemWidth(), this.GetItemHeight()), this.m_ItemMax, scroll_y, ofs, size, new MenuListItemManager.DrawItemUpdate(this.DrawItemUpdate), new MenuListItemManager.DrawItemSet(this.DrawItemSet), new MenuListItemManager.DrawItemClear(this.DrawItemClear), false, 0);
         if (proc != null)
         {
             this.m_CallbackProc = proc;
@@ -509,7 +509,7 @@ internal class MenuListParts
             int[] array = new int[2];
             // This fills array[0] and array[1] with the DrawItem.DATA indices to show on the
             // thumbnail.
-            this.GetDrawItemThumbParamKey(DrawItem.DATA_TYPE.USER_HAS_PARTS, ref array[0], ref array[1], DrawItem.DATA.PARTS_TYPE, false);
+            this.GetDrawItemThumbParamKey(DrawItem.DATA_TYPE.USER_HAS_PARTS, out array[0], out array[1], DrawItem.DATA.PARTS_TYPE, false);
             // A second key of -1 means only one parameter is shown, in a static colour. Otherwise
             // the two parameters are drawn with fading materials of their own.
             bool flag = array[1] != -1;
@@ -705,7 +705,9 @@ internal class MenuListParts
         SCROLL,
         SORT_SETTING,
         SORT,
-        PARTS_INFO
+        PARTS_INFO,
+        IN = SCROLL,    // shown: the list scrolls
+        END = NONE,     // hidden: the list is idle
     }
 
     private enum FadeMat

@@ -5,6 +5,12 @@ using UnityEngine;
 // パイロット一覧
 internal class MenuListPilot : MenuListBase
 {
+    // SetListPhase value: the list scrolls and takes touches.
+    public static class Phase
+    {
+        public const int UPDATE = (int)LIST_PHASE.SCROLL;
+    }
+
     private enum FontColor : int
     {
         White = 0,
@@ -224,8 +230,8 @@ internal class MenuListPilot : MenuListBase
                         if ( (m_ItemDataList[idx].data[(int)DrawItem.DATA.GENERAL] == (int)DrawItem.TYPE.MATERIAL_PILOT_CHALLENGE
                         || m_ItemDataList[idx].data[(int)DrawItem.DATA.GENERAL] == (int)DrawItem.TYPE.MATERIAL_PILOT_NORMAL)
                             && ( !m_IsLibrary || ( m_IsLibrary
-                                                        && m_ItemDataList[idx].data.ContainsKey((int)DrawItem.DATA.PILOT_STATUS)
-                                                        && m_ItemDataList[idx].data[(int)DrawItem.DATA.PILOT_STATUS] == (int)DrawIcon.STATUS.CLEAR)) ) {
+                                                        && m_ItemDataList[idx].data.ContainsKey((int)DrawItem.DATA.ZUKAN_STATE)
+                                                        && m_ItemDataList[idx].data[(int)DrawItem.DATA.ZUKAN_STATE] == (int)DrawIcon.STATUS.CLEAR)) ) {
                             // Any earlier detail view is destroyed first, so that only one
                             // StatusView object exists under the list at a time.
                             if (m_StatusViewBase != null) {
@@ -755,7 +761,7 @@ internal class MenuListPilot : MenuListBase
         int thumb_param_key = 0, thumb_param_key2 = 0;
         // The library shows DATA.PARAM where the owned list shows the level.
         DrawItem.DATA item_request_key = m_IsLibrary ? DrawItem.DATA.PARAM : DrawItem.DATA.LEVEL;
-        GetDrawItemThumbParamKey((DrawItem.DATA_TYPE)thumb_data, ref thumb_param_key, ref thumb_param_key2, item_request_key, m_IsLibrary);
+        GetDrawItemThumbParamKey((DrawItem.DATA_TYPE)thumb_data, out thumb_param_key, out thumb_param_key2, item_request_key, m_IsLibrary);
         // A second key of -1 means the item has only one thumbnail parameter.
         bool multi_param = (thumb_param_key2 != -1) ? true : false;
 

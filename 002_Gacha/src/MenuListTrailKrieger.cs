@@ -45,6 +45,8 @@ internal class MenuListTrailKrieger : MenuListBase
         SORT,           // ソート表示中
         DETAIL_INIT,    // 詳細表示開始
         DETAIL,         // 詳細表示
+        IN = SCROLL,    // 表示: スクロール
+        END = NONE,     // 非表示: なにもしない
     }
 
     // ライブラリ表示か
@@ -669,7 +671,7 @@ internal class MenuListTrailKrieger : MenuListBase
             {
                 user_has_trail = UserHasTrailKriegerManager.Get(item_data.data[(int)DrawItem.DATA.KEY]);
             }
-            int skill_level = item_data.data[(int)DrawItem.DATA.SKILL_LEVEL];
+            int skill_level = item_data.data[(int)DrawItem.DATA.ACTIVE_SKILL_LEVEL];
             M_skill skill = TrailSkillTable.Get(robot_data.skill_id);
             M_skill_timer skill_timer = null;
             // Without an owned record the timer comes from the skill and its level; with one, the
@@ -1013,7 +1015,7 @@ internal class MenuListTrailKrieger : MenuListBase
         item.m_IconName.SetRenderEnable(true,false);
 
         int[] upDownTextKey = new int[2];// 上下の行
-        GetDrawItemThumbParamKey(DrawItem.DATA_TYPE.USER_HAS_TRAILKRIEGER, ref upDownTextKey[0], ref upDownTextKey[1], m_IsLibrary ? DrawItem.DATA.DICTIONARY_NUMBER : DrawItem.DATA.LEVEL, m_IsLibrary);
+        GetDrawItemThumbParamKey(DrawItem.DATA_TYPE.USER_HAS_TRAILKRIEGER, out upDownTextKey[0], out upDownTextKey[1], m_IsLibrary ? DrawItem.DATA.DICTIONARY_NUMBER : DrawItem.DATA.LEVEL, m_IsLibrary);
         // A second key of -1 means only one caption line is shown.
         bool is_double_text = (upDownTextKey [1] != -1);
 
@@ -1060,7 +1062,7 @@ internal class MenuListTrailKrieger : MenuListBase
                     break;
                 case DrawItem.DATA.SLOT_NUM:
                         // スロットが全部埋まっていたら黄色文字
-                        if (item_data.data[upDownTextKey[0]] != 0 && item_data.data[upDownTextKey[0]] == item_data.data[(int)DrawItem.DATA.SLOT_USE])
+                        if (item_data.data[upDownTextKey[0]] != 0 && item_data.data[upDownTextKey[0]] == item_data.data[(int)DrawItem.DATA.EQUIP_NUM])
                         {
                             itemColor = FontColor.Yellow;
                         }
@@ -1108,7 +1110,7 @@ internal class MenuListTrailKrieger : MenuListBase
                     break;
                 case DrawItem.DATA.SLOT_NUM:
                         // スロットが全部埋まっていたら黄色文字
-                        if (item_data.data[upDownTextKey[0]] != 0 && item_data.data[upDownTextKey[0]] == item_data.data[(int)DrawItem.DATA.SLOT_USE])
+                        if (item_data.data[upDownTextKey[0]] != 0 && item_data.data[upDownTextKey[0]] == item_data.data[(int)DrawItem.DATA.EQUIP_NUM])
                         {
                             upColor = FadeMat.YELLOW_INVISIBLE;
                         }

@@ -231,7 +231,7 @@ internal class MenuListTrailPlan : MenuListBase
 		case LIST_PHASE.DETAIL:
 			if (m_StatusViewBase.IsFinished())
 			{
-				SetDetailOut();
+				SetDetailOut(true);
 				m_ListItemManager.UpdateDrawItem();
 				SetListPhase(1);
 			}
@@ -492,7 +492,7 @@ internal class MenuListTrailPlan : MenuListBase
 		}
 		else if (!m_IsIconList)
 		{
-			M_robot_convert convert = RobotConvertTable.Get(drawItem.data[4].ToString());
+			M_robot_convert convert = RobotConvertTable.Get(drawItem.data[4].ToString(), m_BaseTrail.ToString());
 			M_robot robot = RobotTable.Get(drawItem.data[4]);
 			item.m_InfoParams[0].SetText(StringTable.Instance.GetText(robot.name_text_id));
 			item.m_InfoParams[0].transform.localPosition = new Vector3(-52f, 84f, -20f);

@@ -3,6 +3,12 @@ using UnityEngine;
 
 public class MenuMessageDialog : MonoBehaviour
 {
+	// Priority passed to Disp (prio): a shown dialog is only replaced by an equal or higher one.
+	public static class DialogPriority
+	{
+		public const int Default = 0;
+	}
+
 
 	private const float OPEN_SEC = 0.2f;
 	private const float CLOSE_SEC = 0.1f;

@@ -552,9 +552,9 @@ public class MenuSceneMain : MenuSceneBase
 		this.m_SceneProc = proc;
 		this.m_SceneProcPhase = 0;
 	}
-	public void SetButtonEnable(bool flag)
+	public void SetButtonEnable(bool enable)
 	{
-		this.m_IsButtonEnable = flag;
+		this.m_IsButtonEnable = enable;
 	}
 	public bool GetButtonEnable()
 	{
@@ -906,9 +906,9 @@ public class MenuSceneMain : MenuSceneBase
 		this.m_Loading.transform.localPosition = new Vector3(pos.x, pos.y, -980f);
 		this.m_Loading.SetActive(flag);
 	}
-	public void SetActiveConnecting(bool flag)
+	public void SetActiveConnecting(bool active)
 	{
-		this.SetActiveConnectingPos(flag, new Vector2(319f, -568f), false);
+		this.SetActiveConnectingPos(active, new Vector2(319f, -568f), false);
 	}
 	public void SetActiveLoading(bool flag)
 	{
@@ -1460,6 +1460,33 @@ public class MenuSceneMain : MenuSceneBase
 		FriendRequestList = 66,
 		FriendSearch = 67,
 		GachaSubPage = 68,
-		Max = 69
+		Max = 69,
+
+		// Names some states request that no state class here handles; they sit after Max.
+		Anshin = 70,
+		BATTLE_AUTO = 71,
+		BillingCube = 72,
+		CodeInput = 73,
+		FriendInvitation = 74,
+		InvitationCode = 75,
+		ItemShopMenu = 76,
+		Main = 77,
+		Notice = 78,
+		Party = 79,
+		PilotGrowUp = 80,
+		Pvp_Matching_Start = 81,
+		Pvp_RankingReward = 82,
+		RaidHelperMenu = 83,
+		RaidReportMenu = 84,
+		RaidRewardMenu = 85,
+		RobotGrowUp = 86,
+		SHOP_SAFETY = 87,
+		ShopCube = 88,
+		ShopLimited = 89,
+		ShopMenu_ItemBuy = 90,
+		TOP = 91,
+		TermsOfBillingMenu = 92,
+		TopMenu = 93,
+		USER = 94,
 	}
 }

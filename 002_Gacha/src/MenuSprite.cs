@@ -41,13 +41,13 @@ public class MenuSprite : MenuSpriteBase {
 	/// Showing the sprite also restarts playback at speed 1 and clears any pending delay, so an
 	/// earlier SetSpeed value is lost.
 	/// </summary>
-	public override void SetRenderEnable(bool flag) {
-		base.SetRenderEnable (flag);
+	public override void SetRenderEnable(bool enable) {
+		base.SetRenderEnable (enable);
 
-		m_SsSpriteTransform.renderer.enabled = flag;
+		m_SsSpriteTransform.renderer.enabled = enable;
 
 		// 表示時にアニメの再生を再開する
-		if ( flag) {
+		if ( enable) {
 			SsSprite ss = m_SsSpriteTransform.gameObject.GetComponent<SsSprite>();
 			ss.Speed = 1;
 			m_DelayDrawSec = 0;			
@@ -63,13 +63,13 @@ public class MenuSprite : MenuSpriteBase {
 	}
 	
 	// アニメのチェンジ
-	public void ChangeAnime(string name, int loop) {
+	public void ChangeAnime(string name, int loop = 1) {
 		m_name = name;
 		m_loop = loop;
 		ChangeAnime(m_SsSpriteTransform.gameObject, name, loop);
 	}
 
-	public void ChangeAnimeAssetBundle(string name, int loop) {
+	public void ChangeAnimeAssetBundle(string name, int loop = 1) {
 		m_name = name;
 		m_loop = loop;
 		ChangeAnimeAssetBundle(m_SsSpriteTransform.gameObject, name, loop);
@@ -383,7 +383,7 @@ public class MenuSprite : MenuSpriteBase {
 	}
 
 	// アネモンを任意のFrameから指定のFrameへ動かす
-	public void Play(int start, int end, bool loop) {
+	public void Play(int start = -1, int end = -1, bool loop = false) {
 		SsSprite ss = m_SsSpriteTransform.gameObject.GetComponent<SsSprite>();
 
 		// 現在のフレームを開始フレームに登録
@@ -416,7 +416,7 @@ public class MenuSprite : MenuSpriteBase {
 	}
 
 	// アネモンを任意のFrameで止める
-	public void Stop(int frame) {
+	public void Stop(int frame = -1) {
 		SsSprite ss = m_SsSpriteTransform.gameObject.GetComponent<SsSprite>();
 		if (frame > -1) {
 			ss.AnimFrame = frame;
@@ -426,9 +426,9 @@ public class MenuSprite : MenuSpriteBase {
 	}
 
 	// PLAYだとディレイ入れたときに、一瞬"PLAY!!"表示の後に強制的にLOOPにスタートするため、回避用にフラグを追加した
-	public void SetPlayAtStart(bool flg) {
+	public void SetPlayAtStart(bool isPlay) {
 		SsSprite ss = m_SsSpriteTransform.gameObject.GetComponent<SsSprite>();
-		ss.PlayAtStart = flg;
+		ss.PlayAtStart = isPlay;
 	}
 
 	public void SetCollisionOff(bool flg) {

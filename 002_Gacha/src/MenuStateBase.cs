@@ -23,10 +23,10 @@ public abstract class MenuStateBase
 		private int m_NextPhase = -1;	// 次のフェーズ
 	private bool m_PhaseInit = true;	// フェーズ遷移からの経過時間（初期化付き）
 
-	protected MenuSceneMain.MenuState m_ChangeState = MenuSceneMain.MenuState.NONE;
+	protected MenuSceneMain.MenuState m_ChangeState = MenuSceneMain.MenuState.None;
 	protected bool m_ReqChangeState = false;
 
-	private MenuSceneMain.ChangeScene m_ChangeScene = MenuSceneMain.ChangeScene.NONE;
+	private MenuSceneMain.ChangeScene m_ChangeScene = MenuSceneMain.ChangeScene.None;
 	private bool m_ReqChangeScene = false;
 
 	public MenuStateBase(MenuSceneMain parent)

@@ -145,7 +145,7 @@ public class MenuStateDataInit : MenuStateBase {
                         }
                         else
                         {
-                            int nowRaidEventID = RaidStatusManager.Open.GetOpenRaidID();
+                            string nowRaidEventID = RaidStatusManager.Open.GetOpenRaidID();
                             if (RaidBattleSave.s_RaidBattleSaveData.RaidBattleData.m_RaidEventID != nowRaidEventID)
                             {
                                 DispResult = false;

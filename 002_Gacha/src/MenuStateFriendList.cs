@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using DigitalNativeBridge;
 using LitJson;
-using ServerDataDefine;
 
 internal class MenuStateFriendList : MenuStateBase
 {
@@ -261,7 +259,7 @@ internal class MenuStateFriendList : MenuStateBase
 		m_SortDialog = new SortDialog();
 		m_SortDialog.Init(SortDialog.SORT_VIEW.FRIEND, sortRuleDefault, true);
 		m_SortBtn = new MenuListButton();
-		m_SortBtn.Init(m_RootObj, m_ParentScene, notReturnBtn: false, notMenuBtn: false, notSortBtn: true, notShopBtn: true);
+		m_SortBtn.Init(m_RootObj, m_ParentScene, false, false, true, true);
 		m_SortBtn.SetPosOfs(new Vector3(-74f, 0f));
 		m_SortBtn.SetTouchBeganProc(MenuListButton.BTN.SORT, TouchSortBeganProc);
 		m_SortBtn.SetTouchEndedProc(MenuListButton.BTN.SORT, TouchSortEndedProc);
@@ -324,9 +322,9 @@ internal class MenuStateFriendList : MenuStateBase
 				// sort button in Init.
 				FriendDataSort(SortDialog.GetSortRuleDefault(SortDialog.SORT_VIEW.FRIEND));
 				CreateFriendList(true);
-				ListItemIn(m_ListItemManager.GetItemRoot(), 0, DIR.LEFT, 0.014f, addition_fade: false, is_not_use_clipping: false);
+				ListItemIn(m_ListItemManager.GetItemRoot(), 0, DIR.LEFT, 0.014f, false, false);
 			}
-			if (GetPhaseSec() > base.StateChangeSec)
+			if (GetPhaseSec() > StateChangeSec)
 			{
 				SetPhase(2);
 			}
@@ -398,7 +396,7 @@ internal class MenuStateFriendList : MenuStateBase
 			}
 			break;
 		case PHASE.OUT:
-			if (GetPhaseSec() > base.StateChangeSec)
+			if (GetPhaseSec() > StateChangeSec)
 			{
 				SetPhase(6);
 			}
@@ -406,7 +404,7 @@ internal class MenuStateFriendList : MenuStateBase
 		case PHASE.EXIT:
 			if (IsInitPhase())
 			{
-				SetFinishState(isFinish: true);
+				SetFinishState(true);
 			}
 			break;
 		case PHASE.CONNECT_GET_LIST:
@@ -414,10 +412,10 @@ internal class MenuStateFriendList : MenuStateBase
 			{
 				m_FriendDataList.Clear();
 				SetBtnEnable(enable: false);
-				m_ParentScene.SetActiveConnecting(isActive: true);
+				m_ParentScene.SetActiveConnecting(active: true);
 				new ConnectGetFriendList(m_ParentScene, delegate(ConnectBase connect, ResponseData response)
 				{
-					m_ParentScene.SetActiveConnecting(isActive: false);
+					m_ParentScene.SetActiveConnecting(active: false);
 					if (response.result)
 					{
 						JsonData json = response.data.ToObject();
@@ -452,7 +450,7 @@ internal class MenuStateFriendList : MenuStateBase
 		if (m_ListItemManager != null)
 		{
 			// Slide-out plays only when a list exists.
-			ListItemOut(m_ListItemManager.GetItemRoot(), 0, DIR.LEFT, 0.013f, is_not_use_clipping: false);
+			ListItemOut(m_ListItemManager.GetItemRoot(), 0, DIR.LEFT, 0.013f, false);
 		}
 		SetPhase(5);
 	}
@@ -516,7 +514,7 @@ internal class MenuStateFriendList : MenuStateBase
 		// detail are ignored.
 		if (GetPhase() == 2 && state == TouchScreen.TouchState.Ended)
 		{
-			m_SortDialog.SetIn(is_active: true);
+			m_SortDialog.SetIn(true);
 			SetPhase(4);
 		}
 	}
@@ -573,7 +571,7 @@ internal class MenuStateFriendList : MenuStateBase
 		if (m_ListItemManager == null)
 		{
 			m_ListItemManager = new MenuListItemManager();
-			m_ListItemManager.SetNotUseDrawObj(enable: true);
+			m_ListItemManager.SetNotUseDrawObj(true);
 			m_ListItemManager.SetTouchSEEnable(enable: false);
 			m_ListItemManager.Init("Friend", 1, new Vector2(0f, 200f), count, num, SCROLL_OFFSET, SCROLL_VIEW_SIZE, null, FriendViewSet, FriendViewClear);
 		}
@@ -629,7 +627,7 @@ internal class MenuStateFriendList : MenuStateBase
 				component2.name = ((FriendView.SPRITE)i).ToString() + request_data_index;
 				component2.transform.parent = friendView.m_BaseSprite.transform;
 				component2.transform.localPosition = Vector3.zero;
-				component2.SetRenderEnable(isEnable: false);
+				component2.SetRenderEnable(enable: false);
 				friendView.m_CmnSprite[(FriendView.SPRITE)i] = component2;
 			}
 		}
@@ -651,7 +649,7 @@ internal class MenuStateFriendList : MenuStateBase
 		menuSprite.SetPlayAtStart(isPlay: false);
 		menuSprite.transform.localPosition = new Vector3(16f, -10f, 0f);
 		menuSprite.ChangeAnime("ssa/Menu/PVP/assets/ranking_ste_anime_1_ssa", 1);
-		menuSprite.SetRenderEnable(isEnable: true);
+		menuSprite.SetRenderEnable(enable: true);
 		T_other_user_status t_other_user_status = new T_other_user_status();
 		t_other_user_status.m_IsProtected = (friendData.m_Favorite ? "true" : "false");
 		t_other_user_status.m_RoboId = friendData.m_TrailId.ToString();
@@ -665,8 +663,8 @@ internal class MenuStateFriendList : MenuStateBase
 		t_other_user_status.m_SumLife = "12345";
 		t_other_user_status.m_SumAttack = "45678";
 		t_other_user_status.m_SumSpeed = "67890";
-		friendView.m_TrailIcon.InitUser(t_other_user_status, battleTab: true, m_isPVP: true, request_data_index);
-		friendView.m_TrailIcon.SetDetail(m_ParentScene, friendView.m_RootObj, is_StatusTab: true);
+		friendView.m_TrailIcon.InitUser(t_other_user_status, true, true, request_data_index);
+		friendView.m_TrailIcon.SetDetail(m_ParentScene, friendView.m_RootObj, true);
 		// Detail must be re-enabled on each bind. SetDetailEnable may have switched it off while
 		// another row's detail was open.
 		friendView.m_TrailIcon.Detail = true;
@@ -720,7 +718,7 @@ internal class MenuStateFriendList : MenuStateBase
 		SetText(request_data_index, FriendView.TEXT.WIN_NUM, str);
 		str = friendData.m_Lose + "敗";
 		SetText(request_data_index, FriendView.TEXT.LOSE_NUM, str);
-		MenuSceneBase.SetLayer(friendView.m_RootObj, MenuSceneBase.GetLayerScrollMenu2(), is_included_children: true);
+		MenuSceneBase.SetLayer(friendView.m_RootObj, MenuSceneBase.GetLayerScrollMenu2(), true);
 	}
 
 	private void FriendViewClear(MenuListItemManager.DrawObj item, int request_data_index)

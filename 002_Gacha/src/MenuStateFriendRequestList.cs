@@ -527,9 +527,7 @@ internal class MenuStateFriendRequestList : MenuStateBase
 							0.014f,									//  1ｱｲﾃﾑの登場時間
 							false,									// ｽｸﾛｰﾙ同期をとる
 							false,                                  // 非同期アニメ
-							-1.0f,									//  1ｱｲﾃﾑの待機時間
-							null,
-							null, null );
+							-1.0f );									//  1ｱｲﾃﾑの待機時間
 					} else {
 						m_SendListItemManager.GetMenuScroll().gameObject.SetActive( true );
 						ListItemIn(
@@ -539,9 +537,7 @@ internal class MenuStateFriendRequestList : MenuStateBase
 							0.014f,									//  1ｱｲﾃﾑの登場時間
 							false,									// ｽｸﾛｰﾙ同期をとる
 							false,                                  // 非同期アニメ
-							-1.0f,									//  1ｱｲﾃﾑの待機時間
-							null,
-							null, null );
+							-1.0f );									//  1ｱｲﾃﾑの待機時間
 					}
 				}
 			}
@@ -717,9 +713,7 @@ internal class MenuStateFriendRequestList : MenuStateBase
 							false,                                  // ｽｸﾛｰﾙ同期をとる
 							false,                                  // 非同期アニメ
 							false,                                  // 内側からアウトかどうか
-							-1.0f,                                  //  1ｱｲﾃﾑの待機時間
-							null,
-							null );
+							-1.0f );                                  //  1ｱｲﾃﾑの待機時間
 					}
 				} else {                                    // 送信リスト(⇒受信リスト)
 					if ( m_SendListItemManager != null ) {
@@ -731,9 +725,7 @@ internal class MenuStateFriendRequestList : MenuStateBase
 							false,                               // ｽｸﾛｰﾙ同期をとる
 							false,                               // 非同期アニメ
 							false,                               // 内側からアウトかどうか
-							-1.0f,								 //  1ｱｲﾃﾑの待機時間
-							null,
-							null );
+							-1.0f );								 //  1ｱｲﾃﾑの待機時間
 					}
 				}
 			}
@@ -864,9 +856,7 @@ internal class MenuStateFriendRequestList : MenuStateBase
 					false,                                  // ｽｸﾛｰﾙ同期をとる
 					false,                                  // 非同期アニメ
 					false,                                  // 内側からアウトかどうか
-					-1.0f,                                  //  1ｱｲﾃﾑの待機時間
-					null,
-					null );
+					-1.0f );                                  //  1ｱｲﾃﾑの待機時間
 			}
 		} else {                                    // 送信リスト(⇒受信リスト)
 			if ( m_SendListItemManager != null ) {
@@ -878,9 +868,7 @@ internal class MenuStateFriendRequestList : MenuStateBase
 					false,                               // ｽｸﾛｰﾙ同期をとる
 					false,                               // 非同期アニメ
 					false,                               // 内側からアウトかどうか
-					-1.0f,								 //  1ｱｲﾃﾑの待機時間
-					null,
-					null );
+					-1.0f );								 //  1ｱｲﾃﾑの待機時間
 			}
 		}
 

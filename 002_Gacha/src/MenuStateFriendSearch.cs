@@ -5,6 +5,17 @@ using System.Collections.Generic;
 // フレンド検索相手を選択
 internal class MenuStateFriendSearch : MenuStateBase
 {
+    // ChangeAnime loop count.
+    public static class ANIMATION
+    {
+        public const int ONCE = 1;
+    }
+    // Message dialog priority (prio of DispMessageDialog).
+    public static class DirTable
+    {
+        public const int UP = 0;
+    }
+
     /// <summary>
     /// Phases run in declaration order only for IN to UPDATE; the rest are entered by touch
     /// handlers or dialog callbacks, so reordering the enum changes nothing but the cast values.

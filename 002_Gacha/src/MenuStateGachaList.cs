@@ -1,4 +1,3 @@
-using Network;
 
 /// <summary>
 /// Menu内のガチャ一覧
@@ -143,7 +142,7 @@ public class MenuStateGachaList : MenuStateBase
 			case PHASE.SEND_GIFT:
 				// Acts once the dialog leaves its DIALOG state; only DECIDE unlocks the grid, and
 				// any other choice leaves the phase in SEND_GIFT.
-				if (m_GachaSendGift != null && m_GachaSendGift.select != GachaDialogBase.SELECT.DIALOG)
+				if (m_GachaSendGift != null && m_GachaSendGift.select != GachaDialogBase.SELECT.NONE)
 				{
 					m_GachaSendGift.Close();
 

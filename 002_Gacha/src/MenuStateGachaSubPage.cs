@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using LitJson;
-using GameDataEnum;
 
 /// <summary>
 /// Collision names are looked up again in TouchEndedProc to tell which of the four buttons was
@@ -1180,7 +1179,7 @@ public class MenuStateGachaSubPage : MenuStateBase
 			switch( bonusItem.item_type )
 			{
 				case GameDefine.ItemType.PILOT:
-				setIcon.InitPilot( itemId, itemRarity, dispLevel );
+				setIcon.InitPilot( itemId, itemRarity, dispLevel, false );
 				break;
 
 				case GameDefine.ItemType.ROBOPLAN:

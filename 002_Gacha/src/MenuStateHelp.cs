@@ -24,7 +24,7 @@ public class MenuStateHelp : MenuStateBase {
 
 	public override void Init()
 	{
-		m_NextState = (int)MenuSceneMain.MenuState.NONE;
+		m_NextState = (int)MenuSceneMain.MenuState.None;
 		m_IsTouch = false;
 		m_ScrollOffsetY = 0.0f;
 
@@ -436,7 +436,7 @@ public class MenuStateHelp : MenuStateBase {
 			{
 				// NONE means no state change was requested. Init sets it, and ProcReturnBtn
 				// replaces it with USER.
-				if(m_NextState != (int)MenuSceneMain.MenuState.NONE)
+				if(m_NextState != (int)MenuSceneMain.MenuState.None)
 				{
 					Debug.Log("nextState = " + (MenuSceneMain.MenuState)m_NextState);
 					ReqChangeState((MenuSceneMain.MenuState)m_NextState);

@@ -136,12 +136,12 @@ public class MenuStateItemShop : MenuStateBase {
 		
 		
 // 決定ウィンドウ作成
-		m_ConfirmWindow = MenuScene.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
+		m_ConfirmWindow = MenuSceneBase.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
 		m_ConfirmWindow.transform.parent = m_Root.transform ;
 		m_ConfirmWindow.transform.localPosition = new Vector3( 0.0f, 0.0f,  -50.0f );
 		m_ConfirmWindow.ChangeAnime("ssa/Dialog/assets/dialog_win_M2_ssa", 1);
 		
-		m_ConfirmText = MenuScene.InstantiateMenuText().GetComponent<MenuText>();
+		m_ConfirmText = MenuSceneBase.InstantiateMenuText().GetComponent<MenuText>();
 		m_ConfirmText.transform.parent = m_ConfirmWindow.transform ;
 		m_ConfirmText.transform.localPosition = new Vector3(  0.0f, 50.0f, -5.0f );
 		m_ConfirmText.SetAlignment( TextAlignment.Center );
@@ -673,7 +673,7 @@ public class MenuStateItemShop : MenuStateBase {
 	
 	void CreateObj()
 	{
-		int layer = MenuScene.GetLayerScrollMenu();
+		int layer = MenuSceneBase.GetLayerScrollMenu();
 
 		// Builds can run more than once (after a refetch), so the previous rows and scroll are
 		// destroyed immediately first. This keeps their collision names from clashing with the new
@@ -695,7 +695,7 @@ public class MenuStateItemShop : MenuStateBase {
 		m_ItemRoot.transform.parent = m_Root.transform;
 		m_ItemRoot.transform.localPosition = new Vector3(0,220.0f ,0);
 		
-		GameObject scroll_obj = MenuScene.InstantiateMenuScroll() ;
+		GameObject scroll_obj = MenuSceneBase.InstantiateMenuScroll() ;
 		scroll_obj.transform.parent = m_Root.transform ;
 		m_MenuScroll = scroll_obj.GetComponent< MenuScroll >(); 
 		// MenuScroll初期化 
@@ -732,7 +732,7 @@ public class MenuStateItemShop : MenuStateBase {
 		{
 			// Each legal link adds 50 to the height, and each sits 50 below the previous one.
 			yy += 50;
-			MenuSprite sprite = MenuScene.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
+			MenuSprite sprite = MenuSceneBase.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
 			sprite.transform.parent = commandRoot.transform ;
 			sprite.transform.localPosition = new Vector3( 0.0f, 0.0f - (50 * i) ,0.0f );
 			sprite.SetPlayAtStart(false);
@@ -743,7 +743,7 @@ public class MenuStateItemShop : MenuStateBase {
 			sprite.m_TouchEndedProc = TouchEndedProc;
       
 			Transform part_transform = sprite.GetSsSprite().GetPart( 1 ).CreateTransform();;
-			MenuText text = MenuScene.InstantiateMenuText().GetComponent<MenuText>();
+			MenuText text = MenuSceneBase.InstantiateMenuText().GetComponent<MenuText>();
 			text.transform.parent = part_transform ;
 			text.transform.localPosition = new Vector3( 180.0f, 0.0f, -5.0f );
 			text.SetAlignment( TextAlignment.Right );
@@ -756,19 +756,19 @@ public class MenuStateItemShop : MenuStateBase {
     {
       //安心セキュリティメッセージ追加
       yy += 360;
-      MenuSprite sprite = MenuScene.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
+      MenuSprite sprite = MenuSceneBase.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
       sprite.transform.parent = commandRoot.transform ;
       sprite.transform.localPosition = new Vector3( 0.0f, 0.0f -270 ,0.0f );
       sprite.ChangeAnime("ssa/Menu/Other/assets/txt_box_M_ssa",1);
 			
-      MenuSprite sprite2 = MenuScene.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
+      MenuSprite sprite2 = MenuSceneBase.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
       sprite2.transform.parent = commandRoot.transform ;
       sprite2.transform.localPosition = new Vector3( 0.0f, -185.0f ,-2.0f );
       sprite2.ChangeAnime("ssa/Menu/Other/assets/midashi_anshin_anime_1_ssa",1);
 
       {
         //説明部
-        m_TxtAnsinMes = MenuScene.InstantiateMenuText().GetComponent<MenuText>();
+        m_TxtAnsinMes = MenuSceneBase.InstantiateMenuText().GetComponent<MenuText>();
         m_TxtAnsinMes.transform.parent = sprite.transform ;
         m_TxtAnsinMes.transform.localPosition = new Vector3( 0.0f, 0.0f, -5.0f );
         m_TxtAnsinMes.SetAlignment( TextAlignment.Left );
@@ -776,7 +776,7 @@ public class MenuStateItemShop : MenuStateBase {
         m_TxtAnsinMes.SetText(StringTable.Instance.GetText("menu_shop_anshin_mes"));
 
         //リンク部分
-        m_TxtAnsinLink = MenuScene.InstantiateMenuText().GetComponent<MenuText>();
+        m_TxtAnsinLink = MenuSceneBase.InstantiateMenuText().GetComponent<MenuText>();
         m_TxtAnsinLink.transform.parent = sprite.transform ;
         m_TxtAnsinLink.transform.localPosition = new Vector3( 135.0f, -80.0f, -5.0f );
         m_TxtAnsinLink.SetAlignment( TextAlignment.Center );
@@ -1045,7 +1045,7 @@ public class MenuStateItemShop : MenuStateBase {
 // /// サムネイル
       if( item.m_Tex != null )
       {
-			  MenuPlane plane = MenuScene.InstantiateMenuPlane().GetComponent<MenuPlane>();
+			  MenuPlane plane = MenuSceneBase.InstantiateMenuPlane().GetComponent<MenuPlane>();
 			  plane.transform.parent = m_ItemObj.transform ;
         plane.transform.localPosition = new Vector3(00.0f, 0.0f, 5.0f);
         plane.SetTexture(item.m_Tex, null, false);
@@ -1054,13 +1054,13 @@ public class MenuStateItemShop : MenuStateBase {
       }
       else
       {
-        MenuSprite banner = MenuScene.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
+        MenuSprite banner = MenuSceneBase.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
         banner.transform.parent = m_ItemObj.transform;
         banner.transform.localPosition = new Vector3(00.0f, 0.0f, 5.0f);
         banner.ChangeAnime("ssa/Menu/Other/assets/shop_waku_anime_1_ssa", 1);
       }
 // ///　購入ボタン
-			MenuSprite sprite = MenuScene.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
+			MenuSprite sprite = MenuSceneBase.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
 			sprite.transform.parent = m_ItemObj.transform;
       sprite.transform.localPosition = new Vector3(180.0f, -32.0f, 0.0f);
 			sprite.SetPlayAtStart(false);
@@ -1072,7 +1072,7 @@ public class MenuStateItemShop : MenuStateBase {
 			sprite.m_TouchBeganProc = ItemTouchBeganProc;
 			sprite.m_TouchEndedProc = ItemTouchEndedProc;
 
-			MenuScene.SetLayer( m_ItemObj ,layer ,true);
+			MenuSceneBase.SetLayer( m_ItemObj ,layer ,true);
 		}
 		
 

@@ -563,7 +563,7 @@ public class MenuStateMission : MenuStateBase
 									// しかし、初現場でプロローグ再生完了まで遷移させないと目が死んでるので
 									// 初現場時はここでそのIDのプロローグ再生完了をセットする
 									MissionTableBase.STORY_STATE state = MissionTableBase.GetStoryState(story_id);
-									if(state == MissionTableBase.STORY_STATE.NONE)
+									if(state == MissionTableBase.STORY_STATE.NONE_PROLOGUE)
 									{
 										MissionTableBase.SetStoryState(story_id , MissionTableBase.STORY_STATE.FINISH_PROLOGUE);
 									}
@@ -576,7 +576,7 @@ public class MenuStateMission : MenuStateBase
 									// The prologue plays automatically only on the first visit,
 									// and only when the chapter has one. It is marked played first
 									// so it does not play again.
-									if(state == MissionTableBase.STORY_STATE.NONE && prologue_id != -1)
+									if(state == MissionTableBase.STORY_STATE.NONE_PROLOGUE && prologue_id != -1)
 									{
 										// プロローグ再生
 										MissionTableBase.SetStoryState(story_id , MissionTableBase.STORY_STATE.FINISH_PROLOGUE);

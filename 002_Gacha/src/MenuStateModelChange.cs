@@ -963,7 +963,7 @@ public class MenuStateModelChange : MenuStateBase
 		// straight to the account takeover window.
 		if (this.m_ParentScene.IsMenuFadeOut())
 		{
-			this.m_ParentScene.FullFadeIn(base.StateChangeSec, 0f);
+			this.m_ParentScene.FullFadeIn(StateChangeSec, 0f);
 			base.SetPhase((int)MenuStateModelChange.PHASE.IN);
 		}
 		else
@@ -1014,7 +1014,7 @@ public class MenuStateModelChange : MenuStateBase
 		switch ((MenuStateModelChange.PHASE)base.GetPhase())
 		{
 		case MenuStateModelChange.PHASE.IN:
-			if (base.GetPhaseSec() > base.StateChangeSec)
+			if (base.GetPhaseSec() > StateChangeSec)
 			{
 				base.SetPhase((int)MenuStateModelChange.PHASE.MODELCHANGE_OPEN);
 			}
@@ -1024,9 +1024,9 @@ public class MenuStateModelChange : MenuStateBase
 			// to the first frame of OUT.
 			if (base.IsInitPhase() && this.m_ParentScene.GetPrevState() == MenuSceneMain.MenuState.Title)
 			{
-				this.m_ParentScene.FullFadeOut(base.StateChangeSec, 0f);
+				this.m_ParentScene.FullFadeOut(StateChangeSec, 0f);
 			}
-			if (base.GetPhaseSec() > base.StateChangeSec)
+			if (base.GetPhaseSec() > StateChangeSec)
 			{
 				if (this.m_NextState != MenuSceneMain.MenuState.None)
 				{
@@ -1099,7 +1099,7 @@ public class MenuStateModelChange : MenuStateBase
 			}
 			break;
 		case MenuStateModelChange.PHASE.CLOSE:
-			if (base.GetPhaseSec() > base.StateChangeSec)
+			if (base.GetPhaseSec() > StateChangeSec)
 			{
 				base.SetPhase((int)this.m_NextPhase);
 			}

@@ -218,15 +218,15 @@ internal class MenuStatePilotZukan : MenuStateBase
     {
         // Only FULL items open the detail view. HALF items and items without a state do nothing on
         // selection.
-        if (item.data.ContainsKey((int)DataListUtil.DATA_KEY.ZUKAN_STATE))
+        if (item.data.ContainsKey((int)DrawItem.DATA.ZUKAN_STATE))
         {
-            DrawItem.ZUKAN_STATE state = (DrawItem.ZUKAN_STATE)item.data[(int)DataListUtil.DATA_KEY.ZUKAN_STATE];
+            DrawItem.ZUKAN_STATE state = (DrawItem.ZUKAN_STATE)item.data[(int)DrawItem.DATA.ZUKAN_STATE];
             switch (state)
             {
                 case DrawItem.ZUKAN_STATE.HALF:
                     break;
                 case DrawItem.ZUKAN_STATE.FULL:
-                    m_MenuListPilot.SetDetailIn(item.data[(int)DataListUtil.DATA_KEY.ID], 0.1f);
+                    m_MenuListPilot.SetDetailIn(item.data[(int)DrawItem.DATA.PILOT_ID], 0.1f);
                     LogManager.AddLog(LogFormat.ResultsPointId(
                         "136",
                         string.Empty));
@@ -260,9 +260,9 @@ internal class MenuStatePilotZukan : MenuStateBase
     /// </summary>
     private DrawItem.SELECTABLE SelectableProc(DrawItem item)
     {
-        if (item.data.ContainsKey((int)DataListUtil.DATA_KEY.ZUKAN_STATE))
+        if (item.data.ContainsKey((int)DrawItem.DATA.ZUKAN_STATE))
         {
-            DrawItem.ZUKAN_STATE state = (DrawItem.ZUKAN_STATE)item.data[(int)DataListUtil.DATA_KEY.ZUKAN_STATE];
+            DrawItem.ZUKAN_STATE state = (DrawItem.ZUKAN_STATE)item.data[(int)DrawItem.DATA.ZUKAN_STATE];
             switch (state)
             {
                 case DrawItem.ZUKAN_STATE.HALF:

@@ -103,7 +103,7 @@ public class MenuStatePvp_Matching : MenuStateBase
     public override void ProcReturnBtn()
     {
         /** 次ステートへ */
-        m_NextState = (int)MenuSceneMain.MenuState.PVP_TOP;
+        m_NextState = (int)MenuSceneMain.MenuState.Pvp_Top;
 
         PVPNetworkManager.DestroyInstance();
 
@@ -194,7 +194,7 @@ public class MenuStatePvp_Matching : MenuStateBase
                             if( isYes == true )
                             {
                                 /** 次ステートへ */
-                                m_NextState = (int)MenuSceneMain.MenuState.PVP_TOP;
+                                m_NextState = (int)MenuSceneMain.MenuState.Pvp_Top;
                                 // The network manager is destroyed before leaving so the search
                                 // does not keep running after this screen closes; ProcReturnBtn
                                 // does the same.

@@ -185,7 +185,7 @@ internal class MenuStatePvp_Ranking : MenuStateBase
 		StatusMenu.Instance.SetUpdateVisible(StatusMenu.VIEW.OPEN_DONE);
 		StatusMenu.Instance.SetTitleID(StatusMenu.TITLE_ID.PVP_RANKING);
 
-		m_RankingBg = InstantiateMenuSsSprite().GetComponent<MenuSprite>();
+		m_RankingBg = MenuSceneBase.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
 		m_RankingBg.name = "RankingBg";
 		m_RankingBg.transform.parent = m_RootObj.transform;
 		m_RankingBg.transform.localPosition = new Vector3(GameDefine.SCREEN_ORIGIN_POS.x, GameDefine.SCREEN_ORIGIN_POS.y);
@@ -400,13 +400,13 @@ internal class MenuStatePvp_Ranking : MenuStateBase
 		//--------------------------------------------間----------------------------
 
 		// ルート
-		m_MyRank.m_RootObj = InstantiateMenuSsSprite();
+		m_MyRank.m_RootObj = MenuSceneBase.InstantiateMenuSsSprite();
 		m_MyRank.m_RootObj.transform.parent = m_RootObj.transform;
 		m_MyRank.m_RootObj.transform.localPosition = new Vector3(0.0f, -380.0f, -5.0f);
 		m_MyRank.m_RootObj.name = "MyRank";
 
 		// アイコン
-		m_MyRank.m_TrailIcon = InstantiateMenuCharacter().GetComponent<MenuCharacter>();
+		m_MyRank.m_TrailIcon = MenuSceneBase.InstantiateMenuCharacter().GetComponent<MenuCharacter>();
 		m_MyRank.m_TrailIcon.transform.parent = m_MyRank.m_RootObj.transform;
 		m_MyRank.m_TrailIcon.transform.localPosition = new Vector3(-250.0f, 0.0f, -5.0f);
 		m_MyRank.m_TrailIcon.name = "MyTraiIcon";
@@ -421,7 +421,7 @@ internal class MenuStatePvp_Ranking : MenuStateBase
 		m_MyRank.m_CmnSprite = new Dictionary<ViewRanking.SPRITE, MenuSprite>();
 		for( int i = 0; i < (int)ViewRanking.SPRITE.NUM; i++ )
 		{
-			MenuSprite sprite = InstantiateMenuSsSprite().GetComponent<MenuSprite>();
+			MenuSprite sprite = MenuSceneBase.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
 			sprite.name = "My" + ((ViewRanking.SPRITE)i).ToString();
 			sprite.transform.parent = m_MyRank.m_RootObj.transform;
 			// Sprite slots borrow the TEXT_POS entries by index. Only the team icon gets its own
@@ -457,7 +457,7 @@ internal class MenuStatePvp_Ranking : MenuStateBase
 		m_MyRank.m_CmnText = new Dictionary<ViewRanking.TEXT, MenuText>();
 		for( int i = 0; i < (int)ViewRanking.TEXT.NUM; i++ )
 		{
-			MenuText text = InstantiateMenuText().GetComponent<MenuText>();
+			MenuText text = MenuSceneBase.InstantiateMenuText().GetComponent<MenuText>();
 			text.name = "My" + ((ViewRanking.TEXT)i).ToString();
 			text.transform.parent = m_MyRank.m_RootObj.transform;
 			text.SetRenderEnable(false);
@@ -601,7 +601,7 @@ internal class MenuStatePvp_Ranking : MenuStateBase
 		// refilled.
 		if( view_rank.m_RootObj == null )
 		{
-			view_rank.m_RootObj = InstantiateMenuSsSprite();
+			view_rank.m_RootObj = MenuSceneBase.InstantiateMenuSsSprite();
 			view_rank.m_RootObj.transform.parent = m_ListItemManager.GetItemRoot().transform;
 		}
 		view_rank.m_RootObj.name = "ViewBonus_" + request_data_index.ToString();
@@ -610,7 +610,7 @@ internal class MenuStatePvp_Ranking : MenuStateBase
 		// ベース
 		if( view_rank.m_BaseSprite == null )
 		{
-			MenuSprite sprite = InstantiateMenuSsSprite().GetComponent<MenuSprite>();
+			MenuSprite sprite = MenuSceneBase.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
 			sprite.name = "Base";
 			sprite.transform.parent = view_rank.m_RootObj.transform;
 			sprite.transform.localPosition = Vector3.zero;
@@ -618,7 +618,7 @@ internal class MenuStatePvp_Ranking : MenuStateBase
 		}
 		if( view_rank.m_TrailIcon == null )
 		{
-			view_rank.m_TrailIcon = InstantiateMenuCharacter().GetComponent<MenuCharacter>();
+			view_rank.m_TrailIcon = MenuSceneBase.InstantiateMenuCharacter().GetComponent<MenuCharacter>();
 			view_rank.m_TrailIcon.transform.parent = view_rank.m_RootObj.transform;
 			view_rank.m_TrailIcon.transform.localPosition = new Vector3(-250.0f, 10.0f, -5.0f);
 		}
@@ -631,7 +631,7 @@ internal class MenuStatePvp_Ranking : MenuStateBase
 			int sprite_num = (int)ViewRanking.SPRITE.NUM;
 			for( int i = 0; i < sprite_num ; i++ )
 			{
-				MenuSprite sprite = InstantiateMenuSsSprite().GetComponent<MenuSprite>();
+				MenuSprite sprite = MenuSceneBase.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
 				sprite.name = ((ViewRanking.SPRITE)i).ToString() + request_data_index.ToString();
 				// Sprites and texts are parented to the base sprite, not the root.
 				// ViewRanking.Destroy removes only the base sprite's object, so that teardown
@@ -649,16 +649,16 @@ internal class MenuStatePvp_Ranking : MenuStateBase
 			int text_num = (int)ViewRanking.TEXT.NUM;
 			for( int i = 0; i < text_num ; i++ )
 			{
-				MenuText text = InstantiateMenuText().GetComponent<MenuText>();
-				text.transform.parent = view_rank.m_BaseSprite.transform;
-				text.transform.localPosition = Vector3.zero;
-				text.SetRenderEnable(false);
+				MenuText cmn_text = MenuSceneBase.InstantiateMenuText().GetComponent<MenuText>();
+				cmn_text.transform.parent = view_rank.m_BaseSprite.transform;
+				cmn_text.transform.localPosition = Vector3.zero;
+				cmn_text.SetRenderEnable(false);
 				// 可読性向上のため、順位は強調する
 				if( i == 0 )
 				{
-					text.ChangeFont("font/Custom/font_typeA");
+					cmn_text.ChangeFont("font/Custom/font_typeA");
 				}
-				view_rank.m_CmnText[(ViewRanking.TEXT)i] = text;
+				view_rank.m_CmnText[(ViewRanking.TEXT)i] = cmn_text;
 			}
 		}
 
@@ -733,7 +733,7 @@ internal class MenuStatePvp_Ranking : MenuStateBase
 		MenuText new_text05 = SetText(request_data_index, ViewRanking.TEXT.LOSE_NUM, text);
 
 		//-----------------------------------------------　間　-----------------------------------------
-		SetLayer(view_rank.m_RootObj, GetLayerScrollMenu2(), true);
+		MenuSceneBase.SetLayer(view_rank.m_RootObj, MenuSceneBase.GetLayerScrollMenu2(), true);
 	}
 
 	private void ScoreBonusClear(MenuListItemManager.DrawObj item, int request_data_index)

@@ -212,7 +212,7 @@ public class MenuStatePvp_Result : MenuStateResult
 	{
 		m_SpriteBaseArray = new MenuSprite[3];
 		for(int i = 0; i < 3; i++) {
-			m_SpriteBaseArray[i] = InstantiateMenuSsSprite().GetComponent<MenuSprite>();
+			m_SpriteBaseArray[i] = MenuSceneBase.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
 			m_SpriteBaseArray[i].ChangeAnime(BASE_RES_PATH[i], 1);
 			m_SpriteBaseArray[i].transform.parent = m_Root.transform;
 		}
@@ -236,7 +236,7 @@ public class MenuStatePvp_Result : MenuStateResult
 
 		m_TextBaseArray = new MenuText[2];
 		for(int i = 0; i < 2; i++) {
-			m_TextBaseArray[i] = InstantiateMenuText(m_Root).GetComponent<MenuText>();
+			m_TextBaseArray[i] = MenuSceneBase.InstantiateMenuText(m_Root).GetComponent<MenuText>();
 			m_TextBaseArray[i].SetAnchor(TextAnchor.UpperCenter);
 		}
 
@@ -462,10 +462,10 @@ public class MenuStatePvp_Result : MenuStateResult
 			m_Root.transform.parent = root.transform;
 			m_Root.transform.localPosition = new Vector3(0,0,0);	
 			
-			m_Base = InstantiateMenuSsSprite(m_Root).GetComponent<MenuSprite>();
+			m_Base = MenuSceneBase.InstantiateMenuSsSprite(m_Root).GetComponent<MenuSprite>();
 			m_Base.transform.localPosition = new Vector3(0f, 0f, 0);
 			m_Base.ChangeAnime("ssa/Menu/Mission/assets/btl_result_flame_base_ssa");
-			m_WinAnim = InstantiateMenuSsSprite(m_Root).GetComponent<MenuSprite>();
+			m_WinAnim = MenuSceneBase.InstantiateMenuSsSprite(m_Root).GetComponent<MenuSprite>();
 			m_WinAnim.transform.localPosition = new Vector3(0f, -110f, -5f);
 			m_WinAnim.ChangeAnime("ssa/Menu/Result/assets/btl_result_player_lv_up_ssa");
 			
@@ -648,7 +648,7 @@ public class MenuStatePvp_Result : MenuStateResult
 			// 数値セットアップ
 			for( int i = 0; i < (int)TEXT_RESULT.MAX; i++ )
 			{
-				MenuText text = InstantiateMenuText(m_Info).GetComponent<MenuText>();
+				MenuText text = MenuSceneBase.InstantiateMenuText(m_Info).GetComponent<MenuText>();
 				text.SetAlignment(TextAlignment.Left);
 				text.SetAnchor(TextAnchor.MiddleLeft);
 				text.SetCharacterSize(10.0f);
@@ -686,7 +686,7 @@ public class MenuStatePvp_Result : MenuStateResult
 
 			for( int i = 0; i < (int)PARAM_RESULT.MAX; i++ ) {
 
-				MenuText text = InstantiateMenuText(m_Root).GetComponent<MenuText>();
+				MenuText text = MenuSceneBase.InstantiateMenuText(m_Root).GetComponent<MenuText>();
 				text.transform.localPosition = new Vector3( 270, 150-(i*35), -5 );
 				text.SetAnchor(TextAnchor.MiddleRight);
 				text.SetCharacterSize(10.0f);
@@ -717,7 +717,7 @@ public class MenuStatePvp_Result : MenuStateResult
 			};
 			
 			for(int ii=0; ii<spriteName.Length; ii++) {
-				MenuSprite ifm		= InstantiateMenuSsSprite(m_Info).GetComponent<MenuSprite>();
+				MenuSprite ifm		= MenuSceneBase.InstantiateMenuSsSprite(m_Info).GetComponent<MenuSprite>();
 				ifm.transform.localPosition = new Vector3(0, 0, z);
 				ifm.ChangeAnime(spriteName[ii], 0);
 				ifm.SetPlayAtStart(false);
@@ -951,7 +951,7 @@ public class MenuStatePvp_Result : MenuStateResult
 			m_ItemIcon.transform.localPosition =  new Vector3(0,-100,-5);
 			m_ItemIcon.InitResultItem(9, resulit_exp_lv, 1, null);
 
-			MenuText text = InstantiateMenuText(m_ItemIcon.gameObject).GetComponent<MenuText>();
+			MenuText text = MenuSceneBase.InstantiateMenuText(m_ItemIcon.gameObject).GetComponent<MenuText>();
 			text.SetAnchor(TextAnchor.MiddleRight);
 			text.ChangeFont("font/Custom/font_typeC");
 			text.SetNumber(resulit_exp_lv, false);
@@ -963,7 +963,7 @@ public class MenuStatePvp_Result : MenuStateResult
 			m_ItemIcon.transform.localScale	= new Vector3( 0, 0, 1 );
 			m_ItemIcon.gameObject.SetActive(false);
 
-                m_TextBonus = InstantiateMenuText(m_Root).GetComponent<MenuText>();
+                m_TextBonus = MenuSceneBase.InstantiateMenuText(m_Root).GetComponent<MenuText>();
                 m_TextBonus.transform.localPosition = new Vector3(0f, -210f, -5);
                 m_TextBonus.SetAlignment(TextAlignment.Center);
                 m_TextBonus.SetAnchor(TextAnchor.MiddleCenter);
@@ -981,7 +981,7 @@ public class MenuStatePvp_Result : MenuStateResult
 
 			for( int i = 0; i < (int)PARAM.NUM; i++ )
 			{
-				m_Param[i] = InstantiateMenuText(m_Root).GetComponent<MenuText>();
+				m_Param[i] = MenuSceneBase.InstantiateMenuText(m_Root).GetComponent<MenuText>();
 				m_Param[i].SetAnchor(TextAnchor.MiddleRight);
 			}
 

@@ -214,24 +214,24 @@ internal class MenuStateRaid_ReportList : MenuStateBase
 				switch (info[j].type)
 				{
 				case 1:
-					menuCharacter.InitPilot(info[j].id, info[j].rarity, j);
+					menuCharacter.InitPilot(info[j].id, info[j].rarity, j, true);
 					break;
 				case 2:
-					menuCharacter.InitTrailPlan_DetailTrail(info[j].id, j);
+					menuCharacter.InitTrailPlan_DetailTrail(info[j].id, j, true);
 					iconOffset = new Vector3(0f, 10f, 0f);
 					break;
 				case 3:
-					menuCharacter.InitTrailKrieger(info[j].id, j);
+					menuCharacter.InitTrailKrieger(info[j].id, j, true);
 					break;
 				case 4:
-					menuCharacter.InitTrailKriegerParts(info[j].id, j);
+					menuCharacter.InitTrailKriegerParts(info[j].id, j, true);
 					iconOffset = new Vector3(0f, 10f, 0f);
 					break;
 				case 5:
-					menuCharacter.InitCustomChip(info[j].id, j);
+					menuCharacter.InitCustomChip(info[j].id, j, true);
 					break;
 				case 6:
-					menuCharacter.InitDogTag(info[j].id, j);
+					menuCharacter.InitDogTag(info[j].id, j, true);
 					break;
 				case 9:
 					menuCharacter.InitResultItem(info[j].type, info[j].id, info[j].rarity);
@@ -264,7 +264,7 @@ internal class MenuStateRaid_ReportList : MenuStateBase
 				menuCharacter.transform.localPosition = new Vector3((float)startX + 120f * (float)j + iconOffset.x, iconOffset.y, -1f);
 				menuCharacter.transform.localScale = new Vector3(0f, 0f, 1f);
 				menuCharacter.SetDetailDialogParentObj(m_Root);
-				menuCharacter.SetDetail(m_Parent.m_ParentScene, root, select_mode: true, -1, (info[j].level > 0) ? info[j].level : 1, info[j].slot);
+				menuCharacter.SetDetail(m_Parent.m_ParentScene, root, true, -1, (info[j].level > 0) ? info[j].level : 1, info[j].slot);
 				menuCharacter.Detail = false;
 				m_NewList.Add(info[j].new_get);
 				m_IconList.Add(menuCharacter);
@@ -377,7 +377,7 @@ internal class MenuStateRaid_ReportList : MenuStateBase
 			m_Back.SetVisible(visible: true);
 			SetBlackBack(visible: true);
 			TouchCollisionManager.Instance.CreateCollisionRect("BnsSkp", default(Vector2), new Vector2(600f, 400f));
-			m_Parent.ListItemIn(m_Root, 0, MenuStateBase.DIR.RIGHT, 0.014f, is_big: false, is_quick: false, 0.1f);
+			m_Parent.ListItemIn(m_Root, 0, MenuStateBase.DIR.RIGHT, 0.014f, false, false, 0.1f);
 			m_State = STEP.IN;
 		}
 
@@ -557,7 +557,7 @@ internal class MenuStateRaid_ReportList : MenuStateBase
 				if (!m_Sprite[1].IsAnimPlaying())
 				{
 					iTween.FadeTo(m_Back.gameObject, iTween.Hash("alpha", 0f, "time", 0.2f));
-					m_Parent.ListItemOut(m_Root, 0, MenuStateBase.DIR.LEFT, 0.013f, is_big: false, is_quick: false, is_end: false, 0.1f);
+					m_Parent.ListItemOut(m_Root, 0, MenuStateBase.DIR.LEFT, 0.013f, false, false, false, 0.1f);
 					m_State = STEP.END;
 				}
 				break;
@@ -576,7 +576,7 @@ internal class MenuStateRaid_ReportList : MenuStateBase
 			STEP result = STEP.WAIT;
 			for (int i = 0; i < m_IconList.Count; i++)
 			{
-				if (m_IconList[i].IsDetailView(touch_mode: false))
+				if (m_IconList[i].IsDetailView(false))
 				{
 					result = STEP.DETAIL;
 					break;
@@ -591,9 +591,9 @@ internal class MenuStateRaid_ReportList : MenuStateBase
 			{
 				for (int j = 0; j < m_IconList.Count; j++)
 				{
-					if (!m_IconList[j].IsDetailView(touch_mode: false) && !m_IconList[j].IsDetailDialogView())
+					if (!m_IconList[j].IsDetailView(false) && !m_IconList[j].IsDetailDialogView())
 					{
-						m_IconList[j].SetRenderEnable(enable: false);
+						m_IconList[j].SetRenderEnable(false);
 					}
 				}
 			}
@@ -601,7 +601,7 @@ internal class MenuStateRaid_ReportList : MenuStateBase
 			{
 				for (int k = 0; k < m_IconList.Count; k++)
 				{
-					m_IconList[k].SetRenderEnable(enable: true);
+					m_IconList[k].SetRenderEnable(true);
 				}
 			}
 			return result;
@@ -682,14 +682,14 @@ internal class MenuStateRaid_ReportList : MenuStateBase
 			reportBody.m_IconSprite.transform.parent = reportBody.m_RootObj.transform;
 			reportBody.m_IconSprite.transform.localPosition = new Vector3(-196f, 287f, -5f);
 			reportBody.m_IconSprite.transform.localScale = Vector3.one;
-			reportBody.m_IconSprite.SetPlayAtStart(play_at_start: false);
+			reportBody.m_IconSprite.SetPlayAtStart(isPlay: false);
 			reportBody.m_IconSprite.ChangeAnime("ssa/Menu/Raid/assets/icon_mail_anime_1_ssa");
 			reportBody.m_IconSprite.Stop(0);
 			reportBody.m_BaseSprite = MenuSceneBase.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
 			reportBody.m_BaseSprite.name = "Bg";
 			reportBody.m_BaseSprite.transform.parent = reportBody.m_RootObj.transform;
 			reportBody.m_BaseSprite.transform.localPosition = Vector3.zero;
-			reportBody.m_BaseSprite.SetPlayAtStart(play_at_start: false);
+			reportBody.m_BaseSprite.SetPlayAtStart(isPlay: false);
 			reportBody.m_BaseSprite.ChangeAnime("ssa/Dialog/assets/RAID_report_anime_1_ssa");
 			reportBody.m_BaseSprite.SetLayer(layer);
 			reportBody.m_CmnText = new Dictionary<TEXT, MenuText>();
@@ -836,10 +836,10 @@ internal class MenuStateRaid_ReportList : MenuStateBase
 	public override void Init()
 	{
 		m_RootObj = new GameObject(GetType().Name + "_Root");
-		m_ParentScene.SetReturnObjRenderEnable(visible: true);
+		m_ParentScene.SetReturnObjRenderEnable(true);
 		m_ParentScene.SetButtonEnable(enable: false);
 		SoundPlayer.PlayBGM(Sound.BGM.BGM_013);
-		CircleMenu.Instance.SetVisible(visible: true);
+		CircleMenu.Instance.SetVisible(true);
 		CircleMenu.Instance.SetEnable(enable: false);
 		SingletonMonoBehaviour<StatusMenu>.Instance.SetUpdateVisible(StatusMenu.VIEW.OPEN_DONE);
 		SingletonMonoBehaviour<StatusMenu>.Instance.SetTitleID(StatusMenu.TITLE_ID.RAID_REPORT_LIST);
@@ -847,7 +847,7 @@ internal class MenuStateRaid_ReportList : MenuStateBase
 		m_ListNumObj.transform.parent = m_RootObj.transform;
 		m_ListNumObj.transform.localPosition = new Vector3(GameDefine.SCREEN_ORIGIN_POS.x, GameDefine.SCREEN_ORIGIN_POS.y, -5f);
 		m_ListNumSprite = m_ListNumObj.GetComponent<MenuSprite>();
-		m_ListNumSprite.SetPlayAtStart(play_at_start: false);
+		m_ListNumSprite.SetPlayAtStart(isPlay: false);
 		m_ListNumSprite.ChangeAnime("ssa/Menu/List/assets/shoji_waku_anime_1_ssa");
 		m_ListNumText = MenuSceneBase.InstantiateMenuText().GetComponent<MenuText>();
 		m_ListNumText.transform.parent = m_ListNumObj.transform;
@@ -861,7 +861,7 @@ internal class MenuStateRaid_ReportList : MenuStateBase
 		m_DeleteBtnSprite.name = "DeleteBtn";
 		m_DeleteBtnSprite.transform.parent = m_BtnRoot.transform;
 		m_DeleteBtnSprite.transform.localPosition = new Vector3(-200f, 360f, -5f);
-		m_DeleteBtnSprite.SetPlayAtStart(play_at_start: false);
+		m_DeleteBtnSprite.SetPlayAtStart(isPlay: false);
 		m_DeleteBtnSprite.ChangeAnime("ssa/Dialog/assets/cmn_button_all_del_ssa");
 		m_DeleteBtnSprite.Stop(19);
 		m_DeleteBtnSprite.CreateCollision("DltBtn");
@@ -872,7 +872,7 @@ internal class MenuStateRaid_ReportList : MenuStateBase
 		m_GetBtnSprite.name = "GetBtn";
 		m_GetBtnSprite.transform.parent = m_BtnRoot.transform;
 		m_GetBtnSprite.transform.localPosition = new Vector3(24f, 360f, -5f);
-		m_GetBtnSprite.SetPlayAtStart(play_at_start: false);
+		m_GetBtnSprite.SetPlayAtStart(isPlay: false);
 		m_GetBtnSprite.ChangeAnime("ssa/Dialog/assets/cmn_button_uketori_ssa");
 		m_GetBtnSprite.Stop(19);
 		m_GetBtnSprite.CreateCollision("GetBtn");
@@ -1115,7 +1115,7 @@ internal class MenuStateRaid_ReportList : MenuStateBase
 						JsonData field = jsonData.GetField("ReceiveRaidRewardData");
 						if (field != null && field.GetJsonType() != JsonType.None)
 						{
-							ResponseItemDataParse.ParseItemData(field, ref m_ReportRewardList, is_plan: true, is_detail_trail: true);
+							ResponseItemDataParse.ParseItemData(field, ref m_ReportRewardList, true, true);
 						}
 					}
 					SetPhase(8);
@@ -1344,7 +1344,7 @@ internal class MenuStateRaid_ReportList : MenuStateBase
 		case PHASE.EXIT:
 			if (IsInitPhase())
 			{
-				SetFinishState(isFinish: true);
+				SetFinishState(true);
 			}
 			return;
 		}
@@ -1479,7 +1479,7 @@ internal class MenuStateRaid_ReportList : MenuStateBase
 		if (m_ListItemManager == null)
 		{
 			m_ListItemManager = new MenuListItemManager();
-			m_ListItemManager.SetNotUseDrawObj(is_use: true);
+			m_ListItemManager.SetNotUseDrawObj(true);
 			m_ListItemManager.SetTouchSEEnable(enable: false);
 			m_ListItemManager.Init("Report", 1, new Vector2(0f, 155f), count, scrollOffset, SCROLL_OFFSET, SCROLL_VIEW_SIZE, null, ReportViewSet, ReportViewClear);
 		}
@@ -1545,7 +1545,7 @@ internal class MenuStateRaid_ReportList : MenuStateBase
 				MenuText cmnText = MenuSceneBase.InstantiateMenuText().GetComponent<MenuText>();
 				cmnText.transform.parent = viewReport.m_BaseSprite.transform;
 				cmnText.transform.localPosition = Vector3.zero;
-				cmnText.SetRenderEnable(enable: false, use_unique_chara_param: false);
+				cmnText.SetRenderEnable(false, false);
 				viewReport.m_CmnText[(ViewReport.TEXT)j] = cmnText;
 			}
 		}
@@ -1563,7 +1563,7 @@ internal class MenuStateRaid_ReportList : MenuStateBase
 		viewReport.m_NewSprite.SetRenderEnable(reportData.m_IsNew);
 		MenuSprite baseSprite = viewReport.m_BaseSprite;
 		baseSprite.name = "Bg" + request_data_index;
-		baseSprite.SetPlayAtStart(play_at_start: false);
+		baseSprite.SetPlayAtStart(isPlay: false);
 		baseSprite.transform.localPosition = new Vector3(0f, 0f, 0f);
 		if (reportData.m_IsNew)
 		{
@@ -1576,7 +1576,7 @@ internal class MenuStateRaid_ReportList : MenuStateBase
 		baseSprite.SetRenderEnable(enable: true);
 		MenuSprite btnSprite = viewReport.m_BtnSprite;
 		btnSprite.name = "OpenBtn" + request_data_index;
-		btnSprite.SetPlayAtStart(play_at_start: false);
+		btnSprite.SetPlayAtStart(isPlay: false);
 		btnSprite.transform.localPosition = new Vector3(202f, -20f, -5f);
 		if (reportData.m_IsNew)
 		{
@@ -1598,7 +1598,7 @@ internal class MenuStateRaid_ReportList : MenuStateBase
 		menuSprite.name = ViewReport.SPRITE.REPORT_ICON.ToString() + request_data_index;
 		menuSprite.transform.localPosition = new Vector3(0f, 0f, -5f);
 		menuSprite.SetRenderEnable(enable: true);
-		menuSprite.SetPlayAtStart(play_at_start: false);
+		menuSprite.SetPlayAtStart(isPlay: false);
 		if (reportData.m_IsNew)
 		{
 			menuSprite.ChangeAnime("ssa/Menu/Raid/assets/raid_report_anime_1_ssa");
@@ -1644,7 +1644,7 @@ internal class MenuStateRaid_ReportList : MenuStateBase
 		menuText.transform.localPosition = pos;
 		menuText.SetCharacterSize(char_size);
 		menuText.SetAnchor(anchor);
-		menuText.SetRenderEnable(enable: true, use_unique_chara_param: false);
+		menuText.SetRenderEnable(true, false);
 		return menuText;
 	}
 

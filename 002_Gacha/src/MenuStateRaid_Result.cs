@@ -6,6 +6,27 @@ using UnityEngine;
 using LitJson;
 
 public class MenuStateRaid_Result : MenuStateResult {
+    // Sprites and texts of the result frame, in the slots of MenuStateResult.SPRITE_BASE/TEXT_BASE.
+    private enum SPRITEBASE {
+        WINDOW = 0,
+        FONTBASE,
+        NEXT,
+        NUM,
+    }
+    private enum TEXTBASE {
+        MESSAGE = 0,
+        BOSSNAME,
+        NUM,
+    }
+    // Frames of the next button: idle 0-9, pressed 10-13, released 13-19.
+    private enum BUTTON_ANIM {
+        NONE = 9,
+        DOWN_S = 10,
+        DOWN_E = 13,
+        UP_S = 13,
+        UP_E = 19,
+    }
+
     private PHASE_RAID m_StartPhaseRaid;
     private BossDamageView m_BossDamageView;
     private ScoreGetView m_ScoreGetView;
@@ -545,7 +566,7 @@ public class MenuStateRaid_Result : MenuStateResult {
             }
             else {
                 PlayerResult.ITEM_STEP step = m_PlayerResult.GetItemStep();
-                if ( step != PlayerResult.ITEM_STEP.WAIT && step != PlayerResult.ITEM_STEP.END ) {
+                if ( step != PlayerResult.ITEM_STEP.NONE && step != PlayerResult.ITEM_STEP.END ) {
                     bRet = false;
                 }
                 else if ( m_PlayerResult.GetIsDetailNow( true ) == true ) {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using RaidInfomation;
+using static RaidInfomation;
 
 /// <summary>
 /// Phases run in declaration order from CONNECT_GET_LIST through IN and UPDATE. UPDATE and DETAIL

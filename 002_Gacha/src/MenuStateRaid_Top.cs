@@ -3,7 +3,6 @@ using UnityEngine;
 using System;
 
 using LitJson;
-using mintjson;
 
 /// <summary>
 /// Top screen of the raid boss event. Update() runs a phase machine: CONNECT loads the raid menu

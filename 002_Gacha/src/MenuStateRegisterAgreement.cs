@@ -5,6 +5,12 @@ using UnityEngine;
 /// </summary>
 public class MenuStateRegisterAgreement : MenuStateBase
 {
+	// Loop count of dialog_win_L_ssa (played once, as the other dialogs do).
+	private enum eDialogLAnim
+	{
+		NoButton = 1,
+	}
+
 	#region 定義
 
 	private const string MAIN_CHARA = "36";

@@ -13,6 +13,10 @@ public class MenuStateResult : MenuStateBase
 		TITLE = 0,
 		MISSION_NAME,
 		NUM,
+
+		// PvP result names of the same slots
+		DECIDE = TITLE,
+		PLAYER = MISSION_NAME,
 	}
 	
 	protected enum SPRITE_BASE {
@@ -21,6 +25,11 @@ public class MenuStateResult : MenuStateBase
 		NEXT,
 		
 		NUM,
+
+		// PvP result names of the same slots
+		RESULT_WIN = TITLE,
+		BASE_WIN = MISSION,
+		BTN_YES = NEXT,
 	}
 	
 	protected enum PARAM {

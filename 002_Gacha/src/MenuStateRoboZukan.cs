@@ -185,11 +185,11 @@ class MenuStateRoboZukan : MenuStateBase
 	/// </summary>
 	void SelectItemCallback(DrawItem item)
 	{
-		if(item.data.ContainsKey(DrawItem.DATA_KEY.ZUKAN_STATE)) {
-			switch((DrawItem.ZUKAN_STATE)item.data[DrawItem.DATA_KEY.ZUKAN_STATE])
+		if(item.data.ContainsKey((int)DrawItem.DATA.ZUKAN_STATE)) {
+			switch((DrawItem.ZUKAN_STATE)item.data[(int)DrawItem.DATA.ZUKAN_STATE])
 			{
 			 case DrawItem.ZUKAN_STATE.FULL :
-				m_MenuListTrail.SetDetailInZukan((int)item.data[DrawItem.DATA_KEY.CRIUD], 0.1f);
+				m_MenuListTrail.SetDetailInZukan((int)item.data[(int)DrawItem.DATA.TRAILKRIEGER_ID], 0.1f);
 				LogManager.AddLog(LogFormat.ResultsPointId("138"));
 				break;
 			 default :
@@ -225,9 +225,9 @@ class MenuStateRoboZukan : MenuStateBase
 	/// </summary>
 	DrawItem.SELECTABLE SelectableProc(DrawItem item)
 	{
-		if(item.data.ContainsKey(DrawItem.DATA_KEY.ZUKAN_STATE))
+		if(item.data.ContainsKey((int)DrawItem.DATA.ZUKAN_STATE))
 		{
-			switch((DrawItem.ZUKAN_STATE)item.data[DrawItem.DATA_KEY.ZUKAN_STATE])
+			switch((DrawItem.ZUKAN_STATE)item.data[(int)DrawItem.DATA.ZUKAN_STATE])
 			{
 				case DrawItem.ZUKAN_STATE.FULL:
 					return DrawItem.SELECTABLE.CAN;

@@ -93,7 +93,7 @@ public class MenuStateSerialCodeInput : MenuStateBase
 		{
 			case MenuStateSerialCodeInput.ePhase.InAnm:
 				{
-					if (base.GetPhaseSec() <= base.StateChangeSec)
+					if (base.GetPhaseSec() <= StateChangeSec)
 					{
 						break;
 					}
@@ -123,7 +123,7 @@ public class MenuStateSerialCodeInput : MenuStateBase
 					break;
 				}
 			case MenuStateSerialCodeInput.ePhase.Wait:
-				if (base.GetPhaseSec() > base.StateChangeSec)
+				if (base.GetPhaseSec() > StateChangeSec)
 				{
 					this.SetPhase(MenuStateSerialCodeInput.ePhase.Exit);
 				}

@@ -447,7 +447,7 @@ public class MenuStateShop : MenuStateBase
 			// MAIN once it is waiting for input again.
 			if (m_ShopObject.IsFinishRequest())
 			{
-				m_NextState = (int)MenuSceneMain.MenuState.HOME;
+				m_NextState = (int)MenuSceneMain.MenuState.Home;
 				StateOut();
 			}
 			else
@@ -535,7 +535,7 @@ public class MenuStateShop : MenuStateBase
 			// Cancel leaves the shop entirely and goes home instead of showing the list.
 			GameObject.Destroy(m_ParentalCheck);
 			
-			m_NextState = (int)MenuSceneMain.MenuState.HOME;
+			m_NextState = (int)MenuSceneMain.MenuState.Home;
 			StateOut();
 		}
 	}

@@ -419,7 +419,7 @@ public class MenuStateTitle : MenuStateBase
 
     public override void Destroy()
     {
-        Object.Destroy(m_Root);
+        UnityEngine.Object.Destroy(m_Root);
         m_Root = null;
     }
 }

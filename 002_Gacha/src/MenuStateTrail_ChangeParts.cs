@@ -751,7 +751,7 @@ class MenuStateTrail_ChangeParts : MenuStateBase
         //==============================================================================
         private int SortPriorityProc(DrawItem item)
         {
-            DrawItem.SELECTABLE selectable = (DrawItem.SELECTABLE)item.data[(int)DrawItem.DATA_TYPE.SELECTABLE];
+            DrawItem.SELECTABLE selectable = (DrawItem.SELECTABLE)item.data[(int)DrawItem.DATA.SELECTABLE];
             switch (selectable)
             {
                 // Lower values are placed first: free units in a party, then selectable units,
@@ -774,7 +774,7 @@ class MenuStateTrail_ChangeParts : MenuStateBase
         private bool IsInvisibleProc(DrawItem item)
         {
             if (null != m_ChangeRoboId && 
-                ( m_ChangeRoboId.Contains(item.data[(int)DrawItem.DATA_TYPE.CARD_ID]) ))
+                ( m_ChangeRoboId.Contains(item.data[(int)DrawItem.DATA.TRAILKRIEGER_ID]) ))
             {
                 // Returns false, meaning shown, only for units some owned plan can convert.
                 return false;
@@ -789,8 +789,8 @@ class MenuStateTrail_ChangeParts : MenuStateBase
         //==============================================================================
         private void SelectItemCallback(DrawItem item)
         {
-            if ((DrawItem.SELECTABLE)item.data[(int)(DrawItem.DATA_TYPE.SELECTABLE)] == DrawItem.SELECTABLE.CAN || 
-                (DrawItem.SELECTABLE)item.data[(int)(DrawItem.DATA_TYPE.SELECTABLE)] == DrawItem.SELECTABLE.ALREADY_PARTY )
+            if ((DrawItem.SELECTABLE)item.data[(int)(DrawItem.DATA.SELECTABLE)] == DrawItem.SELECTABLE.CAN || 
+                (DrawItem.SELECTABLE)item.data[(int)(DrawItem.DATA.SELECTABLE)] == DrawItem.SELECTABLE.ALREADY_PARTY )
             {
                 string lastSelect = "-1";
                 if ( null != m_Parent.m_SelectTrailData )
@@ -1193,7 +1193,7 @@ class MenuStateTrail_ChangeParts : MenuStateBase
         {
             // SELECTABLE is compared against 0 directly here, unlike the enum check used in the
             // unit list.
-            if (item.data[(int)DrawItem.DATA_TYPE.SELECTABLE] == 0)
+            if (item.data[(int)DrawItem.DATA.SELECTABLE] == 0)
             {
                 // 選択したドールの情報を記憶
                 T_user_has_robot_plan planInfo = new T_user_has_robot_plan();

@@ -1276,7 +1276,7 @@ internal class MenuStateTrail_Combine : MenuStateBase
 					// Picked items return ALREADY_SELECT_NO1 + their order. This relies on NO1 to
 					// NO10 being consecutive enum values; for example, the third pick gives NO1 +
 					// 2.
-					return (DrawItem.SELECTABLE)( (int)DrawItem.SELECTABLE.ALREADY_SELECT_NO1 + idx );
+					return (DrawItem.SELECTABLE)( (int)DrawItem.SELECTABLE.ALREADY_SELECT_NUMBER + idx );
 				}
 			}
 
@@ -1348,7 +1348,7 @@ internal class MenuStateTrail_Combine : MenuStateBase
 
 			int key			= (int)item.data[43];
 			// 選択可能な時だけ選択肢に入れる
-			if( key == (int)DrawItem.SELECTABLE.CAN || ( (int)DrawItem.SELECTABLE.ALREADY_SELECT_NO1 <= key && key <= (int)DrawItem.SELECTABLE.ALREADY_SELECT_NO10 ) ){
+			if( key == (int)DrawItem.SELECTABLE.CAN || ( (int)DrawItem.SELECTABLE.ALREADY_SELECT_NUMBER <= key && key <= (int)DrawItem.SELECTABLE.ALREADY_SELECT_NUMBER_END ) ){
 				// 素材機選択.
 				SelectListItem( itemData, (int)item.data[42] );
 				

@@ -95,7 +95,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
                 }
 
                 //  現在セット中の素材をマスター情報で参照
-                UserDataChipInfo  materialInfo  = UserHasChipManager.Get(trail_slot.selectUserId[i]);
+                T_user_has_custom_tip  materialInfo  = UserHasChipManager.Get(trail_slot.selectUserId[i]);
                 M_custom_tip      materialTip   = ChipTable.Get(materialInfo.custom_tip_id);
                 int               chipType      = int.Parse(materialTip.type_id);
 

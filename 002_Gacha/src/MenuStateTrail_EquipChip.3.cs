@@ -67,7 +67,7 @@ public partial class ChipParamView{
         // for the first pair and at INVISIBLE for the second. Each step uses the mirrored
         // material, so one text fades in while the other fades out.
         if( (m_IsFirstColor && m_FadeMat[0].GetStep() == FadeMaterial.FadeStep.COLOR_SECOND_WAIT) ||
-            (!m_IsFirstColor && m_FadeMat[0].GetStep() == FadeMaterial.FadeStep.INVISIBLE) ){
+            (!m_IsFirstColor && m_FadeMat[0].GetStep() == FadeMaterial.FadeStep.COLOR_FIRST_WAIT) ){
           // Advances to the next queued string and wraps, so with three strings the index cycles
           // 1, 2, 0, 1. A list with zero strings would divide by zero here, so fading must only be
           // enabled through AddText, which always adds one first.
@@ -349,7 +349,7 @@ public partial class ChipParamView{
 
 #region List Parameter
     DrawItem.SELECTABLE IsSelectableProc(DrawItem item){
-      int key = DrawItem.GetDataTypeEachIdKey((DrawItem.DATA_TYPE)item.data[(int)DataType.BASE]);
+      int key = DrawItem.GetDataTypeEachIdKey((DrawItem.DATA_TYPE)item.data[(int)DrawItem.DATA.DATA_TYPE], true);
       int base_user_trail_id = item.data[key];
       int party_idx = PartyUnitManager.data.IsInPartyTrailKrieger( base_user_trail_id );
       if(party_idx >=0){
@@ -375,13 +375,13 @@ public partial class ChipParamView{
       if(party_idx >=0){
         return 1;
       }
-      if(item.data[(int)DataType.SELECTABLE] == (int)DrawItem.SELECTABLE.GRAY_OUT){
+      if(item.data[(int)DrawItem.DATA.SELECTABLE] == (int)DrawItem.SELECTABLE.GRAY_OUT){
         return 3;
       }
       return 2;
     }
     void SelectItemCallback(DrawItem item){
-      switch((DrawItem.SELECTABLE)item.data[(int)DataType.SELECTABLE]){
+      switch((DrawItem.SELECTABLE)item.data[(int)DrawItem.DATA.SELECTABLE]){
       case DrawItem.SELECTABLE.CAN:
       // Units already in a party can still be picked. Only GRAY_OUT and any other state ignore the
       // tap.

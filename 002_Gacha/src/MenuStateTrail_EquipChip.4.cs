@@ -1,6 +1,4 @@
 using System;
-using LMConnectSDK;
-using Network;
 
 internal partial class MenuStateTrail_EquipChip : MenuStateBase
 {
@@ -746,7 +744,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 			{
 			}
 
-			public void Init(int state)
+			public void Init(int state = 0)
 			{
 				m_State = state;
 				m_StateNext = m_State;

@@ -15,7 +15,8 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
         Out,
         ReturnPhase,
         End,
-        None
+        None,
+        Fin
     }
 
     public partial class Phase_EquipChipMain : PhaseBase

@@ -591,6 +591,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 			ETC,
 			DEVELOP,
 			EQUIPCHIP,
+			NONSELECT = NONE,	// the equip phases' name for NONE
 		}
 
 		/// <summary>コンストラクタ</summary>
@@ -601,7 +602,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 		}
 		
 		// ダイアログ生成
-		public GameObject Create(GameObject root, EquipChipDialogBase.SIZE size, EquipChipDialogBase.TYPE type = EquipChipDialogBase.TYPE.YES_NO,int layer = -1)
+		public GameObject Create(GameObject root, EquipChipDialogBase.SIZE size = EquipChipDialogBase.SIZE.S, EquipChipDialogBase.TYPE type = EquipChipDialogBase.TYPE.YES_NO,int layer = -1)
 		{
 			// 採用ボタンのオフセット設定
 			float ofs_y = 0.0f;

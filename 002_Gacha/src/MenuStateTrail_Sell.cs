@@ -434,7 +434,7 @@ internal class MenuStateTrail_Sell : MenuStateBase
                         {
                             typeName = "_Trail";
 
-                            M_robot trail = RobotTable.Get(item.data[(int)DrawItem.DATA_INDEX._M_ID]);
+                            M_robot trail = RobotTable.Get(item.data[(int)DrawItem.DATA.TRAILKRIEGER_ID]);
 
                             DrawIcon.CreateIconTrailBG(obj, false);
                             DrawIcon.CreateIconTrail(obj, int.Parse(trail.id));
@@ -445,7 +445,7 @@ internal class MenuStateTrail_Sell : MenuStateBase
                         {
                             typeName = "_Parts";
 
-                            M_robot_parts parts = RobotPartsTable.Get(item.data[(int)DrawItem.DATA_INDEX._M_ID].ToString());
+                            M_robot_parts parts = RobotPartsTable.Get(item.data[(int)DrawItem.DATA.PARTS_ID].ToString());
                             DrawIcon.CreateIconTrailBG(obj, true);
                             DrawIcon.CreateIconParts(obj, int.Parse(parts.id));
                             DrawIcon.CreateIconFrameSmallGrade(obj, int.Parse(parts.rarity), int.Parse(parts.attr_id), false, false);
@@ -456,7 +456,7 @@ internal class MenuStateTrail_Sell : MenuStateBase
                         {
                             typeName = "_Chip";
 
-                            M_custom_tip chip = ChipTable.Get(item.data[(int)DrawItem.DATA_INDEX._M_ID]);
+                            M_custom_tip chip = ChipTable.Get(item.data[(int)DrawItem.DATA.CHIP_ID]);
                             DrawIcon.CreateIconChip(obj, int.Parse(chip.id));
                             DrawIcon.CreateIconFrameNonArmy(obj, int.Parse(chip.rarity), false);
                         }
@@ -1043,7 +1043,7 @@ internal class MenuStateTrail_Sell : MenuStateBase
 		// Index 0 maps to SELECTED_1, index 1 to the next value, and so on.
 		if (res != -1)
 		{
-			return DrawItem.SELECTABLE.SELECTED_1 + this.IsItemSellSelected(item);
+			return DrawItem.SELECTABLE.ALREADY_SELECT_NUMBER + this.IsItemSellSelected(item);
 		}
 
 		// 保護状態を確認
@@ -1184,7 +1184,7 @@ internal class MenuStateTrail_Sell : MenuStateBase
 			{
 			case DrawItem.DATA_TYPE.USER_HAS_TRAILKRIEGER:
 				{//レアチェック
-					M_robot robot = RobotTable.Get(m_SellItemList[i].data[(int)DrawItem.DATA_INDEX._M_ID]);
+					M_robot robot = RobotTable.Get(m_SellItemList[i].data[(int)DrawItem.DATA.TRAILKRIEGER_ID]);
 					// int.Parse throws if the master table's rarity string is not an integer.
 					if(int.Parse(robot.rarity) >= high_rare_min)
 					{//itemclone
@@ -1194,7 +1194,7 @@ internal class MenuStateTrail_Sell : MenuStateBase
 				break;
 			case DrawItem.DATA_TYPE.USER_HAS_PARTS:
 				{//レアチェック
-					M_robot_parts robot_parts = RobotPartsTable.Get(m_SellItemList[i].data[(int)DrawItem.DATA_INDEX._M_ID].ToString());
+					M_robot_parts robot_parts = RobotPartsTable.Get(m_SellItemList[i].data[(int)DrawItem.DATA.PARTS_ID].ToString());
 					if(int.Parse(robot_parts.rarity) >= high_rare_min)
 					{//itemclone
 						output.Add(new DrawItem(m_SellItemList[i],false));
@@ -1203,7 +1203,7 @@ internal class MenuStateTrail_Sell : MenuStateBase
 				break;
 			case DrawItem.DATA_TYPE.USER_HAS_CHIP:
 				{//高レアを検索
-					M_custom_tip chip = ChipTable.Get(m_SellItemList[i].data[(int)DrawItem.DATA_INDEX._M_ID]);
+					M_custom_tip chip = ChipTable.Get(m_SellItemList[i].data[(int)DrawItem.DATA.CHIP_ID]);
 					if(int.Parse(chip.rarity) >= high_rare_min)
 					{//itemclone
 						output.Add(new DrawItem(m_SellItemList[i],false));

@@ -2086,7 +2086,7 @@ public override MenuStateBase.Command CreateCommand( string type, bool press, in
 			if(unit_id == 0) {
 				return DrawItem.SELECTABLE.ALREADY_PARTY_LEADER;
 			} else if(unit_id != -1) {
-				return (DrawItem.SELECTABLE)(DrawItem.SELECTABLE.ALREADY_PARTY_UNIT0 + unit_id);
+				return (DrawItem.SELECTABLE)(DrawItem.SELECTABLE.ALREADY_PARTY_LEADER + unit_id);
 			}
 		}
 		return DrawItem.SELECTABLE.CAN;
@@ -2096,12 +2096,12 @@ public override MenuStateBase.Command CreateCommand( string type, bool press, in
 	 * ListItem更新時に選択対象かどうか
 	 */
 	private DrawItem.SELECTABLE IsSelectableTrailKriegerProc(DrawItem trailkrieger) {
-		if(trailkrieger.data.ContainsKey((int)DrawItem.DATA.ROBOT_ID) == true) {
-			int unit_id = m_TempUnitManager.IsInPartyUnitIdTrail(trailkrieger.data[(int)DrawItem.DATA.ROBOT_ID]);
+		if(trailkrieger.data.ContainsKey((int)DrawItem.DATA.USER_TRAILKRIEGER_ID) == true) {
+			int unit_id = m_TempUnitManager.IsInPartyUnitIdTrail(trailkrieger.data[(int)DrawItem.DATA.USER_TRAILKRIEGER_ID]);
 			if(unit_id == 0) {
 				return DrawItem.SELECTABLE.ALREADY_PARTY_LEADER;
 			} else if(unit_id != -1) {
-				return (DrawItem.SELECTABLE)(DrawItem.SELECTABLE.ALREADY_PARTY_UNIT0 + unit_id);
+				return (DrawItem.SELECTABLE)(DrawItem.SELECTABLE.ALREADY_PARTY_LEADER + unit_id);
 			}
 		}
 		return DrawItem.SELECTABLE.CAN;

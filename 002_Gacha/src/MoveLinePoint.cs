@@ -1,5 +1,4 @@
 using UnityEngine;
-using Util;
 /// <summary>
 /// Straight line from the attached robo to the touched floor point, with an optional end marker.
 /// </summary>

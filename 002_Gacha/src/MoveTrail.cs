@@ -1,5 +1,4 @@
 using UnityEngine;
-using Util;
 /// <summary>
 /// Drag trail for movement orders that records points into the caller's queue at set intervals.
 /// </summary>

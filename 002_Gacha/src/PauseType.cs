@@ -5,6 +5,7 @@ public enum PauseType
 	/// <summary>
 	/// Each reason is its own bit, so several pauses can be active together.
 	/// </summary>
+	None			= 0,
 	Default			= 1 << 0,
 	StopTouch		= 1 << 1,
 	Skill			= 1 << 2,

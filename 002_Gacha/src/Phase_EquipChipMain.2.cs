@@ -253,10 +253,10 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 						if (this.m_TakeoffNoItemDialog.select == MenuStateTrail_EquipChip.EquipChipDialogBase.SELECT.DECIDE)
 						{
 							this.m_Parent.SetButtonEnable(true);
-							this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.TakeOff].SetStateNext(this.m_SozaiChipMax, 0, 0);
+							this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.TakeOff].SetStateNext(m_SozaiChipMax, 0, 0);
 							this.m_Parent.m_NextState = MenuSceneMain.MenuState.Mission;
 							this.m_Parent.m_NextPhase = MenuStateTrail_EquipChip.Phase.End;
-							base.PhaseOut();
+							this.PhaseOut();
 						}
 						else
 						{
@@ -296,7 +296,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 							this.m_Parent.SetButtonEnable(true);
 							this.m_Parent.m_NextState = MenuSceneMain.MenuState.Trail_EquipChip;
 							this.m_Parent.m_NextPhase = MenuStateTrail_EquipChip.Phase.End;
-							base.PhaseOut();
+							this.PhaseOut();
 						}
 						else if (this.m_TakeoffHaveMaxDialog.select == MenuStateTrail_EquipChip.EquipChipDialogBase.SELECT.SELL)
 						{
@@ -305,7 +305,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 							this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.TakeOff].SetStateNext(9, 20, 0);
 							this.m_Parent.m_NextState = MenuSceneMain.MenuState.Trail_Sell;
 							this.m_Parent.m_NextPhase = MenuStateTrail_EquipChip.Phase.End;
-							base.PhaseOut();
+							this.PhaseOut();
 						}
 						else if (this.m_TakeoffHaveMaxDialog.select == MenuStateTrail_EquipChip.EquipChipDialogBase.SELECT.ETC)
 						{
@@ -313,7 +313,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 							this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.TakeOff].SetStateNext(9, 20, 0);
 							this.m_Parent.m_NextState = MenuSceneMain.MenuState.ShopMenu;
 							this.m_Parent.m_NextPhase = MenuStateTrail_EquipChip.Phase.End;
-							base.PhaseOut();
+							this.PhaseOut();
 						}
 						this.m_TakeoffHaveMaxDialog.Close();
 					}
@@ -403,18 +403,18 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 				}
 				if (this.m_TakeoffResultDialog.select != MenuStateTrail_EquipChip.EquipChipDialogBase.SELECT.NONSELECT)
 				{
-					this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.TakeOff].SetStateNext(this.m_SozaiChipMax, 20, 0);
+					this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.TakeOff].SetStateNext(m_SozaiChipMax, 20, 0);
 					this.m_TakeoffResultDialog.Close();
 				}
 				break;
 			case MenuStateTrail_EquipChip.Phase_EquipChipMain.TakeoffState.FAILED:
-				this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.TakeOff].SetStateNext(this.m_SozaiChipMax, 0, 0);
+				this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.TakeOff].SetStateNext(m_SozaiChipMax, 0, 0);
 				break;
 			case MenuStateTrail_EquipChip.Phase_EquipChipMain.TakeoffState.WAIT:
 				this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.TakeOff].UpdateWait();
 				break;
 			case MenuStateTrail_EquipChip.Phase_EquipChipMain.TakeoffState.CANCEL:
-				this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.TakeOff].SetStateNext(this.m_SozaiChipMax, 0, 0);
+				this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.TakeOff].SetStateNext(m_SozaiChipMax, 0, 0);
 				break;
 			default:
 				this.m_Parent.SetButtonEnable(true);
@@ -500,7 +500,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 						// The exchange holds room for exactly one selected chip. The next phase is
 						// set right after PhaseOut.
 						this.m_Parent.m_TrailSlot.selectUserId = new int[1];
-						base.PhaseOut();
+						this.PhaseOut();
 						this.m_Parent.m_NextPhase = MenuStateTrail_EquipChip.Phase.SelectSozaiChip;
 					}
 				}

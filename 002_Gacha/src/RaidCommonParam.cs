@@ -3,7 +3,6 @@ using System;
 using System.IO;
 using System.Xml;
 using System.Collections.Generic;
-using SsAssetBundleSystem;
 
 /// <summary>
 /// 襲撃時のみの特殊パラメータ

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using LitJson;
-using Master;
 
 /// <summary>
 /// Converts server reward JSON into ItemInfo entries; one reward object can yield several entries,

@@ -141,7 +141,7 @@ internal class SortDialog
 
 			// アニメーションの設定
 			if(active)		m_ButtonSprite.Stop(15);
-			else			m_ButtonSprite.Play(initSprite:0, toSprite:5, loop:false);
+			else			m_ButtonSprite.Play(0, 5, false);
 
 			// フラグ格納
 			m_Active = active;
@@ -205,11 +205,11 @@ internal class SortDialog
 				// Skips the 10 to 15 highlight animation when the button is already active, so the
 				// current rule's button is not replayed on every press.
 				if(!m_Active){
-					m_ButtonSprite.Play(initSprite:10, toSprite:15, loop:false);
+					m_ButtonSprite.Play(10, 15, false);
 				}
 			}else{
 				// Deactivation always plays 0 to 5, even for a button that is already inactive.
-				m_ButtonSprite.Play(initSprite:0, toSprite:5, loop:false);
+				m_ButtonSprite.Play(0, 5, false);
 			}
 
 			m_Active = active;

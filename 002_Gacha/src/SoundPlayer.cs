@@ -381,8 +381,8 @@ public class SoundPlayer : SingletonMonoBehaviour<SoundPlayer>
 			Sound.BGM.BGM_022,
 			Sound.BGM.BGM_023,
 			Sound.BGM.BGM_024,
-			Sound.BGM.JINGLE_WIN,
-			Sound.BGM.JINGLE_LOSE
+			Sound.BGM.BGM_BTL_JINGLE_WIN,
+			Sound.BGM.BGM_BTL_JINGLE_LOSE
 		};
 
 		AssetBundleManager.Instance.Load( "SE" , (AssetBundle bundle)=>{

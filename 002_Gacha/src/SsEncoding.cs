@@ -6,6 +6,7 @@ using System.Text;
 /// </summary>
 public static class SsEncoding
 {
+	static SsEncoding() { Encoding.RegisterProvider(CodePagesEncodingProvider.Instance); }
 	public static Encoding SJIS	{ get { return Encoding.GetEncoding(932); } }
 	public static Encoding UTF8	{ get { return Encoding.GetEncoding("utf-8"); } }
 

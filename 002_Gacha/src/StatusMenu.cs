@@ -281,7 +281,7 @@ public class StatusMenu : SingletonMonoBehaviour<StatusMenu> {
 			bool rest = false;
 			TouchCollisionManager collision_mgr = TouchCollisionManager.Instance;
 			TouchScreen.TouchState state = collision_mgr.GetCollisionState(m_TouchName);
-			if(enable && state != TouchScreen.TouchState.NONE) {
+			if(enable && state != TouchScreen.TouchState.None) {
 				// Grows by 0.1 per frame, so it is fully opaque after about 10 frames. Alpha
 				// follows scale.
 				if(m_WindowScale < 1) {
@@ -519,7 +519,7 @@ public class StatusMenu : SingletonMonoBehaviour<StatusMenu> {
 	}
 	
 	//状態タイトルスペシャルセット
-	public void SetTitleSp(TITLE_ID title1, int num1, TITLE_ID title2, int num2) {
+	public void SetTitleSp(TITLE_ID title1, int num1, TITLE_ID title2, int num2 = 0) {
 		m_TitleID = title1;
 		m_TitleNumber = num1;
 

@@ -42,6 +42,7 @@ public class StoryResData {
 	//-----------------------------------------------
 	private const int SHOW_POS_Y = 217;
 	private const int CHARA_POS_Y = 120;
+	public const int CHARA_MAX = 2;
 
 	private ColorPlate	m_BackBase = null;
 	private ColorPlate	m_MesBase = null;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using TableData;
 using System.Linq;
 
 public class TempUnitDataManager

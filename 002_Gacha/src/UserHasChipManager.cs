@@ -6,6 +6,18 @@ using System.Collections.Generic;
 /// </summary>
 class UserHasChipManager
 {
+    // CheckChipType の chip_type に渡すチップタイプ (ChipTable.ChipType の値)
+    public static class ChipType
+    {
+        public const int ALL_UP      = (int)ChipTable.ChipType.ALL;
+        public const int SKILL_UP    = (int)ChipTable.ChipType.LIFE_UP;
+        public const int TIMER_DOWN  = (int)ChipTable.ChipType.LIFE_BACK;
+        public const int WEAK_GUARD  = (int)ChipTable.ChipType.DAMAGE_DOWN;
+        public const int LIMIT_BREAK = (int)ChipTable.ChipType.PROTECT_LIMIT_BREAK;
+        public const int MONEY_UP    = (int)ChipTable.ChipType.GET_MONEY;
+        public const int EXP_UP      = (int)ChipTable.ChipType.GET_EXP;
+    }
+
     // チップから数値を指定する場合に使用する
     public enum ChipUpValue
     {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using LitJson;
-using ParamCalc;
+using static ParamCalc;
 
 class UserHasTrailKriegerManager
 {
@@ -160,7 +160,7 @@ class UserHasTrailKriegerManager
 			M_custom_tip chip = ChipTable.Get( user_robo.custom_tip_id[i]);
 			// Empty slots or unknown chip ids have no table row and are skipped.
 			if(chip == null) continue;
-			if(UserHasChipManager.CheckChipType( chip, (int)ChipType.LEVEL_MAX_UP)) // chipにレベル上昇系のチップがあれば
+			if(UserHasChipManager.CheckChipType( chip, (int)ChipTable.ChipType.PROTECT_LIMIT_BREAK)) // chipにレベル上昇系のチップがあれば
 			{
 				max_level += int.Parse( chip.value1);
 			}

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using UnityEngine.SceneManagement;
 using UnityEngine;
 using System.Security.Cryptography;
 using System.Text;

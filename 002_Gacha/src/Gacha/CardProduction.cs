@@ -265,7 +265,7 @@ public class CardProduction
 			break;
 
 		case STATE.SEND_GIFT:
-			if (m_GachaSendGift != null && m_GachaSendGift.select != GachaDialogBase.SELECT.NULL)
+			if (m_GachaSendGift != null && m_GachaSendGift.select != GachaDialogBase.SELECT.NONE)
 			{
 				m_GachaSendGift.Close();
 				// A select other than DECIDE closes the dialog but leaves the state at SEND_GIFT.

@@ -10,6 +10,21 @@ namespace Gacha
 /// 0-5, NORMAL 6-40, RARE 41-56, ANIM 57-65.
 /// </summary>
 public class ShowResources {
+	/// <summary>
+	/// Names for the single sprites the card shows switch on and off, as indices into the flat
+	/// array (the same numbering as COMMON_SPRITE, RARE_SPRITE and so on).
+	/// </summary>
+	public enum SPRITE_ID
+	{
+		WHITE	= COMMON_SPRITE.LINE,			// line_anime_1
+		BLACK	= COMMON_SPRITE.BLACK_BACK,		// black_anime_1
+		BRIGHT	= RARE_SPRITE.BG,				// bg_rare_anime_1
+		SKIP	= RARE_SPRITE.BACK,				// back_rare_anime_1
+		BG_RUN	= RARE_SPRITE.FREEZE,			// freeze_anime_1
+		STICKER	= RARE_SPRITE.WINDOW,			// window_rare_anime_1
+		LIGHT	= RARE_SPRITE.PARTICLE,			// particle_anime_1
+	}
+
 	// リソース数
 	private const int SPRITE_NUM = 66;
 

@@ -1,4 +1,4 @@
-using GameDefine;
+using static GameDefine;
 using LitJson;
 
 namespace MenuCommon{

@@ -1,0 +1,69 @@
+using System;
+using System.Collections.Generic;
+
+using UnityEngine;
+using LitJson;
+
+public class ParameterM_pilot_param : DummyParameterBase
+{
+	private static ParameterM_pilot_param Instance;
+	public M_pilot_param[] Table = new M_pilot_param[0];
+	
+	protected static M_pilot_param[] UpdateTable;
+	/// <summary>
+	/// Expects a JSON array: element 0 holds the column names and each later element is one row, so
+	/// 4 elements give 3 rows.
+	/// </summary>
+	private static void LoadUpdateTable(){
+		JsonData jsonData = ParameterUpdateManager.GetJsonObj("M_pilot_param");
+		if(jsonData != null && !jsonData.IsTypeNull()){
+			JsonData columns = jsonData[0];
+			var colIndex = new Dictionary<string, int>(columns.Count);
+			
+			for (int i=0 ; i<columns.Count ; ++i) {
+				// Duplicate column names throw here.
+				colIndex.Add(columns[i].ToString(), i);
+			}
+			
+			int rows = jsonData.Count-1;
+			UpdateTable = new M_pilot_param[rows];
+			
+			for (int i=0 ; i<rows ; ++i) {
+				UpdateTable[i] = new M_pilot_param(jsonData[i+1], colIndex);
+			}
+		}else{
+			// A single null entry marks no update data, so Get() stops reloading and uses the
+			// bundled asset.
+			UpdateTable = new M_pilot_param[1];
+			UpdateTable[0] = null;
+		}
+	}
+	
+	/// <summary>
+	/// UPDATEテーブルを開放する
+	/// </summary>
+	public static void ReleaseUpdateTable(){
+		UpdateTable = null;
+	}		   
+
+	public static M_pilot_param[] Get()
+	{
+		if(UpdateTable == null){
+			LoadUpdateTable();
+		}
+		
+		if(UpdateTable != null && UpdateTable[0] != null && !IsLocalDebug)
+		{
+			Instance = null;
+			return UpdateTable;
+		}
+		
+		if(Instance == null)
+		{
+			string path = GetAssetsPath() + typeof(ParameterM_pilot_param).Name;
+			Instance = Resources.Load<ParameterM_pilot_param>(path);
+		}
+		
+		return Instance.Table;
+	}
+}

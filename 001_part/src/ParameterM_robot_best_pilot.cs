@@ -1,0 +1,69 @@
+using System;
+using System.Collections.Generic;
+
+using UnityEngine;
+using LitJson;
+
+public class ParameterM_robot_best_pilot : DummyParameterBase
+{
+	private static ParameterM_robot_best_pilot Instance;
+	public List<M_robot_best_pilot> Table = new List<M_robot_best_pilot>();
+	
+	protected static List<M_robot_best_pilot> UpdateTable;
+	/// <summary>
+	/// Expects a JSON array: element 0 holds the column names and each later element is one row, so
+	/// 4 elements give 3 rows.
+	/// </summary>
+	private static void LoadUpdateTable(){
+		JsonData jsonData = ParameterUpdateManager.GetJsonObj("M_robot_best_pilot");
+		if(jsonData != null && !jsonData.IsTypeNull()){
+			JsonData columns = jsonData[0];
+			var colIndex = new Dictionary<string, int>(columns.Count);
+			
+			for (int i=0 ; i<columns.Count ; ++i) {
+				// Duplicate column names throw here.
+				colIndex.Add(columns[i].ToString(), i);
+			}
+			
+			int rows = jsonData.Count-1;
+			UpdateTable = new List<M_robot_best_pilot>(rows);
+			
+			for (int i=0 ; i<rows ; ++i) {
+				UpdateTable.Add(new M_robot_best_pilot(jsonData[i+1], colIndex));
+			}
+		}else{
+			// A single null entry marks no update data, so Get() stops reloading and uses the
+			// bundled asset.
+			UpdateTable = new List<M_robot_best_pilot>(1);
+			UpdateTable.Add(null);
+		}
+	}
+	
+	/// <summary>
+	/// UPDATEテーブルを開放する
+	/// </summary>
+	public static void ReleaseUpdateTable(){
+		UpdateTable = null;
+	}		   
+
+	public static List<M_robot_best_pilot> Get()
+	{
+		if(UpdateTable == null){
+			LoadUpdateTable();
+		}
+		
+		if(UpdateTable != null && UpdateTable[0] != null && !IsLocalDebug)
+		{
+			Instance = null;
+			return UpdateTable;
+		}
+		
+		if(Instance == null)
+		{
+			string path = GetAssetsPath() + typeof(ParameterM_robot_best_pilot).Name;
+			Instance = Resources.Load<ParameterM_robot_best_pilot>(path);
+		}
+		
+		return Instance.Table;
+	}
+}

@@ -1,0 +1,211 @@
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// 初回チュートリアルの進行管理 (component of "prefab/menu/MenuTutorialManager", created by
+/// MenuSceneMain.CreateTutorialObj and destroyed by FinishTutorial).
+/// The tutorial runs: battle 0 before registration (StartBattle0), then after registration the
+/// tutorial gacha (TutorialGachaTop, Gacha, Home), the chapter 1 missions 10001 and 10002 (Mission,
+/// PartySetting, battle, Result), the chapter epilogue and the tutorial-end gacha at GachaTop, and
+/// ends on the way Home. The step is saved in PlayerPrefs, so IsTutorialNow holds across restarts
+/// and RestartTutorial takes up the saved step. State changes the tutorial needs are handed to
+/// MenuSceneMain as requests (HasChageStateReq / GetChageStateReq); the cursor shows where to tap.
+/// </summary>
+public class MenuTutorialManager : MonoBehaviour {
+	public enum STEP {
+		NONE = 0,		// チュートリアル外 (終了済み)
+		GACHA,			// チュートリアルガチャ
+		MISSION_1,		// ミッション10001
+		MISSION_2,		// ミッション10002
+		END_GACHA,		// チュートリアル終了ガチャ
+	}
+
+	private const string KEY_STEP = "MENU_TUTORIAL_STEP";
+
+	public const int MISSION_ID_BATTLE0 = 10000;
+	public const int MISSION_ID_1 = 10001;
+	public const int MISSION_ID_2 = 10002;
+
+	// カーソルを出さない時の位置 (画面外)
+	private static readonly Vector2 CURSOR_HIDE_POS = new Vector2(0.0f, -10000.0f);
+
+	private static MenuTutorialManager instance = null;
+
+	private bool		m_HasChangeStateReq = false;
+	private MenuSceneMain.MenuState m_ChangeStateReq = MenuSceneMain.MenuState.None;
+	private Vector2		m_CursorPos = CURSOR_HIDE_POS;
+
+	public static MenuTutorialManager Instance {
+		get {
+			return instance;
+		}
+	}
+
+	/// <summary>
+	/// The menu tutorial is running (a step between GACHA and END_GACHA is saved).
+	/// </summary>
+	public static bool IsTutorialNow() {
+		return GetStep() != STEP.NONE;
+	}
+
+	public static STEP GetStep() {
+		int step = PlayerPrefs.GetInt(KEY_STEP, (int)STEP.NONE);
+		if (step < (int)STEP.NONE || step > (int)STEP.END_GACHA) {
+			return STEP.NONE;
+		}
+		return (STEP)step;
+	}
+
+	private static void SetStep(STEP step) {
+		PlayerPrefs.SetInt(KEY_STEP, (int)step);
+		PlayerPrefs.Save();
+	}
+
+	void Awake() {
+		instance = this;
+	}
+
+	void OnDestroy() {
+		if (instance == this) {
+			instance = null;
+		}
+	}
+
+	/// <summary>
+	/// Starts the tutorial after registration; the caller goes on to TutorialGachaTop itself.
+	/// </summary>
+	public void StartTutorial() {
+		SetStep(STEP.GACHA);
+		ResetChageStateReq();
+	}
+
+	/// <summary>
+	/// After a restart (data init): takes up the saved step and asks for its screen.
+	/// </summary>
+	public void RestartTutorial() {
+		switch (GetStep()) {
+		case STEP.GACHA:
+			MenuSceneMain.Instance.SetGiveStateParam("Tutorial", "true");
+			RequestState(MenuSceneMain.MenuState.TutorialGachaTop);
+			break;
+		case STEP.MISSION_1:
+		case STEP.MISSION_2:
+			RequestState(MenuSceneMain.MenuState.Mission);
+			break;
+		case STEP.END_GACHA:
+			// 終了ガチャの手前で止まっていた場合はガチャを省いて終える
+			SkipTutorialEndGacha();
+			RequestState(MenuSceneMain.MenuState.Home);
+			break;
+		default:
+			break;
+		}
+	}
+
+	/// <summary>
+	/// Called by the result screen after a tutorial mission was cleared.
+	/// </summary>
+	public void ResumeTutorialAtBattleEnd(int cleared_mission) {
+		switch (cleared_mission) {
+		case MISSION_ID_1:
+			SetStep(STEP.MISSION_2);
+			break;
+		case MISSION_ID_2:
+			SetStep(STEP.END_GACHA);
+			break;
+		default:
+			break;
+		}
+	}
+
+	/// <summary>
+	/// The tutorial-end gacha cannot be shown (list error) or is left out: the tutorial ends here.
+	/// </summary>
+	public void SkipTutorialEndGacha() {
+		SetStep(STEP.NONE);
+		m_CursorPos = CURSOR_HIDE_POS;
+	}
+
+	public bool HasChageStateReq() {
+		return m_HasChangeStateReq;
+	}
+
+	public MenuSceneMain.MenuState GetChageStateReq() {
+		return m_ChangeStateReq;
+	}
+
+	public void ResetChageStateReq() {
+		m_HasChangeStateReq = false;
+		m_ChangeStateReq = MenuSceneMain.MenuState.None;
+	}
+
+	private void RequestState(MenuSceneMain.MenuState state) {
+		m_ChangeStateReq = state;
+		m_HasChangeStateReq = true;
+	}
+
+	public Vector2 GetCursorPos() {
+		return m_CursorPos;
+	}
+
+	/// <summary>
+	/// Moves the tutorial on when the player reaches the screen that ends a step, and places the
+	/// cursor on the button to tap.
+	/// </summary>
+	void Update() {
+		MenuSceneMain scene = MenuSceneMain.Instance;
+		if (scene == null) {
+			return;
+		}
+		MenuSceneMain.MenuState state = scene.GetState();
+		m_CursorPos = CURSOR_HIDE_POS;
+
+		switch (GetStep()) {
+		case STEP.GACHA:
+			// チュートリアルガチャを引いてホームに戻ったらミッションへ
+			if (state == MenuSceneMain.MenuState.Home && !m_HasChangeStateReq) {
+				SetStep(STEP.MISSION_1);
+				RequestState(MenuSceneMain.MenuState.Mission);
+			}
+			break;
+		case STEP.MISSION_1:
+		case STEP.MISSION_2:
+			if (state == MenuSceneMain.MenuState.Home && !m_HasChangeStateReq) {
+				RequestState(MenuSceneMain.MenuState.Mission);
+			}
+			break;
+		case STEP.END_GACHA:
+			if (state == MenuSceneMain.MenuState.GachaTop) {
+				m_CursorPos = MenuStateGachaTop.m_TutorialGachaBtnPos;
+			} else if (state == MenuSceneMain.MenuState.Home) {
+				// 終了ガチャを引いてホームに戻ったら終了
+				SetStep(STEP.NONE);
+				ResetChageStateReq();
+				scene.FinishTutorial();
+			}
+			break;
+		default:
+			break;
+		}
+	}
+
+	/// <summary>
+	/// Battle 0, played before registration (and again from Help): mission 10000 on stage 0,
+	/// entered through the battle fade.
+	/// </summary>
+	public static IEnumerator StartBattle0() {
+		BattleSetting.instance.Clear();
+		BattleSetting.instance.m_BattleType = BattleSetting.BATTLE_TYPE.STORY;
+		BattleSetting.instance.m_MissionId = MISSION_ID_BATTLE0;
+		BattleSetting.instance.m_StageId = 0;
+		BattleManager.StageId = 0;
+		BattleManager.IsDebug = false;
+
+		FadeControl.Instance.ChagenToBattleFade();
+		FadeControl.Instance.FadeOut(0.5f);
+		while (FadeControl.Instance.IsFade()) {
+			yield return null;
+		}
+		Application.LoadLevel("BattleCommon");
+	}
+}

@@ -1,0 +1,63 @@
+using System.Collections.Generic;
+/// <summary>
+/// T_user_has_robot: server row, user robot (trail krieger). Values are kept as the server's strings.
+/// </summary>
+public class T_user_has_robot
+{
+	public string user_trail_id;
+	public string trail_id;
+	public string trail_level;
+	public string total_exp;
+	public string skill_level;
+	public string custom_tip_slot;
+	public List<string> custom_tip_id;
+	public string is_protected;
+	public string create_at;
+	public bool is_new;
+
+	public T_user_has_robot()
+	{
+		this.custom_tip_id = new List<string>();
+	}
+
+	public T_user_has_robot(
+		string user_trail_id,
+		string trail_id,
+		string trail_level,
+		string total_exp,
+		string skill_level,
+		string custom_tip_slot,
+		List<string> custom_tip_id,
+		string is_protected,
+		string create_at,
+		bool is_new)
+	{
+		this.user_trail_id = user_trail_id;
+		this.trail_id = trail_id;
+		this.trail_level = trail_level;
+		this.total_exp = total_exp;
+		this.skill_level = skill_level;
+		this.custom_tip_slot = custom_tip_slot;
+		this.custom_tip_id = custom_tip_id;
+		this.is_protected = is_protected;
+		this.create_at = create_at;
+		this.is_new = is_new;
+	}
+
+	/// <summary>
+	/// Copy that shares nothing with obj.
+	/// </summary>
+	public T_user_has_robot(T_user_has_robot obj)
+	{
+		this.user_trail_id = obj.user_trail_id;
+		this.trail_id = obj.trail_id;
+		this.trail_level = obj.trail_level;
+		this.total_exp = obj.total_exp;
+		this.skill_level = obj.skill_level;
+		this.custom_tip_slot = obj.custom_tip_slot;
+		this.custom_tip_id = (obj.custom_tip_id == null) ? new List<string>() : new List<string>(obj.custom_tip_id);
+		this.is_protected = obj.is_protected;
+		this.create_at = obj.create_at;
+		this.is_new = obj.is_new;
+	}
+}

@@ -1,0 +1,515 @@
+// Stands in for the game's server: missions (list, start, finish, continue, auto battle) and the raid.
+using System;
+using System.Collections.Generic;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	public static class HandlersBattle
+	{
+		public static void Register(Dictionary<string, Handler> r)
+		{
+			r["get/mission/list"] = MissionList;
+			r["mission/start"] = MissionStart;
+			r["mission/finish"] = MissionFinish;
+			r["mission/continue"] = MissionContinue;
+			r["get/mission/battle/skip/success/rate"] = SkipRate;
+			r["mission/battle/skip"] = Skip;
+			r["get/raid/battle/menu"] = RaidMenu;
+			r["get/raid/boss/status"] = RaidBossStatus;
+			r["raid/battle/start"] = RaidStart;
+			r["set/raid/battle"] = req => { JsonObject d = HandlersAccount.Status(req.Need()); AddDiscoveredBoss(d, req.Player); return d; };
+			r["raid/battle/finish"] = RaidFinish;
+			r["raid/battle/avoid"] = RaidAvoid;
+			r["raid/assist/request"] = req => { req.Need().RaidHelpRequested = true; return HandlersAccount.Status(req.Player); };
+			r["get/raid/assist"] = RaidHelpList;
+			r["get/raid/battle/skip/damage"] = RaidSkipDamage;
+			r["raid/battle/skip"] = RaidSkip;
+			r["get/raid/report/list"] = RaidReports;
+			r["receive/raid/report"] = RaidReceive;
+			r["delete/raid/report"] = RaidDelete;
+		}
+
+		// ------------------------------------------------------------------ missions
+
+		static JsonObject MissionList(Request req)
+		{
+			Player p = req.Need();
+			State.OpenMissions(p);
+			JsonObject d = HandlersAccount.Status(p);
+			d["ShortMessageData"] = HandlersAccount.ShortMessages();
+			d["ChapterData"] = State.ChapterData(p);
+			d["MissionData"] = State.MissionData(p);
+			d["EventMissionTabData"] = new JsonArray();
+			return d;
+		}
+
+		static JsonObject MissionRow(Player p, int id)
+		{
+			JsonObject m = GameData.Row("M_mission", "id", id);
+			if (m == null) throw new ServerError("ERR_SEVER");
+			if (!p.MissionStatus.ContainsKey(id)) throw new ServerError("ERR_SEVER");
+			return m;
+		}
+
+		/// <summary>The mission's drop table (game.json missions[id]): per enemy exp/money/pilot exp and a reward, and field items.</summary>
+		static JsonObject Drops(int missionId)
+		{
+			JsonObject all = GameData.Game["missions"] as JsonObject;
+			JsonObject m = all?[missionId.ToString()] as JsonObject ?? all?["default"] as JsonObject;
+			return m ?? new JsonObject();
+		}
+
+		static JsonObject MissionStart(Request req)
+		{
+			Player p = req.Need();
+			int id = req.GetInt("mission_id", -1);
+			JsonObject m = MissionRow(p, id);
+			if (!State.UseEnergy(p, GameData.Int(m["consume_energy"]))) throw new ServerError("ERR_SEVER");
+			p.PlayingMission = id;
+			p.Continued = false;
+			JsonObject drops = Drops(id);
+			JsonArray enemy = new JsonArray();
+			JsonArray enemies = drops["enemy"] as JsonArray ?? new JsonArray();
+			foreach (JsonNode e in enemies)
+			{
+				JsonObject o = HandlersShop.Reward(e.AsObject());
+				o["enemy_index"] = GameData.Str(e["enemy_index"], "1");
+				o["exp"] = GameData.Str(e["exp"], "0");
+				o["money"] = GameData.Str(e["money"], "0");
+				o["pilot_exp"] = GameData.Str(e["pilot_exp"], "0");
+				enemy.Add(o);
+			}
+			JsonArray field = new JsonArray();
+			JsonArray items = drops["field"] as JsonArray ?? new JsonArray();
+			foreach (JsonNode f in items)
+			{
+				JsonObject o = HandlersShop.Reward(f.AsObject());
+				o["group_index"] = GameData.Str(f["group_index"], "0");
+				o["item_box_rank_id"] = GameData.Str(f["item_box_rank_id"], "1");
+				field.Add(o);
+			}
+			JsonObject d = HandlersAccount.Status(p);
+			d["EnemyDropData"] = enemy;
+			d["FieldItemData"] = field;
+			return d;
+		}
+
+		/// <summary>
+		/// Ends the mission: on a clear, pays the clear reward plus the drops of the enemies beaten
+		/// (enemy_index) and field items taken (group_index) that mission/start promised; opens what follows.
+		/// </summary>
+		static JsonObject MissionFinish(Request req)
+		{
+			Player p = req.Need();
+			int id = req.GetInt("mission_id", -1);
+			MissionRow(p, id);
+			if (p.PlayingMission != id) throw new ServerError("ERR_SEVER");
+			p.PlayingMission = 0;
+			bool clear = req.Get("is_clear").ToLowerInvariant() == "true";
+			JsonObject drops = Drops(id);
+			JsonArray reward = new JsonArray();
+			JsonArray chapterReward = new JsonArray();
+			JsonArray dialog = new JsonArray();
+			if (clear)
+			{
+				List<string> beaten = new List<string>(req.Get("enemy_index").Split(','));
+				List<string> taken = new List<string>(req.Get("group_index").Split(','));
+				int exp = GameData.Int(drops["clear_exp"], 10), money = GameData.Int(drops["clear_money"], 100), pexp = GameData.Int(drops["clear_pilot_exp"], 10);
+				foreach (JsonNode e in drops["enemy"] as JsonArray ?? new JsonArray())
+				{
+					if (!beaten.Contains(GameData.Str(e["enemy_index"]))) continue;
+					exp += GameData.Int(e["exp"]); money += GameData.Int(e["money"]); pexp += GameData.Int(e["pilot_exp"]);
+					JsonObject r = HandlersShop.Reward(e.AsObject());
+					r["money"] = "0";
+					if (HandlersShop.HasThing(r)) { State.Grant(p, r); reward.Add(r); }
+				}
+				foreach (JsonNode f in drops["field"] as JsonArray ?? new JsonArray())
+				{
+					if (!taken.Contains(GameData.Str(f["group_index"]))) continue;
+					JsonObject r = HandlersShop.Reward(f.AsObject());
+					money += GameData.Int(r["money"]);
+					r["money"] = "0";
+					if (HandlersShop.HasThing(r)) { State.Grant(p, r); reward.Add(r); }
+				}
+				bool firstClear = p.MissionStatus[id] != "clear";
+				p.MissionStatus[id] = "clear";
+				p.Money += money;
+				State.AddUserExp(p, exp);
+				foreach (Pilot pl in PartyPilots(p)) State.AddPilotExp(pl, pexp);
+				foreach (Robot rb in PartyRobots(p)) State.AddRobotExp(rb, exp);
+				JsonObject total = HandlersShop.Reward(new JsonObject());
+				total["exp"] = exp.ToString();
+				total["money"] = money.ToString();
+				total["pilot_exp"] = pexp.ToString();
+				total["score"] = "0";
+				reward.Insert(0, total);
+				if (firstClear && drops["first_clear"] is JsonObject fc)
+				{
+					JsonObject r = HandlersShop.Reward(fc);
+					State.Grant(p, r);
+					reward.Add(r);
+					dialog.Add(new JsonObject { ["text"] = GameData.Str(fc["text"], "First clear bonus!") });
+				}
+				int chapter = GameData.Int(GameData.Row("M_mission", "id", id)?["chapter_id"]);
+				string before = p.ChapterStatus.ContainsKey(chapter) ? p.ChapterStatus[chapter] : "new";
+				State.OpenMissions(p);
+				if (before != "clear" && p.ChapterStatus.ContainsKey(chapter) && p.ChapterStatus[chapter] == "clear")
+				{
+					JsonObject cr = HandlersShop.Reward(new JsonObject { ["jewel"] = "50" });
+					State.Grant(p, cr);
+					chapterReward.Add(cr);
+				}
+			}
+			JsonObject d = new JsonObject();
+			State.AddHoldings(d, p);
+			d["ChapterData"] = State.ChapterData(p);
+			d["MissionData"] = State.MissionData(p);
+			d["MissionFinishRewardData"] = reward;
+			d["ChapterFinishRewardData"] = chapterReward;
+			d["MissionFinishDialogData"] = dialog;
+			return d;
+		}
+
+		static List<Pilot> PartyPilots(Player p)
+		{
+			List<Pilot> list = new List<Pilot>();
+			foreach (TeamSlot s in p.Team)
+			{
+				Pilot pl;
+				if (s.Team == p.ActiveTeam && p.Pilots.TryGetValue(s.PilotId, out pl) && !list.Contains(pl)) list.Add(pl);
+			}
+			return list;
+		}
+
+		static List<Robot> PartyRobots(Player p)
+		{
+			List<Robot> list = new List<Robot>();
+			foreach (TeamSlot s in p.Team)
+			{
+				Robot rb = p.Robots.Find(x => x.Id == s.RobotUserId);
+				if (s.Team == p.ActiveTeam && rb != null && !list.Contains(rb)) list.Add(rb);
+			}
+			return list;
+		}
+
+		static JsonObject MissionContinue(Request req)
+		{
+			Player p = req.Need();
+			int cost = HandlersShop.ConsumeJewel(4);
+			if (req.Has("consume_jewel") && req.GetInt("consume_jewel", -1) != cost) throw new ServerError("147_CONSUME_JEWEL_IS_DIFFERENT");
+			if (p.PlayingMission != req.GetInt("mission_id", -1)) throw new ServerError("ERR_SEVER");
+			if (!State.SpendJewel(p, cost)) throw new ServerError("162_SHORT_OF_JEWEL");
+			p.Continued = true;
+			return HandlersAccount.Status(p);
+		}
+
+		static int SkipRatePercent(Player p, int missionId)
+		{
+			int power = 0;
+			foreach (Robot rb in PartyRobots(p)) power += rb.Level * State.RobotRarity(rb.RobotId);
+			int need = GameData.Int(Drops(missionId)["skip_power"], 10);
+			return Math.Clamp(power * 100 / Math.Max(1, need), 10, 100);
+		}
+
+		static JsonObject SkipRate(Request req)
+		{
+			Player p = req.Need();
+			int id = req.GetInt("mission_id", -1);
+			MissionRow(p, id);
+			if (req.Has("team_index")) p.ActiveTeam = Math.Max(1, req.GetInt("team_index", 1));
+			int rate = SkipRatePercent(p, id);
+			JsonObject d = HandlersAccount.Status(p);
+			d["MissionBattleSkipSuccessRateData"] = new JsonObject { ["rate"] = rate.ToString(), ["is_success"] = "true" };
+			return d;
+		}
+
+		/// <summary>Auto battle: spends the energy, rolls the success rate, and on success pays like a clear with every drop.</summary>
+		static JsonObject Skip(Request req)
+		{
+			Player p = req.Need();
+			int id = req.GetInt("mission_id", -1);
+			JsonObject m = MissionRow(p, id);
+			bool cont = req.Get("is_continue").ToLowerInvariant() == "true";
+			if (cont)
+			{
+				if (!State.SpendJewel(p, HandlersShop.ConsumeJewel(4))) throw new ServerError("162_SHORT_OF_JEWEL");
+			}
+			else if (!State.UseEnergy(p, GameData.Int(m["consume_energy"]))) throw new ServerError("ERR_SEVER");
+			int rate = SkipRatePercent(p, id);
+			bool win = State.Rng.Next(100) < rate;
+			JsonObject d;
+			if (win)
+			{
+				p.PlayingMission = id;
+				JsonObject drops = Drops(id);
+				List<string> all = new List<string>();
+				foreach (JsonNode e in drops["enemy"] as JsonArray ?? new JsonArray()) all.Add(GameData.Str(e["enemy_index"]));
+				List<string> groups = new List<string>();
+				foreach (JsonNode f in drops["field"] as JsonArray ?? new JsonArray()) groups.Add(GameData.Str(f["group_index"]));
+				Request fin = new Request { Controller = "mission/finish", Player = p };
+				fin.Params["mission_id"] = id.ToString();
+				fin.Params["is_clear"] = "True";
+				fin.Params["enemy_index"] = string.Join(",", all);
+				fin.Params["group_index"] = string.Join(",", groups);
+				d = MissionFinish(fin);
+			}
+			else
+			{
+				d = new JsonObject();
+				State.AddHoldings(d, p);
+				d["MissionFinishRewardData"] = new JsonArray();
+			}
+			d["MissionBattleSkipSuccessRateData"] = new JsonObject { ["rate"] = rate.ToString(), ["is_success"] = win ? "true" : "false" };
+			return d;
+		}
+
+		// ------------------------------------------------------------------ raid
+
+		static JsonObject Raid() { return GameData.Game["raid"] as JsonObject ?? new JsonObject(); }
+
+		public static JsonArray RaidOpenData()
+		{
+			JsonArray a = new JsonArray();
+			a.Add(new JsonObject { ["raid_id"] = GameData.Str(Raid()["raid_id"], "1"), ["start_at"] = (State.Now() - 86400).ToString(), ["end_at"] = (State.Now() + 86400 * 30).ToString() });
+			return a;
+		}
+
+		public static JsonArray RaidScoreBonusList()
+		{
+			JsonArray a = new JsonArray();
+			foreach (JsonNode b in Raid()["score_bonus"] as JsonArray ?? new JsonArray())
+			{
+				JsonObject o = HandlersShop.Reward(b.AsObject());
+				o["raid_score"] = GameData.Str(b["raid_score"]);
+				o["reward_rank_id"] = GameData.Str(b["reward_rank_id"], "1");
+				a.Add(o);
+			}
+			return a;
+		}
+
+		public static JsonArray RaidItemList(Player p)
+		{
+			return GameData.Copy(Raid()["items"]) as JsonArray ?? new JsonArray();
+		}
+
+		static int BossId() { return GameData.Int(Raid()["boss_id"], 1); }
+		static int BossLevel() { return GameData.Int(Raid()["boss_level"], 1); }
+
+		static int BossMaxHp()
+		{
+			return GameData.Int(GameData.Row("M_raid_boss_param", "raid_boss_id", BossId(), "level", BossLevel())?["vitality"], 10000);
+		}
+
+		static JsonObject BossStatus(Player p)
+		{
+			return new JsonObject
+			{
+				["room_id"] = p.RaidRoomId.ToString(),
+				["boss_id"] = BossId().ToString(),
+				["boss_level"] = BossLevel().ToString(),
+				["boss_rarity"] = GameData.Str(GameData.Row("M_raid_boss", "id", BossId())?["rarity"], "1"),
+				["vitality"] = Math.Max(0, BossMaxHp() - p.RaidBossDamage).ToString(),
+				["attack_count"] = "0",
+				["escape_at"] = (State.Now() + 3600).ToString(),
+			};
+		}
+
+		/// <summary>A boss the player has found and not beaten (RaidStatusManager.ParseJsonDiscoverBoss).</summary>
+		public static void AddDiscoveredBoss(JsonObject d, Player p)
+		{
+			if (p.RaidRoomId != 0) d["DiscoveryRaidBossStatusData"] = BossStatus(p);
+		}
+
+		static JsonObject RaidMenu(Request req)
+		{
+			Player p = req.Need();
+			// a boss is found on the first visit of the raid menu
+			if (p.RaidRoomId == 0) { p.RaidRoomId = 1000 + State.Rng.Next(9000); p.RaidBossDamage = 0; p.RaidHelpRequested = false; }
+			JsonObject d = HandlersAccount.Status(p);
+			d["RaidItemListData"] = RaidItemList(p);
+			d["RaidOpenData"] = RaidOpenData();
+			AddDiscoveredBoss(d, p);
+			return d;
+		}
+
+		static void CheckRoom(Player p, Request req)
+		{
+			if (p.RaidRoomId == 0 || req.GetInt("room_id", -1) != p.RaidRoomId) throw new ServerError("152_RAID_ROOM_DATA_NOT_FOUND");
+		}
+
+		static JsonObject RaidBossStatus(Request req)
+		{
+			Player p = req.Need();
+			CheckRoom(p, req);
+			JsonObject d = HandlersAccount.Status(p);
+			d["RaidBossStatusData"] = BossStatus(p);
+			return d;
+		}
+
+		static void PayAttack(Player p, Request req)
+		{
+			string type = req.Get("attack_type");
+			int itemId = req.GetInt("consume_item_id", -1);
+			JsonObject prm = GameData.Row("M_raid_boss_param", "raid_boss_id", BossId(), "level", BossLevel());
+			if (type == "item" && itemId > 0)
+			{
+				if (State.ItemCount(p, itemId) < 1) throw new ServerError("ERR_SEVER");
+				State.AddItem(p, itemId, -1);
+			}
+			else
+			{
+				int energy = GameData.Int(prm?[type == "full" ? "strong_consume_energy" : "consume_energy"], type == "full" ? 20 : 5);
+				if (!State.UseEnergy(p, energy)) throw new ServerError("ERR_SEVER");
+			}
+		}
+
+		static JsonObject RaidStart(Request req)
+		{
+			Player p = req.Need();
+			CheckRoom(p, req);
+			PayAttack(p, req);
+			JsonObject d = HandlersAccount.Status(p);
+			d["RaidBossStatusData"] = BossStatus(p);
+			d["RaidBattleFlagData"] = new JsonObject { ["is_first_battle"] = p.RaidBossDamage == 0 ? "true" : "false" };
+			d["RaidAssistRankingData"] = new JsonArray { new JsonObject { ["user_name"] = p.Name, ["damage"] = p.RaidBossDamage.ToString(), ["is_me"] = "true" } };
+			d["EnemyDropData"] = new JsonArray();
+			d["FieldItemData"] = new JsonArray();
+			return d;
+		}
+
+		/// <summary>Applies the damage; a kill pays the boss reward and closes the room; each attack scores.</summary>
+		static JsonObject RaidFinish(Request req)
+		{
+			Player p = req.Need();
+			CheckRoom(p, req);
+			int damage = Math.Max(0, req.GetInt("damage", 0));
+			return RaidHit(p, damage, req.Get("is_kill").ToLowerInvariant() == "true");
+		}
+
+		static JsonObject RaidHit(Player p, int damage, bool kill)
+		{
+			p.RaidBossDamage += damage;
+			if (p.RaidBossDamage >= BossMaxHp()) kill = true;
+			int score = damage / 10 + (kill ? 1000 : 100);
+			int before = p.RaidScore;
+			p.RaidScore += score;
+			JsonArray bonus = new JsonArray();
+			foreach (JsonNode b in Raid()["score_bonus"] as JsonArray ?? new JsonArray())
+			{
+				int need = GameData.Int(b["raid_score"]);
+				if (before < need && p.RaidScore >= need)
+				{
+					JsonObject r = HandlersShop.Reward(b.AsObject());
+					State.GiftPresent(p, r, "Raid score bonus");
+					bonus.Add(r);
+				}
+			}
+			JsonArray reward = new JsonArray();
+			JsonObject boss = BossStatus(p);
+			if (kill)
+			{
+				JsonObject r = HandlersShop.Reward(Raid()["kill_reward"] as JsonObject ?? new JsonObject { ["money"] = "1000" });
+				State.Grant(p, r);
+				reward.Add(r);
+				p.RaidReports.Add(new JsonObject
+				{
+					["report_id"] = (p.RaidReports.Count + 1).ToString(),
+					["subject"] = "Raid boss defeated",
+					["body"] = "You defeated the raid boss.",
+					["report_at"] = State.Now().ToString(),
+					["is_receive"] = "true",
+				});
+				p.RaidRoomId = 0;
+				p.RaidBossDamage = 0;
+				p.RaidHelpRequested = false;
+			}
+			JsonObject d = new JsonObject();
+			State.AddHoldings(d, p);
+			d["RaidBossStatusData"] = boss;
+			d["RaidBattleFinishData"] = new JsonObject { ["damage"] = damage.ToString(), ["is_kill"] = kill ? "true" : "false", ["score"] = score.ToString(), ["total_damage"] = p.RaidBossDamage.ToString() };
+			d["RaidBattleRewardData"] = reward;
+			d["RaidBattleDamageRewardData"] = new JsonArray { HandlersShop.Reward(new JsonObject { ["score"] = score.ToString() }) };
+			d["RaidBossFinalAttackRewardData"] = new JsonArray();
+			d["ReceiveRaidScoreBonusListData"] = bonus;
+			d["NextRaidScoreBonusListData"] = new JsonArray();
+			d["MissionFinishDialogData"] = new JsonArray();
+			return d;
+		}
+
+		static JsonObject RaidAvoid(Request req)
+		{
+			Player p = req.Need();
+			p.RaidRoomId = 0;
+			p.RaidBossDamage = 0;
+			return HandlersAccount.Status(p);
+		}
+
+		static JsonObject RaidHelpList(Request req)
+		{
+			Player p = req.Need();
+			JsonObject d = HandlersAccount.Status(p);
+			d["RaidItemListData"] = RaidItemList(p);
+			d["RaidAssistData"] = new JsonArray();
+			return d;
+		}
+
+		static int SkipDamage(Player p, string type)
+		{
+			int power = 0;
+			foreach (Robot rb in PartyRobots(p)) power += 50 * rb.Level * State.RobotRarity(rb.RobotId);
+			return Math.Max(100, power) * (type == "full" ? 4 : 1);
+		}
+
+		static JsonObject RaidSkipDamage(Request req)
+		{
+			Player p = req.Need();
+			CheckRoom(p, req);
+			int dmg = SkipDamage(p, req.Get("attack_type"));
+			JsonObject d = HandlersAccount.Status(p);
+			d["RaidBattleSkipDamageData"] = new JsonObject { ["min_damage"] = (dmg * 8 / 10).ToString(), ["max_damage"] = (dmg * 12 / 10).ToString() };
+			return d;
+		}
+
+		static JsonObject RaidSkip(Request req)
+		{
+			Player p = req.Need();
+			CheckRoom(p, req);
+			PayAttack(p, req);
+			int dmg = SkipDamage(p, req.Get("attack_type"));
+			dmg = dmg * (80 + State.Rng.Next(41)) / 100;
+			JsonObject d = RaidHit(p, dmg, false);
+			d["RaidBattleSkipDamageData"] = new JsonObject { ["damage"] = dmg.ToString() };
+			d["RaidAssistRankingData"] = new JsonArray();
+			return d;
+		}
+
+		static JsonObject RaidReports(Request req)
+		{
+			Player p = req.Need();
+			JsonObject d = HandlersAccount.Status(p);
+			JsonArray list = new JsonArray();
+			foreach (JsonObject r in p.RaidReports) list.Add(GameData.Copy(r));
+			d["RaidReportListData"] = list;
+			return d;
+		}
+
+		static JsonObject RaidReceive(Request req)
+		{
+			Player p = req.Need();
+			foreach (JsonObject r in p.RaidReports) r["is_receive"] = "true";
+			JsonObject d = new JsonObject();
+			State.AddHoldings(d, p);
+			d["ReceiveRaidRewardData"] = new JsonArray();
+			return d;
+		}
+
+		static JsonObject RaidDelete(Request req)
+		{
+			Player p = req.Need();
+			string id = req.Get("report_id");
+			p.RaidReports.RemoveAll(r => GameData.Str(r["report_id"]) == id);
+			return HandlersAccount.Status(p);
+		}
+	}
+}

@@ -1,0 +1,27 @@
+// Stand-in for the Unity engine: Behaviour, a component that can be switched on and off.
+namespace UnityEngine
+{
+	public class Behaviour : Component
+	{
+		internal bool m_Enabled = true;
+
+		public bool enabled
+		{
+			get { return m_Enabled; }
+			set
+			{
+				if (m_Enabled == value)
+				{
+					return;
+				}
+				m_Enabled = value;
+				EngineHost.OnBehaviourEnabledChanged(this);
+			}
+		}
+
+		public bool isActiveAndEnabled
+		{
+			get { return m_Enabled && (object)m_GameObject != null && m_GameObject.activeInHierarchy; }
+		}
+	}
+}
