@@ -187,6 +187,7 @@ namespace UnityEngine
 	{
 		private readonly List<AnimationState> m_States = new List<AnimationState>();
 		private AnimationClip m_Clip;
+		private bool m_PlayCalled;
 
 		public bool playAutomatically { get; set; } = true;
 		public WrapMode wrapMode { get; set; }
@@ -300,6 +301,7 @@ namespace UnityEngine
 			{
 				return false;
 			}
+			m_PlayCalled = true;
 			for (int i = 0; i < m_States.Count; i++)
 			{
 				if (m_States[i] != s)
@@ -414,10 +416,10 @@ namespace UnityEngine
 			return new List<AnimationState>(m_States).GetEnumerator();
 		}
 
-		// As Unity: the default clip starts when the object wakes if playAutomatically is set.
+		// As Unity: the default clip starts by itself if playAutomatically is set (unless a script played something first).
 		private void Start()
 		{
-			if (playAutomatically && m_Clip != null && !isPlaying)
+			if (playAutomatically && m_Clip != null && !m_PlayCalled)
 			{
 				Play();
 			}
