@@ -407,6 +407,7 @@ namespace GameServer
 			}
 			JsonArray reward = new JsonArray();
 			JsonObject boss = BossStatus(p);
+			int totalDamage = p.RaidBossDamage;
 			if (kill)
 			{
 				JsonObject r = HandlersShop.Reward(Raid()["kill_reward"] as JsonObject ?? new JsonObject { ["money"] = "1000" });
@@ -427,7 +428,7 @@ namespace GameServer
 			JsonObject d = new JsonObject();
 			State.AddHoldings(d, p);
 			d["RaidBossStatusData"] = boss;
-			d["RaidBattleFinishData"] = new JsonObject { ["damage"] = damage.ToString(), ["is_kill"] = kill ? "true" : "false", ["score"] = score.ToString(), ["total_damage"] = p.RaidBossDamage.ToString() };
+			d["RaidBattleFinishData"] = new JsonObject { ["damage"] = damage.ToString(), ["is_kill"] = kill ? "true" : "false", ["score"] = score.ToString(), ["total_damage"] = totalDamage.ToString() };
 			d["RaidBattleRewardData"] = reward;
 			d["RaidBattleDamageRewardData"] = new JsonArray { HandlersShop.Reward(new JsonObject { ["score"] = score.ToString() }) };
 			d["RaidBossFinalAttackRewardData"] = new JsonArray();

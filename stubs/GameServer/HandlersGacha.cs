@@ -162,7 +162,7 @@ namespace GameServer
 			}
 			bool byItem = req.Get("payment_type") == "item" || GameData.Str(g["payment_type"]) == "item";
 			if (IsBox(g) && Remaining(p, g).Count < count) throw new ServerError("ERR_SEVER");
-			if (State.UnreceivedPresents(p) >= 0 && p.Robots.Count + count > p.RobotStorage) throw new ServerError("165_USER_HAS_OVER");
+			if (p.Robots.Count + count > p.RobotStorage) throw new ServerError("165_USER_HAS_OVER");
 			if (byItem)
 			{
 				int itemId = GameData.Int(g["consume_item_id"]);

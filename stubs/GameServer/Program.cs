@@ -146,7 +146,7 @@ namespace GameServer
 				JsonObject data = handler(req);
 				if (RawBody != null)
 				{
-					contentType = "text/xml; charset=utf-8";
+					contentType = "text/plain; charset=utf-8";
 					return RawBody;
 				}
 				if (data == null) data = new JsonObject();

@@ -136,7 +136,7 @@ namespace GameServer
 					if (q.SessionId == req.Get("session_id")) { p = q; break; }
 				}
 			}
-			if (p == null && uuid == "" && !req.Has("session_id")) p = s_Last;
+			if (p == null && uuid == "" && !req.Has("session_id") && req.Controller != "register" && req.Controller != "continue") p = s_Last;
 			if (p != null)
 			{
 				s_Last = p;
