@@ -69,8 +69,6 @@ namespace GameHostApp
 			m_Log.Clear();
 			m_StateHistory.Clear();
 
-			Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
-
 			ResourcesPath = m_Options.ResourcesDir ?? FindResourcesPath();
 			if (ResourcesPath == null)
 			{

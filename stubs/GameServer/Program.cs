@@ -71,28 +71,42 @@ namespace GameServer
 				else if (args[i] == "--data" && i + 1 < args.Length) dataDir = args[++i];
 			}
 
-			GameData.Load(dataDir);
-			HandlersAccount.Register(Routes);
-			HandlersGacha.Register(Routes);
-			HandlersUnits.Register(Routes);
-			HandlersBattle.Register(Routes);
-			HandlersShop.Register(Routes);
+			HttpListener listener = Start(port, dataDir);
+			Console.WriteLine("game server stand-in listening on http://127.0.0.1:" + port + "/ (" + Routes.Count + " controllers, data " + dataDir + ")");
+			Serve(listener);
+			return 0;
+		}
+
+		/// <summary>Loads the data set and starts listening on 127.0.0.1:port; Serve answers.</summary>
+		public static HttpListener Start(int port, string dataDir)
+		{
+			if (Routes.Count == 0)
+			{
+				GameData.Load(dataDir);
+				HandlersAccount.Register(Routes);
+				HandlersGacha.Register(Routes);
+				HandlersUnits.Register(Routes);
+				HandlersBattle.Register(Routes);
+				HandlersShop.Register(Routes);
+			}
 
 			HttpListener listener = new HttpListener();
-			string prefix = "http://127.0.0.1:" + port + "/";
-			listener.Prefixes.Add(prefix);
+			listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
 			listener.Start();
-			Console.WriteLine("game server stand-in listening on " + prefix + " (" + Routes.Count + " controllers, data " + dataDir + ")");
+			return listener;
+		}
 
+		/// <summary>Answers requests until the listener stops.</summary>
+		public static void Serve(HttpListener listener)
+		{
 			while (listener.IsListening)
 			{
 				HttpListenerContext ctx;
 				try { ctx = listener.GetContext(); }
-				catch (HttpListenerException) { break; }
+				catch (Exception) { break; }
 				try { Serve(ctx); }
 				catch (Exception e) { Console.WriteLine("serve failed: " + e); }
 			}
-			return 0;
 		}
 
 		static void Serve(HttpListenerContext ctx)
