@@ -1,4 +1,8 @@
 // The start's battle scene builders: BattleCommon and the stage scenes (Stage_N, PvpStage_N).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 
 namespace GameHostApp
@@ -13,9 +17,11 @@ namespace GameHostApp
 		/// BattleTouch), the HUD root (tagged HudRoot, with HudLayoutManager), the pop-up manager, the spawner, the
 		/// object pool (tagged ObjectPool), "TouchMenu" and the camera controller. The tree is built inactive and
 		/// woken at once, so every Awake finds the others as in a loaded scene.
-		/// Not wired (prefab-valued inspector fields whose prefabs are not in the resources folder): BattleManager.
-		/// StartDemoCameraPrefab / BattleOnlineIcon, PopUpManager's dialog and cut-in prefabs, HudLayoutManager's
-		/// layout arrays and child prefabs, BattleRoboSkillManager's skill navigation prefabs.
+		/// The managers' scene objects (HUD texts and icons, pop-up animations and dialogs) are made by
+		/// WireSceneFields. Not wired (prefab-valued inspector fields whose prefabs are not in the resources
+		/// folder): BattleManager.StartDemoCameraPrefab, PopUpManager's dialog and cut-in prefabs,
+		/// HudLayoutManager's child prefabs, StageCreater's robot/camp/item prefabs, BattleRoboSkillManager's
+		/// skill navigation prefabs.
 		/// </summary>
 		public static void BuildBattleCommon()
 		{
@@ -52,13 +58,125 @@ namespace GameHostApp
 			GameObject hud = Scenes.NewObject("HudRoot", "HudRoot", cam2d.transform);
 			hud.layer = LayerMask.NameToLayer("Battle2D");
 			hud.AddComponent<HudLayoutManager>();
-			Scenes.NewObject("PopUpManager", null, hud.transform).AddComponent<PopUpManager>();
+			PopUpManager popUp = Scenes.NewObject("PopUpManager", null, hud.transform).AddComponent<PopUpManager>();
 			Scenes.NewObject("TouchMenu", null, hud.transform);
 			Scenes.NewObject("Spawner", null, root).AddComponent<Spawner>();
 			Scenes.NewObject("ObjectPool", "ObjectPool", root);
 			Scenes.NewObject("CameraControl", null, root).AddComponent<CCameraControl>();
+			stageCreater.BattleRootObj = rootGo;
+			stageCreater.BattleManager = manager;
+
+			// The pop-up animations PopUpManager finds by name under itself.
+			foreach (string child in PopUpChildren)
+			{
+				Scenes.NewObject(child, null, popUp.transform).AddComponent<SsSprite>();
+			}
+			foreach (Component c in rootGo.GetComponentsInChildren<Component>(true))
+			{
+				WireSceneFields(c, 0);
+			}
 
 			rootGo.SetActive(true);
+		}
+
+		/// <summary>PopUpManager's pop-up animations (its ChildList), each an SsSprite child found by name.</summary>
+		static readonly string[] PopUpChildren =
+		{
+			"btl_main_entry_unit_ssa", "btl_main_entry_boss_ssa", "btl_main_entry_enemy_ssa", "btl_main_entry2_enemy_zako_ssa",
+			"btl_main_entry_raidboss_ssa", "btl_main_entry_boss_warning_ssa", "btl_main_entry_boss_warning_raid_ssa",
+			"btl_start_p_pilot0_ssa", "btl_start_p_pilot1_ssa", "btl_start_p_pilot2_ssa", "btl_start_p_pilot3_ssa", "btl_start_p_pilot4_ssa",
+			"btl_start_logo_win_ssa", "anm_outcome_win_anime_1_ssa", "anm_outcome_lose_anime_1_ssa", "anm_outcome_withdrawal_anime_1_ssa",
+			"anm_outcome_win_pvp_ssa", "anm_outcome_lose_pvp_ssa", "anm_outcome_withdrawal_pvp_ssa", "anm_outcome_win_raid_ssa",
+			"btl_main_del_unit_ssa", "btl_main_del_enemy_ssa", "btl_main_del_raid_enemy_ssa",
+			"btl_main_contena_copper_ssa", "btl_main_contena_silver_ssa", "btl_main_contena_gold_ssa",
+		};
+
+		/// <summary>Sizes of scene-object arrays the code indexes (Type.field), where the scene held that many objects.</summary>
+		static readonly Dictionary<string, int> SceneArraySizes = new Dictionary<string, int>
+		{
+			{ "PopUpManager.skillDialog", 2 },
+			{ "PopUpManager.charaIcon", 5 },
+			{ "PopUpManager.roboIcon", 5 },
+			{ "PopUpManager.m_MessageDialog", 2 },
+		};
+
+		/// <summary>
+		/// Does for the scene's managers (BattleManager, HudLayoutManager, PopUpManager and its dialogs) what loading the scene
+		/// did for them: serialized lists and arrays are never null, and each scene object an inspector field
+		/// held (a GameObject, a TextMesh, an SsSprite or a game component) is a child named after the field.
+		/// Game components other than sprites and texts start inactive: the managers hide them at start and show
+		/// them when needed. Fields named ...Prefab(s) held prefabs from the project, not scene objects, and fields
+		/// of battle entities (robots, camps) are set by the code at run time: both are left empty.
+		/// </summary>
+		static void WireSceneFields(Component c, int depth)
+		{
+			if (!(c is BattleManager || c is HudLayoutManager || c is PopUpManager || c is YesNoDialog))
+			{
+				return;
+			}
+			for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+			{
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) || f.GetValue(c) != null)
+					{
+						continue;
+					}
+					Type ft = f.FieldType;
+					bool prefab = f.Name.EndsWith("Prefab") || f.Name.EndsWith("Prefabs");
+					if (ft.IsArray)
+					{
+						Type e = ft.GetElementType();
+						int n;
+						if (prefab || !SceneArraySizes.TryGetValue(t.Name + "." + f.Name, out n))
+						{
+							n = 0;
+						}
+						Array a = Array.CreateInstance(e, n);
+						for (int i = 0; i < n; i++)
+						{
+							a.SetValue(NewSceneObject(c, f.Name + i, e), i);
+						}
+						f.SetValue(c, a);
+					}
+					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+					{
+						f.SetValue(c, Activator.CreateInstance(ft));
+					}
+					else if (!prefab)
+					{
+						object made = NewSceneObject(c, f.Name, ft);
+						if (made != null)
+						{
+							f.SetValue(c, made);
+						}
+					}
+				}
+			}
+		}
+
+		static object NewSceneObject(Component owner, string name, Type type)
+		{
+			bool plain = type == typeof(GameObject) || type == typeof(TextMesh) || type == typeof(SsSprite);
+			if (!plain && (!typeof(MonoBehaviour).IsAssignableFrom(type) || type.IsAbstract || type.Assembly != typeof(BattleManager).Assembly
+				|| typeof(BattleChara).IsAssignableFrom(type) || typeof(BattleManager).IsAssignableFrom(type)))
+			{
+				return null;
+			}
+			GameObject go = Scenes.NewObject(name, null, owner.transform);
+			go.layer = owner.gameObject.layer;
+			if (type == typeof(GameObject))
+			{
+				go.AddComponent<MeshRenderer>();
+				return go;
+			}
+			if (!plain && !(owner is YesNoDialog))
+			{
+				go.SetActive(false);
+			}
+			Component made = go.AddComponent(type);
+			WireSceneFields(made, 0);
+			return made;
 		}
 
 		/// <summary>A stage scene: the object tagged MapRoot with its StageDataXml (whose XML ships as stagedata/NAME in the

@@ -25,6 +25,11 @@ namespace GameHostApp
 		public int TextsDelayFrames = 30;
 		/// <summary>Prefix each game log line with its frame number.</summary>
 		public bool FramePrefix = true;
+		/// <summary>
+		/// When set and no player is saved: registers a player of this name on the server and saves what a
+		/// registration saves (ConnectRegister: the RegisterData keys), so the start is a returning player's.
+		/// </summary>
+		public string Player;
 	}
 
 	public class GameHost
@@ -87,6 +92,10 @@ namespace GameHostApp
 				url += "/";
 			}
 			ConnectDefine.URL = url;
+			if (!string.IsNullOrEmpty(m_Options.Player) && PlayerPrefs.GetString("uuid") == "")
+			{
+				SaveRegisteredPlayer(url, m_Options.Player);
+			}
 
 			MenuSceneMain.SetStartState(ParseState(m_Options.StartState));
 
@@ -109,6 +118,23 @@ namespace GameHostApp
 				EngineHost.LevelLoader = null;
 				EngineHost.Reset();
 			}
+		}
+
+		/// <summary>Registers a player on the server (controller "register") and saves its RegisterData keys.</summary>
+		void SaveRegisteredPlayer(string url, string name)
+		{
+			using (System.Net.Http.HttpClient client = new System.Net.Http.HttpClient())
+			{
+				System.Net.Http.FormUrlEncodedContent form = new System.Net.Http.FormUrlEncodedContent(new Dictionary<string, string> { { "name", name }, { "attr_id", "1" } });
+				string answer = client.PostAsync(url + "register", form).Result.Content.ReadAsStringAsync().Result;
+				LitJson.JsonData reg = LitJson.JsonMapper.ToObject(answer)["data"]["RegisterData"];
+				foreach (string key in reg.Keys)
+				{
+					PlayerPrefs.SetString(key, reg[key].ToString());
+				}
+			}
+			PlayerPrefs.Save();
+			Print("host: registered player " + name + " (uuid " + PlayerPrefs.GetString("uuid") + ")");
 		}
 
 		public static MenuSceneMain.MenuState ParseState(string name)
@@ -319,6 +345,35 @@ namespace GameHostApp
 			return TouchScreen.MenuPosToScreenPos(info.GetPosition());
 		}
 
+		/// <summary>Steps until the named touch collision exists; false when maxFrames ran out.</summary>
+		public bool RunUntilCollision(string name, int maxFrames)
+		{
+			return RunUntil(() => CollisionScreenPos(name) != null, maxFrames);
+		}
+
+		/// <summary>
+		/// Taps the named touch collision every interval frames (e.g. to page through a talk) until the
+		/// collision untilName exists; false when maxFrames ran out.
+		/// </summary>
+		public bool TapUntilCollision(string name, string untilName, int maxFrames, int interval = 20)
+		{
+			int end = Frame + maxFrames;
+			while (CollisionScreenPos(untilName) == null)
+			{
+				if (Frame >= end || QuitRequested)
+				{
+					return false;
+				}
+				Vector2? pos = CollisionScreenPos(name);
+				if (pos != null)
+				{
+					Tap(pos.Value.x, pos.Value.y);
+				}
+				Step(interval);
+			}
+			return true;
+		}
+
 		/// <summary>Taps the centre of the named touch collision; false (and no tap) when it does not exist.</summary>
 		public bool TapCollision(string name, int holdFrames = 1)
 		{
@@ -356,7 +411,10 @@ namespace GameHostApp
 		// ---- input file ----
 
 		/// <summary>
-		/// Plays input lines ("FRAME action args"): each action runs once the frame count reaches FRAME;
+		/// Plays input lines ("FRAME action args", or "+N action args" for N frames after the previous line):
+		/// each action runs once the frame count reaches FRAME
+		/// (actions: tap X Y, tapname NAME, type TEXT, back, texts, wait-state NAME, wait-collision NAME,
+		/// tap-until NAME UNTIL_NAME);
 		/// blank lines and lines starting with '#' are skipped. Returns false on a line it cannot read.
 		/// </summary>
 		public bool RunScript(IEnumerable<string> lines, int maxFrames)
@@ -372,10 +430,16 @@ namespace GameHostApp
 				}
 				string[] parts = line.Split(new char[] { ' ', '\t' }, 3, StringSplitOptions.RemoveEmptyEntries);
 				int frame;
-				if (parts.Length < 2 || !int.TryParse(parts[0], NumberStyles.Integer, CultureInfo.InvariantCulture, out frame))
+				// "+N": N frames after the previous line's action
+				bool relative = parts[0].StartsWith("+");
+				if (parts.Length < 2 || !int.TryParse(relative ? parts[0].Substring(1) : parts[0], NumberStyles.Integer, CultureInfo.InvariantCulture, out frame))
 				{
 					Print("host: input line " + lineNo + " not understood: " + raw);
 					return false;
+				}
+				if (relative)
+				{
+					frame += Frame;
 				}
 				while (Frame < frame && Frame < maxFrames && !QuitRequested)
 				{
@@ -413,6 +477,26 @@ namespace GameHostApp
 					break;
 				case "texts":
 					PrintScreenTexts();
+					break;
+				case "tap-until":
+					{
+						string[] a = arg.Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+						if (a.Length < 2)
+						{
+							Print("host: input line " + lineNo + ": tap-until needs NAME UNTIL_NAME");
+							return false;
+						}
+						if (!TapUntilCollision(a[0], a[1], Math.Max(0, maxFrames - Frame)))
+						{
+							Print("host: touch collision " + a[1] + " not there by frame " + Frame);
+						}
+						break;
+					}
+				case "wait-collision":
+					if (!RunUntilCollision(arg, Math.Max(0, maxFrames - Frame)))
+					{
+						Print("host: touch collision " + arg + " not there by frame " + Frame);
+					}
 					break;
 				case "wait-state":
 					{

@@ -7,7 +7,7 @@ namespace GameHostApp
 {
 	public static class Program
 	{
-		const string Usage = "usage: Host --server URL [--state NAME] [--input FILE] [--frames N] [--data DIR] [--resources DIR] [--quiet]";
+		const string Usage = "usage: Host --server URL [--state NAME] [--input FILE] [--frames N] [--data DIR] [--resources DIR] [--player NAME] [--quiet]";
 
 		public static int Main(string[] args)
 		{
@@ -34,6 +34,7 @@ namespace GameHostApp
 					break;
 				case "--data": options.DataDir = v; i++; break;
 				case "--resources": options.ResourcesDir = v; i++; break;
+				case "--player": options.Player = v; i++; break;
 				case "--quiet": quiet = true; break;
 				case "-h":
 				case "--help":

@@ -10,7 +10,7 @@ namespace GameServer
 		public static void Register(Dictionary<string, Handler> r)
 		{
 			r["get/connection"] = GetConnection;
-			r["get/asset/connection"] = req => new JsonObject { ["AssetConnectionData"] = new JsonObject { ["url"] = "" } };
+			r["get/asset/connection"] = req => new JsonObject { ["AssetConnectionData"] = new JsonObject { ["url"] = req.BaseUrl + AssetBundlePath } };
 			r["get/asset/update"] = req => new JsonObject();
 			r["get/asset"] = req => new JsonObject();
 			r["get/text/update"] = req => new JsonObject { ["TextUpdateData"] = new JsonObject { ["version"] = GameData.TextVersion, ["is_update"] = req.Get("text_version") != GameData.TextVersion ? "true" : "false" } };
@@ -24,7 +24,8 @@ namespace GameServer
 			r["login"] = Login;
 			r["set/birth/date"] = SetBirthDate;
 			r["get/time"] = req => Status(req.Need());
-			r["send/log"] = req => Status(req.Need());
+			// logs are sent from the first screens on, before there is a player (LogManager on registration)
+			r["send/log"] = req => req.Player == null ? new JsonObject() : Status(req.Player);
 			r["get/home"] = GetHome;
 			r["get/home/banner/list"] = req => new JsonObject { ["HomeBannerListData"] = GameData.Copy(GameData.Game["home_banner"]), ["EventBannerListData"] = GameData.Copy(GameData.Game["event_banner"]) };
 			r["get/short/message"] = req => { JsonObject d = Status(req.Need()); d["ShortMessageData"] = ShortMessages(); return d; };
@@ -37,6 +38,21 @@ namespace GameServer
 			r["campaign"] = Campaign;
 			r["invited"] = Invited;
 			r["check/invited"] = CheckInvited;
+		}
+
+		/// <summary>Asset bundles are served under this path: AssetBundleManager asks for ".../Android/NAME.unity3d".</summary>
+		public const string AssetBundlePath = "assetbundle/";
+
+		/// <summary>
+		/// A stand-in bundle file (the engine stand-in's format): the signature line, then the resource path of the
+		/// main asset, then the type of the blank placeholder for assets the client's resources lack. The bundle list
+		/// ("list") has the client's bundled list as its main asset; the sound bundles hold audio clips. Other
+		/// bundles hold what the client's resources hold under the bundle's name (see the engine's AssetBundle).
+		/// </summary>
+		public static string AssetBundleFile(string controller)
+		{
+			string name = System.IO.Path.GetFileNameWithoutExtension(controller);
+			return "UnityFS\n" + (name == "list" ? "assetbundle/list" : "") + "\n" + (name == "SE" || name == "BGM" ? "AudioClip" : "") + "\n";
 		}
 
 		public static JsonObject Status(Player p)

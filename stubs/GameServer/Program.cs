@@ -23,6 +23,8 @@ namespace GameServer
 		public string Controller;
 		public Dictionary<string, string> Params = new Dictionary<string, string>();
 		public Player Player;
+		/// <summary>The address the client reached this server at ("http://host:port/").</summary>
+		public string BaseUrl = "";
 
 		public string Get(string key, string def = "")
 		{
@@ -113,6 +115,7 @@ namespace GameServer
 		{
 			Request req = new Request();
 			req.Controller = ctx.Request.Url.AbsolutePath.Trim('/');
+			req.BaseUrl = ctx.Request.Url.GetLeftPart(UriPartial.Authority) + "/";
 			ParseQuery(ctx.Request.Url.Query, req.Params);
 			if (ctx.Request.HasEntityBody)
 			{
@@ -145,6 +148,11 @@ namespace GameServer
 		public static string Answer(Request req, ref string contentType)
 		{
 			Handler handler;
+			if (req.Controller.StartsWith(HandlersAccount.AssetBundlePath))
+			{
+				contentType = "application/octet-stream";
+				return HandlersAccount.AssetBundleFile(req.Controller);
+			}
 			if (!Routes.TryGetValue(req.Controller, out handler))
 			{
 				return Error("ERR_SEVER");

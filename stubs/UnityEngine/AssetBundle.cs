@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: AssetBundle. No bundle is ever downloaded here: a bundle holds the assets
 // put into it by the host (EngineHost.AddAssetBundleAsset), and otherwise falls back to the resource of the
-// same name in the resources folder, so bundle content can ship as plain resources.
+// same name in the resources folder (first in a folder named after the bundle, e.g. STORY_XML/StoryDatainfo),
+// so bundle content can ship as plain resources.
 using System;
 using System.Collections.Generic;
 
@@ -11,6 +12,8 @@ namespace UnityEngine
 		internal readonly Dictionary<string, Object> m_Assets = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
 		internal Object m_MainAsset;
 		internal bool m_Unloaded;
+		// a name the resources folder lacks loads as a blank placeholder of this type (e.g. AudioClip); null: as null
+		internal Type m_BlankType;
 
 		public AssetBundle()
 		{
@@ -27,7 +30,7 @@ namespace UnityEngine
 			{
 				return false;
 			}
-			return m_Assets.ContainsKey(name) || Resources.Exists(name);
+			return m_Assets.ContainsKey(name) || Resources.Exists(InFolder(name)) || Resources.Exists(name);
 		}
 
 		public Object Load(string name)
@@ -46,7 +49,18 @@ namespace UnityEngine
 			{
 				return o;
 			}
-			return Resources.Load(name, type ?? typeof(Object));
+			string path = Resources.Exists(InFolder(name)) ? InFolder(name) : name;
+			Object r = Resources.Load(path, type ?? typeof(Object));
+			if (r == null && m_BlankType != null && (type == null || type.IsAssignableFrom(m_BlankType)))
+			{
+				r = Resources.Load(name, m_BlankType);
+			}
+			return r;
+		}
+
+		string InFolder(string asset)
+		{
+			return string.IsNullOrEmpty(name) ? asset : name + "/" + asset;
 		}
 
 		public T Load<T>(string name) where T : Object

@@ -22,12 +22,13 @@ namespace UnityEngine
 			public MethodInfo Update;
 			public MethodInfo LateUpdate;
 			public MethodInfo FixedUpdate;
+			public MethodInfo OnGUI;
 			public MethodInfo OnDisable;
 			public MethodInfo OnDestroy;
 
 			public bool HasFrameMessage
 			{
-				get { return Update != null || LateUpdate != null || FixedUpdate != null; }
+				get { return Update != null || LateUpdate != null || FixedUpdate != null || OnGUI != null; }
 			}
 		}
 
@@ -45,6 +46,7 @@ namespace UnityEngine
 				mt.Update = FindMessage(type, "Update");
 				mt.LateUpdate = FindMessage(type, "LateUpdate");
 				mt.FixedUpdate = FindMessage(type, "FixedUpdate");
+				mt.OnGUI = FindMessage(type, "OnGUI");
 				mt.OnDisable = FindMessage(type, "OnDisable");
 				mt.OnDestroy = FindMessage(type, "OnDestroy");
 				s_Messages[type] = mt;
@@ -596,7 +598,7 @@ namespace UnityEngine
 			}
 		}
 
-		// which: 0 Update, 1 LateUpdate, 2 FixedUpdate.
+		// which: 0 Update, 1 LateUpdate, 2 FixedUpdate, 3 OnGUI (once a frame: GUI draws nothing here).
 		static void RunUpdateMessage(int which)
 		{
 			int count = s_Scripts.Count;
@@ -608,7 +610,7 @@ namespace UnityEngine
 					continue;
 				}
 				MessageTable mt = GetMessages(c.GetType());
-				MethodInfo m = which == 0 ? mt.Update : which == 1 ? mt.LateUpdate : mt.FixedUpdate;
+				MethodInfo m = which == 0 ? mt.Update : which == 1 ? mt.LateUpdate : which == 2 ? mt.FixedUpdate : mt.OnGUI;
 				if (m == null || !IsEnabled(c) || !c.m_GameObject.activeInHierarchy)
 				{
 					continue;

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: WWW, real HTTP (System.Net.Http) and file:// reads. The request runs in the
-// background; a coroutine that yields a WWW resumes once it is done.
+// background; a coroutine that yields a WWW resumes once it is done. A stand-in asset bundle file is the line
+// "UnityFS", the resource path of its main asset and the type of its blank assets; assets load from the resources folder.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,6 +25,7 @@ namespace UnityEngine
 		AssetBundle m_AssetBundle;
 		Texture2D m_Texture;
 		bool m_Disposed;
+		bool m_BundleRequest;
 
 		public WWW(string url) : this(url, null, null)
 		{
@@ -45,12 +47,14 @@ namespace UnityEngine
 
 		public static WWW LoadFromCacheOrDownload(string url, int version)
 		{
-			return new WWW(url);
+			WWW www = new WWW(url);
+			www.m_BundleRequest = true;
+			return www;
 		}
 
 		public static WWW LoadFromCacheOrDownload(string url, int version, uint crc)
 		{
-			return new WWW(url);
+			return LoadFromCacheOrDownload(url, version);
 		}
 
 		public static string EscapeURL(string s)
@@ -206,7 +210,8 @@ namespace UnityEngine
 			get
 			{
 				CheckDone();
-				if (m_Error != null)
+				// as in Unity, an answer that is no bundle (a JSON or text page) gives null
+				if (m_Error != null || (!m_BundleRequest && !IsBundleData(m_Bytes)))
 				{
 					return null;
 				}
@@ -214,6 +219,17 @@ namespace UnityEngine
 				{
 					m_AssetBundle = new AssetBundle();
 					m_AssetBundle.name = Path.GetFileNameWithoutExtension(new Uri(m_Url, UriKind.RelativeOrAbsolute).IsAbsoluteUri ? new Uri(m_Url).AbsolutePath : m_Url);
+					// a stand-in bundle file is the signature line, then the resource path of its main asset (if any),
+					// then the type of the blank placeholder for assets the resources folder lacks (if any)
+					string[] lines = TextAsset.DecodeText(m_Bytes).Split('\n');
+					if (lines.Length > 1 && lines[1].Trim().Length > 0)
+					{
+						m_AssetBundle.m_MainAsset = Resources.Load(lines[1].Trim());
+					}
+					if (lines.Length > 2 && lines[2].Trim().Length > 0)
+					{
+						m_AssetBundle.m_BlankType = EngineHost.FindTypeByName(lines[2].Trim());
+					}
 				}
 				return m_AssetBundle;
 			}
@@ -231,6 +247,13 @@ namespace UnityEngine
 				}
 				return m_Texture;
 			}
+		}
+
+		// Unity's bundle files begin with one of these signatures.
+		static bool IsBundleData(byte[] bytes)
+		{
+			string head = Encoding.ASCII.GetString(bytes, 0, Math.Min(8, bytes.Length));
+			return head.StartsWith("UnityFS") || head.StartsWith("UnityWeb") || head.StartsWith("UnityRaw");
 		}
 
 		void CheckDone()

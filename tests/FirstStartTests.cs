@@ -1,0 +1,69 @@
+using GameHostApp;
+using UnityEngine;
+using Xunit;
+
+public class FirstStartTests
+{
+	// A new player agrees to the terms, starts, names himself on the registration screen (an empty name is
+	// not taken), picks an attribute and is registered; the menu after registration shows his name, level,
+	// money and crystals. Battle 0, which the game plays before registration, is left out: the saved data
+	// says it was played, so the download screen goes on to registration (the game's own path for that).
+	[Fact]
+	public void NewPlayerRegistersAndSeesHisNameLevelMoneyAndCrystals()
+	{
+		TestEnv.Start();
+		PlayerPrefs.SetInt("CLEAR_TUTORIAL_STAGE0", 1);
+		PlayerPrefs.Save();
+		GameHost host = TestEnv.StartGame(null, false);
+		try
+		{
+			Assert.True(host.RunUntilState("RegisterAgreement", 1200));
+			host.Step(30);
+			Assert.True(host.TapCollision("register_terms_checkbox"));
+			host.Step(30);
+			Assert.True(host.TapCollision("doui_btn"));
+			Assert.True(host.RunUntilState("Title", 1800));
+			host.Step(200);
+			Assert.True(host.TapCollision("col_gamestart_btn"));
+			Assert.True(host.RunUntilState("Register", 1500));
+
+			Assert.True(host.TapUntilCollision("MessageTouch", "name_entry_kettei", 3000));
+			host.Step(30);
+			host.TapCollision("name_entry_kettei");
+			host.Step(30);
+			Assert.False(host.ScreenShows("Register as"));
+			Assert.True(host.TapCollision("textbox_name"));
+			host.Step(10);
+			Assert.True(host.Type("Mirai"));
+			host.Step(10);
+			Assert.True(host.TapCollision("name_entry_kettei"));
+			host.Step(30);
+			Assert.True(host.ScreenShows("Register as Mirai?"));
+			Assert.True(host.TapCollision("MenuMassageDialog_Dialog_BtnCol_1"));
+
+			Assert.True(host.TapUntilCollision("MessageTouch", "TypeSelect_Btn0", 3000));
+			host.Step(30);
+			Assert.True(host.TapCollision("col_typeselect_enter"));
+			host.Step(30);
+			Assert.True(host.TapCollision("TypeSelect_Btn1"));
+			host.Step(30);
+			Assert.True(host.TapCollision("col_typeselect_select"));
+			host.Step(30);
+			Assert.True(host.TapCollision("MenuMassageDialog_Dialog_BtnCol_1"));
+			Assert.True(host.TapUntilCollision("MessageTouch", "GachaBtn0", 3000));
+			Assert.Equal("TutorialGachaTop", host.CurrentState);
+			host.Step(30);
+
+			GameServer.Player player = GameServer.State.Players[PlayerPrefs.GetString("uuid")];
+			Assert.Equal("Mirai", player.Name);
+			Assert.True(host.ScreenShows("Mirai"));
+			Assert.True(host.ScreenShows("Lv." + player.Level));
+			Assert.True(host.ScreenShows(player.Money.ToString("#,0")));
+			Assert.True(host.ScreenShows(player.Jewel.ToString("#,0")));
+		}
+		finally
+		{
+			host.Stop();
+		}
+	}
+}
