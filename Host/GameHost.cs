@@ -329,6 +329,22 @@ namespace GameHostApp
 			Step(1);
 		}
 
+		/// <summary>A drag from one screen point to another (pixels, origin bottom left) over the given frames, then a release.</summary>
+		public void Drag(float x1, float y1, float x2, float y2, int frames = 10)
+		{
+			frames = Math.Max(1, frames);
+			EngineHost.SetTouch(new Vector2(x1, y1), TouchPhase.Began);
+			Step(1);
+			for (int i = 1; i <= frames; i++)
+			{
+				float t = (float)i / frames;
+				EngineHost.SetTouch(new Vector2(x1 + (x2 - x1) * t, y1 + (y2 - y1) * t), TouchPhase.Moved);
+				Step(1);
+			}
+			EngineHost.SetTouch(new Vector2(x2, y2), TouchPhase.Ended);
+			Step(1);
+		}
+
 		/// <summary>Screen point of the centre of a named touch collision, or null when it does not exist.</summary>
 		public Vector2? CollisionScreenPos(string name)
 		{
@@ -387,6 +403,28 @@ namespace GameHostApp
 			return true;
 		}
 
+		/// <summary>
+		/// Taps where a text on screen that contains part is drawn (its position taken as a menu position, as on
+		/// the menu cameras), e.g. an item of a scrolled list that has no touch collision of its own; false (and
+		/// no tap) when no such text shows.
+		/// </summary>
+		public bool TapText(string part, int holdFrames = 1)
+		{
+			foreach (GameObject go in EngineHost.GetAllGameObjects())
+			{
+				TextMesh mesh = go.activeInHierarchy ? go.GetComponent<TextMesh>() : null;
+				Renderer r = mesh != null ? go.GetComponent<Renderer>() : null;
+				if (mesh != null && mesh.text != null && mesh.text.Contains(part) && (r == null || r.enabled))
+				{
+					Vector2 pos = TouchScreen.MenuPosToScreenPos(new Vector2(go.transform.position.x, go.transform.position.y));
+					Tap(pos.x, pos.y, holdFrames);
+					return true;
+				}
+			}
+			Print("host: no text on screen with " + part);
+			return false;
+		}
+
 		/// <summary>Types into the open TouchScreenKeyboard and closes it (done); false when none is open.</summary>
 		public bool Type(string text)
 		{
@@ -413,8 +451,8 @@ namespace GameHostApp
 		/// <summary>
 		/// Plays input lines ("FRAME action args", or "+N action args" for N frames after the previous line):
 		/// each action runs once the frame count reaches FRAME
-		/// (actions: tap X Y, tapname NAME, type TEXT, back, texts, wait-state NAME, wait-collision NAME,
-		/// tap-until NAME UNTIL_NAME);
+		/// (actions: tap X Y, tapname NAME, taptext TEXT, type TEXT, back, texts, wait-state NAME, wait-collision NAME,
+		/// tap-until NAME UNTIL_NAME, drag X1 Y1 X2 Y2 [FRAMES], collisions);
 		/// blank lines and lines starting with '#' are skipped. Returns false on a line it cannot read.
 		/// </summary>
 		public bool RunScript(IEnumerable<string> lines, int maxFrames)
@@ -469,6 +507,27 @@ namespace GameHostApp
 				case "tapname":
 					TapCollision(arg);
 					break;
+				case "drag":
+					{
+						string[] d = arg.Split(new char[] { ' ', '\t', ',' }, StringSplitOptions.RemoveEmptyEntries);
+						float[] v = new float[5];
+						v[4] = 10;
+						bool ok = d.Length >= 4;
+						for (int k = 0; ok && k < d.Length && k < 5; k++)
+						{
+							ok = float.TryParse(d[k], NumberStyles.Float, CultureInfo.InvariantCulture, out v[k]);
+						}
+						if (!ok)
+						{
+							Print("host: input line " + lineNo + ": drag needs X1 Y1 X2 Y2 [FRAMES]");
+							return false;
+						}
+						Drag(v[0], v[1], v[2], v[3], (int)v[4]);
+						break;
+					}
+				case "taptext":
+					TapText(arg);
+					break;
 				case "type":
 					Type(arg);
 					break;
@@ -477,6 +536,9 @@ namespace GameHostApp
 					break;
 				case "texts":
 					PrintScreenTexts();
+					break;
+				case "collisions":
+					Print("host: collisions " + string.Join(" ", CollisionNames()));
 					break;
 				case "tap-until":
 					{

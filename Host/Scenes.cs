@@ -105,8 +105,30 @@ namespace GameHostApp
 			NewObject("TouchCollisionManager").AddComponent<TouchCollisionManager>();
 			NewObject("FadeControl").AddComponent<FadeControl>();
 			NewObject("StatusMenu").AddComponent<StatusMenu>();
-			NewObject("CircleMenu", "CircleMenu").AddComponent<CircleMenu>();
 			NewObject("MenuSceneMain").AddComponent<MenuSceneMain>();
+			// after MenuSceneMain: its Awake clears the touch collisions left from the last scene, the ring menu's among them
+			NewObject("CircleMenu", "CircleMenu").AddComponent<CircleMenu>();
+			BuildPvpNetworkManager();
+		}
+
+		/// <summary>The NetworkView id the menu scene gives the PvP manager's view (the same in every start).</summary>
+		public const int PvpManagerSceneViewID = 999;
+
+		/// <summary>
+		/// The PvP network manager the menu scene holds (unless one is still alive from before): its NetworkView has
+		/// the scene's fixed view id, the channel both players' managers share before they swap allocated ids.
+		/// </summary>
+		static void BuildPvpNetworkManager()
+		{
+			if (UnityEngine.Object.FindObjectOfType(typeof(PVPNetworkManager)) != null)
+			{
+				return;
+			}
+			GameObject go = NewObject("PVPNetworkManager");
+			go.SetActive(false);
+			go.AddComponent<NetworkView>().viewID = new NetworkViewID(PvpManagerSceneViewID);
+			go.AddComponent<PVPNetworkManager>();
+			go.SetActive(true);
 		}
 	}
 }

@@ -34,8 +34,8 @@ public class MenuDialogBtn
 	private static Dictionary<string, int> ku;
 	
 	/// <summary>
-	/// With nameToCol false no collision exists until CreateCollision is called, and SetText relies
-	/// on m_ColName having been set that way.
+	/// The name is the collision's name; with nameToCol false the collision is made later, by
+	/// SetText (under this name) or by CreateCollision (under the name it is given).
 	/// </summary>
 	public MenuDialogBtn(string name, GameObject parent, bool active = true, bool nameToCol = false)
 	{
@@ -61,6 +61,7 @@ public class MenuDialogBtn
 		Text.SetColor(Color.black);
 		Text.SetText(string.Empty);
 		
+		m_ColName = name;
 		if (nameToCol)
 		{
 			this.CreateCollision(name);

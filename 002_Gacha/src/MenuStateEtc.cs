@@ -161,7 +161,7 @@ public class MenuStateEtc : MenuStateBase
 		#region 戻る先をメインメニュー画面に設定し、次の状態に進む.
 		// Both this button and a tap go through StateOut. Whichever sets m_NextState last before
 		// OUT completes decides the destination.
-		m_NextState = (int)MenuSceneMain.MenuState.Main;
+		m_NextState = (int)MenuSceneMain.MenuState.Home;
 		#endregion
 		StateOut();	// 状態を終了.
 	}
@@ -208,7 +208,7 @@ public class MenuStateEtc : MenuStateBase
 						switch(m_TouchCategoryIndex)
 						{
 						case (int)Category.Notice:
-							m_NextState = (int)MenuSceneMain.MenuState.Notice;
+							m_NextState = (int)MenuSceneMain.MenuState.InfoNotice;
 							LogManager.AddLog(LogFormat.ResultsPointId("117"));
 							break;
 						case (int)Category.PresentBox:
@@ -216,23 +216,23 @@ public class MenuStateEtc : MenuStateBase
 							LogManager.AddLog(LogFormat.ResultsPointId("118"));
 							break;
 						case (int)Category.CodeInput:
-							m_NextState = (int)MenuSceneMain.MenuState.CodeInput;
+							m_NextState = (int)MenuSceneMain.MenuState.SerialCodeInput;
 							LogManager.AddLog(LogFormat.ResultsPointId("119"));
 							break;
 						case (int)Category.InviteInput:
-							m_NextState = (int)MenuSceneMain.MenuState.InvitationCode;
+							m_NextState = (int)MenuSceneMain.MenuState.InviteCodeInput;
 							LogManager.AddLog(LogFormat.ResultsPointId("120"));
 							break;
 						case (int)Category.FriendInvite:
-							m_NextState = (int)MenuSceneMain.MenuState.FriendInvitation;
+							m_NextState = (int)MenuSceneMain.MenuState.InviteBonus;
 							LogManager.AddLog(LogFormat.ResultsPointId("121"));
 							break;
 						case (int)Category.PilotZukan:
-							m_NextState = (int)MenuSceneMain.MenuState.PilotGrowUp;
+							m_NextState = (int)MenuSceneMain.MenuState.PilotZukan;
 							LogManager.AddLog(LogFormat.ResultsPointId("122"));
 							break;
 						case (int)Category.RoboZukan:
-							m_NextState = (int)MenuSceneMain.MenuState.RobotGrowUp;
+							m_NextState = (int)MenuSceneMain.MenuState.RoboZukan;
 							LogManager.AddLog(LogFormat.ResultsPointId("123"));
 							break;
 						case (int)Category.Option:
@@ -250,7 +250,7 @@ public class MenuStateEtc : MenuStateBase
 						// Any index outside Category falls back to the main menu and logs no
 						// analytics point.
 						default:
-							m_NextState = (int)MenuSceneMain.MenuState.Main;
+							m_NextState = (int)MenuSceneMain.MenuState.Home;
 							break;
 						}
 						StateOut();

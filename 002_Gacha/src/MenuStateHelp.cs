@@ -59,7 +59,7 @@ public class MenuStateHelp : MenuStateBase {
 	GameObject m_MessageWindowObj = null;
 	MenuScroll m_MessageWindowScroll = null;
 
-	int m_NextState = (int)MenuSceneMain.MenuState.TOP;
+	int m_NextState = (int)MenuSceneMain.MenuState.Home;
 
 	MenuSprite m_BgWindow = null;
 	ColorPlate m_BG = null;
@@ -152,7 +152,7 @@ public class MenuStateHelp : MenuStateBase {
 	
 	public override void ProcReturnBtn()
 	{
-		m_NextState = (int)MenuSceneMain.MenuState.USER;
+		m_NextState = (int)MenuSceneMain.MenuState.Etc;
 		StateOut();
 	}
 	
@@ -435,7 +435,7 @@ public class MenuStateHelp : MenuStateBase {
 			if(GetPhaseSec() > StateChangeSec)
 			{
 				// NONE means no state change was requested. Init sets it, and ProcReturnBtn
-				// replaces it with USER.
+				// replaces it with Etc.
 				if(m_NextState != (int)MenuSceneMain.MenuState.None)
 				{
 					Debug.Log("nextState = " + (MenuSceneMain.MenuState)m_NextState);

@@ -326,7 +326,7 @@ public class MenuStateItemShop : MenuStateBase {
         // Going back from the security page returns to this shop screen.
         SoundPlayer.PlaySE(Sound.SE.SE002_SYS_DECIDE);
         m_ParentScene.SetBackState(MenuSceneMain.MenuState.ItemShop);
-        m_NextState = (int)MenuSceneMain.MenuState.Anshin;
+        m_NextState = (int)MenuSceneMain.MenuState.Option;
         StateOut();
       }
       else
@@ -416,7 +416,7 @@ public class MenuStateItemShop : MenuStateBase {
                   {
                     if( isYes )
                     {
-                      m_NextState = (int)MenuSceneMain.MenuState.BillingCube;
+                      m_NextState = (int)MenuSceneMain.MenuState.Shop;
                       StateOut();
                     }
                     else
@@ -512,7 +512,7 @@ public class MenuStateItemShop : MenuStateBase {
 				// -1 means no follow-up state was requested; the state just finishes.
 				if(m_NextState != -1)
 				{
-          if(m_NextState == (int)MenuSceneMain.MenuState.BillingCube)
+          if(m_NextState == (int)MenuSceneMain.MenuState.Shop)
           {
             //購入ショップに戻るため、ステートを変えて購入メニューへ
             m_ParentScene.SetBackState(MenuSceneMain.MenuState.ShopMenu);

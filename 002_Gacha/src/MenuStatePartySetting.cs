@@ -220,6 +220,8 @@ public class MenuStatePartySetting : MenuStateBase {
 			}
 			SoundPlayer.PlaySE(Sound.SE.SE002_SYS_DECIDE);
 			BattleSetting.instance.m_PartyIdx = m_PartyIdx;
+			// 自動戦闘か (中断データから復帰する時に自動戦闘へ戻すため)
+			BattleSetting.instance.m_IsAutoBattle = ((Btn)btn == Btn.AUTO);
 			PartyUnitManager.active_team_index = m_PartyIdx.ToString();
 			if ((Btn)btn == Btn.AUTO) {
 				m_NextState = MenuSceneMain.MenuState.AutoBattle;

@@ -389,7 +389,7 @@ public class MenuStatePvp_Top : MenuStateBase {
 				switch( event_id ){
 				case RaidInfomation.BPRecoverDialog.CloseEvent.GoShop:
 					// BP回復のためにCube購入.
-					m_NextState = (int)MenuSceneMain.MenuState.ShopCube;
+					m_NextState = (int)MenuSceneMain.MenuState.Shop;
 					StateOut();
 					break;
 				default:
@@ -479,14 +479,14 @@ public class MenuStatePvp_Top : MenuStateBase {
 			SetPhase((int)Phase.CHECK_BATTLE);
 			break;
 		case COLNAME_REWARD:
-			m_NextState = (int)MenuSceneMain.MenuState.Pvp_RankingReward;
+			m_NextState = (int)MenuSceneMain.MenuState.Pvp_ScoreBonusList;
 			StateOut();
 			break;
 		case COLNAME_UNIT:
 			// The party screen is told to come back to this PVP top screen rather than its default
 			// return state.
 			m_ParentScene.SetBackState(MenuSceneMain.MenuState.Pvp_Top);
-			m_NextState = (int)MenuSceneMain.MenuState.Party;
+			m_NextState = (int)MenuSceneMain.MenuState.Unit_Party;
 			StateOut();
 			break;
 		}

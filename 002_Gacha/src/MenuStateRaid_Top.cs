@@ -351,7 +351,7 @@ public class MenuStateRaid_Top : MenuStateBase {
     //  戻るボタン処理
     public override void ProcReturnBtn() {
         // Back always returns to the top menu through the normal slide-out.
-        m_NextState = (int)MenuSceneMain.MenuState.TopMenu;
+        m_NextState = (int)MenuSceneMain.MenuState.Home;
         StateOut();
     }
 
@@ -763,7 +763,7 @@ public class MenuStateRaid_Top : MenuStateBase {
                     MenuMessageDialog.Type.Ok,
                     (isYes) => {
                         // The event is over, so the only way out is back to the top menu.
-                        m_NextState = (int)MenuSceneMain.MenuState.TopMenu;
+                        m_NextState = (int)MenuSceneMain.MenuState.Home;
                         StateOut();
                     },
                 0);
@@ -1017,13 +1017,13 @@ public class MenuStateRaid_Top : MenuStateBase {
             int n = int.Parse(name.Replace(COLNAME_ICON, string.Empty));
             switch((Icon)n) {
             case Icon.Reward:
-                m_NextState = (int)MenuSceneMain.MenuState.RaidRewardMenu;
+                m_NextState = (int)MenuSceneMain.MenuState.Raid_ScoreBonusList;
                 break;
             case Icon.HelpList:
-                m_NextState = (int)MenuSceneMain.MenuState.RaidHelperMenu;
+                m_NextState = (int)MenuSceneMain.MenuState.Raid_HelpList;
                 break;
             case Icon.Report:
-                m_NextState = (int)MenuSceneMain.MenuState.RaidReportMenu;
+                m_NextState = (int)MenuSceneMain.MenuState.Raid_ReportList;
                 break;
             case Icon.PlayManual:
                 m_Webview.SetUrl(ConnectDefine.GetURLWebView("get/raid/event/help") + "&uuid=" + PlayerPrefs.GetString("uuid"));

@@ -187,7 +187,7 @@ public class MenuStateShop : MenuStateBase
 			m_NextState = (int)m_ParentScene.GetBackState();
 			// Returning to TOP only fades the menu; other back states slide the item list out
 			// through StateOut.
-			if (m_NextState == (int)MenuSceneMain.MenuState.TOP)
+			if (m_NextState == (int)MenuSceneMain.MenuState.Home)
 			{
 				m_ParentScene.MenuFadeOut(0.2f, 0.0f);
 				SetPhase((int)Phase.OUT);
@@ -382,7 +382,7 @@ public class MenuStateShop : MenuStateBase
 				if(TouchCollisionManager.Instance.GetCollisionState(COLNAME_ANSIN) == TouchScreen.TouchState.Began)
 				{
 					SoundPlayer.PlaySE(Sound.SE.SE002_SYS_DECIDE);
-					m_NextState = (int)MenuSceneMain.MenuState.SHOP_SAFETY;
+					m_NextState = (int)MenuSceneMain.MenuState.Option;
 					StateOut();
 				}
 				else
@@ -413,7 +413,7 @@ public class MenuStateShop : MenuStateBase
 						{
 							// Auto battle returns through the menu state machine instead of
 							// reloading the scene, so it falls through to the normal change below.
-							m_NextState = (int)MenuSceneMain.MenuState.BATTLE_AUTO;
+							m_NextState = (int)MenuSceneMain.MenuState.AutoBattle;
 						}
 						else
 						{

@@ -408,13 +408,13 @@ public class MenuStateShopMenu : MenuStateBase {
                     switch (id)
                     {
                         case (int)Category.BuyCube:
-                            m_NextState = (int)MenuSceneMain.MenuState.TermsOfBillingMenu;
+                            m_NextState = (int)MenuSceneMain.MenuState.Shop;
                             StateOut();
 
                             LogManager.AddLog(LogFormat.ResultsPointId("109"));
                             break;
                         case (int)Category.ItemShop:
-                            m_NextState = (int)MenuSceneMain.MenuState.ShopMenu_ItemBuy;
+                            m_NextState = (int)MenuSceneMain.MenuState.ItemShop;
                             StateOut();
                             break;
 
@@ -541,7 +541,7 @@ public class MenuStateShopMenu : MenuStateBase {
                         {
                             if (isYes)
                             {
-                                m_NextState = (int)MenuSceneMain.MenuState.TermsOfBillingMenu;
+                                m_NextState = (int)MenuSceneMain.MenuState.Shop;
                                 StateOut();
                             }
                             else
@@ -559,7 +559,7 @@ public class MenuStateShopMenu : MenuStateBase {
                         {
                             if (isYes)
                             {
-                                m_NextState = (int)MenuSceneMain.MenuState.ItemShopMenu;
+                                m_NextState = (int)MenuSceneMain.MenuState.ItemShop;
                                 StateOut();
                             }
                             else
@@ -701,7 +701,7 @@ public class MenuStateShopMenu : MenuStateBase {
                         {
                             if (isYes)
                             {
-                                m_NextState = (int)MenuSceneMain.MenuState.TermsOfBillingMenu;
+                                m_NextState = (int)MenuSceneMain.MenuState.Shop;
                                 StateOut();
                             }
                             else
@@ -769,7 +769,7 @@ public class MenuStateShopMenu : MenuStateBase {
                 // change requested, and the state just finishes.
                 if ( GetPhaseSec() > StateChangeSec ) {
                     if (m_NextState != -1) {
-                        if ((MenuSceneMain.MenuState)m_NextState == MenuSceneMain.MenuState.TermsOfBillingMenu) {
+                        if ((MenuSceneMain.MenuState)m_NextState == MenuSceneMain.MenuState.Shop) {
                             // The billing terms screen returns to the shop menu when it is closed.
                             m_ParentScene.SetBackState( MenuSceneMain.MenuState.ShopMenu );
                         }

@@ -162,15 +162,16 @@ public class MenuTutorialManager : MonoBehaviour {
 
 		switch (GetStep()) {
 		case STEP.GACHA:
-			// チュートリアルガチャを引いてホームに戻ったらミッションへ
-			if (state == MenuSceneMain.MenuState.Home && !m_HasChangeStateReq) {
+			// チュートリアルガチャを引いてホームに戻ったらミッションへ (once the home screen has
+			// settled: a request made while it still loads or slides in is overridden by it)
+			if (state == MenuSceneMain.MenuState.Home && !m_HasChangeStateReq && scene.IsStateTouchReady()) {
 				SetStep(STEP.MISSION_1);
 				RequestState(MenuSceneMain.MenuState.Mission);
 			}
 			break;
 		case STEP.MISSION_1:
 		case STEP.MISSION_2:
-			if (state == MenuSceneMain.MenuState.Home && !m_HasChangeStateReq) {
+			if (state == MenuSceneMain.MenuState.Home && !m_HasChangeStateReq && scene.IsStateTouchReady()) {
 				RequestState(MenuSceneMain.MenuState.Mission);
 			}
 			break;

@@ -12,7 +12,9 @@ using UnityEngine;
 ///    battle gives them to its robots and item boxes (GetMyViewID / GetOtherViewID), so an object
 ///    has the same id on both sides. isConnected() is true once both id lists are through and
 ///    until the session ends.
-///  - The manager talks through its own NetworkView, which has a fixed scene-style id on both sides.
+///  - The manager talks through its own NetworkView, which must carry the same id on both sides
+///    before any RPC can pass: a scene's NetworkView (the menu scene holds the manager with it, and
+///    the scene gives the view its id). A manager made at run time has no such view and logs it.
 ///  - StartSyncWait is a barrier: the callback runs when both sides have reached the same step.
 ///  - SendPVPStageId / SendPVPPlayerInfo swap the stage (the server's one is played) and the
 ///    parties; the other side's party goes to StageCreater.SetPVPEnemyInfo.
@@ -45,9 +47,6 @@ public class PVPNetworkManager : SingletonMonoBehaviour<PVPNetworkManager>
 
 	//	配るビューIDの数（ロボット 0..9 とアイテムボックス 10..19）
 	public const int		VIEW_ID_NUM		= 20;
-
-	//	このマネージャーのNetworkViewの固定ID（双方で同じ）
-	public const int		MANAGER_VIEW_ID	= 999;
 
 	//	やり直しまでの待ち時間
 	private const float		RETRY_WAIT_SEC	= 0.5f;
@@ -83,7 +82,10 @@ public class PVPNetworkManager : SingletonMonoBehaviour<PVPNetworkManager>
 		{
 			m_View = gameObject.AddComponent<NetworkView>();
 		}
-		m_View.viewID = new NetworkViewID( MANAGER_VIEW_ID );
+		if( m_View.viewID == NetworkViewID.unassigned )
+		{
+			Debug.LogError( "PVPNetworkManager : no scene NetworkView id; the other player cannot be reached" );
+		}
 		m_View.stateSynchronization = NetworkStateSynchronization.Off;
 	}
 

@@ -15,9 +15,21 @@ public class T_user_has_robot
 	public string create_at;
 	public bool is_new;
 
+	/// <summary>
+	/// A record built by hand (a robot not owned yet, a gacha prize) sets only custom_tip_slot, and
+	/// the chip sums read custom_tip_id up to that slot count: every slot starts empty ("-1").
+	/// </summary>
 	public T_user_has_robot()
 	{
+		// an empty record owns no robot: its ids parse as -1 (the combine list looks the id up, the party
+		// screen blanks a slot set to it)
+		this.user_trail_id = "-1";
+		this.trail_id = "-1";
 		this.custom_tip_id = new List<string>();
+		for (int i = 0; i < GameDefine.CUSTOM_CHIP_SLOT_MAX; i++)
+		{
+			this.custom_tip_id.Add("-1");
+		}
 	}
 
 	public T_user_has_robot(

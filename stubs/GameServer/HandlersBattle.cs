@@ -212,6 +212,12 @@ namespace GameServer
 			return Math.Clamp(power * 100 / Math.Max(1, need), 10, 100);
 		}
 
+		/// <summary>The success rate as the client reads it: a 0-1 fraction in a string (it shows "0.35" as 35%).</summary>
+		static string RateText(int percent)
+		{
+			return (percent / 100.0).ToString("0.##", System.Globalization.CultureInfo.InvariantCulture);
+		}
+
 		static JsonObject SkipRate(Request req)
 		{
 			Player p = req.Need();
@@ -220,7 +226,7 @@ namespace GameServer
 			if (req.Has("team_index")) p.ActiveTeam = Math.Max(1, req.GetInt("team_index", 1));
 			int rate = SkipRatePercent(p, id);
 			JsonObject d = HandlersAccount.Status(p);
-			d["MissionBattleSkipSuccessRateData"] = new JsonObject { ["rate"] = rate.ToString(), ["is_success"] = "true" };
+			d["MissionBattleSkipSuccessRateData"] = new JsonObject { ["rate"] = RateText(rate), ["is_success"] = "true" };
 			return d;
 		}
 
@@ -260,7 +266,7 @@ namespace GameServer
 				State.AddHoldings(d, p);
 				d["MissionFinishRewardData"] = new JsonArray();
 			}
-			d["MissionBattleSkipSuccessRateData"] = new JsonObject { ["rate"] = rate.ToString(), ["is_success"] = win ? "true" : "false" };
+			d["MissionBattleSkipSuccessRateData"] = new JsonObject { ["rate"] = RateText(rate), ["is_success"] = win ? "true" : "false" };
 			return d;
 		}
 

@@ -45,12 +45,14 @@ namespace GameServer
 			return o;
 		}
 
+		/// <summary>
+		/// On sale (play_flg): false only for an emptied box. Too few crystals or tickets is not the server's
+		/// flag: the client's play check refuses that with its own lack dialog (GachaJewalLack / GachaTicketLack),
+		/// and a false flag would make the button dead (top) or open the storage-full dialog (detail page).
+		/// </summary>
 		static bool CanPlay(Player p, JsonObject g)
 		{
-			if (IsBox(g) && Remaining(p, g).Count == 0) return false;
-			if (GameData.Str(g["payment_type"]) == "item")
-				return State.ItemCount(p, GameData.Int(g["consume_item_id"])) >= GameData.Int(g["consume_item_quantity"]);
-			return p.Jewel >= GameData.Int(g["consume_jewel"]);
+			return !(IsBox(g) && Remaining(p, g).Count == 0);
 		}
 
 		static List<int> Drawn(Player p, JsonObject g)

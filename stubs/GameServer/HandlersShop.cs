@@ -220,21 +220,25 @@ namespace GameServer
 			return d;
 		}
 
-		/// <summary>Receives one present (present_id) or, with an empty id, all; each only once.</summary>
+		/// <summary>
+		/// Receives one present (present_id) or, with an empty id, all; each only once. A robot present that does not
+		/// fit the robot storage stays in the box and the answer still succeeds: the client counts a present still
+		/// listed after the answer as not received and says so. An id that names no unreceived present is refused.
+		/// </summary>
 		static JsonObject ReceivePresent(Request req)
 		{
 			Player p = req.Need();
 			string id = req.Get("present_id");
-			int got = 0;
+			bool found = false;
 			foreach (Present pr in p.Presents)
 			{
 				if (pr.Received || (id != "" && pr.Id.ToString() != id)) continue;
+				found = true;
 				if (GameData.Int(pr.Reward["robot_id"], -1) > 0 && p.Robots.Count + 1 > p.RobotStorage) continue;
 				State.Grant(p, pr.Reward);
 				pr.Received = true;
-				got++;
 			}
-			if (got == 0) throw new ServerError(id != "" ? "165_USER_HAS_OVER" : "ERR_SEVER");
+			if (id != "" && !found) throw new ServerError("ERR_SEVER");
 			JsonObject d = new JsonObject();
 			State.AddHoldings(d, p);
 			d["PresentListData"] = Presents(p);

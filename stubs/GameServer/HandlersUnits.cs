@@ -60,11 +60,20 @@ namespace GameServer
 			{
 				Robot m = RobotOf(p, id);
 				if (m == b || m.Protected || InParty(p, m.Id)) throw new ServerError("ERR_SEVER");
+				// as the client's preview (UserHasTrailKriegerManager.GetConbineParam): the material's exp at the
+				// M_const ratio, plus its level's (or robot's) fusion exp, x1.2 for the same attribute, x the
+				// same-robot ratio; the money is the material level's fusion money
 				JsonObject lv = GameData.Row("M_robot_level", "rarity", State.RobotRarity(m.RobotId), "level", m.Level);
-				int e = GameData.Int(lv?["fusion_default_exp"], 100);
-				if (m.RobotId == b.RobotId) { e *= 2; skill++; }
-				exp += e;
-				money += GameData.Int(GameData.Row("M_robot_level", "rarity", State.RobotRarity(b.RobotId), "level", b.Level)?["fusion_default_money"], 100);
+				JsonObject mr = GameData.Row("M_robot", "id", m.RobotId), br = GameData.Row("M_robot", "id", b.RobotId);
+				double e = m.TotalExp * Ratio(State.RobotRarity(m.RobotId) < State.RobotRarity(b.RobotId)
+					? "robot_fusion_add_ratio_material_rarity_less_than_base_rarity"
+					: "robot_fusion_add_ratio_material_rarity_grater_than_or_equal_to_base_rarity", 1);
+				int own = GameData.Int(mr?["fusion_default_exp"], -1);
+				e += own > 0 ? own : GameData.Int(lv?["fusion_default_exp"], 100);
+				if (GameData.Int(mr?["attr_id"]) == GameData.Int(br?["attr_id"])) e *= 1.2;
+				if (m.RobotId == b.RobotId) { e *= Ratio("robot_fusion_multiple_ratio_same_robot_id", 2); skill++; }
+				exp += (int)Math.Round(e);
+				money += GameData.Int(lv?["fusion_default_money"], 100);
 				gone.Add(m);
 			}
 			if (p.Money < money) throw new ServerError("163_SHORT_OF_MONEY");
@@ -85,6 +94,12 @@ namespace GameServer
 			d["RobotData"] = State.RobotData(p);
 			d["RobotFusionResultData"] = new JsonObject { ["success"] = success.ToString(), ["add_exp"] = exp.ToString(), ["add_skill_level"] = (b.SkillLevel - oldSkill).ToString() };
 			return d;
+		}
+
+		static double Ratio(string key, double def)
+		{
+			double v;
+			return double.TryParse(GameData.Str(GameData.Row("M_const", "key", key)?["value"]), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out v) ? v : def;
 		}
 
 		/// <summary>Develops a robot from its plan and its four parts (M_robot parts_*_id), paying produce_money.</summary>

@@ -1,0 +1,69 @@
+using System.Reflection;
+using GameHostApp;
+using UnityEngine;
+using Xunit;
+
+// Steps the shop, present box and friends tests share: a registered player, the login to home, the ring menu.
+static class JobSteps
+{
+	/// <summary>A player registered on the server, with the saved data a registration leaves (fresh otherwise).</summary>
+	public static GameServer.Player RegisteredPlayer(string name)
+	{
+		GameServer.Request req = new GameServer.Request { Controller = "register" };
+		req.Params["name"] = name;
+		req.Params["attr_id"] = "1";
+		string contentType = null;
+		_ = TestEnv.ServerUrl;
+		lock (GameServer.State.Lock)
+		{
+			GameServer.Program.Answer(req, ref contentType);
+		}
+		GameServer.Player p = req.Player;
+		TestEnv.Start();
+		PlayerPrefs.SetString("uuid", p.Uuid);
+		PlayerPrefs.SetString("password", p.Password);
+		PlayerPrefs.SetString("application_id", p.ApplicationId);
+		PlayerPrefs.SetString("private_user_id", p.PrivateUserId);
+		PlayerPrefs.Save();
+		return p;
+	}
+
+	/// <summary>Title, start, the login's notice, data init, the notices page, home.</summary>
+	public static void LogIn(GameHost host)
+	{
+		Assert.True(host.RunUntilState("Title", 1500));
+		host.Step(200);
+		Assert.True(host.TapCollision("col_gamestart_btn"));
+		Assert.True(host.RunUntilCollision("EventYes", 1500));
+		host.Step(30);
+		Assert.True(host.TapCollision("EventYes"));
+		Assert.True(host.RunUntilCollision("WebViewWindow_CloseBtn", 600));
+		host.Step(60);
+		Assert.True(host.TapCollision("WebViewWindow_CloseBtn"));
+		Assert.True(host.RunUntilState("Home", 600));
+		host.Step(60);
+	}
+
+	/// <summary>
+	/// Opens the ring menu (a touch near its closed button) and taps the icon of a category: the ring takes the
+	/// category from the touch's angle around its centre (0, -568), 35 degrees a slot from the active one.
+	/// </summary>
+	public static void RingMenu(GameHost host, CircleMenu.Category category)
+	{
+		CircleMenu ring = (CircleMenu)Object.FindObjectOfType(typeof(CircleMenu));
+		Transform button = (Transform)typeof(CircleMenu).GetField("m_MenuOnTrans", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ring);
+		Vector2 open = TouchScreen.MenuPosToScreenPos(new Vector2(button.position.x, button.position.y));
+		host.Tap(open.x, open.y);
+		host.Step(60);
+		int active = (int)typeof(CircleMenu).GetField("m_ActiveCategory", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ring);
+		int steps = ((int)category - active + 6) % 6;
+		if (steps > 3) steps -= 6;
+		// AngleToCategory(angle - 90) steps -angle/35: the angle from (1,0) is 90 - 35 * steps
+		float deg = 90f - 35f * steps;
+		// three slots either way: the touch's angle (0..180, unsigned) must come to 178..180 (left of the centre)
+		if (steps == 3 || steps == -3) deg = 179f;
+		Vector2 at = new Vector2(200f * Mathf.Cos(deg * Mathf.Deg2Rad), -568f + 200f * Mathf.Sin(deg * Mathf.Deg2Rad));
+		Vector2 screen = TouchScreen.MenuPosToScreenPos(at);
+		host.Tap(screen.x, screen.y, 3);
+	}
+}
