@@ -85,6 +85,8 @@ namespace GameHostApp
 			EngineHost.Init(Path.Combine(DataDir, "data"), Path.Combine(DataDir, "persistent"), ResourcesPath);
 			EngineHost.LogSink = OnGameLog;
 			EngineHost.LevelLoader = Scenes.Build;
+			// The project's script execution order: the menu's state machine after the sprites whose touch handlers it reads.
+			EngineHost.SetExecutionOrder(typeof(MenuSceneMain), 100);
 
 			string url = m_Options.ServerUrl ?? "";
 			if (url.Length > 0 && !url.EndsWith("/"))

@@ -14,6 +14,8 @@ public class UnitPartyTests
 		return host;
 	}
 
+	static void Log(string s) { System.IO.File.AppendAllText("/tmp/j15/explore.log", s + "\n"); }
+
 	[Fact]
 	public void Explore()
 	{
@@ -35,7 +37,12 @@ public class UnitPartyTests
 			Assert.True(host.RunUntilState("Unit_Party", 300));
 			host.Step(60);
 			host.PrintScreenTexts();
-			System.IO.File.AppendAllText("/tmp/j15/explore.log", "COLS " + string.Join(" ", host.CollisionNames()) + "\n");
+			Log("COLS " + string.Join(" ", host.CollisionNames()));
+			Assert.True(host.TapCollision("PilotIcon3"));
+			Assert.True(host.RunUntilState("Unit_PartySelect", 300));
+			host.Step(60);
+			host.PrintScreenTexts();
+			Log("COLS " + string.Join(" ", host.CollisionNames()));
 		}
 		finally
 		{

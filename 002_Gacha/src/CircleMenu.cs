@@ -295,7 +295,6 @@ public class CircleMenu : MonoBehaviour
 	
 	public void Update()
 	{
-		if (m_Active) System.Console.WriteLine("J14DBG circle sub=" + m_SubState + " dec=" + m_DecideCategory + " off=" + m_AngleOffset + " vis=" + m_Visible + " en=" + m_Enable + " act=" + m_Active + " st=" + m_State + " touch=" + TouchScreen.Instance.GetTouchState(0) + " pos=" + TouchScreen.Instance.GetTouchPos(0) + " on=" + m_MenuOnTrans.position + " dw=" + m_DecideWait + " ts=" + m_TouchState + " cat=" + m_TouchCategory);
 		if( ! m_Visible )
 		{
 			return;

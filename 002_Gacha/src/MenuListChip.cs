@@ -818,7 +818,7 @@ internal class MenuListChip : MenuListBase
 		DrawItem draw_item = m_ItemDataList[request_data_index];
 		
 		int[] get_param_key = new int[2];
-		GetDrawItemThumbParamKey(DrawItem.DATA_TYPE.USER_HAS_CHIP, out get_param_key[0], out get_param_key[1]);
+		GetDrawItemThumbParamKey(DrawItem.DATA_TYPE.USER_HAS_CHIP, out get_param_key[0], out get_param_key[1], DrawItem.DATA.CHIP_ID);
 		
 		//単体
 		bool single_view = (get_param_key[1] == -1);

@@ -18,7 +18,7 @@ namespace GameServer
 			r["get/article/list"] = ArticleList;
 			r["buy/article"] = BuyArticle;
 			r["buy/item"] = BuyItem;
-			r["get/product/data"] = req => new JsonObject { ["ProductData"] = GameData.Copy(GameData.Game["products"]) ?? new JsonArray(), ["ShortMessageData"] = HandlersAccount.ShortMessages() };
+			r["get/product/data"] = ProductData;
 			r["get/jewel/consume/data"] = ConsumeList;
 			r["purchase/start/android"] = PurchaseStart;
 			r["purchase/finish/android"] = PurchaseFinish;
@@ -68,6 +68,20 @@ namespace GameServer
 			foreach (JsonNode c in GameData.Game["consume"] as JsonArray ?? new JsonArray())
 				if (GameData.Int(c["id"]) == id) return GameData.Int(c["consume_jewel"]);
 			return 50;
+		}
+
+		/// <summary>The crystal packs on sale; each carries its sale period (BillingItemData refuses a pack outside it).</summary>
+		static JsonObject ProductData(Request req)
+		{
+			JsonArray list = new JsonArray();
+			foreach (JsonNode pr in GameData.Game["products"] as JsonArray ?? new JsonArray())
+			{
+				JsonObject o = GameData.Copy(pr).AsObject();
+				if (o["start_at"] == null) o["start_at"] = "0";
+				if (o["end_at"] == null) o["end_at"] = "2000000000";
+				list.Add(o);
+			}
+			return new JsonObject { ["ProductData"] = list, ["ShortMessageData"] = HandlersAccount.ShortMessages() };
 		}
 
 		static JsonObject ConsumeList(Request req)

@@ -214,7 +214,12 @@ namespace GameServer
 				Robot rb = RobotOf(p, id);
 				if (rb.Protected || InParty(p, rb.Id)) throw new ServerError("ERR_SEVER");
 				JsonObject prm = GameData.Row("M_robot_param", "robot_id", rb.RobotId, "level", rb.Level);
-				money += GameData.Int(prm?["sell_money"], 100);
+				// as the client's price (UserHasTrailKriegerManager.GetSellMoney): plus the ratio for the chips attached
+				int attached = 0;
+				foreach (int c in rb.Chips) if (c >= 0) attached++;
+				double add;
+				double.TryParse(GameData.Str(GameData.Row("M_custom_tip_attached", "count", attached)?["sell_money_add_ratio"]), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out add);
+				money += (int)(GameData.Int(prm?["sell_money"], 100) * (1 + add));
 				robots.Add(rb);
 			}
 			List<Owned> parts = new List<Owned>();

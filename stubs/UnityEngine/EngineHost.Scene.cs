@@ -252,8 +252,31 @@ namespace UnityEngine
 		{
 			if (GetMessages(c.GetType()).HasFrameMessage)
 			{
-				s_Scripts.Add(c);
+				int order = ExecutionOrder(c);
+				int i = s_Scripts.Count;
+				while (i > 0 && ExecutionOrder(s_Scripts[i - 1]) > order)
+				{
+					i--;
+				}
+				s_Scripts.Insert(i, c);
 			}
+		}
+
+		static readonly Dictionary<Type, int> s_ExecutionOrder = new Dictionary<Type, int>();
+
+		/// <summary>
+		/// Unity's Script Execution Order (a project setting): the frame messages of a type with a higher
+		/// order come after those of the default order 0.
+		/// </summary>
+		public static void SetExecutionOrder(Type type, int order)
+		{
+			s_ExecutionOrder[type] = order;
+		}
+
+		static int ExecutionOrder(Component c)
+		{
+			int order;
+			return s_ExecutionOrder.TryGetValue(c.GetType(), out order) ? order : 0;
 		}
 
 		internal static Component CreateComponentInstance(Type type)
@@ -601,10 +624,8 @@ namespace UnityEngine
 		// which: 0 Update, 1 LateUpdate, 2 FixedUpdate, 3 OnGUI (once a frame: GUI draws nothing here).
 		static void RunUpdateMessage(int which)
 		{
-			int count = s_Scripts.Count;
-			for (int i = 0; i < count && i < s_Scripts.Count; i++)
+			foreach (Component c in s_Scripts.ToArray())
 			{
-				Component c = s_Scripts[i];
 				if (c.m_Destroyed || !c.m_Started)
 				{
 					continue;
