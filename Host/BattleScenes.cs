@@ -65,6 +65,12 @@ namespace GameHostApp
 			Scenes.NewObject("CameraControl", null, root).AddComponent<CCameraControl>();
 			stageCreater.BattleRootObj = rootGo;
 			stageCreater.BattleManager = manager;
+			// The unit, camp and event prefabs the scene's StageCreater held (prefab/Battle/Chara in the resources folder).
+			stageCreater.PlayerSetPrefab = BattlePrefab("PlayerSet");
+			stageCreater.EnemySetPrefab = BattlePrefab("EnemySet");
+			stageCreater.NpcSetPrefab = BattlePrefab("NpcSet");
+			stageCreater.CampCirclePrefab = BattlePrefab("CampCircle");
+			stageCreater.CampDestroyPrefab = BattlePrefab("CampDestroy");
 
 			// The pop-up animations PopUpManager finds by name under itself.
 			foreach (string child in PopUpChildren)
@@ -77,6 +83,11 @@ namespace GameHostApp
 			}
 
 			rootGo.SetActive(true);
+		}
+
+		static GameObject BattlePrefab(string name)
+		{
+			return Resources.Load("prefab/Battle/Chara/" + name) as GameObject;
 		}
 
 		/// <summary>PopUpManager's pop-up animations (its ChildList), each an SsSprite child found by name.</summary>
@@ -173,6 +184,11 @@ namespace GameHostApp
 			if (!plain && !(owner is YesNoDialog))
 			{
 				go.SetActive(false);
+			}
+			if (typeof(BattleButton).IsAssignableFrom(type))
+			{
+				// a battle button animates the sprite on its own object (BattleButton.Awake)
+				go.AddComponent<SsSprite>();
 			}
 			Component made = go.AddComponent(type);
 			WireSceneFields(made, 0);

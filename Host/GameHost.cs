@@ -540,7 +540,15 @@ namespace GameHostApp
 					PrintScreenTexts();
 					break;
 				case "collisions":
-					Print("host: collisions " + string.Join(" ", CollisionNames()));
+					{
+						List<string> named = new List<string>();
+						foreach (string n in CollisionNames())
+						{
+							Vector2? at = CollisionScreenPos(n);
+							named.Add(at == null ? n : n + "@" + (int)at.Value.x + "," + (int)at.Value.y);
+						}
+						Print("host: collisions " + string.Join(" ", named));
+					}
 					break;
 				case "tap-until":
 					{

@@ -26,10 +26,7 @@ public class GachaTests
 			}
 			int jewel = player.Jewel;
 			int units = player.Robots.Count;
-			JobSteps.RingMenu(host, CircleMenu.Category.GASHA);
-			Assert.True(host.RunUntilState("GachaTop", 300));
-			Assert.True(host.RunUntilCollision("GachaBtn1", 300));
-			host.Step(40);
+			OpenTop(host);
 			host.Drag(320, 300, 320, 750, 20);
 			host.Step(60);
 			Assert.True(host.TapCollision("GachaBtn1"));
@@ -90,5 +87,108 @@ public class GachaTests
 		{
 			host.Stop();
 		}
+	}
+
+	// The same 10+1 draw with too few crystals: the play check refuses it with the game's own shortfall dialog,
+	// nothing is asked of the server, and its cancel leads back to the gacha top with the crystals and units as
+	// they were.
+	[Fact]
+	public void ADrawWithTooFewCrystalsIsRefusedWithTheShortfallDialog()
+	{
+		GameServer.Player player = JobSteps.RegisteredPlayer("Saver");
+		int cost = GameServer.GameData.Int(GameServer.GameData.Game["gacha"][2]["consume_jewel"]);
+		GameHost host = TestEnv.StartGame(null, false);
+		try
+		{
+			JobSteps.LogIn(host);
+			int jewel = player.Jewel;
+			int units = player.Robots.Count;
+			Assert.True(jewel < cost);
+			OpenTop(host);
+			host.Drag(320, 300, 320, 750, 20);
+			host.Step(60);
+			Assert.True(host.TapCollision("GachaBtn1"));
+			host.Step(40);
+			Assert.True(host.TapCollision("SelectDecide"));
+			host.Step(80);
+			Assert.NotNull(UnityEngine.Object.FindObjectOfType(typeof(GachaJewalLack)));
+			Assert.True(host.ScreenShows(StringTable.Instance.GetFormat("menu_jewel_lack", (cost - jewel).ToString())));
+			Assert.True(host.TapCollision("SelectCancel"));
+			host.Step(60);
+			Assert.Null(UnityEngine.Object.FindObjectOfType(typeof(GachaJewalLack)));
+			Assert.Equal("GachaTop", host.CurrentState);
+			Assert.Equal(jewel, player.Jewel);
+			Assert.Equal(units, player.Robots.Count);
+			Assert.True(host.ScreenShows(jewel.ToString("#,0")));
+		}
+		finally
+		{
+			host.Stop();
+		}
+	}
+
+	// The box gacha opens its page (get/gasha/package/detail) with every prize in the box; a single draw from it
+	// takes one prize out (the count drops, the robot is the player's) and the show returns to the page; the
+	// reset (reset/gasha) puts every prize back.
+	[Fact]
+	public void ABoxDrawTakesAPrizeOutOfTheBoxAndTheResetPutsItBack()
+	{
+		GameServer.Player player = JobSteps.RegisteredPlayer("Boxer");
+		System.Text.Json.Nodes.JsonNode box = GameServer.GameData.Game["gacha"][4];
+		int size = box["prizes"].AsArray().Count;
+		int cost = GameServer.GameData.Int(box["consume_jewel"]);
+		GameHost host = TestEnv.StartGame(null, false);
+		try
+		{
+			JobSteps.LogIn(host);
+			int jewel = player.Jewel;
+			int units = player.Robots.Count;
+			OpenTop(host);
+			host.Drag(320, 120, 320, 1000, 20);
+			host.Step(60);
+			Assert.True(host.TapCollision("GachaBtn3"));
+			Assert.True(host.RunUntilState("GachaSubPage", 300));
+			Assert.True(host.RunUntilCollision("col_gacha_subpage_gacha_btn", 300));
+			host.Step(60);
+			Assert.True(host.ScreenShows(size + "/" + size));
+			Assert.True(host.TapCollision("col_gacha_subpage_gacha_btn"));
+			host.Step(40);
+			Assert.True(host.TapCollision("SelectDecide"));
+			Assert.True(host.RunUntilState("Gacha", 300));
+			Assert.Equal(jewel - cost, player.Jewel);
+			Assert.Equal(units + 1, player.Robots.Count);
+			Assert.Equal(player.Robots[units].RobotId, GachaInfoManager.instance.GetPrize(0).id);
+			Assert.True(host.RunUntil(() => host.ScreenShows(RobotTable.Get(player.Robots[units].RobotId).name) && host.CollisionScreenPos("col_status_right_RoboStatus") != null, 600));
+			host.Step(100);
+			Assert.True(host.TapCollision("col_status_right_RoboStatus"));
+			Assert.True(host.RunUntilState("GachaSubPage", 300));
+			Assert.True(host.RunUntilCollision("col_gacha_subpage_reset_btn", 300));
+			host.Step(60);
+			Assert.True(host.ScreenShows((size - 1) + "/" + size));
+			Assert.True(host.TapCollision("col_gacha_subpage_reset_btn"));
+			host.Step(30);
+			Assert.True(host.ScreenShows(StringTable.Instance.GetText("menu_gacha_reset_confirm")));
+			Assert.True(host.TapCollision("MenuMassageDialog_Dialog_BtnCol_1"));
+			host.Step(60);
+			Assert.True(host.ScreenShows(StringTable.Instance.GetText("menu_gacha_reset_complete")));
+			Assert.True(host.TapCollision("MenuMassageDialog_Dialog_BtnCol_1"));
+			host.Step(100);
+			Assert.True(host.ScreenShows(size + "/" + size));
+			Assert.Empty(player.BoxDrawn[GameServer.GameData.Int(box["gasha_id"])]);
+			Assert.Equal(units + 1, player.Robots.Count);
+		}
+		finally
+		{
+			host.Stop();
+		}
+	}
+
+	/// <summary>Home, the ring menu's gacha, the gacha top with its buttons.</summary>
+	static void OpenTop(GameHost host)
+	{
+		JobSteps.RingMenu(host, CircleMenu.Category.GASHA);
+		Assert.True(host.RunUntilState("GachaTop", 300));
+		Assert.True(host.RunUntilCollision("GachaBtn1", 300));
+		host.Step(40);
 	}
 }

@@ -7,9 +7,11 @@ public class PictureBookTests
 {
 	// Home, the ring menu's Others, the robot picture book: every robot of the book is listed, the ones the
 	// player's dictionary has as owned ("full") by name, the seen ones ("half", e.g. a design plan) drawn but
-	// unnamed, the unknown ones blank and unnamed.
+	// unnamed, the unknown ones blank and unnamed. Then the pilot book, back through Others: the starter pilots
+	// owned, the pilot of the boss beaten in a mission (M_mission_enemy.dictionary_pilot_id) seen, greyed and
+	// without a profile, any other blank.
 	[Fact]
-	public void RobotBookShowsOwnedSeenAndUnknownFromTheDictionary()
+	public void PictureBooksShowOwnedSeenAndUnknownFromTheDictionaries()
 	{
 		GameServer.Player player = JobSteps.RegisteredPlayer("Mika");
 		lock (GameServer.State.Lock)
@@ -17,6 +19,9 @@ public class PictureBookTests
 			GameServer.State.AddRobot(player, 6);
 			GameServer.State.AddPlan(player, 7);
 		}
+		Assert.Equal("true", Server(player, "get/mission/list"));
+		Assert.Equal("true", Server(player, "mission/start", "mission_id", "10001"));
+		Assert.Equal("true", Server(player, "mission/finish", "mission_id", "10001", "is_clear", "true", "enemy_index", "1,2,3"));
 		GameHost host = TestEnv.StartGame(null, false);
 		try
 		{
@@ -53,10 +58,53 @@ public class PictureBookTests
 			Assert.Equal("half", player.RobotDict[7]);
 			Assert.Equal(unnamed, host.ScreenTexts().FindAll(t => t == "???").Count);
 			Assert.True(host.ScreenShows(StringTable.Instance.GetText(RobotTable.Get(6).weapon_main_name_id)));
+
+			Assert.True(host.TapCollision("return"));
+			Assert.True(host.RunUntilState("Etc", 600));
+			host.Step(60);
+			Assert.True(host.TapCollision("banner5"));
+			Assert.True(host.RunUntilState("PilotZukan", 600));
+			host.Step(60);
+			items = (System.Collections.IList)Field(Field(Field(GameHost.Menu, "m_MenuState"), "m_MenuListPilot"), "m_ItemDataList");
+			Assert.Equal(GameServer.GameData.Table("M_pilot").Count, items.Count);
+			Assert.True(player.PilotSeen.Contains(3) && !player.PilotDict.ContainsKey(3));
+			int owned = -1, seen = -1;
+			for (int i = 0; i < items.Count; i++)
+			{
+				System.Collections.IDictionary data = (System.Collections.IDictionary)Field(items[i], "data");
+				int id = (int)data[Key("PILOT_ID")];
+				DrawItem.ZUKAN_STATE zukan = player.PilotDict.ContainsKey(id) ? DrawItem.ZUKAN_STATE.FULL : player.PilotSeen.Contains(id) ? DrawItem.ZUKAN_STATE.HALF : DrawItem.ZUKAN_STATE.CLOSE;
+				Assert.Equal((int)zukan, (int)data[Key("ZUKAN_STATE")]);
+				Assert.Equal(zukan == DrawItem.ZUKAN_STATE.CLOSE ? 1 : 0, (int)data[Key("IS_BLANK")]);
+				if (id == 1) owned = i;
+				if (id == 3) seen = i;
+			}
+			Assert.True(host.TapCollision("pilot_thumb" + seen));
+			host.Step(60);
+			Assert.False(host.ScreenShows(StringTable.Instance.GetText(PilotTable.Get(3, 1).name_text_id)));
+			Assert.True(host.TapCollision("pilot_thumb" + owned));
+			host.Step(60);
+			Assert.True(host.ScreenShows(StringTable.Instance.GetText(PilotTable.Get(1, 1).name_text_id)));
 		}
 		finally
 		{
 			host.Stop();
+		}
+	}
+
+	/// <summary>Asks the server stand-in as the player's device would; the answer's "result".</summary>
+	static string Server(GameServer.Player player, string controller, params string[] args)
+	{
+		GameServer.Request req = new GameServer.Request { Controller = controller };
+		req.Params["uuid"] = player.Uuid;
+		for (int i = 0; i + 1 < args.Length; i += 2)
+		{
+			req.Params[args[i]] = args[i + 1];
+		}
+		string contentType = null;
+		lock (GameServer.State.Lock)
+		{
+			return LitJson.JsonMapper.ToObject(GameServer.Program.Answer(req, ref contentType))["result"].ToString().ToLowerInvariant();
 		}
 	}
 

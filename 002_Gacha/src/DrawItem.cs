@@ -489,6 +489,8 @@ internal class DrawItem {
     item.data[ (int)DrawItem.DATA.DATA_TYPE ]         = (int)DrawItem.DATA_TYPE.USER_HAS_TRAILPLAN;
     // Plans store the robot id under TRAILPLAN_ID, not under TRAILKRIEGER_ID.
     item.data[ (int)DrawItem.DATA.TRAILPLAN_ID ]      = int.Parse( plan.robot_id );
+    // a plan's owned key is its robot id too (UserHasTrailPlanManager.Get looks plans up by it)
+    item.data[ (int)DrawItem.DATA.USER_TRAILPLAN_ID ] = int.Parse( plan.robot_id );
     item.data[ (int)DrawItem.DATA.RARITY ]            = int.Parse( robot.rarity );
     item.data[ (int)DrawItem.DATA.BATTLE_TYPE ]       = int.Parse( robot.attr_id );
     item.data[ (int)DrawItem.DATA.LIFE ]              = int.Parse( param.vitality );

@@ -12,6 +12,13 @@ public class T_user_has_pilot
 
 	public T_user_has_pilot()
 	{
+		// an empty record owns no pilot: its id parses as -1 (the party screen blanks a slot set to it,
+		// the promotion lists look the id up)
+		this.pilot_id = "-1";
+		this.rarity = "0";
+		this.level = "0";
+		this.total_exp = "0";
+		this.create_at = "0";
 	}
 
 	public T_user_has_pilot(

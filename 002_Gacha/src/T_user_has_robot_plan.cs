@@ -9,6 +9,8 @@ public class T_user_has_robot_plan
 
 	public T_user_has_robot_plan()
 	{
+		// an empty record holds no plan: its id parses as -1 (the develop list looks the id up)
+		this.robot_id = "-1";
 	}
 
 	public T_user_has_robot_plan(

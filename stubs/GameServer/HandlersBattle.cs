@@ -132,6 +132,8 @@ namespace GameServer
 					r["money"] = "0";
 					if (HandlersShop.HasThing(r)) { State.Grant(p, r); reward.Add(r); }
 				}
+				// the beaten enemies' pilots (M_mission_enemy.dictionary_pilot_id) are met: seen in the pilot book
+				foreach (string idx in beaten) State.SeePilot(p, GameData.Int(GameData.Row("M_mission_enemy", "mission_id", id, "enemy_index", idx)?["dictionary_pilot_id"]));
 				bool firstClear = p.MissionStatus[id] != "clear";
 				p.MissionStatus[id] = "clear";
 				p.Money += money;
@@ -236,6 +238,8 @@ namespace GameServer
 			Player p = req.Need();
 			int id = req.GetInt("mission_id", -1);
 			JsonObject m = MissionRow(p, id);
+			// auto battle is only for a mission already cleared
+			if (p.MissionStatus[id] != "clear") throw new ServerError("ERR_SEVER");
 			bool cont = req.Get("is_continue").ToLowerInvariant() == "true";
 			if (cont)
 			{

@@ -129,16 +129,14 @@ namespace GameServer
 			d["GashaRobotListData"] = robots;
 			d["GashaSpecialRewardListData"] = new JsonArray();
 			int left = Remaining(p, g).Count;
-			JsonArray buttons = new JsonArray();
-			buttons.Add(new JsonObject
+			// by place, as MenuStateGachaSubPage reads them: the single draw, the multiple draw, the box reset
+			int price = GameData.Int(g["consume_jewel"]);
+			JsonArray buttons = new JsonArray
 			{
-				["image_id"] = GameData.Str(g["button_image_id"], "-1"),
-				["width"] = "280",
-				["height"] = "110",
-				["consume_jewel"] = GameData.Str(g["consume_jewel"], "0"),
-				["gasha_count"] = "1",
-				["play_flg"] = CanPlay(p, g) ? "true" : "false",
-			});
+				DetailButton(GameData.Str(g["button_image_id"], "-1"), price, 1, left >= 1),
+				DetailButton("-1", price * BoxMultiCount, BoxMultiCount, left >= BoxMultiCount),
+				DetailButton("-1", 0, -1, drawn.Count > 0),
+			};
 			d["GashaDetailData"] = new JsonObject
 			{
 				["gasha_count"] = left.ToString(),
@@ -148,12 +146,30 @@ namespace GameServer
 			};
 		}
 
+		/// <summary>The box page's multiple draw: this many at once, each at the single price.</summary>
+		const int BoxMultiCount = 3;
+
+		/// <summary>One detail-page button (GachaInfoManager.ButtonInfo); a button not to play is hidden.</summary>
+		static JsonObject DetailButton(string image, int consume, int count, bool play)
+		{
+			return new JsonObject
+			{
+				["image_id"] = image,
+				["width"] = "280",
+				["height"] = "110",
+				["consume_jewel"] = consume.ToString(),
+				["gasha_count"] = count.ToString(),
+				["play_flg"] = play ? "true" : "false",
+			};
+		}
+
 		/// <summary>Draws by weight (or from what is left in a box), charges crystals or tickets, adds the robots.</summary>
 		static JsonObject Play(Request req)
 		{
 			Player p = req.Need();
 			JsonObject g = Find(req.GetInt("gasha_id", -1));
-			if (g == null || GameData.Str(g["tutorial"]) == "true") throw new ServerError("ERR_SEVER");
+			// the tutorial gacha too: the tutorial list offers it as the tutorial-end draw, which the client plays here
+			if (g == null) throw new ServerError("ERR_SEVER");
 			int count = GameData.Int(g["normal_gasha_count"], 1) + GameData.Int(g["special_gasha_count"], 0);
 			int times = 1;
 			if (req.Has("gasha_count") && req.GetInt("gasha_count", 1) > 0)

@@ -77,6 +77,7 @@ namespace GameServer
 		public SortedDictionary<int, int> DogTags = new SortedDictionary<int, int>();
 		public SortedDictionary<int, string> RobotDict = new SortedDictionary<int, string>();
 		public SortedDictionary<int, int> PilotDict = new SortedDictionary<int, int>();   // pilot_id -> highest rarity
+		public SortedSet<int> PilotSeen = new SortedSet<int>();   // pilots met (a beaten enemy's dictionary_pilot_id), not owned
 		public SortedSet<int> PartsDict = new SortedSet<int>();
 		public SortedSet<int> ChipDict = new SortedSet<int>();
 		public int ActiveTeam = 1;
@@ -295,6 +296,12 @@ namespace GameServer
 			}
 			int known;
 			if (!p.PilotDict.TryGetValue(pilotId, out known) || known < pl.Rarity) p.PilotDict[pilotId] = pl.Rarity;
+		}
+
+		/// <summary>A pilot met but not owned: the pilot book's "half" entry (drawn greyed, no detail) until owned.</summary>
+		public static void SeePilot(Player p, int pilotId)
+		{
+			if (pilotId > 0 && GameData.Row("M_pilot", "id", pilotId) != null) p.PilotSeen.Add(pilotId);
 		}
 
 		public static void AddPilotExp(Pilot pl, int exp)
@@ -605,6 +612,7 @@ namespace GameServer
 		{
 			JsonArray a = new JsonArray();
 			foreach (var kv in p.PilotDict) a.Add(new JsonObject { ["pilot_id"] = kv.Key.ToString(), ["rarity"] = kv.Value.ToString(), ["status"] = "full" });
+			foreach (int id in p.PilotSeen) if (!p.PilotDict.ContainsKey(id)) a.Add(new JsonObject { ["pilot_id"] = id.ToString(), ["rarity"] = "1", ["status"] = "half" });
 			return a;
 		}
 

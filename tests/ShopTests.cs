@@ -1,0 +1,61 @@
+using GameHostApp;
+using Xunit;
+
+public class ShopTests
+{
+	// From home through the ring menu to the shop menu: the item shop sells the energy drink for its crystals
+	// (buy/article); the crystal shop's purchase goes to the billing stand-in, which answers unpaid, so it ends
+	// cancelled and grants nothing, and the licence key reaches the billing plug-in unchanged.
+	[Fact]
+	public void EnergyDrinkBoughtWithCrystalsAndCrystalPurchaseEndsUnpaid()
+	{
+		GameServer.Player player = JobSteps.RegisteredPlayer("Shopper");
+		player.BirthDate = "19900101";
+		int energyItem = GameServer.GameData.Int(GameServer.GameData.Game["energy_item_id"]);
+		GameHost host = TestEnv.StartGame(null, false);
+		try
+		{
+			JobSteps.LogIn(host);
+			int jewel = player.Jewel;
+			int drinks = GameServer.State.ItemCount(player, energyItem);
+			JobSteps.RingMenu(host, CircleMenu.Category.SHOP);
+			Assert.True(host.RunUntilState("ShopMenu", 300));
+			Assert.True(host.RunUntilCollision("banner2", 300));
+			host.Step(60);
+			Assert.True(host.TapCollision("banner2"));
+			Assert.True(host.RunUntilState("ItemShop", 300));
+			Assert.True(host.RunUntilCollision("col_itemshop_listitem0", 300));
+			host.Step(60);
+			Assert.True(host.TapCollision("col_itemshop_listitem0"));
+			host.Step(30);
+			Assert.True(host.TapCollision("col_shopmenu_dialog_yes"));
+			host.Step(60);
+			Assert.Equal(jewel - 50, player.Jewel);
+			Assert.Equal(drinks + 1, GameServer.State.ItemCount(player, energyItem));
+			Assert.True(host.ScreenShows((jewel - 50).ToString("#,0")));
+			Assert.True(host.TapCollision("MenuMassageDialog_Dialog_BtnCol_1"));
+			host.Step(30);
+
+			host.Back();
+			Assert.True(host.RunUntilState("ShopMenu", 300));
+			Assert.True(host.RunUntilCollision("banner0", 300));
+			host.Step(60);
+			Assert.True(host.TapCollision("banner0"));
+			Assert.True(host.RunUntilState("Shop", 300));
+			Assert.True(host.RunUntilCollision("shop_col_buy0", 300));
+			host.Step(60);
+			Assert.True(host.TapCollision("shop_col_buy0"));
+			host.Step(30);
+			Assert.True(host.TapCollision("ShopObject_MsgDialog_Dialog_BtnCol_1"));
+			host.Step(120);
+			Assert.Contains("purchaseProduct:crystal_100", GoogleIAB.Calls);
+			Assert.Equal(ConnectDefine.LISENCE_KEY + MenuSceneBase.LISENCE_KEY + "YOUR_BILLING_LICENSE_KEY_PART", GoogleIAB.LicenceKey);
+			Assert.True(host.ScreenShows(StringTable.Instance.GetText("menu_shop_buy_cancel")));
+			Assert.Equal(jewel - 50, player.Jewel);
+		}
+		finally
+		{
+			host.Stop();
+		}
+	}
+}
