@@ -71,6 +71,14 @@ namespace GameHostApp
 			stageCreater.NpcSetPrefab = BattlePrefab("NpcSet");
 			stageCreater.CampCirclePrefab = BattlePrefab("CampCircle");
 			stageCreater.CampDestroyPrefab = BattlePrefab("CampDestroy");
+			// The lock-on markers (one main, four sub) the scene held on the HUD, and the mini-map the icons are placed on.
+			stageCreater.MainRockon = NewRockon("MainRockon", true, hud.transform, cam2d);
+			stageCreater.SubRockonList = new List<BattleRockon>();
+			for (int i = 0; i < 4; i++)
+			{
+				stageCreater.SubRockonList.Add(NewRockon("SubRockon" + i, false, hud.transform, cam2d));
+			}
+			Scenes.NewObject("MiniMap", null, hud.transform).AddComponent<MiniMap>();
 
 			// The pop-up animations PopUpManager finds by name under itself.
 			foreach (string child in PopUpChildren)
@@ -83,6 +91,22 @@ namespace GameHostApp
 			}
 
 			rootGo.SetActive(true);
+		}
+
+		/// <summary>A lock-on marker: the sprite on the HUD and the ring on the floor that BattleRockon moves onto its target.</summary>
+		static BattleRockon NewRockon(string name, bool main, Transform hud, Camera cam2d)
+		{
+			GameObject go = Scenes.NewObject(name, null, hud);
+			go.layer = hud.gameObject.layer;
+			GameObject sprite = Scenes.NewObject("Sprite", null, go.transform);
+			sprite.layer = go.layer;
+			GameObject ring = Scenes.NewObject("Ring", null, go.transform);
+			BattleRockon rockon = go.AddComponent<BattleRockon>();
+			rockon.SpriteRenderer = sprite.AddComponent<MeshRenderer>();
+			rockon.MeshRenderer = ring.AddComponent<MeshRenderer>();
+			rockon.Camera2D = cam2d;
+			rockon.IsMainRockon = main;
+			return rockon;
 		}
 
 		static GameObject BattlePrefab(string name)

@@ -6,7 +6,7 @@ public class FirstStartTests
 {
 	// A new player agrees to the terms, starts, names himself on the registration screen (an empty name is
 	// not taken), picks an attribute and is registered; the menu after registration shows his name, level,
-	// money and crystals. Battle 0, which the game plays before registration, is left out: the saved data
+	// money and crystals; the tutorial gacha's robot becomes his and, back home, the tutorial goes on. Battle 0, which the game plays before registration, is left out: the saved data
 	// says it was played, so the download screen goes on to registration (the game's own path for that).
 	[Fact]
 	public void NewPlayerRegistersAndSeesHisNameLevelMoneyAndCrystals()
@@ -60,6 +60,17 @@ public class FirstStartTests
 			Assert.True(host.ScreenShows("Lv." + player.Level));
 			Assert.True(host.ScreenShows(player.Money.ToString("#,0")));
 			Assert.True(host.ScreenShows(player.Jewel.ToString("#,0")));
+
+			// the tutorial gacha: its one robot is shown and is his; home, and the tutorial moves on from the gacha
+			int units = player.Robots.Count;
+			Assert.True(host.TapCollision("GachaBtn0"));
+			Assert.True(host.RunUntilState("Gacha", 300));
+			Assert.Equal(units + 1, player.Robots.Count);
+			Assert.True(host.RunUntil(() => host.ScreenShows(RobotTable.Get(player.Robots[units].RobotId).name) && host.CollisionScreenPos("col_status_right_RoboStatus") != null, 600));
+			host.Step(100);
+			Assert.True(host.TapCollision("col_status_right_RoboStatus"));
+			Assert.True(host.RunUntilState("Home", 300));
+			Assert.True(host.RunUntil(() => MenuTutorialManager.GetStep() == MenuTutorialManager.STEP.MISSION_1, 300));
 		}
 		finally
 		{

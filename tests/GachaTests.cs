@@ -50,7 +50,7 @@ public class GachaTests
 
 			// the show: record which prize is on screen (its robot's name) frame by frame
 			List<int> shown = new List<int>();
-			for (int frame = 0; frame < 6000 && host.CurrentState == "Gacha"; frame++)
+			for (int frame = 0; frame < 1500 && host.CurrentState == "Gacha"; frame++)
 			{
 				host.Step(1);
 				GachaInfoManager.Prize prize = GachaInfoManager.instance.GetCurrentShowPrize();
@@ -59,7 +59,7 @@ public class GachaTests
 					continue;
 				}
 				int index = 0;
-				while (GachaInfoManager.instance.GetPrize(index) != prize) index++;
+				while (index < count && GachaInfoManager.instance.GetPrize(index) != prize) index++;
 				if (shown.Count == 0 || shown[shown.Count - 1] != index)
 				{
 					shown.Add(index);
@@ -72,6 +72,8 @@ public class GachaTests
 			}
 			Assert.Equal(expected, shown);
 			Assert.True(host.RunUntilState("GachaList", 300));
+			host.Step(60);
+			Assert.True(host.ScreenShows(StringTable.Instance.GetText("menu_gacha_list_title")));
 
 			List<T_user_has_robot> mine = UserHasTrailKriegerManager.Get();
 			foreach (int robotId in drawn)

@@ -1,48 +1,99 @@
-using System.IO;
+using System.Reflection;
 using GameHostApp;
-using UnityEngine;
 using Xunit;
 
+// Issue 15: the unit menu, party edit and party select, from home.
 public class UnitPartyTests
 {
-	static GameHost Start(bool fresh)
+	static object Field(object o, string name)
 	{
-		TestEnv.Start(fresh);
-		GameHost host = new GameHost();
-		StreamWriter w = new StreamWriter("/tmp/j15/explore.log", true) { AutoFlush = true };
-		host.Start(new GameHostOptions { ServerUrl = TestEnv.ServerUrl, DataDir = TestEnv.Root, ResourcesDir = Path.Combine(TestEnv.Repo, "002_Gacha", "Resources"), Output = l => w.WriteLine(l) });
-		return host;
+		return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
 	}
 
-	static void Log(string s) { System.IO.File.AppendAllText("/tmp/j15/explore.log", s + "\n"); }
+	/// <summary>The list item (collision "prefix" + index) that holds the given id in the select screen's list.</summary>
+	static string ListItem(string list, string prefix, int id, bool userId)
+	{
+		object state = Field(GameHost.Menu, "m_MenuState");
+		object menuList = Field(state, list);
+		return prefix + menuList.GetType().GetMethod("GetDataIdx").Invoke(menuList, new object[] { id, userId });
+	}
 
+	/// <summary>The pilot or robot (user id) in a slot of PartyUnitManager's party data ("data" kept, "tmp_data" edited).</summary>
+	static int Slot(string data, int party, int unit, bool pilot)
+	{
+		object d = typeof(ParamCalc).Assembly.GetType("PartyUnitManager").GetField(data).GetValue(null);
+		return (int)d.GetType().GetMethod(pilot ? "GetUserPilotId" : "GetUserTrailKriegerId").Invoke(d, new object[] { party, unit });
+	}
+
+	static void OpenParty(GameHost host)
+	{
+		JobSteps.LogIn(host);
+		JobSteps.RingMenu(host, CircleMenu.Category.UNIT);
+		Assert.True(host.RunUntilState("Unit", 300));
+		host.Step(40);
+		Assert.True(host.TapCollision("UnitItem0"));
+		Assert.True(host.RunUntilState("Unit_Party", 300));
+		host.Step(40);
+	}
+
+	// A free pilot and a free robot go into the empty fourth slot of party 1; the party screen shows the
+	// slot's life, attack and speed as PartyUnitManager's ParamCalc computes them; finishing sends the party
+	// to the server, and the next start gets the slot back from it.
 	[Fact]
-	public void Explore()
+	public void PilotAndRobotPutIntoSlotAreShownWithTheirFiguresAndKept()
 	{
 		GameServer.Player p = JobSteps.RegisteredPlayer("Kai");
+		GameServer.Robot robot;
 		lock (GameServer.State.Lock)
 		{
 			GameServer.State.AddPilot(p, 3);
-			GameServer.State.AddRobot(p, 2);
+			robot = GameServer.State.AddRobot(p, 2);
 		}
-		GameHost host = Start(false);
+		GameHost host = TestEnv.StartGame(null, false);
 		try
 		{
-			JobSteps.LogIn(host);
-			JobSteps.RingMenu(host, CircleMenu.Category.UNIT);
-			Assert.True(host.RunUntilState("Unit", 300));
-			host.Step(60);
-			host.PrintScreenTexts();
-			host.TapCollision("UnitItem0");
-			Assert.True(host.RunUntilState("Unit_Party", 300));
-			host.Step(60);
-			host.PrintScreenTexts();
-			Log("COLS " + string.Join(" ", host.CollisionNames()));
+			OpenParty(host);
 			Assert.True(host.TapCollision("PilotIcon3"));
 			Assert.True(host.RunUntilState("Unit_PartySelect", 300));
+			host.Step(40);
+			Assert.True(host.TapCollision(ListItem("m_MenuListPilot", "pilot_thumb", 3, false)));
+			host.Step(10);
+			Assert.True(host.TapCollision("change_trail"));
+			host.Step(40);
+			Assert.True(host.TapCollision(ListItem("m_MenuListTrailKrieger", "trailkrieger_thumb", robot.Id, true)));
+			host.Step(10);
+			Assert.True(host.TapCollision("CompleteButton"));
+			Assert.True(host.RunUntilState("Unit_Party", 300));
+			host.Step(40);
+
+			Assert.Equal(3, Slot("tmp_data", 0, 3, true));
+			Assert.Equal(robot.Id, Slot("tmp_data", 0, 3, false));
+			ParamCalc.Param param = ParamCalc.GetUnitParam(3, robot.Id);
+			Assert.True(host.ScreenShows(((int)param.life).ToString()));
+			Assert.True(host.ScreenShows(((int)param.attack).ToString()));
+			Assert.True(host.ScreenShows(((int)param.speed).ToString()));
+
+			Assert.True(host.TapCollision("UnitEnter"));
+			host.RunUntilState("Unit", 300);
+			Assert.True(host.CurrentState == "Unit", host.CurrentState + " " + string.Join("|", host.ScreenTexts()));
 			host.Step(60);
-			host.PrintScreenTexts();
-			Log("COLS " + string.Join(" ", host.CollisionNames()));
+			lock (GameServer.State.Lock)
+			{
+				Assert.Contains(p.Team, s => s.Team == 1 && s.Unit == 4 && s.PilotId == 3 && s.RobotUserId == robot.Id);
+			}
+		}
+		finally
+		{
+			host.Stop();
+		}
+
+		host = TestEnv.StartGame(null, false);
+		try
+		{
+			OpenParty(host);
+			Assert.Equal(3, Slot("data", 0, 3, true));
+			Assert.Equal(robot.Id, Slot("data", 0, 3, false));
+			Assert.True(host.ScreenShows(((int)ParamCalc.GetUnitParam(3, robot.Id).life).ToString()));
 		}
 		finally
 		{

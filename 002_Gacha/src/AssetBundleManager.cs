@@ -295,7 +295,7 @@ public class AssetBundleManager : SingletonMonoBehaviour<AssetBundleManager>
     /// The callback receives null when the bundle failed to load.
     /// </summary>
     public static void LoadResource(string name, LoadResorceCallback callback, TYPE type = TYPE.AD_HOC)
-    { if (string.IsNullOrEmpty(name)) System.Console.WriteLine("J18TMP empty LoadResource " + System.Environment.StackTrace);
+    {
         Instance.Load
         (
             name,

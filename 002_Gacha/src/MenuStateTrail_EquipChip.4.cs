@@ -744,7 +744,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 			{
 			}
 
-			public void Init(int state = 0)
+			public void Init(int state = 1)
 			{
 				m_State = state;
 				m_StateNext = m_State;

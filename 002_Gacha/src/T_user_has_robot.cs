@@ -26,7 +26,7 @@ public class T_user_has_robot
 		this.user_trail_id = "-1";
 		this.trail_id = "-1";
 		this.custom_tip_id = new List<string>();
-		for (int i = 0; i < 0; i++)
+		for (int i = 0; i < GameDefine.CUSTOM_CHIP_SLOT_MAX; i++)
 		{
 			this.custom_tip_id.Add("-1");
 		}

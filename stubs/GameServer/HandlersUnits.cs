@@ -164,7 +164,12 @@ namespace GameServer
 			return d;
 		}
 
-		/// <summary>Chip slots: user_has_custom_tip_id and slot_index are comma lists (slots counted from 1); attaching pays attach_money.</summary>
+		/// <summary>
+		/// Chip slots: user_has_custom_tip_id and slot_index are comma lists (slots counted from 1); attaching pays
+		/// attach_money. The robot keeps the chip's custom_tip_id per slot (as the client reads RobotData), so an
+		/// attached chip leaves the chip storage; an exchange overwrites the slot's chip; a removal takes one chip
+		/// remover (ItemTable.ItemID.CHIP_REMOVE) and puts the chip back into the storage.
+		/// </summary>
 		static JsonObject Chips(Request req, string mode)
 		{
 			Player p = req.Need();
@@ -178,30 +183,33 @@ namespace GameServer
 				if (s < 0 || s >= rb.Slot) throw new ServerError("ERR_SEVER");
 				if (mode == "unattach")
 				{
-					// a removed chip is lost, as the chip screen warns
 					int old = rb.Chips[s];
-					if (old >= 0) p.Chips.RemoveAll(o => o.Id == old);
+					if (old < 0 || State.ItemCount(p, ChipRemoverItem) < 1) throw new ServerError("ERR_SEVER");
+					State.AddItem(p, ChipRemoverItem, -1);
+					State.AddChip(p, old);
 					rb.Chips[s] = -1;
 					continue;
 				}
 				if (i >= chips.Count) throw new ServerError("ERR_SEVER");
+				if ((mode == "attach") != (rb.Chips[s] < 0)) throw new ServerError("ERR_SEVER");
 				Owned chip = p.Chips.Find(o => o.Id == chips[i]);
-				if (chip == null) throw new ServerError("ERR_SEVER");
-				foreach (Robot other in p.Robots)
-					if (other.Chips.Contains(chip.Id)) throw new ServerError("ERR_SEVER");
+				if (chip == null || chip.Protected) throw new ServerError("ERR_SEVER");
 				int money = GameData.Int(GameData.Row("M_custom_tip", "id", chip.MasterId)?["attach_money"]);
 				if (p.Money < money) throw new ServerError("163_SHORT_OF_MONEY");
 				p.Money -= money;
-				int prev = rb.Chips[s];
-				if (prev >= 0) p.Chips.RemoveAll(o => o.Id == prev);
-				rb.Chips[s] = chip.Id;
+				p.Chips.Remove(chip);
+				rb.Chips[s] = chip.MasterId;
 			}
 			JsonObject d = new JsonObject();
 			d["UserStatusData"] = State.UserStatus(p);
 			d["RobotData"] = State.RobotData(p);
 			d["TipData"] = State.TipData(p);
+			d["ItemData"] = State.ItemData(p);
 			return d;
 		}
+
+		/// <summary>The chip remover's item id (the client's ItemTable.ItemID.CHIP_REMOVE).</summary>
+		const int ChipRemoverItem = 4;
 
 		/// <summary>Sells robots, parts and chips (comma lists) for their sell money; protected or party robots are refused.</summary>
 		static JsonObject Sell(Request req)
@@ -239,11 +247,7 @@ namespace GameServer
 				chips.Add(o);
 			}
 			if (robots.Count + parts.Count + chips.Count == 0) throw new ServerError("ERR_SEVER");
-			foreach (Robot rb in robots)
-			{
-				foreach (int c in rb.Chips) if (c >= 0) p.Chips.RemoveAll(o => o.Id == c);
-				p.Robots.Remove(rb);
-			}
+			foreach (Robot rb in robots) p.Robots.Remove(rb);
 			foreach (Owned o in parts) p.Parts.Remove(o);
 			foreach (Owned o in chips) p.Chips.Remove(o);
 			p.Money += money;
@@ -263,7 +267,7 @@ namespace GameServer
 			int cost = HandlersShop.ConsumeJewel(robot ? 2 : 3);
 			if (useItem)
 			{
-				int itemId = GameData.Int(GameData.Game["storage_item_id"], 4);
+				int itemId = GameData.Int(GameData.Game["storage_item_id"], 5);
 				if (State.ItemCount(p, itemId) < 1) throw new ServerError("ERR_SEVER");
 				State.AddItem(p, itemId, -1);
 			}

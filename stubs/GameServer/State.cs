@@ -13,7 +13,7 @@ namespace GameServer
 		public int TotalExp;
 		public int SkillLevel = 1;
 		public int Slot = 2;
-		public List<int> Chips = new List<int>();   // user_has_custom_tip_id per slot, -1 empty
+		public List<int> Chips = new List<int>();   // custom_tip_id per slot (the chip leaves the storage), -1 empty
 		public bool Protected;
 		public long CreateAt;
 	}
