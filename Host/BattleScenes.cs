@@ -79,6 +79,8 @@ namespace GameHostApp
 				stageCreater.SubRockonList.Add(NewRockon("SubRockon" + i, false, hud.transform, cam2d));
 			}
 			Scenes.NewObject("MiniMap", null, hud.transform).AddComponent<MiniMap>();
+			// caches the leader skill tables on Awake for StageCreater's SetLeaderSkill
+			Scenes.NewObject("BattleLeaderSkillManager", null, root).AddComponent<BattleLeaderSkillManager>();
 
 			// The pop-up animations PopUpManager finds by name under itself.
 			foreach (string child in PopUpChildren)
@@ -239,6 +241,11 @@ namespace GameHostApp
 			floor.transform.localScale = new Vector3(100f, 1f, 100f);
 			BoxCollider box = floor.AddComponent<BoxCollider>();
 			box.size = new Vector3(1f, 0.01f, 1f);
+			// The floor's mesh, whose bounds BattleCamera takes as the area the camera may move over (the stage data's
+			// StageMinX..StageMaxX and StageMinZ..StageMaxZ of the stages here: 1200 by 1500).
+			Mesh floorMesh = new Mesh();
+			floorMesh.bounds = new Bounds(Vector3.zero, new Vector3(1200f, 0f, 1500f));
+			floor.AddComponent<MeshFilter>().sharedMesh = floorMesh;
 			Scenes.NewObject("PlayerCamp", "MapPlayerCamp", root.transform);
 		}
 	}

@@ -103,6 +103,165 @@ public class HangarTests
 		}
 	}
 
+	// The chip screen, as a player with too many chips reaches it (the missions' full-storage dialog, "to the
+	// chips"): two chips equipped into a robot's free slots (robot/attach/tip, for their attach money), its limit
+	// break chip swapped for a stronger one (robot/exchange/tip), one chip taken off again for a chip remover
+	// (robot/unattach/tip, back into the storage): the robot's chips as the server keeps them and as the chip
+	// screen's status shows them.
+	[Fact]
+	public void EquipTwoChipsSwapOneRemoveOne()
+	{
+		GameServer.Player player = JobSteps.RegisteredPlayer("Chipper");
+		GameServer.Robot robot;
+		GameServer.Owned vitality, attack, limit2;
+		lock (GameServer.State.Lock)
+		{
+			// level 33: the cap its limit break chip (+3) gives, so that chip may be swapped
+			robot = GameServer.State.AddRobot(player, 3, 33, 3);
+			robot.Chips[2] = 5;
+			vitality = player.Chips.Find(c => c.MasterId == 1);
+			attack = player.Chips.Find(c => c.MasterId == 2);
+			limit2 = GameServer.State.AddChip(player, 6);
+			GameServer.State.AddItem(player, 4, 1);
+			player.ChipStorage = player.Chips.Count - 1;
+		}
+		System.Text.Json.Nodes.JsonObject prm = GameServer.GameData.Row("M_robot_param", "robot_id", 3, "level", 33);
+		int life = GameServer.GameData.Int(prm["vitality"]), atk = GameServer.GameData.Int(prm["attack"]);
+		GameHost host = TestEnv.StartGame(null, false);
+		try
+		{
+			JobSteps.LogIn(host);
+			int money = player.Money;
+			JobSteps.RingMenu(host, CircleMenu.Category.MISSION);
+			Assert.True(host.RunUntilState("Mission", 300));
+			host.Step(100);
+			Assert.True(host.TapCollision("main_node1"));
+			Assert.True(host.RunUntil(() => host.CurrentState == "Story" || host.CollisionScreenPos("sub_node0") != null, 600));
+			if (host.CurrentState == "Story")
+			{
+				host.Step(60);
+				Assert.True(host.TapUntilCollision("MessageTouch", "sub_node0", 1200));
+			}
+			host.Step(60);
+			Assert.True(host.TapCollision("sub_node0"));
+			Assert.True(host.RunUntilCollision("SelectChipChip", 300));
+			host.Step(30);
+			Assert.True(host.TapCollision("SelectChipChip"));
+			Assert.True(host.RunUntilState("Trail_EquipChip", 300));
+			host.Step(150);
+			TapListItem(host, "m_MenuListRobo", DrawItem.DATA.USER_TRAILKRIEGER_ID, robot.Id, "trailkrieger_thumb");
+			Assert.True(host.RunUntilCollision("col_equipchip_sozaichip0", 300));
+			host.Step(60);
+
+			// two chips into the free slots
+			Assert.True(host.TapCollision("col_equipchip_sozaichip0"));
+			Assert.True(host.RunUntilCollision("col_selectsozai_ok", 300));
+			host.Step(60);
+			TapListItem(host, "m_MenuListChip", DrawItem.DATA.USER_CHIP_ID, vitality.Id, "chip_thumb");
+			host.Step(30);
+			TapListItem(host, "m_MenuListChip", DrawItem.DATA.USER_CHIP_ID, attack.Id, "chip_thumb");
+			host.Step(30);
+			Assert.True(host.TapCollision("col_selectsozai_ok"));
+			Assert.True(host.RunUntilCollision("col_equipchip_start", 300));
+			host.Step(60);
+			Assert.True(host.TapCollision("col_equipchip_start"));
+			DecideUntil(host, () => host.CollisionScreenPos("col_equipchip_continue") != null);
+			Assert.Equal(new[] { 1, 2, 5 }, robot.Chips);
+			Assert.DoesNotContain(vitality, player.Chips);
+			Assert.DoesNotContain(attack, player.Chips);
+			Assert.Equal(money - 400, player.Money);
+			Assert.True(host.ScreenShows(life + " → <color=#1a66ff>" + (life + 50) + "</color>"));
+			Assert.True(host.ScreenShows(atk + " → <color=#1a66ff>" + (atk + 10) + "</color>"));
+			Assert.True(host.TapCollision("col_equipchip_continue"));
+			host.Step(60);
+
+			// the limit break chip (+3) swapped for the stronger one (+5)
+			Assert.True(host.TapCollision("col_equipchip_sozaichip2"));
+			DecideUntil(host, () => host.CollisionScreenPos("col_selectsozai_ok") != null);
+			// the chip list as icons (it opens as a list the first time), as the other lists show
+			Assert.True(host.TapCollision("SwitchButton"));
+			host.Step(60);
+			TapListItem(host, "m_MenuListChip", DrawItem.DATA.USER_CHIP_ID, limit2.Id, "chip_thumb");
+			DecideUntil(host, () => PhaseSub() == "SELECT");
+			Assert.True(host.TapCollision("col_selectsozai_ok"));
+			Assert.True(host.RunUntilCollision("col_equipchip_start", 300));
+			host.Step(60);
+			Assert.True(host.TapCollision("col_equipchip_start"));
+			DecideUntil(host, () => host.CollisionScreenPos("col_equipchip_continue") != null);
+			Assert.Equal(new[] { 1, 2, 6 }, robot.Chips);
+			Assert.DoesNotContain(limit2, player.Chips);
+			Assert.True(host.ScreenShows("33 → <color=#1a66ff>35</color>"));
+			Assert.True(host.TapCollision("col_equipchip_continue"));
+			host.Step(60);
+
+			// the attack chip taken off for the chip remover: back into the storage
+			Assert.True(host.TapCollision("col_equipchip_sozaichip1"));
+			DecideUntil(host, () => robot.Chips[1] < 0 && !DialogOpen() && PhaseSub() == "MAIN");
+			Assert.Equal(new[] { 1, -1, 6 }, robot.Chips);
+			Assert.Contains(player.Chips, c => c.MasterId == 2);
+			Assert.Equal(0, GameServer.State.ItemCount(player, 4));
+			Assert.Equal(money - 1200, player.Money);
+			Assert.True(host.ScreenShows((life + 50).ToString()));
+			Assert.True(host.ScreenShows(atk.ToString()));
+			Assert.True(host.ScreenShows("33/35"));
+		}
+		finally
+		{
+			host.Stop();
+		}
+	}
+
+	static object Field(object o, string name)
+	{
+		for (System.Type t = o.GetType(); t != null; t = t.BaseType)
+		{
+			System.Reflection.FieldInfo f = t.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public);
+			if (f != null) return f.GetValue(o);
+		}
+		return null;
+	}
+
+	/// <summary>The chip screen's phase: its sub-phase's name.</summary>
+	static string PhaseSub()
+	{
+		return Field(Field(Field(GameHost.Menu, "m_MenuState"), "m_PhaseObj"), "m_PhaseSub").ToString();
+	}
+
+	/// <summary>Taps the thumbnail of the item of the chip screen phase's list (field) whose data key holds value.</summary>
+	static void TapListItem(GameHost host, string list, DrawItem.DATA key, int value, string collisionPrefix)
+	{
+		System.Collections.IList items = (System.Collections.IList)Field(Field(Field(Field(GameHost.Menu, "m_MenuState"), "m_PhaseObj"), list), "m_ItemDataList");
+		int idx = -1;
+		for (int i = 0; i < items.Count; i++)
+		{
+			if (((DrawItem)items[i]).data[(int)key] == value) idx = i;
+		}
+		Assert.True(idx >= 0);
+		Assert.True(host.TapCollision(collisionPrefix + idx));
+	}
+
+	/// <summary>True while a chip screen dialog is open (its yes / OK button; closed ones stay, shrunk to nothing).</summary>
+	static bool DialogOpen()
+	{
+		TouchCollisionManager.CollisionInfo info = TouchCollisionManager.Instance.GetCollisionInfo("SelectDecide");
+		return info != null && info.primitive != null && info.primitive.activeInHierarchy && info.primitive.transform.lossyScale.x > 0.5f;
+	}
+
+	/// <summary>Answers yes to the chip screen's dialogs until done.</summary>
+	static void DecideUntil(GameHost host, System.Func<bool> done)
+	{
+		for (int n = 0; n < 8 && !done(); n++)
+		{
+			Assert.True(host.RunUntil(() => done() || DialogOpen(), 900));
+			if (done()) break;
+			host.Step(20);
+			Assert.True(host.TapCollision("SelectDecide"));
+			host.Step(20);
+		}
+		Assert.True(done());
+		host.Step(30);
+	}
+
 	/// <summary>Ring menu to the unit menu, one of its items, past the screen's first-visit help, until the collision shows.</summary>
 	static void OpenFromUnitMenu(GameHost host, string item, string collision)
 	{

@@ -58,4 +58,55 @@ public class ShopTests
 			host.Stop();
 		}
 	}
+
+	// The shop menu's robot storage extension (extend/storage/robot) for the crystals shown: once, and once more
+	// with too few crystals left, which the shop menu refuses with its own dialog before asking the server.
+	[Fact]
+	public void RobotStorageExtendedForCrystalsThenRefusedWithTooFew()
+	{
+		GameServer.Player player = JobSteps.RegisteredPlayer("Storer");
+		int cost = GameServer.HandlersShop.ConsumeJewel(2);
+		lock (GameServer.State.Lock)
+		{
+			player.Jewel = cost + 10;
+			player.FreeJewel = player.Jewel;
+		}
+		int storage = player.RobotStorage;
+		GameHost host = TestEnv.StartGame(null, false);
+		try
+		{
+			JobSteps.LogIn(host);
+			// the day's login bonus may have added some: still fewer than twice the price
+			int jewel = player.Jewel;
+			Assert.True(jewel < 2 * cost);
+			JobSteps.RingMenu(host, CircleMenu.Category.SHOP);
+			Assert.True(host.RunUntilState("ShopMenu", 300));
+			Assert.True(host.RunUntilCollision("banner1", 300));
+			host.Step(60);
+			Assert.True(host.TapCollision("banner1"));
+			Assert.True(host.RunUntilCollision("col_shopmenu_dialog_yes", 300));
+			host.Step(30);
+			Assert.True(host.TapCollision("col_shopmenu_dialog_yes"));
+			Assert.True(host.RunUntil(() => player.RobotStorage != storage, 300));
+			host.Step(60);
+			Assert.Equal(storage + 5, player.RobotStorage);
+			Assert.Equal(jewel - cost, player.Jewel);
+			Assert.True(host.ScreenShows(string.Format(StringTable.Instance.GetText("menu_add_storage_complete"), storage + 5)));
+			Assert.True(host.TapCollision("MenuMassageDialog_Dialog_BtnCol_1"));
+			host.Step(60);
+
+			Assert.True(host.TapCollision("banner1"));
+			Assert.True(host.RunUntil(() => host.ScreenShows(StringTable.Instance.GetText("menu_add_storage_lack_cube")), 300));
+			host.Step(30);
+			Assert.True(host.TapCollision("MenuMassageDialog_Dialog_BtnCol_2"));
+			host.Step(60);
+			Assert.Equal("ShopMenu", host.CurrentState);
+			Assert.Equal(storage + 5, player.RobotStorage);
+			Assert.Equal(jewel - cost, player.Jewel);
+		}
+		finally
+		{
+			host.Stop();
+		}
+	}
 }

@@ -1,0 +1,79 @@
+using GameHostApp;
+using UnityEngine;
+using Xunit;
+
+public class SavedDataTests
+{
+	// A battle cut off: the sortie's mission/start is answered and the battle saved (BattleSave, encrypted
+	// through Security.AesCrypt into the saved data), then the game stops. The next start's data init finds
+	// the save and goes back into that battle (BattleCommon and its stage, the battle manager restoring),
+	// without a second mission/start: the energy is spent once.
+	[Fact]
+	public void BattleCutOffIsResumedAtTheNextStart()
+	{
+		GameHost host = MissionPath.StartAs("Resume");
+		GameServer.Player p = MissionPath.Player();
+		int energy;
+		try
+		{
+			MissionPath.LogIn(host);
+			MissionPath.OpenChapter(host);
+			Assert.True(host.TapCollision("sub_node0"));
+			Assert.True(host.RunUntilState("PartySetting", 600));
+			host.Step(60);
+			Assert.True(host.TapCollision("party_setting_sortie"));
+			Assert.True(host.RunUntil(() => PlayerPrefs.HasKey(BattleSave.PREFS_KEY_BATTLE_DATA), 1200));
+			Assert.Equal(10001, p.PlayingMission);
+			energy = GameServer.State.Energy(p);
+			// encrypted: no readable trace of the battle settings in the saved text
+			Assert.DoesNotContain("m_MissionId", PlayerPrefs.GetString(BattleSave.PREFS_KEY_BATTLE_DATA));
+		}
+		finally
+		{
+			host.Stop();
+		}
+
+		host = MissionPath.Restart();
+		try
+		{
+			MissionPath.TitleToDataInit(host);
+			Assert.True(host.RunUntil(() => host.LoadedLevel == "Stage_1", 900));
+			Assert.Equal(10001, BattleSetting.instance.m_MissionId);
+			BattleManager manager = (BattleManager)Object.FindObjectOfType(typeof(BattleManager));
+			Assert.True(manager.m_isRestore);
+			host.Step(30);
+			Assert.Equal(energy, GameServer.State.Energy(p));
+			Assert.Equal(10001, p.PlayingMission);
+		}
+		finally
+		{
+			host.Stop();
+		}
+	}
+
+	// A battle save that does not decode (not the cipher's text) is dropped as BattleSave.LoadProc drops it: the
+	// start goes on to the notices and home as if there were none.
+	[Fact]
+	public void BattleSaveThatDoesNotDecodeIsIgnored()
+	{
+		GameHost host = MissionPath.StartAs("Broken");
+		host.Stop();
+		TestEnv.Start(false);
+		PlayerPrefs.SetInt(BattleSave.PREFS_KEY_BATTLE_VERSION, BattleSave.BATTLE_DATA_VERSION);
+		PlayerPrefs.SetString(BattleSave.PREFS_KEY_BATTLE_DATA, "this is not a saved battle");
+		PlayerPrefs.Save();
+
+		host = MissionPath.Restart();
+		try
+		{
+			MissionPath.LogIn(host);
+			Assert.Equal("Home", host.CurrentState);
+			Assert.Equal("MenuScene", host.LoadedLevel);
+			Assert.False(BattleSave.IsEnableBattleSaveData());
+		}
+		finally
+		{
+			host.Stop();
+		}
+	}
+}
