@@ -33,6 +33,8 @@ namespace GameHostApp
 			Camera cam3d = Scenes.NewCamera("Main Camera", "MainCamera", 0f, ~LayerMask.GetMask("Battle2D", "Top"), new Vector3(0f, 30f, -30f), false, root);
 			cam3d.fieldOfView = 30f;
 			BattleCamera battleCamera = cam3d.gameObject.AddComponent<BattleCamera>();
+			// the battle camera moves over the map (drag, flick, zoom); nothing sets a player for ChaseMainPlayer
+			battleCamera.Type = BattleCamera.CameraType.FreeOnMap;
 
 			Camera cam2d = Scenes.NewCamera("2D Camera", "2dCamera", 1f, LayerMask.GetMask("Battle2D"), new Vector3(0f, 0f, -1000f), true, root);
 
@@ -79,13 +81,18 @@ namespace GameHostApp
 				stageCreater.SubRockonList.Add(NewRockon("SubRockon" + i, false, hud.transform, cam2d));
 			}
 			Scenes.NewObject("MiniMap", null, hud.transform).AddComponent<MiniMap>();
+			// The effects the battle plays by name (BattleEffects, prefab/Battle/InScene) and the opening camera demo.
+			GameObject effects = UnityEngine.Object.Instantiate(Resources.Load("prefab/Battle/InScene/BattleEffects")) as GameObject;
+			effects.transform.parent = root;
+			manager.StartDemoCameraPrefab = (Resources.Load("prefab/Battle/InScene/StartDemoCamera") as GameObject).GetComponent<CameraAnimPlayer>();
 			// caches the leader skill tables on Awake for StageCreater's SetLeaderSkill
 			Scenes.NewObject("BattleLeaderSkillManager", null, root).AddComponent<BattleLeaderSkillManager>();
 
 			// The pop-up animations PopUpManager finds by name under itself.
+			// the pop-up animations play once (a looping one would keep PopUpManager.isPlayAny true for ever)
 			foreach (string child in PopUpChildren)
 			{
-				Scenes.NewObject(child, null, popUp.transform).AddComponent<SsSprite>();
+				Scenes.NewObject(child, null, popUp.transform).AddComponent<SsSprite>().PlayCount = 1;
 			}
 			foreach (Component c in rootGo.GetComponentsInChildren<Component>(true))
 			{

@@ -83,6 +83,13 @@ namespace GameHostApp
 
 			EngineHost.Reset();
 			EngineHost.Init(Path.Combine(DataDir, "data"), Path.Combine(DataDir, "persistent"), ResourcesPath);
+			// Every start on a device is a new process: a later start in this process first gives the game's statics back
+			// the values a new process has.
+			if (s_Started)
+			{
+				ResetGameStatics();
+			}
+			s_Started = true;
 			EngineHost.LogSink = OnGameLog;
 			EngineHost.LevelLoader = Scenes.Build;
 			// The project's script execution order: the menu's state machine after the sprites whose touch handlers it reads.
@@ -105,6 +112,49 @@ namespace GameHostApp
 			Print("host: data " + DataDir);
 			Print("host: server " + url);
 			EngineHost.LoadLevelNow("MenuScene");
+		}
+
+		static bool s_Started;
+
+		/// <summary>
+		/// Gives every static field of the game assembly's types (and of the generic game types they derive from) the value
+		/// a new process has: default first, then the type's static initializer run again. Readonly fields keep their values
+		/// (the initializer gives them the same ones).
+		/// </summary>
+		static void ResetGameStatics()
+		{
+			const System.Reflection.BindingFlags Statics = System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly;
+			System.Reflection.Assembly game = typeof(MenuSceneMain).Assembly;
+			HashSet<Type> types = new HashSet<Type>();
+			foreach (Type t in game.GetTypes())
+			{
+				for (Type b = t; b != null && b.Assembly == game && !b.ContainsGenericParameters; b = b.BaseType)
+				{
+					types.Add(b);
+				}
+			}
+			foreach (Type t in types)
+			{
+				System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+				foreach (System.Reflection.FieldInfo f in t.GetFields(Statics))
+				{
+					if (!f.IsLiteral && !f.IsInitOnly)
+					{
+						f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+					}
+				}
+				if (t.TypeInitializer != null)
+				{
+					// Reflection's Invoke does not run a type initializer a second time: call its code through its address.
+					System.Reflection.Emit.DynamicMethod call = new System.Reflection.Emit.DynamicMethod("cctor", typeof(void), System.Type.EmptyTypes, typeof(GameHost).Module, true);
+					System.Reflection.Emit.ILGenerator il = call.GetILGenerator();
+					il.Emit(System.Reflection.Emit.OpCodes.Ldc_I8, (long)t.TypeInitializer.MethodHandle.GetFunctionPointer());
+					il.Emit(System.Reflection.Emit.OpCodes.Conv_I);
+					il.EmitCalli(System.Reflection.Emit.OpCodes.Calli, System.Reflection.CallingConventions.Standard, typeof(void), System.Type.EmptyTypes, null);
+					il.Emit(System.Reflection.Emit.OpCodes.Ret);
+					((Action)call.CreateDelegate(typeof(Action)))();
+				}
+			}
 		}
 
 		/// <summary>Sends OnApplicationQuit, saves PlayerPrefs and clears the engine.</summary>

@@ -30,4 +30,19 @@ public class PvpTests
 			host.Stop();
 		}
 	}
+
+	// The ranking lists its rows (the code's own sample rows: it asks no server).
+	[Fact]
+	public void RankingListsItsRows()
+	{
+		GameHost host = TestEnv.StartGame("Pvp_Ranking", false);
+		try
+		{
+			Assert.True(host.RunUntil(() => host.ScreenShows("アイウエオカキクケコ 0"), 900));
+		}
+		finally
+		{
+			host.Stop();
+		}
+	}
 }

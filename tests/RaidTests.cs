@@ -32,6 +32,26 @@ public class RaidTests
 		}
 	}
 
+	// Another player's call for help (raid/assist/request) shows in the help list (get/raid/assist).
+	[Fact]
+	public void HelpListShowsAnotherPlayersCall()
+	{
+		GameServer.Player helped = RegisteredPlayer("Caller");
+		helped.RaidRoomId = 4321;
+		helped.RaidHelpRequested = true;
+		RegisteredPlayer("Helper");
+		GameHost host = TestEnv.StartGame("Raid_HelpList", false);
+		try
+		{
+			Assert.True(host.RunUntil(() => host.ScreenShows("Caller"), 900));
+		}
+		finally
+		{
+			helped.RaidRoomId = 0;
+			host.Stop();
+		}
+	}
+
 	/// <summary>A player registered on the server and the saved data a registration leaves (fresh otherwise).</summary>
 	static GameServer.Player RegisteredPlayer(string name)
 	{

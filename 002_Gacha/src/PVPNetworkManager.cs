@@ -56,6 +56,7 @@ public class PVPNetworkManager : SingletonMonoBehaviour<PVPNetworkManager>
 	public bool				RecieveOtherStageId		= false;
 
 	private NetworkView		m_View;
+	private static NetworkViewID	s_SceneViewID	= NetworkViewID.unassigned;
 	private MATCH_STATE		m_MatchState	= MATCH_STATE.NONE;
 	private bool			m_GoDirectBattle = false;
 	private float			m_RetryTimer	= 0.0f;
@@ -81,6 +82,16 @@ public class PVPNetworkManager : SingletonMonoBehaviour<PVPNetworkManager>
 		if( m_View == null )
 		{
 			m_View = gameObject.AddComponent<NetworkView>();
+		}
+		//	the menu scene's manager gives its view id; one made again after DestroyInstance (a second search in the
+		//	same scene) takes that id, as the scene's object would have it
+		if( m_View.viewID != NetworkViewID.unassigned )
+		{
+			s_SceneViewID = m_View.viewID;
+		}
+		else if( s_SceneViewID != NetworkViewID.unassigned )
+		{
+			m_View.viewID = s_SceneViewID;
 		}
 		if( m_View.viewID == NetworkViewID.unassigned )
 		{

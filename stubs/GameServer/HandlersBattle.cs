@@ -351,10 +351,20 @@ namespace GameServer
 		static JsonObject RaidBossStatus(Request req)
 		{
 			Player p = req.Need();
-			CheckRoom(p, req);
+			// the player's own boss, or one another player asked for help with (the help list's attack dialog)
+			Player owner = AssistRoom(p, req.GetInt("room_id", -1));
+			if (owner == null) CheckRoom(p, req);
 			JsonObject d = HandlersAccount.Status(p);
-			d["RaidBossStatusData"] = BossStatus(p);
+			d["RaidBossStatusData"] = BossStatus(owner ?? p);
 			return d;
+		}
+
+		/// <summary>Another player whose raid room this is and who asked for help, or null.</summary>
+		static Player AssistRoom(Player p, int roomId)
+		{
+			foreach (Player o in State.Players.Values)
+				if (o != p && roomId != 0 && o.RaidRoomId == roomId && o.RaidHelpRequested) return o;
+			return null;
 		}
 
 		static void PayAttack(Player p, Request req)
@@ -429,7 +439,9 @@ namespace GameServer
 					["subject"] = "Raid boss defeated",
 					["body"] = "You defeated the raid boss.",
 					["report_at"] = State.Now().ToString(),
-					["is_receive"] = "true",
+					["is_receive"] = "false",
+					// received from the report list (receive/raid/report)
+					["reward"] = GameData.Copy(Raid()["report_reward"]) as JsonObject ?? new JsonObject { ["money"] = "500" },
 				});
 				p.RaidRoomId = 0;
 				p.RaidBossDamage = 0;
@@ -461,7 +473,18 @@ namespace GameServer
 			Player p = req.Need();
 			JsonObject d = HandlersAccount.Status(p);
 			d["RaidItemListData"] = RaidItemList(p);
-			d["RaidAssistData"] = new JsonArray();
+			// the bosses other players asked for help with (raid/assist/request)
+			JsonArray list = new JsonArray();
+			foreach (Player o in State.Players.Values)
+			{
+				if (o == p || o.RaidRoomId == 0 || !o.RaidHelpRequested) continue;
+				JsonObject a = BossStatus(o);
+				a["assist_user_name"] = o.Name;
+				a["assist_flg"] = "false";
+				a["assist_attack_flg"] = "true";
+				list.Add(a);
+			}
+			d["RaidAssistData"] = list;
 			return d;
 		}
 
@@ -499,28 +522,56 @@ namespace GameServer
 		{
 			Player p = req.Need();
 			JsonObject d = HandlersAccount.Status(p);
-			JsonArray list = new JsonArray();
-			foreach (JsonObject r in p.RaidReports) list.Add(GameData.Copy(r));
-			d["RaidReportListData"] = list;
+			AddReports(d, p, req.Get("report_id"));
 			return d;
 		}
 
+		/// <summary>The report list and, for a report_id, that report's text (RaidReportData).</summary>
+		static void AddReports(JsonObject d, Player p, string id)
+		{
+			JsonArray list = new JsonArray();
+			foreach (JsonObject r in p.RaidReports)
+			{
+				JsonObject c = new JsonObject { ["report_id"] = GameData.Str(r["report_id"]), ["subject"] = GameData.Str(r["subject"]), ["report_at"] = GameData.Str(r["report_at"]), ["is_receive"] = GameData.Str(r["is_receive"]) };
+				list.Add(c);
+				if (GameData.Str(r["report_id"]) == id) d["RaidReportData"] = new JsonObject { ["report_at"] = GameData.Str(r["report_at"]), ["subject"] = GameData.Str(r["subject"]), ["body"] = GameData.Str(r["body"]) };
+			}
+			d["RaidReportListData"] = list;
+		}
+
+		/// <summary>Receives one report's reward (report_id) or every unreceived one (empty report_id).</summary>
 		static JsonObject RaidReceive(Request req)
 		{
 			Player p = req.Need();
-			foreach (JsonObject r in p.RaidReports) r["is_receive"] = "true";
-			JsonObject d = new JsonObject();
+			string id = req.Get("report_id");
+			JsonArray rewards = new JsonArray();
+			foreach (JsonObject r in p.RaidReports)
+			{
+				if ((id != "" && GameData.Str(r["report_id"]) != id) || GameData.Str(r["is_receive"]) != "false") continue;
+				r["is_receive"] = "true";
+				if (r["reward"] is JsonObject reward)
+				{
+					JsonObject got = HandlersShop.Reward(reward);
+					State.Grant(p, got);
+					rewards.Add(got);
+				}
+			}
+			JsonObject d = HandlersAccount.Status(p);
 			State.AddHoldings(d, p);
-			d["ReceiveRaidRewardData"] = new JsonArray();
+			AddReports(d, p, id);
+			d["ReceiveRaidRewardData"] = rewards;
 			return d;
 		}
 
+		/// <summary>Deletes one report (report_id) or every received one (empty report_id: the list's delete button).</summary>
 		static JsonObject RaidDelete(Request req)
 		{
 			Player p = req.Need();
 			string id = req.Get("report_id");
-			p.RaidReports.RemoveAll(r => GameData.Str(r["report_id"]) == id);
-			return HandlersAccount.Status(p);
+			p.RaidReports.RemoveAll(r => id != "" ? GameData.Str(r["report_id"]) == id : GameData.Str(r["is_receive"]) != "false");
+			JsonObject d = HandlersAccount.Status(p);
+			AddReports(d, p, "");
+			return d;
 		}
 	}
 }
