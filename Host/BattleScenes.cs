@@ -30,11 +30,17 @@ namespace GameHostApp
 			Transform root = rootGo.transform;
 			BattleRoot battleRoot = rootGo.AddComponent<BattleRoot>();
 
-			Camera cam3d = Scenes.NewCamera("Main Camera", "MainCamera", 0f, ~LayerMask.GetMask("Battle2D", "Top"), new Vector3(0f, 30f, -30f), false, root);
+			Camera cam3d = Scenes.NewCamera("Main Camera", "MainCamera", 0f, ~LayerMask.GetMask("Battle2D", "Top"), new Vector3(0f, 200f, -200f), false, root);
 			cam3d.fieldOfView = 30f;
 			BattleCamera battleCamera = cam3d.gameObject.AddComponent<BattleCamera>();
 			// the battle camera moves over the map (drag, flick, zoom); nothing sets a player for ChaseMainPlayer
 			battleCamera.Type = BattleCamera.CameraType.FreeOnMap;
+			// its start position is its offset from the spot it looks at (the maps are some 1200 units across, robots shoot
+			// some 150 far); zoom limits along the view line: ZoomMax nearer, ZoomMin farther (both 0 pin the camera's
+			// height and push it off the map); a flick carries on at the drag's speed
+			battleCamera.ZoomMax = 150f;
+			battleCamera.ZoomMin = -150f;
+			battleCamera.FlickValue = 1f;
 
 			Camera cam2d = Scenes.NewCamera("2D Camera", "2dCamera", 1f, LayerMask.GetMask("Battle2D"), new Vector3(0f, 0f, -1000f), true, root);
 
@@ -112,6 +118,8 @@ namespace GameHostApp
 			GameObject ring = Scenes.NewObject("Ring", null, go.transform);
 			BattleRockon rockon = go.AddComponent<BattleRockon>();
 			rockon.SpriteRenderer = sprite.AddComponent<MeshRenderer>();
+			// the lock-on animation BattleRockon.Attach replays on the main marker's sprite
+			sprite.AddComponent<SsSprite>();
 			rockon.MeshRenderer = ring.AddComponent<MeshRenderer>();
 			rockon.Camera2D = cam2d;
 			rockon.IsMainRockon = main;
@@ -247,7 +255,8 @@ namespace GameHostApp
 			floor.layer = LayerMask.NameToLayer("BattleFloor");
 			floor.transform.localScale = new Vector3(100f, 1f, 100f);
 			BoxCollider box = floor.AddComponent<BoxCollider>();
-			box.size = new Vector3(1f, 0.01f, 1f);
+			// the whole map (1200 by 1500 once the scale is doubled), so a touch anywhere on it finds the floor
+			box.size = new Vector3(6f, 0.01f, 7.5f);
 			// The floor's mesh, whose bounds BattleCamera takes as the area the camera may move over (the stage data's
 			// StageMinX..StageMaxX and StageMinZ..StageMaxZ of the stages here: 1200 by 1500).
 			Mesh floorMesh = new Mesh();

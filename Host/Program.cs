@@ -7,7 +7,7 @@ namespace GameHostApp
 {
 	public static class Program
 	{
-		const string Usage = "usage: Host --server URL [--state NAME] [--input FILE] [--frames N] [--data DIR] [--resources DIR] [--player NAME] [--quiet]";
+		const string Usage = "usage: Host --server URL [--state NAME] [--input FILE] [--frames N] [--data DIR] [--resources DIR] [--player NAME] [--pvp-port N] [--quiet]";
 
 		public static int Main(string[] args)
 		{
@@ -15,6 +15,7 @@ namespace GameHostApp
 			string input = null;
 			int frames = 3600;
 			bool quiet = false;
+			int pvpPort = 0;
 			for (int i = 0; i < args.Length; i++)
 			{
 				string a = args[i];
@@ -35,6 +36,7 @@ namespace GameHostApp
 				case "--data": options.DataDir = v; i++; break;
 				case "--resources": options.ResourcesDir = v; i++; break;
 				case "--player": options.Player = v; i++; break;
+				case "--pvp-port": int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out pvpPort); i++; break;
 				case "--quiet": quiet = true; break;
 				case "-h":
 				case "--help":
@@ -68,6 +70,11 @@ namespace GameHostApp
 			try
 			{
 				host.Start(options);
+				if (pvpPort > 0)
+				{
+					// the loopback port the two players match on (the game's default is 25000)
+					PVPNetworkManager.ListenPort = pvpPort;
+				}
 				if (input != null)
 				{
 					host.RunScript(File.ReadAllLines(input), frames);

@@ -77,4 +77,53 @@ public class FirstStartTests
 			host.Stop();
 		}
 	}
+
+	// A player without a birth date who opens the crystal shop is sent to the birthday input first: the OK button
+	// stays off while a box is empty, month 13 is refused with the code's own dialog, 1990/3 is sent as 1990-03-01,
+	// kept by the server, and the shop follows.
+	[Fact]
+	public void ShopAsksForTheBirthDateFirstAndTheServerKeepsIt()
+	{
+		GameServer.Player player = JobSteps.RegisteredPlayer("Born");
+		GameHost host = TestEnv.StartGame(null, false);
+		try
+		{
+			JobSteps.LogIn(host);
+			JobSteps.RingMenu(host, CircleMenu.Category.SHOP);
+			Assert.True(host.RunUntilCollision("banner0", 300));
+			host.Step(60);
+			Assert.True(host.TapCollision("banner0"));
+			Assert.True(host.RunUntilState("BirthdayInput", 300));
+			Assert.True(host.RunUntilCollision("col_birthday_input_decide", 300));
+			host.Step(60);
+			Assert.True(host.TapCollision("input_frame_year"));
+			host.Step(10);
+			Assert.True(host.Type("1990"));
+			host.Step(10);
+			host.TapCollision("col_birthday_input_decide");
+			host.Step(30);
+			Assert.Equal("BirthdayInput", host.CurrentState);
+			Assert.True(host.TapCollision("input_frame_month"));
+			host.Step(10);
+			Assert.True(host.Type("13"));
+			host.Step(10);
+			Assert.True(host.TapCollision("col_birthday_input_decide"));
+			host.Step(30);
+			Assert.True(host.ScreenShows(StringTable.Instance.GetText("menu_birthdayinput_error")));
+			Assert.Equal("", player.BirthDate);
+			Assert.True(host.TapCollision("MenuMassageDialog_Dialog_BtnCol_1"));
+			host.Step(30);
+			Assert.True(host.TapCollision("input_frame_month"));
+			host.Step(10);
+			Assert.True(host.Type("3"));
+			host.Step(10);
+			Assert.True(host.TapCollision("col_birthday_input_decide"));
+			Assert.True(host.RunUntilState("Shop", 300));
+			Assert.Equal("1990-03-01", player.BirthDate);
+		}
+		finally
+		{
+			host.Stop();
+		}
+	}
 }

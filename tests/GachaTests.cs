@@ -185,6 +185,51 @@ public class GachaTests
 		}
 	}
 
+	// A robot of the rarity the show treats as rare (6): drawn (the draw's prize list narrowed to it), the show takes
+	// the rare card show when its roll comes to 95..99 (set so here), and the card shows the robot's name.
+	[Fact]
+	public void ARarePrizePlaysTheRareCardShow()
+	{
+		GameServer.Player player = JobSteps.RegisteredPlayer("Lucky");
+		System.Text.Json.Nodes.JsonObject gacha = GameServer.GameData.Game["gacha"][1].AsObject();
+		System.Text.Json.Nodes.JsonNode prizes = gacha["prizes"];
+		System.Text.Json.Nodes.JsonNode rare = null;
+		foreach (System.Text.Json.Nodes.JsonNode pr in prizes.AsArray())
+			if (pr["prize_rarity"].ToString() == "6") rare = pr;
+		Assert.NotNull(rare);
+		GameHost host = TestEnv.StartGame(null, false);
+		try
+		{
+			JobSteps.LogIn(host);
+			lock (GameServer.State.Lock)
+			{
+				player.Jewel += GameServer.GameData.Int(gacha["consume_jewel"]);
+				gacha["prizes"] = new System.Text.Json.Nodes.JsonArray(rare.DeepClone());
+			}
+			Assert.Equal("6", RobotTable.Get(GameServer.GameData.Int(rare["robot_id"])).rarity);
+			OpenTop(host);
+			Assert.True(host.TapCollision("GachaBtn0"));
+			host.Step(40);
+			Assert.True(host.TapCollision("SelectDecide"));
+			Assert.True(host.RunUntilState("Gacha", 300));
+			System.Reflection.BindingFlags f = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+			object show = typeof(MenuStateGacha).GetField("m_ShowWork", f).GetValue(GameHost.Menu.GetType().GetField("m_MenuState", f).GetValue(GameHost.Menu));
+			show.GetType().GetField("m_Rand", f).SetValue(show, 99);
+			System.Reflection.FieldInfo rareShow = show.GetType().GetField("m_RareCardGetShow", f);
+			Assert.True(host.RunUntil(() => rareShow.GetValue(show) != null, 600));
+			Assert.True(host.RunUntil(() => host.ScreenShows(RobotTable.Get(GameServer.GameData.Int(rare["robot_id"])).name), 600));
+			Assert.Equal(GameServer.GameData.Int(rare["robot_id"]), player.Robots[player.Robots.Count - 1].RobotId);
+		}
+		finally
+		{
+			lock (GameServer.State.Lock)
+			{
+				gacha["prizes"] = prizes;
+			}
+			host.Stop();
+		}
+	}
+
 	/// <summary>Home, the ring menu's gacha, the gacha top with its buttons.</summary>
 	static void OpenTop(GameHost host)
 	{

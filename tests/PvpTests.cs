@@ -1,3 +1,6 @@
+using System.Diagnostics;
+using System.IO;
+using System.Text;
 using GameHostApp;
 using Xunit;
 
@@ -10,6 +13,7 @@ public class PvpTests
 	public void MatchingWithNobodyThereTimesOutWithTheDialog()
 	{
 		GameHost host = TestEnv.StartGame("Pvp_Top", true);
+		PVPNetworkManager.ListenPort = FreePort();
 		try
 		{
 			Assert.True(host.RunUntilCollision("MenuMassageDialog_Dialog_BtnCol_1", 600));
@@ -24,6 +28,115 @@ public class PvpTests
 			Assert.True(host.RunUntil(() => UnityEngine.Network.isServer, 1200));
 			Assert.True(host.RunUntil(() => host.ScreenShows("対戦相手が見つかりませんでした"), 4000));
 			Assert.Equal("Pvp_Matching", host.CurrentState);
+		}
+		finally
+		{
+			host.Stop();
+		}
+	}
+
+	// Two players matched: the second player is the start (Host) in its own process, which joins first and
+	// opens the session; this process joins it as the client, and both go on to the party screen.
+	[Fact]
+	public void TwoPlayersAreMatchedOverLoopback()
+	{
+		string input = Path.Combine(TestEnv.Root, "pvp-second.txt");
+		Directory.CreateDirectory(TestEnv.Root);
+		File.WriteAllLines(input, new string[] {
+			"0 wait-collision MenuMassageDialog_Dialog_BtnCol_1", "+60 tapname MenuMassageDialog_Dialog_BtnCol_1",
+			"+60 tapname MenuMassageDialog_Dialog_BtnCol_1", "+0 wait-collision pvp_top_btl_join",
+			"+30 tapname pvp_top_btl_join", "+0 wait-state PartySetting" });
+		int port = FreePort();
+		string hostDll = Path.Combine(Path.GetDirectoryName(typeof(PvpTests).Assembly.Location), "Host.dll");
+		ProcessStartInfo info = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, UseShellExecute = false };
+		foreach (string a in new string[] { hostDll, "--server", TestEnv.ServerUrl, "--data", Path.Combine(TestEnv.Root, "pvp-second"),
+			"--resources", Path.Combine(TestEnv.Repo, "002_Gacha", "Resources"), "--player", "Second", "--pvp-port", port.ToString(), "--state", "Pvp_Top", "--input", input, "--frames", "6000" })
+		{
+			info.ArgumentList.Add(a);
+		}
+		StringBuilder output = new StringBuilder();
+		Process other = new Process { StartInfo = info };
+		other.OutputDataReceived += (s, e) => { lock (output) { output.AppendLine(e.Data); } };
+		GameHost host = TestEnv.StartGame("Pvp_Top", true);
+		PVPNetworkManager.ListenPort = port;
+		try
+		{
+			other.Start();
+			other.BeginOutputReadLine();
+			Assert.True(host.RunUntilCollision("MenuMassageDialog_Dialog_BtnCol_1", 600));
+			host.Step(60);
+			Assert.True(host.TapCollision("MenuMassageDialog_Dialog_BtnCol_1"));
+			host.Step(60);
+			Assert.True(host.TapCollision("MenuMassageDialog_Dialog_BtnCol_1"));
+			Assert.True(host.RunUntilCollision("pvp_top_btl_join", 600));
+			host.Step(30);
+			// the other player searches first (its game frames run while it waits, so this one joins at once)
+			Assert.True(WaitFor(output, "=== state Pvp_Matching", 60000), output.ToString());
+			Assert.True(host.TapCollision("pvp_top_btl_join"));
+			// the other process answers in its own time: step this one at about real speed meanwhile
+			Stopwatch clock = Stopwatch.StartNew();
+			while (host.CurrentState != "PartySetting" && clock.ElapsedMilliseconds < 30000)
+			{
+				host.Step(1);
+				System.Threading.Thread.Sleep(5);
+			}
+			Assert.True(host.CurrentState == "PartySetting", output.ToString());
+			Assert.True(PVPNetworkManager.Instance.isConnected());
+			Assert.True(UnityEngine.Network.isClient);
+			Assert.Equal(BattleSetting.BATTLE_TYPE.PVP, BattleSetting.instance.m_BattleType);
+			Assert.True(WaitFor(output, "=== state PartySetting", 60000), output.ToString());
+		}
+		finally
+		{
+			try { other.Kill(true); } catch (System.InvalidOperationException) { }
+			other.Dispose();
+			host.Stop();
+		}
+	}
+
+	/// <summary>A loopback port of the test's own to match on, so that no other PvP game on this machine joins in.</summary>
+	static int FreePort()
+	{
+		System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		return port;
+	}
+
+	static bool WaitFor(StringBuilder output, string line, int ms)
+	{
+		Stopwatch clock = Stopwatch.StartNew();
+		while (clock.ElapsedMilliseconds < ms)
+		{
+			lock (output)
+			{
+				if (output.ToString().Contains(line)) return true;
+			}
+			System.Threading.Thread.Sleep(50);
+		}
+		return false;
+	}
+
+	// The score bonus list (from the PvP top's reward button) lists the code's own milestones with their
+	// rewards: the dog tags among them must be in the master data.
+	[Fact]
+	public void ScoreBonusListShowsTheMilestonesAndTheirRewards()
+	{
+		GameHost host = TestEnv.StartGame("Pvp_Top", false);
+		try
+		{
+			Assert.True(host.RunUntilCollision("MenuMassageDialog_Dialog_BtnCol_1", 600));
+			host.Step(60);
+			Assert.True(host.TapCollision("MenuMassageDialog_Dialog_BtnCol_1"));
+			host.Step(60);
+			Assert.True(host.TapCollision("MenuMassageDialog_Dialog_BtnCol_1"));
+			Assert.True(host.RunUntilCollision("pvp_top_reward", 600));
+			host.Step(30);
+			Assert.True(host.TapCollision("pvp_top_reward"));
+			Assert.True(host.RunUntilState("Pvp_ScoreBonusList", 600));
+			Assert.True(host.RunUntil(() => host.ScreenShows("100000"), 300));
+			Assert.Contains("ColDogTag11102_102", host.CollisionNames());
 		}
 		finally
 		{

@@ -52,6 +52,44 @@ public class RaidTests
 		}
 	}
 
+	// From home's raid icon: the raid top's score bonus list shows the server's milestones (sent at the login's
+	// data init), and the report list shows a report, whose reward the receive button takes (receive/raid/report).
+	[Fact]
+	public void ScoreBonusListAndAReportReceivedFromTheRaidTop()
+	{
+		GameServer.Player player = RegisteredPlayer("Reported");
+		player.RaidReports.Add(new System.Text.Json.Nodes.JsonObject { ["report_id"] = "1", ["subject"] = "Raid boss defeated",
+			["body"] = "You defeated the raid boss.", ["report_at"] = "1700000000", ["is_receive"] = "false",
+			["reward"] = new System.Text.Json.Nodes.JsonObject { ["money"] = "500" } });
+		int money = player.Money;
+		GameHost host = TestEnv.StartGame(null, false);
+		try
+		{
+			JobSteps.LogIn(host);
+			Assert.True(host.TapUntilCollision("raid_homeicon_col", "raid_top_icon_0", 900));
+			host.Step(40);
+			Assert.True(host.TapCollision("raid_top_icon_0"));
+			Assert.True(host.RunUntilState("Raid_ScoreBonusList", 600));
+			Assert.True(host.RunUntil(() => host.ScreenShows("5000"), 300));
+			Assert.True(host.ScreenShows("2000"));
+			host.Step(60);
+			host.Back();
+			Assert.True(host.RunUntilCollision("raid_top_icon_2", 600));
+			host.Step(40);
+			Assert.True(host.TapCollision("raid_top_icon_2"));
+			Assert.True(host.RunUntilState("Raid_ReportList", 600));
+			Assert.True(host.RunUntil(() => host.ScreenShows("Raid boss defeated"), 300));
+			host.Step(30);
+			Assert.True(host.TapCollision("GetBtn"));
+			Assert.True(host.RunUntil(() => player.Money == money + 500, 600));
+			Assert.Equal("true", player.RaidReports[0]["is_receive"].ToString());
+		}
+		finally
+		{
+			host.Stop();
+		}
+	}
+
 	/// <summary>A player registered on the server and the saved data a registration leaves (fresh otherwise).</summary>
 	static GameServer.Player RegisteredPlayer(string name)
 	{

@@ -76,4 +76,59 @@ public class SavedDataTests
 			host.Stop();
 		}
 	}
+
+	// A result cut off: the auto battle's answer is saved as the result (ResultSave, encrypted through
+	// Security.AesCrypt) and the game stops on the result screen. The next start's data init finds it and goes
+	// back to the result screen, which shows the saved rewards without asking the server again; leaving the
+	// result deletes the save.
+	[Fact]
+	public void ResultCutOffIsShownAgainAtTheNextStart()
+	{
+		GameHost host = MissionPath.StartAs("Result");
+		GameServer.Player p = MissionPath.Player();
+		int gotMoney;
+		try
+		{
+			lock (GameServer.State.Lock)
+			{
+				p.MissionStatus[10001] = "clear";
+				GameServer.State.OpenMissions(p);
+			}
+			int money = p.Money;
+			MissionPath.LogIn(host);
+			MissionPath.OpenChapter(host);
+			Assert.True(host.TapCollision("sub_node0"));
+			Assert.True(host.RunUntilState("PartySetting", 600));
+			host.Step(60);
+			Assert.True(host.TapCollision("party_setting_auto"));
+			Assert.True(host.RunUntilState("Result", 1200));
+			host.Step(60);
+			gotMoney = p.Money - money;
+			Assert.True(gotMoney > 0);
+			Assert.True(PlayerPrefs.HasKey(ResultSave.PREFS_KEY_BATTLE_DATA));
+			Assert.DoesNotContain("mission_end_response", PlayerPrefs.GetString(ResultSave.PREFS_KEY_BATTLE_DATA));
+		}
+		finally
+		{
+			host.Stop();
+		}
+
+		int moneyAfter = p.Money;
+		host = MissionPath.Restart();
+		try
+		{
+			MissionPath.TitleToDataInit(host);
+			Assert.True(host.RunUntilState("Result", 600));
+			host.Step(400);
+			Assert.True(host.ScreenShows(gotMoney.ToString()));
+			Assert.Equal(moneyAfter, p.Money);
+			Assert.True(host.TapUntilCollision("NextSelect", "sub_node0", 900));
+			Assert.Equal("Mission", host.CurrentState);
+			Assert.False(PlayerPrefs.HasKey(ResultSave.PREFS_KEY_BATTLE_DATA));
+		}
+		finally
+		{
+			host.Stop();
+		}
+	}
 }
