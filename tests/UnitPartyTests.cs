@@ -100,4 +100,50 @@ public class UnitPartyTests
 			host.Stop();
 		}
 	}
+
+	// Switching parties with the arrows shows the other party; a robot already in another slot (the leader's) is
+	// moved into the touched slot once the player agrees (dialog_text_unit_003), which leaves the leader without
+	// a robot, so finishing is refused (dialog_text_unit_006) and the select screen stays.
+	[Fact]
+	public void PartiesSwitchAndARobotFromAnotherSlotMovesButALeaderWithoutOneIsRefused()
+	{
+		JobSteps.RegisteredPlayer("Rin");
+		GameHost host = TestEnv.StartGame(null, false);
+		try
+		{
+			OpenParty(host);
+			object party = Field(GameHost.Menu, "m_MenuState");
+			Assert.True(host.TapCollision("arrow_R"));
+			host.Step(60);
+			Assert.Equal(1, (int)Field(party, "m_PartyId"));
+			Assert.True(host.TapCollision("arrow_L"));
+			host.Step(60);
+			Assert.Equal(0, (int)Field(party, "m_PartyId"));
+
+			int leaderRobot = Slot("tmp_data", 0, 0, false);
+			Assert.NotEqual(-1, leaderRobot);
+			Assert.True(host.TapCollision("TrailIcon1"));
+			Assert.True(host.RunUntilState("Unit_PartySelect", 300));
+			host.Step(40);
+			Assert.True(host.TapCollision(ListItem("m_MenuListTrailKrieger", "trailkrieger_thumb", leaderRobot, true)));
+			host.Step(30);
+			Assert.True(host.ScreenShows(StringTable.Instance.GetText("dialog_text_unit_003")));
+			Assert.True(host.TapCollision("MenuMassageDialog_Dialog_BtnCol_1"));
+			host.Step(30);
+			object edit = Field(Field(GameHost.Menu, "m_MenuState"), "m_TempUnitManager");
+			Assert.Equal(leaderRobot, ((PartyUnitData)edit.GetType().GetMethod("GetPartyUnit").Invoke(edit, new object[] { 1 })).m_UserTrailKriegerId);
+			Assert.Equal(-1, ((PartyUnitData)edit.GetType().GetMethod("GetPartyUnit").Invoke(edit, new object[] { 0 })).m_UserTrailKriegerId);
+
+			Assert.True(host.TapCollision("CompleteButton"));
+			host.Step(30);
+			Assert.True(host.ScreenShows(StringTable.Instance.GetText("dialog_text_unit_006")));
+			Assert.True(host.TapCollision("MenuMassageDialog_Dialog_BtnCol_1"));
+			host.Step(60);
+			Assert.Equal("Unit_PartySelect", host.CurrentState);
+		}
+		finally
+		{
+			host.Stop();
+		}
+	}
 }
