@@ -6,12 +6,17 @@ public class MissionTests
 {
 	// A mission from the menus: home, the ring menu, chapter 1, Mission 1, the party's sortie; the stage loads,
 	// the opening demo (skipped with a tap, as a player may) ends and the battle manager reaches play, the
-	// stage timer counting down; a tap on a robot and then on an enemy in its range locks it on that enemy.
-	// (Winning and the result screen: see the report of issue 18.)
+	// stage timer counting down; the robots shoot the enemies down by themselves (the attack clips' events), the
+	// battle ends, the server's mission/finish pays the mission's rewards and the result screen shows them.
+	// (A tap lock-on is not tested here: the robots take some frames to settle and by then the only other enemy
+	// left stands off the screen.)
 	[Fact]
-	public void MissionFromTheMenusReachesPlay()
+	public void MissionFromTheMenusIsWonAndPaid()
 	{
 		GameHost host = MissionPath.StartAs("Mission");
+		GameServer.Player p = MissionPath.Player();
+		int money = p.Money;
+		int exp = p.TotalExp;
 		try
 		{
 			MissionPath.LogIn(host);
@@ -30,27 +35,24 @@ public class MissionTests
 			Assert.NotNull(clock);
 			host.Step(120);
 			Assert.False(host.ScreenShows(clock));
-			// The enemies stand within the robots' range: the robots take aim by themselves. A tap on a robot
-			// makes it the active one, a tap on another enemy in its range locks it on that enemy.
-			host.Step(300);
-			BattlePlayerRobo robo = BattleManager.Instance.PlayerRoboList[0].GetComponent<BattlePlayerRobo>();
-			Assert.NotNull(robo.GetShotTarget());
-			Assert.True(TapOn(host, robo));
-			host.Step(30);
-			Assert.True(robo.IsActivePlayer());
-			BattleChara enemy = null;
-			foreach (GameObject e in BattleManager.Instance.EnemyRoboList)
+			// The attack clips' events fire the shots and hits: the enemies fall and the battle ends; mission/finish
+			// pays the rewards and the result screen, its first-clear message closed, shows them.
+			Assert.True(host.RunUntil(() => AllDown(), 1200));
+			Assert.True(host.RunUntilState("Result", 1500));
+			Assert.True(host.RunUntil(() => host.ScreenShows("First clear"), 600));
+			for (int i = 0; i < 30 && host.ScreenShows("First clear"); i++)
 			{
-				if (e != robo.GetShotTarget())
-				{
-					enemy = e.GetComponent<BattleChara>();
-					break;
-				}
+				host.Step(30);
+				host.TapCollision("result_message_dialog_ok");
 			}
-			Assert.True(TapOn(host, enemy));
-			host.Step(30);
-			Assert.True(robo.IsActivePlayer());
-			Assert.Same(enemy.gameObject, robo.GetShotTarget());
+			Assert.False(host.ScreenShows("First clear"));
+			host.Step(400);
+			int gotMoney = p.Money - money;
+			int gotExp = p.TotalExp - exp;
+			Assert.True(gotMoney > 0 && gotExp > 0);
+			Assert.True(host.ScreenShows(gotMoney.ToString()));
+			Assert.True(host.ScreenShows(gotExp.ToString()));
+			Assert.True(host.ScreenShows(p.Money.ToString("#,0")));
 		}
 		finally
 		{
@@ -58,15 +60,19 @@ public class MissionTests
 		}
 	}
 
-	// A tap where the robot's touch sphere shows on screen.
-	static bool TapOn(GameHost host, BattleChara chara)
+	static bool AllDown()
 	{
-		if (chara == null)
+		if (BattleManager.Instance == null)
 		{
-			return false;
+			return true;
 		}
-		Vector3 at = Camera.main.WorldToScreenPoint(chara.TouchCol.transform.position);
-		host.Tap(at.x, at.y);
+		foreach (GameObject e in BattleManager.Instance.EnemyRoboList)
+		{
+			if (e != null && !e.GetComponent<BattleChara>().IsDead())
+			{
+				return false;
+			}
+		}
 		return true;
 	}
 }

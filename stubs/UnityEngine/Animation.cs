@@ -30,9 +30,20 @@ namespace UnityEngine
 	{
 	}
 
+	// A call the Animator sends (SendMessage) to its GameObject when the playing clip passes time (seconds).
+	public sealed class AnimationEvent
+	{
+		public float time;
+		public string functionName;
+		public string stringParameter;
+		public float floatParameter;
+		public int intParameter;
+	}
+
 	public sealed class AnimationClip : Motion
 	{
 		private float m_Length;
+		private AnimationEvent[] m_Events = new AnimationEvent[0];
 
 		public AnimationClip()
 		{
@@ -48,6 +59,17 @@ namespace UnityEngine
 		public float length
 		{
 			get { return m_Length; }
+		}
+
+		public AnimationEvent[] events
+		{
+			get { return (AnimationEvent[])m_Events.Clone(); }
+			set { m_Events = value != null ? (AnimationEvent[])value.Clone() : new AnimationEvent[0]; }
+		}
+
+		internal AnimationEvent[] EventList
+		{
+			get { return m_Events ?? new AnimationEvent[0]; }
 		}
 
 		public float frameRate { get; set; } = 60f;

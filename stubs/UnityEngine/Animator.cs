@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Animator, AnimatorStateInfo and animator controllers: parameters and the last played state are kept, time runs on, no posing.
+// Stand-in for the Unity engine's Animator, AnimatorStateInfo and animator controllers: parameters and the last played state are kept, time runs on and the state's clip events are sent, no posing.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -99,9 +99,25 @@ namespace UnityEngine
 	public class RuntimeAnimatorController : Object
 	{
 		private AnimationClip[] m_Clips = new AnimationClip[0];
+		// Not in Unity: the state that plays each clip of m_Clips (same order); a clip with no entry plays in the state of its own name.
+		private string[] m_States = new string[0];
 
 		public RuntimeAnimatorController()
 		{
+		}
+
+		// The original clip the named state plays, or null.
+		internal virtual AnimationClip ClipOfState(string state)
+		{
+			for (int i = 0; i < m_Clips.Length; i++)
+			{
+				string s = m_States != null && i < m_States.Length ? m_States[i] : null;
+				if (m_Clips[i] != null && (s ?? m_Clips[i].name) == state)
+				{
+					return m_Clips[i];
+				}
+			}
+			return null;
 		}
 
 		// Not in Unity: a controller holding the given clips (its states are named after them), for the resource loader.
@@ -259,6 +275,18 @@ namespace UnityEngine
 			}
 		}
 
+		// The clip the named state plays: the wrapped controller's clip, or its override.
+		internal override AnimationClip ClipOfState(string state)
+		{
+			AnimationClip original = m_Controller != null ? m_Controller.ClipOfState(state) : null;
+			AnimationClip over;
+			if (original != null && Overrides.TryGetValue(original.name, out over) && over != null)
+			{
+				return over;
+			}
+			return original;
+		}
+
 		internal float LengthOfState(string state)
 		{
 			AnimationClip original = FindOriginal(state);
@@ -280,7 +308,11 @@ namespace UnityEngine
 			public float baseTime;		// seconds into the state at anchorTime
 			public float anchorTime;	// Time.time of the last rebase
 			public float weight;
+			public float eventTime;		// seconds into the state up to which the clip's events were sent
 		}
+
+		// Animators that played a state: EngineHost.Step sends their clips' events after Update.
+		private static readonly List<Animator> s_Playing = new List<Animator>();
 
 		private readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
 		private readonly Dictionary<string, int> m_Ints = new Dictionary<string, int>();
@@ -361,11 +393,21 @@ namespace UnityEngine
 		}
 
 		// The length of the clip a state plays: the controller's clip of that name, else 1 second (placeholder).
+		private AnimationClip ClipOf(string state)
+		{
+			return state != null && runtimeAnimatorController != null ? runtimeAnimatorController.ClipOfState(state) : null;
+		}
+
 		private float LengthOf(string state)
 		{
 			if (state == null)
 			{
 				return 1f;
+			}
+			AnimationClip played = ClipOf(state);
+			if (played != null && played.length > 0f)
+			{
+				return played.length;
 			}
 			AnimatorOverrideController over = runtimeAnimatorController as AnimatorOverrideController;
 			if (over != null)
@@ -410,11 +452,73 @@ namespace UnityEngine
 			{
 				l.baseTime = normalizedTime * LengthOf(stateName);
 				l.anchorTime = Time.time;
+				l.eventTime = l.baseTime - 0.0001f;
 			}
 			else if (!same)
 			{
 				l.baseTime = 0f;
 				l.anchorTime = Time.time;
+				l.eventTime = -0.0001f;
+			}
+			if (!s_Playing.Contains(this))
+			{
+				s_Playing.Add(this);
+			}
+		}
+
+		// Sends, for each layer, the events of the playing state's clip whose time was passed since the last call,
+		// once per loop of the clip, to the MonoBehaviours on this GameObject.
+		private void SendEvents()
+		{
+			foreach (LayerState l in new List<LayerState>(m_Layers.Values))
+			{
+				AnimationClip clip = ClipOf(l.name);
+				float now = Elapsed(l);
+				float from = l.eventTime;
+				l.eventTime = now;
+				if (clip == null || clip.length <= 0f || now <= from)
+				{
+					continue;
+				}
+				AnimationEvent[] events = clip.EventList;
+				float len = clip.length;
+				int first = Mathf.FloorToInt(Mathf.Max(from, 0f) / len);
+				int last = Mathf.FloorToInt(now / len);
+				string state = l.name;
+				for (int loop = first; loop <= last; loop++)
+				{
+					for (int i = 0; i < events.Length; i++)
+					{
+						float at = loop * len + events[i].time;
+						if (at > from && at <= now && !string.IsNullOrEmpty(events[i].functionName))
+						{
+							object value = !string.IsNullOrEmpty(events[i].stringParameter) ? (object)events[i].stringParameter : null;
+							EngineHost.SendMessageTo(gameObject, events[i].functionName, value);
+							if (m_Destroyed || l.name != state)
+							{
+								// A handler replayed or removed the state: the rest belongs to the new one.
+								goto nextLayer;
+							}
+						}
+					}
+				}
+			nextLayer:;
+			}
+		}
+
+		internal static void SendAllEvents()
+		{
+			foreach (Animator a in s_Playing.ToArray())
+			{
+				if (a.m_Destroyed)
+				{
+					s_Playing.Remove(a);
+					continue;
+				}
+				if (a.enabled && a.gameObject.activeInHierarchy)
+				{
+					a.SendEvents();
+				}
 			}
 		}
 
@@ -505,6 +609,7 @@ namespace UnityEngine
 		public void Rebind()
 		{
 			m_Layers.Clear();
+			s_Playing.Remove(this);
 		}
 	}
 

@@ -6,7 +6,7 @@
 //       resets the clock, reloads PlayerPrefs from <persistentDataPath>/PlayerPrefs.txt when next used.
 //   EngineHost.Step() / Step(int frames)
 //       One frame of a fixed 1/60 s (Time.deltaTime = 1/60 * Time.timeScale): Start for new components,
-//       FixedUpdate, Update, coroutines, Invoke timers, LateUpdate, OnGUI, WaitForEndOfFrame coroutines, then the
+//       FixedUpdate, Update, coroutines, Invoke timers, Animator clip events, LateUpdate, OnGUI, WaitForEndOfFrame coroutines, then the
 //       destroys due this frame and a pending Application.LoadLevel; then input edges advance.
 //       While a WWW is in flight, Step first waits up to WwwWaitMilliseconds (real time) for it, so game
 //       time never runs ahead of real time while the game waits for the network.
@@ -108,6 +108,7 @@ namespace UnityEngine
 			RunUpdateMessage(0);
 			RunCoroutines(false);
 			RunInvokes();
+			Animator.SendAllEvents();
 			RunUpdateMessage(1);
 			RunUpdateMessage(3);
 			s_InEndOfFrame = true;
