@@ -19,7 +19,7 @@ namespace GameHostApp
 		/// woken at once, so every Awake finds the others as in a loaded scene.
 		/// The managers' scene objects (HUD texts and icons, pop-up animations and dialogs) are made by
 		/// WireSceneFields. Not wired (prefab-valued inspector fields whose prefabs are not in the resources
-		/// folder): BattleManager.StartDemoCameraPrefab, PopUpManager's dialog and cut-in prefabs,
+		/// folder): BattleManager.StartDemoCameraPrefab, PopUpManager's other dialog and cut-in prefabs,
 		/// HudLayoutManager's child prefabs, StageCreater's robot/camp/item prefabs, BattleRoboSkillManager's
 		/// skill navigation prefabs.
 		/// </summary>
@@ -73,12 +73,17 @@ namespace GameHostApp
 			Scenes.NewObject("CameraControl", null, root).AddComponent<CCameraControl>();
 			stageCreater.BattleRootObj = rootGo;
 			stageCreater.BattleManager = manager;
-			// The unit, camp and event prefabs the scene's StageCreater held (prefab/Battle/Chara in the resources folder).
+			// The unit, raid boss, camp and event prefabs the scene's StageCreater held (prefab/Battle/Chara in the resources folder).
 			stageCreater.PlayerSetPrefab = BattlePrefab("PlayerSet");
 			stageCreater.EnemySetPrefab = BattlePrefab("EnemySet");
 			stageCreater.NpcSetPrefab = BattlePrefab("NpcSet");
+			stageCreater.RaidBossSetPrefab = BattlePrefab("RaidBossSet");
 			stageCreater.CampCirclePrefab = BattlePrefab("CampCircle");
 			stageCreater.CampDestroyPrefab = BattlePrefab("CampDestroy");
+			// the versus battle's units of both sides and the enemy camp's HP gauge
+			stageCreater.PVPPlayerSetPrefab = BattlePrefab("PVPPlayerSet");
+			stageCreater.PVPEnemySetPrefab = BattlePrefab("PVPEnemySet");
+			stageCreater.CampHPGaugePrefab = Resources.Load("prefab/Battle/InScene/HUD/CampHPGauge") as GameObject;
 			// The lock-on markers (one main, four sub) the scene held on the HUD, and the mini-map the icons are placed on.
 			stageCreater.MainRockon = NewRockon("MainRockon", true, hud.transform, cam2d);
 			stageCreater.SubRockonList = new List<BattleRockon>();
@@ -91,6 +96,9 @@ namespace GameHostApp
 			GameObject effects = UnityEngine.Object.Instantiate(Resources.Load("prefab/Battle/InScene/BattleEffects")) as GameObject;
 			effects.transform.parent = root;
 			manager.StartDemoCameraPrefab = (Resources.Load("prefab/Battle/InScene/StartDemoCamera") as GameObject).GetComponent<CameraAnimPlayer>();
+			// PopUpManager's continue and retire dialogs (a lost battle), prefab/Battle/InScene/Menu.
+			popUp.ContinueDialogPrefab = Resources.Load("prefab/Battle/InScene/Menu/ContinueDialog") as GameObject;
+			popUp.RetireDialogPrefab = Resources.Load("prefab/Battle/InScene/Menu/RetireDialog") as GameObject;
 			// caches the leader skill tables on Awake for StageCreater's SetLeaderSkill
 			Scenes.NewObject("BattleLeaderSkillManager", null, root).AddComponent<BattleLeaderSkillManager>();
 
@@ -104,6 +112,16 @@ namespace GameHostApp
 			{
 				WireSceneFields(c, 0);
 			}
+			// PopUpManager's message window for the raid boss's first encounter (KokonoeWindow) stood active in the scene, its
+			// window sprite opening over frames 0..10 (open from 5, the text from 5), with its text and name.
+			FaceMessageWindow kokonoe = popUp.KokonoeWindow;
+			kokonoe.ObjWindow = Scenes.NewObject("Window", null, kokonoe.transform).AddComponent<SsSprite>();
+			kokonoe.ObjText = Scenes.NewObject("Text", null, kokonoe.transform).AddComponent<TextMesh>();
+			kokonoe.ObjName = Scenes.NewObject("Name", null, kokonoe.transform).AddComponent<TextMesh>();
+			kokonoe.WndAnimEndFrame = 10;
+			kokonoe.WndAnimOpenFrame = 5;
+			kokonoe.WndAnimBackFrame = 5;
+			kokonoe.gameObject.SetActive(true);
 
 			rootGo.SetActive(true);
 		}

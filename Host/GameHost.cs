@@ -268,6 +268,14 @@ namespace GameHostApp
 			return condition();
 		}
 
+		/// <summary>Opens the menu scene again in the given state, as the battle's end does (MenuSceneMain.SetStartState); the
+		/// data loaded so far stays (a way to the screens no menu leads to, such as PvP, after a login).</summary>
+		public void OpenState(string state)
+		{
+			MenuSceneMain.SetStartState(ParseState(state));
+			Application.LoadLevel("MenuScene");
+		}
+
 		public bool RunUntilState(string state, int maxFrames)
 		{
 			return RunUntil(() => string.Equals(CurrentState, state, StringComparison.OrdinalIgnoreCase), maxFrames);
@@ -504,7 +512,7 @@ namespace GameHostApp
 		/// Plays input lines ("FRAME action args", or "+N action args" for N frames after the previous line):
 		/// each action runs once the frame count reaches FRAME
 		/// (actions: tap X Y, tapname NAME, taptext TEXT, type TEXT, back, texts, wait-state NAME, wait-collision NAME,
-		/// tap-until NAME UNTIL_NAME, drag X1 Y1 X2 Y2 [FRAMES], collisions);
+		/// tap-until NAME UNTIL_NAME, drag X1 Y1 X2 Y2 [FRAMES], collisions, state NAME);
 		/// blank lines and lines starting with '#' are skipped. Returns false on a line it cannot read.
 		/// </summary>
 		public bool RunScript(IEnumerable<string> lines, int maxFrames)
@@ -619,6 +627,9 @@ namespace GameHostApp
 					{
 						Print("host: touch collision " + arg + " not there by frame " + Frame);
 					}
+					break;
+				case "state":
+					OpenState(arg);
 					break;
 				case "wait-state":
 					{

@@ -58,4 +58,46 @@ public class EnergyTests
 			host.Stop();
 		}
 	}
+
+	// With too little energy and energy drinks held (a new player has two), the mission list offers one drink
+	// instead of crystals; accepted and confirmed, refresh/energy (use_item) takes one drink and refills the energy.
+	[Fact]
+	public void EnergyDrinkUsedFromTheMissionEnergyDialog()
+	{
+		GameServer.Player player = JobSteps.RegisteredPlayer("Thirsty");
+		int energyItem = GameServer.GameData.Int(GameServer.GameData.Game["energy_item_id"], 3);
+		lock (GameServer.State.Lock)
+		{
+			player.EnergyRefreshAt = GameServer.State.Now() + GameServer.State.MaxEnergy(player) * 480L;
+		}
+		int drinks = GameServer.State.ItemCount(player, energyItem);
+		Assert.True(drinks > 0);
+		GameHost host = TestEnv.StartGame(null, false);
+		try
+		{
+			JobSteps.LogIn(host);
+			int jewel = player.Jewel;
+			MissionPath.OpenChapter(host);
+			Assert.True(host.TapCollision("sub_node0"));
+			string offer = StringTable.Instance.GetFormat("menu_mission_en_lack_item", StringTable.Instance.GetText("item_name_003"), "1");
+			Assert.True(host.RunUntil(() => host.ScreenShows(offer), 300));
+			host.Step(30);
+			Assert.True(host.TapCollision("SelectDecide"));
+			Assert.True(host.RunUntil(() => host.ScreenShows(StringTable.Instance.GetText("menu_mission_en_confirm")), 300));
+			host.Step(30);
+			Assert.True(host.TapCollision("SelectDecide"));
+			string refilled = StringTable.Instance.GetFormat("menu_mission_en_recovery", StringTable.Instance.GetText("item_name_003"), "1");
+			Assert.True(host.RunUntil(() => host.ScreenShows(refilled), 300));
+			Assert.Equal(drinks - 1, GameServer.State.ItemCount(player, energyItem));
+			Assert.Equal(GameServer.State.MaxEnergy(player), GameServer.State.Energy(player));
+			Assert.Equal(jewel, player.Jewel);
+			host.Step(30);
+			Assert.True(host.TapCollision("SelectDecide"));
+			Assert.True(host.RunUntilState("PartySetting", 600));
+		}
+		finally
+		{
+			host.Stop();
+		}
+	}
 }

@@ -6,15 +6,13 @@ public class FirstStartTests
 {
 	// A new player agrees to the terms, starts, names himself on the registration screen (an empty name is
 	// not taken), picks an attribute and is registered; the menu after registration shows his name, level,
-	// money and crystals; the tutorial gacha's robot becomes his and, back home, the tutorial goes on. Battle 0, which the game plays before registration, is left out: the saved data
-	// says it was played, so the download screen goes on to registration (the game's own path for that).
+	// money and crystals; the tutorial gacha's robot becomes his and, back home, the tutorial goes on. Before
+	// registration the download screen starts battle 0 (stage 0 with the battle tutorial), which is won and leads on
+	// to registration.
 	[Fact]
 	public void NewPlayerRegistersAndSeesHisNameLevelMoneyAndCrystals()
 	{
-		TestEnv.Start();
-		PlayerPrefs.SetInt("CLEAR_TUTORIAL_STAGE0", 1);
-		PlayerPrefs.Save();
-		GameHost host = TestEnv.StartGame(null, false);
+		GameHost host = TestEnv.StartGame();
 		try
 		{
 			Assert.True(host.RunUntilState("RegisterAgreement", 1200));
@@ -25,7 +23,9 @@ public class FirstStartTests
 			Assert.True(host.RunUntilState("Title", 1800));
 			host.Step(200);
 			Assert.True(host.TapCollision("col_gamestart_btn"));
-			Assert.True(host.RunUntilState("Register", 1500));
+			Assert.True(host.RunUntil(() => Application.loadedLevelName == "Stage_0" && BattleTutorialManager.isInTutorial(), 600));
+			Assert.True(host.RunUntilState("Register", 2400));
+			Assert.Equal(BattleSetting.MISSION_RESULT.WIN, BattleSetting.instance.m_MissionResult);
 
 			Assert.True(host.TapUntilCollision("MessageTouch", "name_entry_kettei", 3000));
 			host.Step(30);

@@ -21,14 +21,7 @@ public class MissionTests
 		{
 			MissionPath.LogIn(host);
 			MissionPath.OpenChapter(host);
-			Assert.True(host.TapCollision("sub_node0"));
-			Assert.True(host.RunUntilState("PartySetting", 600));
-			host.Step(60);
-			Assert.True(host.TapCollision("party_setting_sortie"));
-			Assert.True(host.RunUntil(() => host.LoadedLevel == "Stage_1" && Object.FindObjectOfType(typeof(CameraAnimPlayer)) != null, 1500));
-			host.Step(120);
-			host.Tap(480f, 320f);
-			Assert.True(host.RunUntil(() => BattleManager.Instance != null && BattleManager.Instance.IsInGame(), 600));
+			Sortie(host);
 			Assert.Equal(3, BattleManager.Instance.PlayerRoboList.Count);
 			Assert.Equal(3, BattleManager.Instance.EnemyRoboList.Count);
 			string clock = host.ScreenTexts().Find(t => t.Contains("："));
@@ -58,6 +51,78 @@ public class MissionTests
 		{
 			host.Stop();
 		}
+	}
+
+	// A lost battle: the party's robots left with 1 HP and the enemies made too strong to fall (through the battle's
+	// own objects), the robots fall and the continue offer shows its price; taken, mission/continue spends the
+	// crystals and the battle goes on with the robots back. Lost again, given up and retired: mission/finish ends
+	// the mission uncleared and the mission list shows the loss's message.
+	[Fact]
+	public void LostBattleIsContinuedThenRetired()
+	{
+		GameHost host = MissionPath.StartAs("Loser");
+		GameServer.Player p = MissionPath.Player();
+		try
+		{
+			MissionPath.LogIn(host);
+			MissionPath.OpenChapter(host);
+			Sortie(host);
+			int jewel = p.Jewel;
+			ContinueDialog offer = Lose(host);
+			Assert.True(host.ScreenShows("Continue the battle for 50 crystals?"));
+			TapButton(host, offer.ButtonYes);
+			Assert.True(host.RunUntil(() => BattleManager.Instance.IsInGame() && BattleManager.Instance.PlayerRoboList.TrueForAll(r => r.GetComponent<BattleChara>().HP > 1), 900));
+			Assert.Equal(jewel - 50, p.Jewel);
+			Assert.Equal(3, BattleManager.Instance.PlayerRoboList.Count);
+			// lost again: the offer shows the balance the server answered; given up, then retired
+			offer = Lose(host);
+			Assert.True(host.ScreenShows("You have " + p.Jewel + " crystals"));
+			TapButton(host, offer.ButtonNo);
+			Assert.True(host.RunUntil(() => host.ScreenShows("Retire from the mission?"), 300));
+			host.Step(30);
+			TapButton(host, ((YesNoDialog)Object.FindObjectOfType(typeof(YesNoDialog))).ButtonYes);
+			Assert.True(host.RunUntilState("Mission", 1500));
+			Assert.True(host.RunUntil(() => host.ScreenShows("You lost"), 600));
+			Assert.Equal(0, p.PlayingMission);
+			Assert.Equal(jewel - 50, p.Jewel);
+			Assert.NotEqual("clear", p.MissionStatus[10001]);
+		}
+		finally
+		{
+			host.Stop();
+		}
+	}
+
+	/// <summary>Mission 1's sortie from its party setting, to the battle in play (the opening demo skipped).</summary>
+	static void Sortie(GameHost host)
+	{
+		Assert.True(host.TapCollision("sub_node0"));
+		Assert.True(host.RunUntilState("PartySetting", 600));
+		host.Step(60);
+		Assert.True(host.TapCollision("party_setting_sortie"));
+		Assert.True(host.RunUntil(() => host.LoadedLevel == "Stage_1" && Object.FindObjectOfType(typeof(CameraAnimPlayer)) != null, 1500));
+		host.Step(120);
+		host.Tap(480f, 320f);
+		Assert.True(host.RunUntil(() => BattleManager.Instance != null && BattleManager.Instance.IsInGame(), 600));
+	}
+
+	/// <summary>The party's robots at 1 HP against enemies too strong to fall, until the continue offer shows.</summary>
+	static ContinueDialog Lose(GameHost host)
+	{
+		BattleManager.Instance.PlayerRoboList.ForEach(r => r.GetComponent<BattleChara>().HP = 1);
+		BattleManager.Instance.EnemyRoboList.ForEach(e => e.GetComponent<BattleChara>().HP = 100000);
+		Assert.True(host.RunUntil(() => Object.FindObjectOfType(typeof(ContinueDialog)) != null, 3000));
+		host.Step(30);
+		return (ContinueDialog)Object.FindObjectOfType(typeof(ContinueDialog));
+	}
+
+	/// <summary>A tap on a battle button: the centre of its sprite's button part.</summary>
+	static void TapButton(GameHost host, BattleButtonAnim button)
+	{
+		int x, y, w, h;
+		Assert.True(button.GetComponent<SsSprite>().GetPartBounds("cmn_button", out x, out y, out w, out h));
+		Vector2 at = TouchScreen.MenuPosToScreenPos(new Vector2(x, y));
+		host.Tap(at.x, at.y);
 	}
 
 	static bool AllDown()

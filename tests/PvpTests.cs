@@ -35,34 +35,39 @@ public class PvpTests
 		}
 	}
 
-	// Two players matched: the second player is the start (Host) in its own process, which joins first and
-	// opens the session; this process joins it as the client, and both go on to the party screen.
+	// Two players matched and their battle: each logs in (the party comes with the login's data) and opens the PvP
+	// top as the start's state option does; the second player is the start (Host) in its own process, which joins
+	// first and opens the session; this process joins it as the client. Both go on to the party screen and sortie;
+	// the versus stage loads on both sides with the other's party as enemies, the two wait for each other at the
+	// start and play until the time is up, and both come to the PvP result.
 	[Fact]
 	public void TwoPlayersAreMatchedOverLoopback()
 	{
 		string input = Path.Combine(TestEnv.Root, "pvp-second.txt");
 		Directory.CreateDirectory(TestEnv.Root);
 		File.WriteAllLines(input, new string[] {
-			"0 wait-collision MenuMassageDialog_Dialog_BtnCol_1", "+60 tapname MenuMassageDialog_Dialog_BtnCol_1",
+			"0 wait-state Title", "+200 tapname col_gamestart_btn", "+0 wait-collision EventYes", "+30 tapname EventYes",
+			"+0 wait-collision WebViewWindow_CloseBtn", "+60 tapname WebViewWindow_CloseBtn", "+0 wait-state Home", "+40 state Pvp_Top",
+			"+0 wait-collision MenuMassageDialog_Dialog_BtnCol_1", "+60 tapname MenuMassageDialog_Dialog_BtnCol_1",
 			"+60 tapname MenuMassageDialog_Dialog_BtnCol_1", "+0 wait-collision pvp_top_btl_join",
-			"+30 tapname pvp_top_btl_join", "+0 wait-state PartySetting" });
+			"+30 tapname pvp_top_btl_join", "+0 wait-state PartySetting", "+60 tapname party_setting_sortie", "+0 wait-state Pvp_Result" });
 		int port = FreePort();
 		string hostDll = Path.Combine(Path.GetDirectoryName(typeof(PvpTests).Assembly.Location), "Host.dll");
 		ProcessStartInfo info = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, UseShellExecute = false };
 		foreach (string a in new string[] { hostDll, "--server", TestEnv.ServerUrl, "--data", Path.Combine(TestEnv.Root, "pvp-second"),
-			"--resources", Path.Combine(TestEnv.Repo, "002_Gacha", "Resources"), "--player", "Second", "--pvp-port", port.ToString(), "--state", "Pvp_Top", "--input", input, "--frames", "6000" })
+			"--resources", Path.Combine(TestEnv.Repo, "002_Gacha", "Resources"), "--player", "Second", "--pvp-port", port.ToString(), "--input", input, "--frames", "40000" })
 		{
 			info.ArgumentList.Add(a);
 		}
 		StringBuilder output = new StringBuilder();
 		Process other = new Process { StartInfo = info };
 		other.OutputDataReceived += (s, e) => { lock (output) { output.AppendLine(e.Data); } };
-		GameHost host = TestEnv.StartGame("Pvp_Top", true);
+		GameHost host = MissionPath.StartAs("First");
 		PVPNetworkManager.ListenPort = port;
 		try
 		{
-			other.Start();
-			other.BeginOutputReadLine();
+			MissionPath.LogIn(host);
+			host.OpenState("Pvp_Top");
 			Assert.True(host.RunUntilCollision("MenuMassageDialog_Dialog_BtnCol_1", 600));
 			host.Step(60);
 			Assert.True(host.TapCollision("MenuMassageDialog_Dialog_BtnCol_1"));
@@ -71,20 +76,21 @@ public class PvpTests
 			Assert.True(host.RunUntilCollision("pvp_top_btl_join", 600));
 			host.Step(30);
 			// the other player searches first (its game frames run while it waits, so this one joins at once)
-			Assert.True(WaitFor(output, "=== state Pvp_Matching", 60000), output.ToString());
+			other.Start();
+			other.BeginOutputReadLine();
+			Assert.True(WaitFor(output, "=== state Pvp_Matching", 120000), output.ToString());
 			Assert.True(host.TapCollision("pvp_top_btl_join"));
-			// the other process answers in its own time: step this one at about real speed meanwhile
-			Stopwatch clock = Stopwatch.StartNew();
-			while (host.CurrentState != "PartySetting" && clock.ElapsedMilliseconds < 30000)
-			{
-				host.Step(1);
-				System.Threading.Thread.Sleep(5);
-			}
-			Assert.True(host.CurrentState == "PartySetting", output.ToString());
+			Assert.True(RunRealTime(host, "PartySetting", 30000), output.ToString());
 			Assert.True(PVPNetworkManager.Instance.isConnected());
 			Assert.True(UnityEngine.Network.isClient);
 			Assert.Equal(BattleSetting.BATTLE_TYPE.PVP, BattleSetting.instance.m_BattleType);
 			Assert.True(WaitFor(output, "=== state PartySetting", 60000), output.ToString());
+			host.Step(60);
+			Assert.True(host.TapCollision("party_setting_sortie"));
+			Assert.True(RunRealTime(host, "Pvp_Result", 180000), output.ToString());
+			Assert.NotEqual(BattleManager.PVPResultType.None, BattleManager.PVPResult);
+			Assert.True(host.RunUntil(() => host.ScreenShows("ナノキューブを10個ゲット"), 3000));
+			Assert.True(WaitFor(output, "=== state Pvp_Result", 120000), output.ToString());
 		}
 		finally
 		{
@@ -92,6 +98,18 @@ public class PvpTests
 			other.Dispose();
 			host.Stop();
 		}
+	}
+
+	/// <summary>Steps this side at about real speed (the other process answers in its own time) until the menu is in the state.</summary>
+	static bool RunRealTime(GameHost host, string state, int ms)
+	{
+		Stopwatch clock = Stopwatch.StartNew();
+		while (host.CurrentState != state && clock.ElapsedMilliseconds < ms)
+		{
+			host.Step(1);
+			System.Threading.Thread.Sleep(5);
+		}
+		return host.CurrentState == state;
 	}
 
 	/// <summary>A loopback port of the test's own to match on, so that no other PvP game on this machine joins in.</summary>

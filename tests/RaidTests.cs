@@ -24,7 +24,32 @@ public class RaidTests
 			Assert.True(host.RunUntilState("PartySetting", 600));
 			Assert.Equal(BattleSetting.BATTLE_TYPE.RAID, BattleSetting.instance.m_BattleType);
 			Assert.Equal(player.RaidRoomId, BattleSetting.instance.m_MissionId);
-			Assert.Equal(1, BattleSetting.instance.m_StageId);
+			Assert.Equal(3, BattleSetting.instance.m_StageId);
+		}
+		finally
+		{
+			host.Stop();
+		}
+	}
+
+	// A raid battle from the raid top: the party's sortie starts it (raid/battle/start), the stage with the raid boss loads
+	// and its first-encounter message is tapped on; the robots shoot the boss until the raid's time runs out, the
+	// damage dealt goes to raid/battle/finish and the server's boss keeps that much less HP; the result screen shows it.
+	[Fact]
+	public void RaidBattleLowersTheServersBossHpAndShowsTheResult()
+	{
+		GameServer.Player player = RegisteredPlayer("Striker");
+		GameHost host = TestEnv.StartGame(null, false);
+		try
+		{
+			JobSteps.LogIn(host);
+			BattleRaidRobo boss = SortieToRaidBoss(host);
+			int maxHp = boss.MAXHP;
+			int damage = 0;
+			Assert.True(host.RunUntil(() => { if (boss != null) damage = boss.MAXHP - boss.HP; return host.CurrentState == "Raid_Result"; }, 6000));
+			Assert.True(damage > 0 && damage < maxHp);
+			Assert.True(host.RunUntil(() => player.RaidBossDamage == damage, 600));
+			Assert.True(host.RunUntil(() => host.ScreenShows((maxHp - damage).ToString()), 900));
 		}
 		finally
 		{
@@ -88,6 +113,29 @@ public class RaidTests
 		{
 			host.Stop();
 		}
+	}
+
+	/// <summary>
+	/// Home to a raid battle under way: the raid icon, the raid top's attack, the party's sortie, the boss's
+	/// first-encounter message tapped on; the raid boss of the stage.
+	/// </summary>
+	internal static BattleRaidRobo SortieToRaidBoss(GameHost host)
+	{
+		Assert.True(host.TapUntilCollision("raid_homeicon_col", "raid_top_button_0", 900));
+		host.Step(40);
+		Assert.True(host.TapCollision("raid_top_button_0"));
+		Assert.True(host.RunUntilState("PartySetting", 600));
+		host.Step(60);
+		Assert.True(host.TapCollision("party_setting_sortie"));
+		Assert.True(host.RunUntil(() => host.ScreenShows("the Colossus is here"), 2400));
+		for (int i = 0; i < 10 && host.ScreenShows("the Colossus is here"); i++)
+		{
+			host.Step(30);
+			host.Tap(320f, 500f);
+		}
+		Assert.True(host.RunUntil(() => BattleManager.Instance != null && BattleManager.Instance.IsInGame(), 900));
+		Assert.Equal("Stage_3", host.LoadedLevel);
+		return BattleManager.Instance.EnemyRoboList[0].GetComponent<BattleRaidRobo>();
 	}
 
 	/// <summary>A player registered on the server and the saved data a registration leaves (fresh otherwise).</summary>

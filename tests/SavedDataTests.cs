@@ -131,4 +131,49 @@ public class SavedDataTests
 			host.Stop();
 		}
 	}
+
+	// A raid battle whose finish is refused because the player logged in again elsewhere meanwhile (11_SESSION_EXPIRE):
+	// the result saves the damage (RaidBattleSave, encrypted) and the session dialog takes the game back to the title.
+	// The next start's data init finds the save and goes to the raid result, which sends the saved damage again.
+	[Fact]
+	public void RaidFinishRefusedBySessionExpiryIsSentAgainAtTheNextStart()
+	{
+		GameServer.Player p = JobSteps.RegisteredPlayer("Relogged");
+		GameHost host = TestEnv.StartGame(null, false);
+		int damage = 0, maxHp;
+		try
+		{
+			JobSteps.LogIn(host);
+			BattleRaidRobo boss = RaidTests.SortieToRaidBoss(host);
+			maxHp = boss.MAXHP;
+			MissionPath.Answer(p, "login", "application_id", p.ApplicationId);
+			Assert.True(host.RunUntil(() => { if (boss != null) damage = boss.MAXHP - boss.HP; return host.CurrentState == "Raid_Result"; }, 6000));
+			Assert.True(host.RunUntil(() => host.ScreenShows("Your session expired"), 600));
+			Assert.True(damage > 0);
+			Assert.Equal(0, p.RaidBossDamage);
+			Assert.True(RaidBattleSave.IsEnableRaidBattleSaveData());
+			Assert.DoesNotContain("Damage", PlayerPrefs.GetString(RaidBattleSave.PREFS_KEY_BATTLE_DATA));
+			host.Step(30);
+			Assert.True(host.TapCollision("MenuMassageDialog_Dialog_BtnCol_1"));
+			Assert.True(host.RunUntilState("Title", 600));
+		}
+		finally
+		{
+			host.Stop();
+		}
+
+		host = MissionPath.Restart();
+		try
+		{
+			MissionPath.TitleToDataInit(host);
+			Assert.True(host.RunUntilState("Raid_Result", 600));
+			Assert.True(host.RunUntil(() => p.RaidBossDamage == damage, 600));
+			Assert.True(host.RunUntil(() => host.ScreenShows((maxHp - damage).ToString()), 1500));
+			Assert.False(PlayerPrefs.HasKey(RaidBattleSave.PREFS_KEY_BATTLE_DATA));
+		}
+		finally
+		{
+			host.Stop();
+		}
+	}
 }

@@ -259,6 +259,8 @@ public class MenuStatePartySetting : MenuStateBase {
 		switch ((Phase)GetPhase()) {
 		case Phase.IN:
 			if (GetPhaseSec() > StateChangeSec) {
+				// the screen that sent here (raid top) leaves the buttons off for its check
+				m_ParentScene.SetButtonEnable(true);
 				SetPhase((int)Phase.MAIN);
 			}
 			break;

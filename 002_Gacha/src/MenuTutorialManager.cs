@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -201,6 +202,8 @@ public class MenuTutorialManager : MonoBehaviour {
 		BattleSetting.instance.m_StageId = 0;
 		BattleManager.StageId = 0;
 		BattleManager.IsDebug = false;
+		// 戦闘0は所持ユニットが無いので決まった部隊で出撃 (its formation screen is skipped)
+		SetBattle0Party();
 
 		FadeControl.Instance.ChagenToBattleFade();
 		FadeControl.Instance.FadeOut(0.5f);
@@ -209,4 +212,44 @@ public class MenuTutorialManager : MonoBehaviour {
 		}
 		Application.LoadLevel("BattleCommon");
 	}
+
+	/// <summary>
+	/// The party of battle 0: robot i with pilot i + 1 at level 1 (the first pilot leads), from the
+	/// master tables as MenuStateBattleSetting builds a party, and the camp of user level 1.
+	/// </summary>
+	private static void SetBattle0Party() {
+		List<StageCreater.PlayerRoboInfo> list = new List<StageCreater.PlayerRoboInfo>();
+		M_leader_skill leader = PilotSkillTable.Get(PilotTable.Get("1", "1").leader_skill_id);
+		for (int i = 0; i < BATTLE0_ROBOTS.Length; i++) {
+			M_robot robot = RobotTable.Get(BATTLE0_ROBOTS[i]);
+			string pilot = (i + 1).ToString();
+			StageCreater.PlayerRoboInfo info = new StageCreater.PlayerRoboInfo();
+			info.roboId = BATTLE0_ROBOTS[i];
+			info.hp = int.Parse(robot.vitality_default);
+			info.attackDamage = int.Parse(robot.attack_default);
+			info.speed = int.Parse(robot.mobility_default);
+			info.pilotId = i + 1;
+			info.pilotRarity = 1;
+			info.pilotTechnic = float.Parse(PilotParamTable.Get(pilot, "1", "1").technique);
+			info.leaderSkillId = int.Parse(leader.id);
+			info.leaderSkillLevel = int.Parse(PilotSkillTable.GetSkillLevel(leader, "1").level);
+			info.roboType = StageCreater.GetValidRoboType((BattleRoboModel.RoboModelType)int.Parse(robot.category_id));
+			info.attackType = (BattleRobo.RoboAttackType)(int.Parse(robot.attr_id) - 1);
+			info.weaponType = StageCreater.GetValidWeaponType(StageCreater.GetBaseRoboType(info.roboType, robot.material_main_id), info.attackType, BattleWeaponModel.GetWeaponTypeFromID(int.Parse(robot.weapon_main_id)));
+			info.weaponSubId = int.Parse(robot.weapon_sub_id);
+			info.roboSkillId = StageCreater.GetValidSkillId(int.Parse(robot.skill_id), info.attackType);
+			info.roboSkillLevel = 1;
+			info.roboSkillTime = int.Parse(TrailSkillTable.GetSkillTimer(info.roboSkillId.ToString(), "1").time);
+			info.attackInterval = float.Parse(robot.attack_per_second);
+			info.attackRange = float.Parse(robot.range);
+			list.Add(info);
+		}
+		StageCreater.CampInfo camp = new StageCreater.CampInfo();
+		camp.hp = int.Parse(UserLevelTable.GetParamToLevel(1).camp_vitality);
+		camp.healStock = int.Parse(UserLevelTable.GetParamToLevel(1).camp_recovery);
+		StageCreater.SetPlayerInfo(ref list, ref camp);
+	}
+
+	// 戦闘0の機体 (near-range robots: the battle scene has no bullet prefabs for ranged ones)
+	private static readonly int[] BATTLE0_ROBOTS = { 1, 3, 7 };
 }

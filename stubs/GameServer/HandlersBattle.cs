@@ -414,17 +414,25 @@ namespace GameServer
 			int score = damage / 10 + (kill ? 1000 : 100);
 			int before = p.RaidScore;
 			p.RaidScore += score;
+			// the tiers this attack's score passed (paid to the present box) and the next one to reach (the result
+			// screen counts the score up through them; the last tier stands for the next when all are passed)
 			JsonArray bonus = new JsonArray();
-			foreach (JsonNode b in Raid()["score_bonus"] as JsonArray ?? new JsonArray())
+			JsonArray next = new JsonArray();
+			JsonArray tiers = RaidScoreBonusList();
+			foreach (JsonNode b in tiers)
 			{
 				int need = GameData.Int(b["raid_score"]);
 				if (before < need && p.RaidScore >= need)
 				{
-					JsonObject r = HandlersShop.Reward(b.AsObject());
-					State.GiftPresent(p, r, "Raid score bonus");
-					bonus.Add(r);
+					State.GiftPresent(p, HandlersShop.Reward(b.AsObject()), "Raid score bonus");
+					bonus.Add(GameData.Copy(b));
+				}
+				else if (need > p.RaidScore && next.Count == 0)
+				{
+					next.Add(GameData.Copy(b));
 				}
 			}
+			if (next.Count == 0 && tiers.Count > 0) next.Add(GameData.Copy(tiers[tiers.Count - 1]));
 			JsonArray reward = new JsonArray();
 			JsonObject boss = BossStatus(p);
 			int totalDamage = p.RaidBossDamage;
@@ -455,7 +463,7 @@ namespace GameServer
 			d["RaidBattleDamageRewardData"] = new JsonArray { HandlersShop.Reward(new JsonObject { ["score"] = score.ToString() }) };
 			d["RaidBossFinalAttackRewardData"] = new JsonArray();
 			d["ReceiveRaidScoreBonusListData"] = bonus;
-			d["NextRaidScoreBonusListData"] = new JsonArray();
+			d["NextRaidScoreBonusListData"] = next;
 			d["MissionFinishDialogData"] = new JsonArray();
 			return d;
 		}

@@ -130,6 +130,8 @@ namespace GameServer
 			Player p = null;
 			string uuid = req.Get("uuid");
 			if (uuid != "") Players.TryGetValue(uuid, out p);
+			// a session the player has logged in past (e.g. from another device) has expired
+			if (p != null && req.Get("session_id") != "" && req.Get("session_id") != p.SessionId) throw new ServerError("11_SESSION_EXPIRE");
 			if (p == null && req.Get("session_id") != "")
 			{
 				foreach (Player q in Players.Values)

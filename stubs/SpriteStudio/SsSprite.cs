@@ -28,6 +28,8 @@ public class SsSprite : MonoBehaviour
 	public float _endAnimeFrame;
 	public float _loopBackFrame;
 
+	// serialized as the plug-in's is, so a prefab's or a copied sprite's animation goes with Instantiate
+	[SerializeField]
 	SsAnimation _animation;
 	SsPart[] _parts = new SsPart[0];
 	Dictionary<string, SsPart> _blankPartsByName = new Dictionary<string, SsPart>();
@@ -85,6 +87,11 @@ public class SsSprite : MonoBehaviour
 		if (_animation == null)
 		{
 			Animation = null;
+		}
+		else if (_parts.Length == 0)
+		{
+			// a copy has the animation but not its parts
+			BuildParts();
 		}
 	}
 
