@@ -19,9 +19,9 @@ namespace GameHostApp
 		/// woken at once, so every Awake finds the others as in a loaded scene.
 		/// The managers' scene objects (HUD texts and icons, pop-up animations and dialogs) are made by
 		/// WireSceneFields. Not wired (prefab-valued inspector fields whose prefabs are not in the resources
-		/// folder): BattleManager.StartDemoCameraPrefab, PopUpManager's other dialog and cut-in prefabs,
-		/// HudLayoutManager's child prefabs, StageCreater's robot/camp/item prefabs, BattleRoboSkillManager's
-		/// skill navigation prefabs.
+		/// folder): PopUpManager's other dialog and cut-in prefabs (the skill cut-in is), HudLayoutManager's child
+		/// prefabs, StageCreater's PvP CPU unit prefabs, BattleRoboSkillManager's skill navigation markers (the skills
+		/// do without them).
 		/// </summary>
 		public static void BuildBattleCommon()
 		{
@@ -49,8 +49,13 @@ namespace GameHostApp
 			fieldEffect.BattleCamera = battleCamera;
 			BattleRoboSkillManager skillManager = Scenes.NewObject("BattleRoboSkillManager", null, root).AddComponent<BattleRoboSkillManager>();
 			skillManager.BattleRoot = battleRoot;
-			skillManager.OnFilterCamera = cam3d;
-			skillManager.FilterCamera = cam2d;
+			// the skill's filter cameras, switched on while a skill is chosen (BattleRoboSkillManager turns them on and off): the
+			// darkening filter over the field and, above it, the robots raised onto the BattleOnFilter layer; both ride on the 3D camera
+			skillManager.FilterCamera = Scenes.NewCamera("FilterCamera", null, 0.2f, 0, cam3d.transform.position, true, cam3d.transform);
+			skillManager.OnFilterCamera = Scenes.NewCamera("OnFilterCamera", null, 0.5f, LayerMask.GetMask("BattleOnFilter"), cam3d.transform.position, false, cam3d.transform);
+			skillManager.OnFilterCamera.fieldOfView = cam3d.fieldOfView;
+			skillManager.FilterCamera.gameObject.SetActive(false);
+			skillManager.OnFilterCamera.gameObject.SetActive(false);
 			StageCreater stageCreater = Scenes.NewObject("StageCreater", null, root).AddComponent<StageCreater>();
 
 			BattleManager manager = managerGo.AddComponent<BattleManager>();
@@ -84,6 +89,13 @@ namespace GameHostApp
 			stageCreater.PVPPlayerSetPrefab = BattlePrefab("PVPPlayerSet");
 			stageCreater.PVPEnemySetPrefab = BattlePrefab("PVPEnemySet");
 			stageCreater.CampHPGaugePrefab = Resources.Load("prefab/Battle/InScene/HUD/CampHPGauge") as GameObject;
+			// The bullets each ranged weapon fires, for one target and for an area (StageCreater.BulletsList, prefab/Battle/Bullet).
+			stageCreater.BulletsList = new List<StageCreater.WeaponBullets>();
+			foreach (KeyValuePair<BattleWeaponModel.WeaponType, string> b in WeaponBullets)
+			{
+				stageCreater.BulletsList.Add(new StageCreater.WeaponBullets { Type = b.Key, Target = StageCreater.WeaponBullets.TargetType.Single, Bullets = Resources.Load("prefab/Battle/Bullet/" + b.Value) as GameObject });
+				stageCreater.BulletsList.Add(new StageCreater.WeaponBullets { Type = b.Key, Target = StageCreater.WeaponBullets.TargetType.Area, Bullets = Resources.Load("prefab/Battle/Bullet/" + b.Value) as GameObject });
+			}
 			// The lock-on markers (one main, four sub) the scene held on the HUD, and the mini-map the icons are placed on.
 			stageCreater.MainRockon = NewRockon("MainRockon", true, hud.transform, cam2d);
 			stageCreater.SubRockonList = new List<BattleRockon>();
@@ -92,6 +104,8 @@ namespace GameHostApp
 				stageCreater.SubRockonList.Add(NewRockon("SubRockon" + i, false, hud.transform, cam2d));
 			}
 			Scenes.NewObject("MiniMap", null, hud.transform).AddComponent<MiniMap>();
+			// moves the robots' floating cockpit icons (and the skill buttons on them) next to the robots on the screen
+			Scenes.NewObject("BattleCockpitManager", null, root).AddComponent<BattleCockpitManager>();
 			// The effects the battle plays by name (BattleEffects, prefab/Battle/InScene) and the opening camera demo.
 			GameObject effects = UnityEngine.Object.Instantiate(Resources.Load("prefab/Battle/InScene/BattleEffects")) as GameObject;
 			effects.transform.parent = root;
@@ -99,6 +113,25 @@ namespace GameHostApp
 			// PopUpManager's continue and retire dialogs (a lost battle), prefab/Battle/InScene/Menu.
 			popUp.ContinueDialogPrefab = Resources.Load("prefab/Battle/InScene/Menu/ContinueDialog") as GameObject;
 			popUp.RetireDialogPrefab = Resources.Load("prefab/Battle/InScene/Menu/RetireDialog") as GameObject;
+			// PopUpManager's two skill dialogs (a skill's, a chain burst member's) stood in the scene under it; the skill cut-in is a prefab.
+			popUp.skillDialog = new GameObject[2];
+			for (int i = 0; i < 2; i++)
+			{
+				popUp.skillDialog[i] = UnityEngine.Object.Instantiate(Resources.Load("prefab/Battle/InScene/Menu/SkillDialog")) as GameObject;
+				popUp.skillDialog[i].transform.parent = popUp.transform;
+				popUp.skillDialog[i].transform.localPosition = new Vector3(0f, 0f, -100f);
+			}
+			popUp.skillCutinPrefab[0] = Resources.Load("prefab/Battle/InScene/SkillCutin") as GameObject;
+			// the pilot and robot icons the entry pop-ups and the skill dialog show (MenuCharacter prefab instances in the scene)
+			popUp.charaIcon = new MenuCharacter[5];
+			popUp.roboIcon = new MenuCharacter[5];
+			for (int i = 0; i < 5; i++)
+			{
+				popUp.charaIcon[i] = MenuSceneBase.InstantiateMenuCharacter().GetComponent<MenuCharacter>();
+				popUp.charaIcon[i].transform.parent = popUp.transform;
+				popUp.roboIcon[i] = MenuSceneBase.InstantiateMenuCharacter().GetComponent<MenuCharacter>();
+				popUp.roboIcon[i].transform.parent = popUp.transform;
+			}
 			// caches the leader skill tables on Awake for StageCreater's SetLeaderSkill
 			Scenes.NewObject("BattleLeaderSkillManager", null, root).AddComponent<BattleLeaderSkillManager>();
 
@@ -149,6 +182,15 @@ namespace GameHostApp
 			return Resources.Load("prefab/Battle/Chara/" + name) as GameObject;
 		}
 
+		/// <summary>The bullets prefab of each ranged weapon type: guns a round that hits when fired, the rifle a beam, launchers a shell, the pod missiles.</summary>
+		static readonly Dictionary<BattleWeaponModel.WeaponType, string> WeaponBullets = new Dictionary<BattleWeaponModel.WeaponType, string>
+		{
+			{ BattleWeaponModel.WeaponType.HandGun, "GunBullets" }, { BattleWeaponModel.WeaponType.MachineGun, "GunBullets" },
+			{ BattleWeaponModel.WeaponType.Gatling, "GunBullets" }, { BattleWeaponModel.WeaponType.Rifle, "BeamBullets" },
+			{ BattleWeaponModel.WeaponType.Grenade, "LauncherBullets" }, { BattleWeaponModel.WeaponType.Cannon, "LauncherBullets" },
+			{ BattleWeaponModel.WeaponType.Rocket, "LauncherBullets" }, { BattleWeaponModel.WeaponType.Missile, "MissileBullets" },
+		};
+
 		/// <summary>PopUpManager's pop-up animations (its ChildList), each an SsSprite child found by name.</summary>
 		static readonly string[] PopUpChildren =
 		{
@@ -164,9 +206,6 @@ namespace GameHostApp
 		/// <summary>Sizes of scene-object arrays the code indexes (Type.field), where the scene held that many objects.</summary>
 		static readonly Dictionary<string, int> SceneArraySizes = new Dictionary<string, int>
 		{
-			{ "PopUpManager.skillDialog", 2 },
-			{ "PopUpManager.charaIcon", 5 },
-			{ "PopUpManager.roboIcon", 5 },
 			{ "PopUpManager.m_MessageDialog", 2 },
 		};
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using GameHostApp;
 using UnityEngine;
 using Xunit;
@@ -24,6 +25,16 @@ public class FirstStartTests
 			host.Step(200);
 			Assert.True(host.TapCollision("col_gamestart_btn"));
 			Assert.True(host.RunUntil(() => Application.loadedLevelName == "Stage_0" && BattleTutorialManager.isInTutorial(), 600));
+			// battle 0's Sniper fires cannon shells (BattleBulletLauncher) that fly onto an enemy and hit it: with the
+			// near-range robots held back for a while, an enemy's HP falls
+			Assert.True(host.RunUntil(() => BattleManager.Instance != null && BattleManager.Instance.IsInGame(), 1200));
+			List<BattleNormalRobo> party = BattleManager.Instance.PlayerRoboList.ConvertAll(r => r.GetComponent<BattleNormalRobo>());
+			BattleNormalRobo sniper = party.Find(r => r.WeaponType == BattleWeaponModel.WeaponType.Cannon);
+			Assert.IsType<BattleBulletLauncher>(sniper.BattleShot.Bullets.BulletsList[0]);
+			List<float> ranges = party.ConvertAll(r => r.ShotRange);
+			party.ForEach(r => r.ShotRange = r == sniper ? r.ShotRange : 0f);
+			Assert.True(host.RunUntil(() => BattleManager.Instance.EnemyRoboList.Exists(e => e.GetComponent<BattleChara>().HP < e.GetComponent<BattleChara>().BaseHP), 600));
+			party.ForEach(r => r.ShotRange = ranges[party.IndexOf(r)]);
 			Assert.True(host.RunUntilState("Register", 2400));
 			Assert.Equal(BattleSetting.MISSION_RESULT.WIN, BattleSetting.instance.m_MissionResult);
 

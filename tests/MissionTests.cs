@@ -7,7 +7,8 @@ public class MissionTests
 	// A mission from the menus: home, the ring menu, chapter 1, Mission 1, the party's sortie; the stage loads,
 	// the opening demo (skipped with a tap, as a player may) ends and the battle manager reaches play, the
 	// stage timer counting down; the robots shoot the enemies down by themselves (the attack clips' events), the
-	// battle ends, the server's mission/finish pays the mission's rewards and the result screen shows them.
+	// battle ends, the server's mission/finish pays the mission's rewards and the result screen shows them. On the way
+	// a robot's skill is used from its cockpit icon's skill button and the skill dialog.
 	// (A tap lock-on is not tested here: the robots take some frames to settle and by then the only other enemy
 	// left stands off the screen.)
 	[Fact]
@@ -28,6 +29,22 @@ public class MissionTests
 			Assert.NotNull(clock);
 			host.Step(120);
 			Assert.False(host.ScreenShows(clock));
+			// A robot's skill from the screen: its timer run out, the skill button shows on its cockpit icon; tapped, the
+			// skill dialog names the skill, and "Use" tapped, the strike hits the target and the skill timer starts again.
+			BattlePlayerRobo robo = BattleManager.Instance.PlayerRoboList[0].GetComponent<BattlePlayerRobo>();
+			BattleRoboSkillManager skills = BattleManager.Instance.RoboSkillManager;
+			Assert.False(robo.CockPit.SkillButtonFlash.gameObject.activeSelf);
+			robo.ForceSkillChargeMax();
+			host.Step(10);
+			TapButton(host, robo.CockPit.SkillButtonFlash);
+			Assert.True(host.RunUntil(() => skills.IsOnPlayingSkill() && skills.GetCurSkill().GetTargetList().Count > 0, 120));
+			Assert.True(host.ScreenShows("Power Up Lv.1"));
+			BattleChara target = skills.GetCurSkill().GetTargetList()[0].GetComponent<BattleChara>();
+			int hp = target.HP;
+			TapButton(host, PopUpManager.Instance.skillDialog[0].GetComponent<YesNoSkillDialog>().ButtonYes);
+			Assert.True(host.RunUntil(() => !skills.IsOnSkill(), 600));
+			Assert.True(target.HP < hp);
+			Assert.True(robo.SkillChargeRate < 0.5f);
 			// The attack clips' events fire the shots and hits: the enemies fall and the battle ends; mission/finish
 			// pays the rewards and the result screen, its first-clear message closed, shows them.
 			Assert.True(host.RunUntil(() => AllDown(), 1200));

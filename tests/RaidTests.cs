@@ -50,6 +50,23 @@ public class RaidTests
 			Assert.True(damage > 0 && damage < maxHp);
 			Assert.True(host.RunUntil(() => player.RaidBossDamage == damage, 600));
 			Assert.True(host.RunUntil(() => host.ScreenShows((maxHp - damage).ToString()), 900));
+
+			// on through the result to the raid top with the boss's lowered HP; a call for help, then avoiding the boss
+			ResultToRaidTop(host);
+			Assert.True(host.RunUntil(() => host.ScreenShows("HP: " + (maxHp - damage) + " / " + maxHp), 300));
+			int room = player.RaidRoomId;
+			Assert.True(host.RunUntilCollision("raid_top_button_3", 300));
+			host.Step(40);
+			Assert.True(host.TapCollision("raid_top_button_3"));
+			ConfirmDialog(host);
+			Assert.True(host.RunUntil(() => player.RaidHelpRequested, 300));
+			ConfirmDialog(host);
+			host.Step(120);
+			Assert.True(host.TapCollision("raid_top_button_4"));
+			ConfirmDialog(host);
+			Assert.True(host.RunUntil(() => player.RaidRoomId != room, 300));
+			ConfirmDialog(host);
+			Assert.True(host.RunUntil(() => host.ScreenShows("HP: " + maxHp + " / " + maxHp), 300));
 		}
 		finally
 		{
@@ -115,9 +132,59 @@ public class RaidTests
 		}
 	}
 
+	// A boss a few hundred HP from its end, the player's score past the last bonus tier: the raid battle kills
+	// it (raid/battle/finish with is_kill), the room closes with a report and the kill reward, and the result's
+	// score count-up goes on to the next tier (the last one again) and back to the raid top.
+	[Fact]
+	public void RaidBattleKillsTheBossAndAddsAReport()
+	{
+		GameServer.Player player = RegisteredPlayer("Slayer");
+		int maxHp = GameServer.GameData.Int(GameServer.GameData.Row("M_raid_boss_param", "raid_boss_id", 1, "level", 1)["vitality"]);
+		player.RaidRoomId = 2468;
+		player.RaidBossDamage = maxHp - 300;
+		player.RaidScore = 6000;
+		int jewel = player.Jewel;
+		GameHost host = TestEnv.StartGame(null, false);
+		try
+		{
+			JobSteps.LogIn(host);
+			BattleRaidRobo boss = SortieToRaidBoss(host);
+			Assert.Equal(300, boss.HP);
+			Assert.True(host.RunUntilState("Raid_Result", 6000));
+			Assert.True(host.RunUntil(() => player.RaidReports.Count == 1, 600));
+			Assert.True(player.Jewel > jewel);
+			ResultToRaidTop(host);
+			Assert.True(host.RunUntil(() => host.ScreenShows("HP: " + maxHp + " / " + maxHp), 300));
+			Assert.NotEqual(2468, player.RaidRoomId);
+		}
+		finally
+		{
+			host.Stop();
+		}
+	}
+
+	/// <summary>The raid result's pages (the score bonus dialogs' OK, then next) on to the raid top.</summary>
+	static void ResultToRaidTop(GameHost host)
+	{
+		Assert.True(host.RunUntil(() =>
+		{
+			host.Step(40);
+			if (host.CollisionScreenPos("raid_result_dialog_ok") != null) host.TapCollision("raid_result_dialog_ok");
+			else if (host.CollisionScreenPos("NextSelect") != null) host.TapCollision("NextSelect");
+			return host.CurrentState == "Raid_Top";
+		}, 100));
+	}
+
+	/// <summary>Yes (or OK) on the message dialog the raid top opens.</summary>
+	static void ConfirmDialog(GameHost host)
+	{
+		host.Step(60);
+		Assert.True(host.TapCollision("MenuMassageDialog_Dialog_BtnCol_1"));
+	}
+
 	/// <summary>
 	/// Home to a raid battle under way: the raid icon, the raid top's attack, the party's sortie, the boss's
-	/// first-encounter message tapped on; the raid boss of the stage.
+	/// first-encounter message (on a first battle) tapped on; the raid boss of the stage.
 	/// </summary>
 	internal static BattleRaidRobo SortieToRaidBoss(GameHost host)
 	{
@@ -127,7 +194,7 @@ public class RaidTests
 		Assert.True(host.RunUntilState("PartySetting", 600));
 		host.Step(60);
 		Assert.True(host.TapCollision("party_setting_sortie"));
-		Assert.True(host.RunUntil(() => host.ScreenShows("the Colossus is here"), 2400));
+		Assert.True(host.RunUntil(() => host.ScreenShows("the Colossus is here") || (BattleManager.Instance != null && BattleManager.Instance.IsInGame()), 2400));
 		for (int i = 0; i < 10 && host.ScreenShows("the Colossus is here"); i++)
 		{
 			host.Step(30);

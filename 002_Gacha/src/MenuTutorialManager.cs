@@ -250,6 +250,6 @@ public class MenuTutorialManager : MonoBehaviour {
 		StageCreater.SetPlayerInfo(ref list, ref camp);
 	}
 
-	// 戦闘0の機体 (near-range robots: the battle scene has no bullet prefabs for ranged ones)
-	private static readonly int[] BATTLE0_ROBOTS = { 1, 3, 7 };
+	// 戦闘0の機体 (each pilot's best robot, M_robot_best_pilot: Guardian, Striker and the Sniper)
+	private static readonly int[] BATTLE0_ROBOTS = { 1, 3, 5 };
 }

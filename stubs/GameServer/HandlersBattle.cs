@@ -415,10 +415,18 @@ namespace GameServer
 			int before = p.RaidScore;
 			p.RaidScore += score;
 			// the tiers this attack's score passed (paid to the present box) and the next one to reach (the result
-			// screen counts the score up through them; the last tier stands for the next when all are passed)
+			// screen counts the score up through them to a next tier above the score; past the last tier it
+			// comes again every as many points)
 			JsonArray bonus = new JsonArray();
 			JsonArray next = new JsonArray();
 			JsonArray tiers = RaidScoreBonusList();
+			for (int step = tiers.Count > 0 ? GameData.Int(tiers[tiers.Count - 1]["raid_score"]) : 0, at = step; step > 0 && at <= p.RaidScore; )
+			{
+				at += step;
+				JsonNode again = GameData.Copy(tiers[tiers.Count - 1]);
+				again["raid_score"] = at.ToString();
+				tiers.Add(again);
+			}
 			foreach (JsonNode b in tiers)
 			{
 				int need = GameData.Int(b["raid_score"]);
@@ -432,7 +440,6 @@ namespace GameServer
 					next.Add(GameData.Copy(b));
 				}
 			}
-			if (next.Count == 0 && tiers.Count > 0) next.Add(GameData.Copy(tiers[tiers.Count - 1]));
 			JsonArray reward = new JsonArray();
 			JsonObject boss = BossStatus(p);
 			int totalDamage = p.RaidBossDamage;

@@ -501,14 +501,17 @@ namespace GameServer
 		public static int NextRaidBonus(Player p)
 		{
 			JsonArray bonus = GameData.Game["raid"]?["score_bonus"] as JsonArray;
+			int last = 0;
 			if (bonus != null)
 			{
 				foreach (JsonNode b in bonus)
 				{
-					if (GameData.Int(b["raid_score"]) > p.RaidScore) return GameData.Int(b["raid_score"]);
+					last = GameData.Int(b["raid_score"]);
+					if (last > p.RaidScore) return last;
 				}
 			}
-			return 0;
+			// past the last tier it comes again every as many points (HandlersBattle.RaidHit)
+			return last > 0 ? (p.RaidScore / last + 1) * last : 0;
 		}
 
 		public static JsonObject UserStatus(Player p)

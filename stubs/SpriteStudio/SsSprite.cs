@@ -216,7 +216,8 @@ public class SsSprite : MonoBehaviour
 		return _parts;
 	}
 
-	/// <summary>The picture rectangle of a part (x, y, width, height); false when there is no such part.</summary>
+	/// <summary>The picture rectangle of a part (x, y, width, height) where the sprite stands (its x and y added, so a
+	/// button on a moving icon is touched where it is); false when there is no such part.</summary>
 	public bool GetPartBounds(string name, out int x, out int y, out int width, out int height)
 	{
 		return GetPartBounds(GetPart(name), out x, out y, out width, out height);
@@ -232,8 +233,8 @@ public class SsSprite : MonoBehaviour
 		x = y = width = height = 0;
 		if (part == null || part.Res == null) return false;
 		int frame = (int)_animeFrame;
-		x = (int)part.Res.PosX(frame) - part.Res.OriginX;
-		y = (int)part.Res.PosY(frame) - part.Res.OriginY;
+		x = (int)(part.Res.PosX(frame) + transform.position.x) - part.Res.OriginX;
+		y = (int)(part.Res.PosY(frame) + transform.position.y) - part.Res.OriginY;
 		width = part.Res.PicArea != null ? part.Res.PicArea.Width : 0;
 		height = part.Res.PicArea != null ? part.Res.PicArea.Height : 0;
 		return true;

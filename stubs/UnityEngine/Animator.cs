@@ -101,6 +101,22 @@ namespace UnityEngine
 		private AnimationClip[] m_Clips = new AnimationClip[0];
 		// Not in Unity: the state that plays each clip of m_Clips (same order); a clip with no entry plays in the state of its own name.
 		private string[] m_States = new string[0];
+		// Not in Unity: the controller's transitions from any state that the code leaves to it, each taken when its bool
+		// parameter turns true while its int parameter (if named) has the value.
+		private AnyStateTransition[] m_AnyStateTransitions = new AnyStateTransition[0];
+
+		// The state a bool parameter turning true leads to, or null.
+		internal virtual string TransitionOnBool(string name, Animator animator)
+		{
+			foreach (AnyStateTransition tr in m_AnyStateTransitions)
+			{
+				if (tr != null && tr.Bool == name && (string.IsNullOrEmpty(tr.Int) || animator.GetInteger(tr.Int) == tr.Value))
+				{
+					return tr.State;
+				}
+			}
+			return null;
+		}
 
 		public RuntimeAnimatorController()
 		{
@@ -131,6 +147,16 @@ namespace UnityEngine
 		{
 			get { return (AnimationClip[])m_Clips.Clone(); }
 		}
+	}
+
+	// Not in Unity: a transition from any state (RuntimeAnimatorController.m_AnyStateTransitions).
+	[System.Serializable]
+	public sealed class AnyStateTransition
+	{
+		public string Bool;
+		public string Int;
+		public int Value;
+		public string State;
 	}
 
 	public sealed class AnimationClipPair
@@ -273,6 +299,11 @@ namespace UnityEngine
 				}
 				return result;
 			}
+		}
+
+		internal override string TransitionOnBool(string name, Animator animator)
+		{
+			return m_Controller != null ? m_Controller.TransitionOnBool(name, animator) : null;
 		}
 
 		// The clip the named state plays: the wrapped controller's clip, or its override.
@@ -587,7 +618,16 @@ namespace UnityEngine
 			return layerIndex == 0 ? "Base Layer" : "Layer " + layerIndex;
 		}
 
-		public void SetBool(string name, bool value) { m_Bools[name] = value; }
+		public void SetBool(string name, bool value)
+		{
+			bool was = GetBool(name);
+			m_Bools[name] = value;
+			string to = value && !was && runtimeAnimatorController != null ? runtimeAnimatorController.TransitionOnBool(name, this) : null;
+			if (to != null)
+			{
+				Play(to, 0, 0f);
+			}
+		}
 		public bool GetBool(string name) { bool b; return m_Bools.TryGetValue(name, out b) && b; }
 		public void SetFloat(string name, float value) { m_Floats[name] = value; }
 		public void SetFloat(string name, float value, float dampTime, float deltaTime) { m_Floats[name] = value; }
