@@ -32,6 +32,8 @@ namespace GameHostApp
 
 			Camera cam3d = Scenes.NewCamera("Main Camera", "MainCamera", 0f, ~LayerMask.GetMask("Battle2D", "Top"), new Vector3(0f, 200f, -200f), false, root);
 			cam3d.fieldOfView = 30f;
+			// tilted down onto the floor: BattleCamera.Init takes its offset from where its view meets the floor
+			cam3d.transform.rotation = Quaternion.Euler(45f, 0f, 0f);
 			BattleCamera battleCamera = cam3d.gameObject.AddComponent<BattleCamera>();
 			// the battle camera moves over the map (drag, flick, zoom); nothing sets a player for ChaseMainPlayer
 			battleCamera.Type = BattleCamera.CameraType.FreeOnMap;
