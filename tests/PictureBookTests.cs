@@ -126,4 +126,26 @@ public class PictureBookTests
 		}
 		throw new System.MissingFieldException(o.GetType().Name, name);
 	}
+
+	// My status, which no menu leads to, opened after the login (the start's `state` action): the logged-in
+	// player's name, invite code and level from the status manager.
+	[Fact]
+	public void MyStatusShowsThePlayersFigures()
+	{
+		GameServer.Player player = JobSteps.RegisteredPlayer("Sumi");
+		GameHost host = TestEnv.StartGame(null, false);
+		try
+		{
+			JobSteps.LogIn(host);
+			host.OpenState("MyStatus");
+			Assert.True(host.RunUntilState("MyStatus", 600));
+			Assert.True(host.RunUntil(() => host.ScreenShows("名前:Sumi"), 300));
+			Assert.True(host.ScreenShows("招待コード:" + player.DispUserId));
+			Assert.True(host.ScreenShows("レベル:" + player.Level));
+		}
+		finally
+		{
+			host.Stop();
+		}
+	}
 }
