@@ -132,17 +132,7 @@ public class HangarTests
 		{
 			JobSteps.LogIn(host);
 			int money = player.Money;
-			JobSteps.RingMenu(host, CircleMenu.Category.MISSION);
-			Assert.True(host.RunUntilState("Mission", 300));
-			host.Step(100);
-			Assert.True(host.TapCollision("main_node1"));
-			Assert.True(host.RunUntil(() => host.CurrentState == "Story" || host.CollisionScreenPos("sub_node0") != null, 600));
-			if (host.CurrentState == "Story")
-			{
-				host.Step(60);
-				Assert.True(host.TapUntilCollision("MessageTouch", "sub_node0", 1200));
-			}
-			host.Step(60);
+			MissionPath.OpenChapter(host);
 			Assert.True(host.TapCollision("sub_node0"));
 			Assert.True(host.RunUntilCollision("SelectChipChip", 300));
 			host.Step(30);

@@ -10,7 +10,7 @@ public class LoginTests
 	[Fact]
 	public void ReturningPlayerGetsTodaysBonusOnceAndReachesHome()
 	{
-		GameServer.Player player = RegisteredPlayer("Sora");
+		GameServer.Player player = JobSteps.RegisteredPlayer("Sora");
 		int jewel = player.Jewel;
 		int bonus = GameServer.GameData.Int(GameServer.GameData.Game["login_bonus"][0]["jewel"]);
 
@@ -47,27 +47,6 @@ public class LoginTests
 		}
 	}
 
-	/// <summary>A player registered on the server and the saved data a registration leaves (fresh otherwise).</summary>
-	static GameServer.Player RegisteredPlayer(string name)
-	{
-		GameServer.Request req = new GameServer.Request { Controller = "register" };
-		req.Params["name"] = name;
-		req.Params["attr_id"] = "1";
-		string contentType = null;
-		_ = TestEnv.ServerUrl; // starts the server (and loads its data) when no test has yet
-		lock (GameServer.State.Lock)
-		{
-			GameServer.Program.Answer(req, ref contentType);
-		}
-		GameServer.Player p = req.Player;
-		TestEnv.Start();
-		PlayerPrefs.SetString("uuid", p.Uuid);
-		PlayerPrefs.SetString("password", p.Password);
-		PlayerPrefs.SetString("application_id", p.ApplicationId);
-		PlayerPrefs.SetString("private_user_id", p.PrivateUserId);
-		PlayerPrefs.Save();
-		return p;
-	}
 
 	/// <summary>Title, start, the login's notice, data init, the notices page, home.</summary>
 	static void LogIn(GameHost host)

@@ -95,17 +95,7 @@ public class PictureBookTests
 	/// <summary>Asks the server stand-in as the player's device would; the answer's "result".</summary>
 	static string Server(GameServer.Player player, string controller, params string[] args)
 	{
-		GameServer.Request req = new GameServer.Request { Controller = controller };
-		req.Params["uuid"] = player.Uuid;
-		for (int i = 0; i + 1 < args.Length; i += 2)
-		{
-			req.Params[args[i]] = args[i + 1];
-		}
-		string contentType = null;
-		lock (GameServer.State.Lock)
-		{
-			return LitJson.JsonMapper.ToObject(GameServer.Program.Answer(req, ref contentType))["result"].ToString().ToLowerInvariant();
-		}
+		return LitJson.JsonMapper.ToObject(MissionPath.Answer(player, controller, args))["result"].ToString().ToLowerInvariant();
 	}
 
 	static int Key(string name)

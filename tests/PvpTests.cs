@@ -16,11 +16,7 @@ public class PvpTests
 		PVPNetworkManager.ListenPort = FreePort();
 		try
 		{
-			Assert.True(host.RunUntilCollision("MenuMassageDialog_Dialog_BtnCol_1", 600));
-			host.Step(60);
-			Assert.True(host.TapCollision("MenuMassageDialog_Dialog_BtnCol_1"));
-			host.Step(60);
-			Assert.True(host.TapCollision("MenuMassageDialog_Dialog_BtnCol_1"));
+			CloseTopDialogs(host);
 			Assert.True(host.RunUntilCollision("pvp_top_btl_join", 600));
 			host.Step(30);
 			Assert.True(host.TapCollision("pvp_top_btl_join"));
@@ -68,11 +64,7 @@ public class PvpTests
 		{
 			MissionPath.LogIn(host);
 			host.OpenState("Pvp_Top");
-			Assert.True(host.RunUntilCollision("MenuMassageDialog_Dialog_BtnCol_1", 600));
-			host.Step(60);
-			Assert.True(host.TapCollision("MenuMassageDialog_Dialog_BtnCol_1"));
-			host.Step(60);
-			Assert.True(host.TapCollision("MenuMassageDialog_Dialog_BtnCol_1"));
+			CloseTopDialogs(host);
 			Assert.True(host.RunUntilCollision("pvp_top_btl_join", 600));
 			host.Step(30);
 			// the other player searches first (its game frames run while it waits, so this one joins at once)
@@ -112,6 +104,16 @@ public class PvpTests
 		return host.CurrentState == state;
 	}
 
+	/// <summary>The PvP top's caution and team dialogs, each closed with its first button.</summary>
+	static void CloseTopDialogs(GameHost host)
+	{
+		Assert.True(host.RunUntilCollision("MenuMassageDialog_Dialog_BtnCol_1", 600));
+		host.Step(60);
+		Assert.True(host.TapCollision("MenuMassageDialog_Dialog_BtnCol_1"));
+		host.Step(60);
+		Assert.True(host.TapCollision("MenuMassageDialog_Dialog_BtnCol_1"));
+	}
+
 	/// <summary>A loopback port of the test's own to match on, so that no other PvP game on this machine joins in.</summary>
 	static int FreePort()
 	{
@@ -144,11 +146,7 @@ public class PvpTests
 		GameHost host = TestEnv.StartGame("Pvp_Top", false);
 		try
 		{
-			Assert.True(host.RunUntilCollision("MenuMassageDialog_Dialog_BtnCol_1", 600));
-			host.Step(60);
-			Assert.True(host.TapCollision("MenuMassageDialog_Dialog_BtnCol_1"));
-			host.Step(60);
-			Assert.True(host.TapCollision("MenuMassageDialog_Dialog_BtnCol_1"));
+			CloseTopDialogs(host);
 			Assert.True(host.RunUntilCollision("pvp_top_reward", 600));
 			host.Step(30);
 			Assert.True(host.TapCollision("pvp_top_reward"));

@@ -9,7 +9,7 @@ public class RaidTests
 	[Fact]
 	public void RaidTopShowsTheServersBossAndAnAttackSetsUpTheRaidBattle()
 	{
-		GameServer.Player player = RegisteredPlayer("Raider");
+		GameServer.Player player = JobSteps.RegisteredPlayer("Raider");
 		GameHost host = TestEnv.StartGame("Raid_Top", false);
 		try
 		{
@@ -38,7 +38,7 @@ public class RaidTests
 	[Fact]
 	public void RaidBattleLowersTheServersBossHpAndShowsTheResult()
 	{
-		GameServer.Player player = RegisteredPlayer("Striker");
+		GameServer.Player player = JobSteps.RegisteredPlayer("Striker");
 		GameHost host = TestEnv.StartGame(null, false);
 		try
 		{
@@ -78,10 +78,10 @@ public class RaidTests
 	[Fact]
 	public void HelpListShowsAnotherPlayersCall()
 	{
-		GameServer.Player helped = RegisteredPlayer("Caller");
+		GameServer.Player helped = JobSteps.RegisteredPlayer("Caller");
 		helped.RaidRoomId = 4321;
 		helped.RaidHelpRequested = true;
-		RegisteredPlayer("Helper");
+		JobSteps.RegisteredPlayer("Helper");
 		GameHost host = TestEnv.StartGame("Raid_HelpList", false);
 		try
 		{
@@ -99,7 +99,7 @@ public class RaidTests
 	[Fact]
 	public void ScoreBonusListAndAReportReceivedFromTheRaidTop()
 	{
-		GameServer.Player player = RegisteredPlayer("Reported");
+		GameServer.Player player = JobSteps.RegisteredPlayer("Reported");
 		player.RaidReports.Add(new System.Text.Json.Nodes.JsonObject { ["report_id"] = "1", ["subject"] = "Raid boss defeated",
 			["body"] = "You defeated the raid boss.", ["report_at"] = "1700000000", ["is_receive"] = "false",
 			["reward"] = new System.Text.Json.Nodes.JsonObject { ["money"] = "500" } });
@@ -138,7 +138,7 @@ public class RaidTests
 	[Fact]
 	public void RaidBattleKillsTheBossAndAddsAReport()
 	{
-		GameServer.Player player = RegisteredPlayer("Slayer");
+		GameServer.Player player = JobSteps.RegisteredPlayer("Slayer");
 		int maxHp = GameServer.GameData.Int(GameServer.GameData.Row("M_raid_boss_param", "raid_boss_id", 1, "level", 1)["vitality"]);
 		player.RaidRoomId = 2468;
 		player.RaidBossDamage = maxHp - 300;
@@ -205,25 +205,4 @@ public class RaidTests
 		return BattleManager.Instance.EnemyRoboList[0].GetComponent<BattleRaidRobo>();
 	}
 
-	/// <summary>A player registered on the server and the saved data a registration leaves (fresh otherwise).</summary>
-	static GameServer.Player RegisteredPlayer(string name)
-	{
-		GameServer.Request req = new GameServer.Request { Controller = "register" };
-		req.Params["name"] = name;
-		req.Params["attr_id"] = "1";
-		string contentType = null;
-		_ = TestEnv.ServerUrl;
-		lock (GameServer.State.Lock)
-		{
-			GameServer.Program.Answer(req, ref contentType);
-		}
-		GameServer.Player p = req.Player;
-		TestEnv.Start();
-		PlayerPrefs.SetString("uuid", p.Uuid);
-		PlayerPrefs.SetString("password", p.Password);
-		PlayerPrefs.SetString("application_id", p.ApplicationId);
-		PlayerPrefs.SetString("private_user_id", p.PrivateUserId);
-		PlayerPrefs.Save();
-		return p;
-	}
 }
