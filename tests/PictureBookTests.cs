@@ -7,7 +7,8 @@ public class PictureBookTests
 {
 	// Home, the ring menu's Others, the robot picture book: every robot of the book is listed, the ones the
 	// player's dictionary has as owned ("full") by name, the seen ones ("half", e.g. a design plan) drawn but
-	// unnamed, the unknown ones blank and unnamed. Then the pilot book, back through Others: the starter pilots
+	// unnamed and greyed, the unknown ones blank and unnamed, each with its own book number; only an owned one
+	// opens its details. Then the pilot book, back through Others: the starter pilots
 	// owned, the pilot of the boss beaten in a mission (M_mission_enemy.dictionary_pilot_id) seen, greyed and
 	// without a profile, any other blank.
 	[Fact]
@@ -37,27 +38,40 @@ public class PictureBookTests
 			// DrawItem is internal to the game: its data (DrawItem.DATA key -> value) is read by reflection.
 			System.Collections.IList items = (System.Collections.IList)Field(Field(state, "m_MenuListTrail"), "m_ItemDataList");
 			Assert.Equal(GameServer.GameData.Table("M_robot").Count, items.Count);
-			int unnamed = 0;
-			foreach (object item in items)
+			int unnamed = 0, owned = -1, seen = -1;
+			for (int i = 0; i < items.Count; i++)
 			{
-				System.Collections.IDictionary data = (System.Collections.IDictionary)Field(item, "data");
+				System.Collections.IDictionary data = (System.Collections.IDictionary)Field(items[i], "data");
 				int id = (int)data[Key("ROBOT_ID")];
 				string status;
 				player.RobotDict.TryGetValue(id, out status);
 				Assert.Equal(status == null ? 1 : 0, (int)data[Key("IS_MISSING")]);
+				Assert.Equal(int.Parse(RobotTable.Get(id).dictionary_number), (int)data[Key("ZUKAN_ID")]);
 				if (status != null)
 				{
-					Assert.Equal(status == "full" ? 2 : 1, (int)data[Key("ZUKAN_ID")]);
+					Assert.Equal(status == "full" ? 2 : 1, (int)data[Key("ZUKAN_STATE")]);
+					Assert.Equal((int)(status == "full" ? DrawItem.SELECTABLE.CAN : DrawItem.SELECTABLE.GRAY_OUT), (int)data[Key("SELECTABLE")]);
 				}
 				if (status != "full")
 				{
 					unnamed++;
 				}
+				if (id == 6) owned = i;
+				if (id == 7) seen = i;
 			}
 			Assert.Equal("full", player.RobotDict[6]);
 			Assert.Equal("half", player.RobotDict[7]);
 			Assert.Equal(unnamed, host.ScreenTexts().FindAll(t => t == "???").Count);
 			Assert.True(host.ScreenShows(StringTable.Instance.GetText(RobotTable.Get(6).weapon_main_name_id)));
+			// the detail view shows the robot's book number (StatusViewRobo)
+			Assert.True(host.TapCollision("trailkrieger_thumb" + seen));
+			host.Step(60);
+			Assert.False(host.ScreenShows("No.0007"));
+			Assert.True(host.TapCollision("trailkrieger_thumb" + owned));
+			host.Step(60);
+			Assert.True(host.ScreenShows("No.0006"));
+			host.Back();
+			host.Step(60);
 
 			Assert.True(host.TapCollision("return"));
 			Assert.True(host.RunUntilState("Etc", 600));
@@ -68,7 +82,8 @@ public class PictureBookTests
 			items = (System.Collections.IList)Field(Field(Field(GameHost.Menu, "m_MenuState"), "m_MenuListPilot"), "m_ItemDataList");
 			Assert.Equal(GameServer.GameData.Table("M_pilot").Count, items.Count);
 			Assert.True(player.PilotSeen.Contains(3) && !player.PilotDict.ContainsKey(3));
-			int owned = -1, seen = -1;
+			owned = -1;
+			seen = -1;
 			for (int i = 0; i < items.Count; i++)
 			{
 				System.Collections.IDictionary data = (System.Collections.IDictionary)Field(items[i], "data");

@@ -419,17 +419,17 @@ internal class MenuListTrailKrieger : MenuListBase
                     // 入手状態
                     if (dictionary.status == "full")
                     {
-                        // ZUKAN_ID maps status "full" to 2, "half" to 1 and anything else to 0;
+                        // ZUKAN_STATE maps status "full" to 2, "half" to 1 and anything else to 0;
                         // only 2 reveals the name and allows the detail view.
-                        item.data[(int)DrawItem.DATA.ZUKAN_ID] = 2;
+                        item.data[(int)DrawItem.DATA.ZUKAN_STATE] = 2;
                     }
                     else if (dictionary.status == "half")
                     {
-                        item.data[(int)DrawItem.DATA.ZUKAN_ID] = 1;
+                        item.data[(int)DrawItem.DATA.ZUKAN_STATE] = 1;
                     }
                     else
                     {
-                        item.data[(int)DrawItem.DATA.ZUKAN_ID] = 0;
+                        item.data[(int)DrawItem.DATA.ZUKAN_STATE] = 0;
                     }
                 }
                 else
@@ -973,7 +973,7 @@ internal class MenuListTrailKrieger : MenuListBase
         }
 
         // 未入手か図鑑で完全入手でなければ名前を伏せる
-        if ( is_missing  || (m_IsLibrary && item_data.data.ContainsKey((int)DrawItem.DATA.ZUKAN_ID) && item_data.data[(int)DrawItem.DATA.ZUKAN_ID] != 2))
+        if ( is_missing  || (m_IsLibrary && item_data.data.ContainsKey((int)DrawItem.DATA.ZUKAN_STATE) && item_data.data[(int)DrawItem.DATA.ZUKAN_STATE] != 2))
         {
             item.m_IconName.SetText("???");
             item.m_IconName.SetMaterial(m_Mat[FontColor.Gray]);
@@ -1020,7 +1020,7 @@ internal class MenuListTrailKrieger : MenuListBase
         bool is_double_text = (upDownTextKey [1] != -1);
 
         // 図鑑データの場合白黒テキスト描画(取得済み、未取得はtxt別)
-        if (is_missing || (m_IsLibrary && item_data.data.ContainsKey((int)DrawItem.DATA.ZUKAN_ID) && item_data.data[(int)DrawItem.DATA.ZUKAN_ID] != 2))
+        if (is_missing || (m_IsLibrary && item_data.data.ContainsKey((int)DrawItem.DATA.ZUKAN_STATE) && item_data.data[(int)DrawItem.DATA.ZUKAN_STATE] != 2))
         {
             item.m_IconParams[0].SetRenderEnable(true, false);
             item.m_IconParams[1].SetRenderEnable(false, false);
