@@ -103,6 +103,42 @@ public class HangarTests
 		}
 	}
 
+	// From the unit menu: a parts change (robot/convert) of a starter robot into its plan's robot uses the attached
+	// part and the recipe's money; the part taken off is sold, and the result's dialog tells its price, as paid.
+	[Fact]
+	public void ChangePartsSellsTheDetachedPart()
+	{
+		GameServer.Player player = JobSteps.RegisteredPlayer("Changer");
+		System.Text.Json.Nodes.JsonObject conv = GameServer.GameData.Table("M_robot_convert")[0];
+		int price = GameServer.GameData.Int(GameServer.GameData.Row("M_robot_parts", "id", GameServer.GameData.Int(conv["detach_robot_parts_id"]))["sell_money"]);
+		GameHost host = TestEnv.StartGame(null, false);
+		try
+		{
+			JobSteps.LogIn(host);
+			int money = player.Money;
+			OpenFromUnitMenu(host, "UnitItem4", "trailkrieger_thumb0");
+			Assert.True(host.TapCollision("trailkrieger_thumb0"));
+			Assert.True(host.RunUntilCollision("trailplan_btn0", 300));
+			host.Step(60);
+			Assert.True(host.TapCollision("trailplan_btn0"));
+			Assert.True(host.RunUntilCollision("col_change_start", 300));
+			host.Step(60);
+			Assert.True(host.TapCollision("col_change_start"));
+			host.Step(30);
+			Assert.True(host.TapCollision("MenuMassageDialog_Dialog_BtnCol_1"));
+			Assert.True(host.RunUntilCollision("col_change_devend", 900));
+			host.Step(60);
+			Assert.Equal(money - GameServer.GameData.Int(conv["money"]) + price, player.Money);
+			Assert.Contains(player.Robots, r => r.RobotId == GameServer.GameData.Int(conv["robot_id"]));
+			Assert.True(host.ScreenShows("sold for " + price));
+			Assert.True(host.ScreenShows(player.Money.ToString("#,0")));
+		}
+		finally
+		{
+			host.Stop();
+		}
+	}
+
 	// The chip screen, as a player with too many chips reaches it (the missions' full-storage dialog, "to the
 	// chips"): two chips equipped into a robot's free slots (robot/attach/tip, for their attach money), its limit
 	// break chip swapped for a stronger one (robot/exchange/tip), one chip taken off again for a chip remover

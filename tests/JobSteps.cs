@@ -62,7 +62,8 @@ static class JobSteps
 		float deg = 90f - 35f * steps;
 		// three slots either way: the touch's angle (0..180, unsigned) must come to 178..180 (left of the centre)
 		if (steps == 3 || steps == -3) deg = 179f;
-		Vector2 at = new Vector2(200f * Mathf.Cos(deg * Mathf.Deg2Rad), -568f + 200f * Mathf.Sin(deg * Mathf.Deg2Rad));
+		// on the ring's inner side (it takes 150..250 from the centre): home's event banner lies over the outer side left of the top
+		Vector2 at = new Vector2(160f * Mathf.Cos(deg * Mathf.Deg2Rad), -568f + 160f * Mathf.Sin(deg * Mathf.Deg2Rad));
 		Vector2 screen = TouchScreen.MenuPosToScreenPos(at);
 		host.Tap(screen.x, screen.y, 3);
 	}

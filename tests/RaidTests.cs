@@ -74,18 +74,42 @@ public class RaidTests
 		}
 	}
 
-	// Another player's call for help (raid/assist/request) shows in the help list (get/raid/assist).
+	// Home shows the server's banners (get/home); the second, the raid's, opens the raid top. Another player's call
+	// for help (raid/assist/request) shows in the help list (get/raid/assist); its attack is a free assist battle on
+	// that player's boss, whose HP the damage lowers on the server.
 	[Fact]
-	public void HelpListShowsAnotherPlayersCall()
+	public void HelpListShowsAnotherPlayersCallAndAnAssistLowersItsBoss()
 	{
 		GameServer.Player helped = JobSteps.RegisteredPlayer("Caller");
 		helped.RaidRoomId = 4321;
 		helped.RaidHelpRequested = true;
-		JobSteps.RegisteredPlayer("Helper");
-		GameHost host = TestEnv.StartGame("Raid_HelpList", false);
+		GameServer.Player helper = JobSteps.RegisteredPlayer("Helper");
+		int energy = GameServer.State.Energy(helper);
+		GameHost host = TestEnv.StartGame(null, false);
 		try
 		{
+			JobSteps.LogIn(host);
+			Assert.True(host.ScreenShows(GameServer.GameData.Game["event_banner"][0]["text"].ToString()));
+			Assert.True(host.TapCollision("home_col_right_btn"));
+			host.Step(60);
+			Assert.True(host.TapCollision("home_col_banner"));
+			Assert.True(host.RunUntilState("Raid_Top", 600));
+			Assert.True(host.RunUntilCollision("raid_top_icon_1", 600));
+			host.Step(40);
+			Assert.True(host.TapCollision("raid_top_icon_1"));
 			Assert.True(host.RunUntil(() => host.ScreenShows("Caller"), 900));
+			host.Step(60);
+			Assert.True(host.TapCollision(host.CollisionNames().Find(n => n.StartsWith("RaidView_Col_"))));
+			Assert.True(host.RunUntilCollision("raid_help_btn_atk_normal", 300));
+			host.Step(60);
+			Assert.True(host.TapCollision("raid_help_btn_atk_normal"));
+			Assert.True(host.RunUntilState("PartySetting", 600));
+			BattleRaidRobo boss = Sortie(host);
+			int damage = 0;
+			Assert.True(host.RunUntil(() => { if (boss != null) damage = boss.MAXHP - boss.HP; return host.CurrentState == "Raid_Result"; }, 6000));
+			Assert.True(damage > 0);
+			Assert.True(host.RunUntil(() => helped.RaidBossDamage == damage, 600));
+			Assert.Equal(energy, GameServer.State.Energy(helper));
 		}
 		finally
 		{
@@ -143,13 +167,15 @@ public class RaidTests
 		player.RaidRoomId = 2468;
 		player.RaidBossDamage = maxHp - 300;
 		player.RaidScore = 6000;
-		int jewel = player.Jewel;
+		int jewel = player.Jewel, energy = GameServer.State.Energy(player);
 		GameHost host = TestEnv.StartGame(null, false);
 		try
 		{
 			JobSteps.LogIn(host);
-			BattleRaidRobo boss = SortieToRaidBoss(host);
+			// the full attack, for the boss table's strong_consume_energy
+			BattleRaidRobo boss = SortieToRaidBoss(host, "raid_top_button_1");
 			Assert.Equal(300, boss.HP);
+			Assert.Equal(energy - GameServer.GameData.Int(GameServer.GameData.Row("M_raid_boss_param", "raid_boss_id", 1, "level", 1)["strong_consume_energy"]), GameServer.State.Energy(player));
 			Assert.True(host.RunUntilState("Raid_Result", 6000));
 			Assert.True(host.RunUntil(() => player.RaidReports.Count == 1, 600));
 			Assert.True(player.Jewel > jewel);
@@ -183,15 +209,21 @@ public class RaidTests
 	}
 
 	/// <summary>
-	/// Home to a raid battle under way: the raid icon, the raid top's attack, the party's sortie, the boss's
-	/// first-encounter message (on a first battle) tapped on; the raid boss of the stage.
+	/// Home to a raid battle under way: the raid icon, the raid top's attack (normal, or the button given), the
+	/// party's sortie (Sortie); the raid boss of the stage.
 	/// </summary>
-	internal static BattleRaidRobo SortieToRaidBoss(GameHost host)
+	internal static BattleRaidRobo SortieToRaidBoss(GameHost host, string attack = "raid_top_button_0")
 	{
-		Assert.True(host.TapUntilCollision("raid_homeicon_col", "raid_top_button_0", 900));
+		Assert.True(host.TapUntilCollision("raid_homeicon_col", attack, 900));
 		host.Step(40);
-		Assert.True(host.TapCollision("raid_top_button_0"));
+		Assert.True(host.TapCollision(attack));
 		Assert.True(host.RunUntilState("PartySetting", 600));
+		return Sortie(host);
+	}
+
+	/// <summary>The party setting's sortie, the boss's first-encounter message (on a first battle) tapped on; the raid boss of the stage.</summary>
+	static BattleRaidRobo Sortie(GameHost host)
+	{
 		host.Step(60);
 		Assert.True(host.TapCollision("party_setting_sortie"));
 		Assert.True(host.RunUntil(() => host.ScreenShows("the Colossus is here") || (BattleManager.Instance != null && BattleManager.Instance.IsInGame()), 2400));

@@ -27,7 +27,6 @@ namespace GameServer
 			// logs are sent from the first screens on, before there is a player (LogManager on registration)
 			r["send/log"] = req => req.Player == null ? new JsonObject() : Status(req.Player);
 			r["get/home"] = GetHome;
-			r["get/home/banner/list"] = req => new JsonObject { ["HomeBannerListData"] = GameData.Copy(GameData.Game["home_banner"]), ["EventBannerListData"] = GameData.Copy(GameData.Game["event_banner"]) };
 			r["get/short/message"] = req => { JsonObject d = Status(req.Need()); d["ShortMessageData"] = ShortMessages(); return d; };
 			r["check/name"] = CheckName;
 			r["change/name"] = ChangeName;
@@ -268,6 +267,8 @@ namespace GameServer
 			d["RaidOpenData"] = HandlersBattle.RaidOpenData();
 			HandlersBattle.AddDiscoveredBoss(d, p);
 			d["ShortMessageData"] = ShortMessages();
+			d["HomeBannerListData"] = GameData.Copy(GameData.Game["home_banner"]);
+			d["EventBannerListData"] = GameData.Copy(GameData.Game["event_banner"]);
 			return d;
 		}
 

@@ -156,9 +156,12 @@ namespace GameServer
 				int chapter = GameData.Int(GameData.Row("M_mission", "id", id)?["chapter_id"]);
 				string before = p.ChapterStatus.ContainsKey(chapter) ? p.ChapterStatus[chapter] : "new";
 				State.OpenMissions(p);
-				if (before != "clear" && p.ChapterStatus.ContainsKey(chapter) && p.ChapterStatus[chapter] == "clear")
+				// the chapter's clear reward (game.json chapter_clear[chapter_id], else its "default")
+				JsonObject chapterClear = GameData.Game["chapter_clear"] as JsonObject;
+				JsonObject crow = chapterClear?[chapter.ToString()] as JsonObject ?? chapterClear?["default"] as JsonObject;
+				if (crow != null && before != "clear" && p.ChapterStatus.ContainsKey(chapter) && p.ChapterStatus[chapter] == "clear")
 				{
-					JsonObject cr = HandlersShop.Reward(new JsonObject { ["jewel"] = "50" });
+					JsonObject cr = HandlersShop.Reward(crow);
 					State.Grant(p, cr);
 					chapterReward.Add(cr);
 				}
@@ -351,12 +354,20 @@ namespace GameServer
 		static JsonObject RaidBossStatus(Request req)
 		{
 			Player p = req.Need();
-			// the player's own boss, or one another player asked for help with (the help list's attack dialog)
+			JsonObject d = HandlersAccount.Status(p);
+			d["RaidBossStatusData"] = BossStatus(RoomOwner(p, req));
+			return d;
+		}
+
+		/// <summary>
+		/// Whose raid room the request's room_id is: the player's own, or another player's who asked for help
+		/// (the help list's attack dialog and the assist battle).
+		/// </summary>
+		static Player RoomOwner(Player p, Request req)
+		{
 			Player owner = AssistRoom(p, req.GetInt("room_id", -1));
 			if (owner == null) CheckRoom(p, req);
-			JsonObject d = HandlersAccount.Status(p);
-			d["RaidBossStatusData"] = BossStatus(owner ?? p);
-			return d;
+			return owner ?? p;
 		}
 
 		/// <summary>Another player whose raid room this is and who asked for help, or null.</summary>
@@ -367,19 +378,20 @@ namespace GameServer
 			return null;
 		}
 
+		/// <summary>Pays for an attack_type (RaidStatusManager.GetAtkTypeStr): "special" an item, "assist" nothing, "normal" and "strong" energy.</summary>
 		static void PayAttack(Player p, Request req)
 		{
 			string type = req.Get("attack_type");
 			int itemId = req.GetInt("consume_item_id", -1);
 			JsonObject prm = GameData.Row("M_raid_boss_param", "raid_boss_id", BossId(), "level", BossLevel());
-			if (type == "item" && itemId > 0)
+			if (type == "special" && itemId > 0)
 			{
 				if (State.ItemCount(p, itemId) < 1) throw new ServerError("ERR_SEVER");
 				State.AddItem(p, itemId, -1);
 			}
-			else
+			else if (type != "assist")
 			{
-				int energy = GameData.Int(prm?[type == "full" ? "strong_consume_energy" : "consume_energy"], type == "full" ? 20 : 5);
+				int energy = GameData.Int(prm?[type == "strong" ? "strong_consume_energy" : "consume_energy"], type == "strong" ? 20 : 5);
 				if (!State.UseEnergy(p, energy)) throw new ServerError("ERR_SEVER");
 			}
 		}
@@ -387,30 +399,30 @@ namespace GameServer
 		static JsonObject RaidStart(Request req)
 		{
 			Player p = req.Need();
-			CheckRoom(p, req);
+			Player owner = RoomOwner(p, req);
 			PayAttack(p, req);
 			JsonObject d = HandlersAccount.Status(p);
-			d["RaidBossStatusData"] = BossStatus(p);
-			d["RaidBattleFlagData"] = new JsonObject { ["is_first_battle"] = p.RaidBossDamage == 0 ? "true" : "false" };
-			d["RaidAssistRankingData"] = new JsonArray { new JsonObject { ["user_name"] = p.Name, ["damage"] = p.RaidBossDamage.ToString(), ["is_me"] = "true" } };
+			d["RaidBossStatusData"] = BossStatus(owner);
+			d["RaidBattleFlagData"] = new JsonObject { ["is_first_battle"] = owner.RaidBossDamage == 0 ? "true" : "false" };
+			d["RaidAssistRankingData"] = new JsonArray { new JsonObject { ["user_name"] = owner.Name, ["damage"] = owner.RaidBossDamage.ToString(), ["is_me"] = owner == p ? "true" : "false" } };
 			d["EnemyDropData"] = new JsonArray();
 			d["FieldItemData"] = new JsonArray();
 			return d;
 		}
 
-		/// <summary>Applies the damage; a kill pays the boss reward and closes the room; each attack scores.</summary>
+		/// <summary>Applies the damage to the room's boss; a kill pays the attacker the boss reward and closes the room; each attack scores.</summary>
 		static JsonObject RaidFinish(Request req)
 		{
 			Player p = req.Need();
-			CheckRoom(p, req);
+			Player owner = RoomOwner(p, req);
 			int damage = Math.Max(0, req.GetInt("damage", 0));
-			return RaidHit(p, damage, req.Get("is_kill").ToLowerInvariant() == "true");
+			return RaidHit(p, owner, damage, req.Get("is_kill").ToLowerInvariant() == "true");
 		}
 
-		static JsonObject RaidHit(Player p, int damage, bool kill)
+		static JsonObject RaidHit(Player p, Player owner, int damage, bool kill)
 		{
-			p.RaidBossDamage += damage;
-			if (p.RaidBossDamage >= BossMaxHp()) kill = true;
+			owner.RaidBossDamage += damage;
+			if (owner.RaidBossDamage >= BossMaxHp()) kill = true;
 			int score = damage / 10 + (kill ? 1000 : 100);
 			int before = p.RaidScore;
 			p.RaidScore += score;
@@ -441,8 +453,8 @@ namespace GameServer
 				}
 			}
 			JsonArray reward = new JsonArray();
-			JsonObject boss = BossStatus(p);
-			int totalDamage = p.RaidBossDamage;
+			JsonObject boss = BossStatus(owner);
+			int totalDamage = owner.RaidBossDamage;
 			if (kill)
 			{
 				JsonObject r = HandlersShop.Reward(Raid()["kill_reward"] as JsonObject ?? new JsonObject { ["money"] = "1000" });
@@ -458,9 +470,9 @@ namespace GameServer
 					// received from the report list (receive/raid/report)
 					["reward"] = GameData.Copy(Raid()["report_reward"]) as JsonObject ?? new JsonObject { ["money"] = "500" },
 				});
-				p.RaidRoomId = 0;
-				p.RaidBossDamage = 0;
-				p.RaidHelpRequested = false;
+				owner.RaidRoomId = 0;
+				owner.RaidBossDamage = 0;
+				owner.RaidHelpRequested = false;
 			}
 			JsonObject d = new JsonObject();
 			State.AddHoldings(d, p);
@@ -507,13 +519,13 @@ namespace GameServer
 		{
 			int power = 0;
 			foreach (Robot rb in PartyRobots(p)) power += 50 * rb.Level * State.RobotRarity(rb.RobotId);
-			return Math.Max(100, power) * (type == "full" ? 4 : 1);
+			return Math.Max(100, power) * (type == "strong" ? 4 : 1);
 		}
 
 		static JsonObject RaidSkipDamage(Request req)
 		{
 			Player p = req.Need();
-			CheckRoom(p, req);
+			RoomOwner(p, req);
 			int dmg = SkipDamage(p, req.Get("attack_type"));
 			JsonObject d = HandlersAccount.Status(p);
 			d["RaidBattleSkipDamageData"] = new JsonObject { ["min_damage"] = (dmg * 8 / 10).ToString(), ["max_damage"] = (dmg * 12 / 10).ToString() };
@@ -523,11 +535,11 @@ namespace GameServer
 		static JsonObject RaidSkip(Request req)
 		{
 			Player p = req.Need();
-			CheckRoom(p, req);
+			Player owner = RoomOwner(p, req);
 			PayAttack(p, req);
 			int dmg = SkipDamage(p, req.Get("attack_type"));
 			dmg = dmg * (80 + State.Rng.Next(41)) / 100;
-			JsonObject d = RaidHit(p, dmg, false);
+			JsonObject d = RaidHit(p, owner, dmg, false);
 			d["RaidBattleSkipDamageData"] = new JsonObject { ["damage"] = dmg.ToString() };
 			d["RaidAssistRankingData"] = new JsonArray();
 			return d;

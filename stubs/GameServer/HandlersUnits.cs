@@ -136,7 +136,7 @@ namespace GameServer
 			return d;
 		}
 
-		/// <summary>Changes parts (M_robot_convert): the robot becomes robot_id, the attached part is used, the detached one returns.</summary>
+		/// <summary>Changes parts (M_robot_convert): the robot becomes robot_id, the attached part is used, the detached one is sold (its sell_money).</summary>
 		static JsonObject Convert(Request req)
 		{
 			Player p = req.Need();
@@ -153,7 +153,7 @@ namespace GameServer
 			p.Money -= money;
 			p.Parts.Remove(part);
 			int detach = GameData.Int(conv["detach_robot_parts_id"], -1);
-			if (detach > 0) State.AddPart(p, detach);
+			if (detach > 0) p.Money += GameData.Int(GameData.Row("M_robot_parts", "id", detach)?["sell_money"]);
 			rb.RobotId = to;
 			p.RobotDict[to] = "full";
 			JsonObject d = new JsonObject();
