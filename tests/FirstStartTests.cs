@@ -7,9 +7,9 @@ public class FirstStartTests
 {
 	// A new player agrees to the terms, starts, names himself on the registration screen (an empty name is
 	// not taken), picks an attribute and is registered; the menu after registration shows his name, level,
-	// money and crystals; the tutorial gacha's robot becomes his and, back home, the tutorial goes on. Before
-	// registration the download screen starts battle 0 (stage 0 with the battle tutorial), which is won and leads on
-	// to registration.
+	// money and crystals; the tutorial gacha's robot becomes his and, back home, the tutorial goes on to its first
+	// mission. Before registration the download screen starts battle 0 (stage 0 with the battle tutorial), which is
+	// won and leads on to registration.
 	[Fact]
 	public void NewPlayerRegistersAndSeesHisNameLevelMoneyAndCrystals()
 	{
@@ -82,6 +82,15 @@ public class FirstStartTests
 			Assert.True(host.TapCollision("col_status_right_RoboStatus"));
 			Assert.True(host.RunUntilState("Home", 300));
 			Assert.True(host.RunUntil(() => MenuTutorialManager.GetStep() == MenuTutorialManager.STEP.MISSION_1, 300));
+			// to the mission list (battle 0's result left behind: no battle end to report), chapter 1, Mission 1's sortie
+			Assert.True(host.RunUntilState("Mission", 300));
+			Assert.True(host.RunUntilCollision("main_node1", 600));
+			host.Step(100);
+			Assert.True(host.TapCollision("main_node1"));
+			Assert.True(host.RunUntilCollision("sub_node0", 300));
+			host.Step(60);
+			Assert.True(host.TapCollision("sub_node0"));
+			Assert.True(host.RunUntilState("PartySetting", 300));
 		}
 		finally
 		{

@@ -74,8 +74,11 @@ public class MenuTutorialManager : MonoBehaviour {
 
 	/// <summary>
 	/// Starts the tutorial after registration; the caller goes on to TutorialGachaTop itself.
+	/// Battle 0's settings are left behind here (its won result would make the mission screen
+	/// report a battle end).
 	/// </summary>
 	public void StartTutorial() {
+		BattleSetting.instance.Clear();
 		SetStep(STEP.GACHA);
 		ResetChageStateReq();
 	}
