@@ -155,11 +155,11 @@ public class MenuStatePartySetting : MenuStateBase {
 			string str = "-";
 			if (units != null && i < units.Count && !units[i].IsBlank()) {
 				PartyUnitData unit = units[i];
-				str = ((i == 0) ? "Leader " : "Unit" + (i + 1) + " ")
-					+ "Lv" + unit.GetPilotLevel()
+				str = ((i == 0) ? StringText("menu_title_party_leader", "リーダー") + " " : "Unit" + (i + 1) + " ")
+					+ StringText("icon_thumb_level", "Lv") + unit.GetPilotLevel()
 					+ "  HP " + unit.GetUnitLife()
-					+ "  ATK " + unit.GetUnitAttack()
-					+ "  SPD " + unit.GetUnitSpeed();
+					+ "  " + StringText("icon_list_thumb_param_atk", "ATK") + " " + unit.GetUnitAttack()
+					+ "  " + StringText("icon_list_thumb_param_spd", "SPD") + " " + unit.GetUnitSpeed();
 			}
 			m_UnitText[i].SetText(str);
 		}
