@@ -1,8 +1,8 @@
-// Stands in for the game's server: the small data set (master tables, texts, gacha, shop, rewards) read from data/.
+// Stands in for the game's server: the small data set (master tables, gacha, shop, rewards) read from data/, and the
+// game's own text tables (002_Gacha/Resources/text) as its texts.
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Text;
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -11,7 +11,7 @@ namespace GameServer
 	{
 		/// <summary>Master tables by name (M_xxx): rows as objects, column name to value.</summary>
 		public static readonly Dictionary<string, List<JsonObject>> Tables = new Dictionary<string, List<JsonObject>>();
-		/// <summary>Text key to text (the game's StringTable).</summary>
+		/// <summary>Language (en, jp) to its text table as the XML StringTable reads: the game's text/LANG/strings.</summary>
 		public static readonly Dictionary<string, string> Texts = new Dictionary<string, string>();
 		/// <summary>data/game.json: gacha, shop, banners, bonuses, starting units, rewards.</summary>
 		public static JsonObject Game;
@@ -30,11 +30,21 @@ namespace GameServer
 				foreach (JsonNode r in rows) list.Add(r.AsObject());
 				Tables[name] = list;
 			}
-			JsonObject texts = JsonNode.Parse(File.ReadAllText(Path.Combine(dir, "texts.json"))).AsObject();
-			foreach (var kv in texts) Texts[kv.Key] = kv.Value.ToString();
+			foreach (string lang in Directory.GetDirectories(TextDir(dir))) Texts[Path.GetFileName(lang)] = File.ReadAllText(Path.Combine(lang, "strings.xml"));
 			Game = JsonNode.Parse(File.ReadAllText(Path.Combine(dir, "game.json"))).AsObject();
 			TableVersion = Str(Game["table_version"], "1");
 			TextVersion = Str(Game["text_version"], "1");
+		}
+
+		/// <summary>The game's 002_Gacha/Resources/text, looked for above the data folder (the source one or the build's copy).</summary>
+		static string TextDir(string dir)
+		{
+			for (DirectoryInfo d = new DirectoryInfo(dir); d != null; d = d.Parent)
+			{
+				string t = Path.Combine(d.FullName, "002_Gacha", "Resources", "text");
+				if (Directory.Exists(t)) return t;
+			}
+			throw new DirectoryNotFoundException("002_Gacha/Resources/text not found above " + dir);
 		}
 
 		public static List<JsonObject> Table(string name)
@@ -114,21 +124,6 @@ namespace GameServer
 			JsonObject o = new JsonObject();
 			o[name] = page;
 			return Program.ToJson(o);
-		}
-
-		/// <summary>The text table as the XML StringTable.LoadTable reads: string elements with a name attribute.</summary>
-		public static string TextXml()
-		{
-			StringBuilder sb = new StringBuilder();
-			sb.Append("<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<resources>\n");
-			foreach (var kv in Texts)
-			{
-				sb.Append("  <string name=\"").Append(System.Security.SecurityElement.Escape(kv.Key)).Append("\">");
-				sb.Append(System.Security.SecurityElement.Escape(kv.Value));
-				sb.Append("</string>\n");
-			}
-			sb.Append("</resources>\n");
-			return sb.ToString();
 		}
 
 		/// <summary>A deep copy of a node from game.json, so answers never share nodes with the data set.</summary>

@@ -83,7 +83,7 @@ namespace GameServer
 
 		static JsonObject GetText(Request req)
 		{
-			Program.RawBody = GameData.TextXml();
+			Program.RawBody = GameData.Texts[req.Get("language", "jp")];
 			return null;
 		}
 
