@@ -92,7 +92,13 @@ static class MissionPath
 	public static void OpenChapter(GameHost host)
 	{
 		HomeToMissions(host);
-		Assert.True(host.TapCollision("main_node1"));
+		TapChapter(host, "main_node1");
+	}
+
+	/// <summary>A chapter's node tapped on the mission list, to its missions (its prologue played on the first visit).</summary>
+	public static void TapChapter(GameHost host, string node)
+	{
+		Assert.True(host.TapCollision(node));
 		Assert.True(host.RunUntil(() => host.CurrentState == "Story" || host.CollisionScreenPos("sub_node0") != null, 600));
 		if (host.CurrentState == "Story")
 		{

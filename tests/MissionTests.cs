@@ -110,14 +110,80 @@ public class MissionTests
 		}
 	}
 
-	/// <summary>Mission 1's sortie from its party setting, to the battle in play (the opening demo skipped).</summary>
-	static void Sortie(GameHost host)
+	// Chapter 1 to its end, then chapter 2: Missions 1 and 2 cleared, Mission 3 (the chapter's last) is won and its result
+	// plays the chapter's closing story for the player's attribute, which leads back to the mission list. Chapter 2's
+	// prologue, then Mission 4, whose enemies start out of every robot's range: they walk in by themselves (the robot
+	// controller's Run transition and the run clip's landing events let the battle code move them) and fall.
+	// (The enemies are left 1 HP through the battle's objects: a new player's party is no match for their strength.)
+	[Fact]
+	public void ChapterOneEndsWithItsStoryAndMissionFourIsFoughtByMovement()
 	{
-		Assert.True(host.TapCollision("sub_node0"));
+		GameHost host = MissionPath.StartAs("Closer");
+		GameServer.Player p = MissionPath.Player();
+		try
+		{
+			lock (GameServer.State.Lock)
+			{
+				p.MissionStatus[10001] = "clear";
+				p.MissionStatus[10002] = "clear";
+				GameServer.State.OpenMissions(p);
+			}
+			MissionPath.LogIn(host);
+			MissionPath.OpenChapter(host);
+			Sortie(host, "sub_node2", "Stage_1");
+			Win(host);
+			// the first clear bonus's message closed, the result goes on to the chapter's closing story
+			Assert.True(host.TapCollision("NextSelect"));
+			Assert.True(host.RunUntil(() => host.ScreenShows("First clear reward"), 600));
+			for (int i = 0; i < 30 && host.ScreenShows("First clear reward"); i++)
+			{
+				host.Step(30);
+				host.TapCollision("FirstClearSelect");
+			}
+			Assert.True(host.TapUntilCollision("NextSelect", "MessageTouch", 900));
+			Assert.Equal("Story", host.CurrentState);
+			Assert.True(host.RunUntil(() => host.ScreenShows("The enemy has withdrawn from the area."), 600));
+			Assert.True(host.TapUntilCollision("MessageTouch", "main_node2", 1200));
+			Assert.Equal("Mission", host.CurrentState);
+
+			host.Step(60);
+			MissionPath.TapChapter(host, "main_node2");
+			Sortie(host, "sub_node0", "Stage_2");
+			foreach (GameObject e in BattleManager.Instance.EnemyRoboList)
+			{
+				Assert.True(BattleManager.Instance.PlayerRoboList.TrueForAll(r => Vector3.Distance(r.transform.position, e.transform.position) > r.GetComponent<BattleRobo>().ShotRange));
+			}
+			Win(host);
+			Assert.Equal("clear", p.MissionStatus[10004]);
+		}
+		finally
+		{
+			host.Stop();
+		}
+	}
+
+	/// <summary>The battle in play won: the enemies left 1 HP fall to the robots, and the result shows (its first-clear message closed).</summary>
+	static void Win(GameHost host)
+	{
+		BattleManager.Instance.EnemyRoboList.ForEach(e => e.GetComponent<BattleChara>().HP = 1);
+		Assert.True(host.RunUntil(() => AllDown(), 3000));
+		Assert.True(host.RunUntilState("Result", 1500));
+		Assert.True(host.RunUntil(() => host.ScreenShows("First clear"), 600));
+		for (int i = 0; i < 30 && host.ScreenShows("First clear"); i++)
+		{
+			host.Step(30);
+			host.TapCollision("result_message_dialog_ok");
+		}
+	}
+
+	/// <summary>A mission's sortie from its party setting, to the battle in play on its stage (the opening demo skipped).</summary>
+	static void Sortie(GameHost host, string node = "sub_node0", string level = "Stage_1")
+	{
+		Assert.True(host.TapCollision(node));
 		Assert.True(host.RunUntilState("PartySetting", 600));
 		host.Step(60);
 		Assert.True(host.TapCollision("party_setting_sortie"));
-		Assert.True(host.RunUntil(() => host.LoadedLevel == "Stage_1" && Object.FindObjectOfType(typeof(CameraAnimPlayer)) != null, 1500));
+		Assert.True(host.RunUntil(() => host.LoadedLevel == level && Object.FindObjectOfType(typeof(CameraAnimPlayer)) != null, 1500));
 		host.Step(120);
 		host.Tap(480f, 320f);
 		Assert.True(host.RunUntil(() => BattleManager.Instance != null && BattleManager.Instance.IsInGame(), 600));

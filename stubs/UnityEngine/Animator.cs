@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Animator, AnimatorStateInfo and animator controllers: parameters and the last played state are kept, time runs on and the state's clip events are sent, no posing.
+// Stand-in for the Unity engine's Animator, AnimatorStateInfo and animator controllers: parameters and the last played state are kept, the controller's transitions follow the parameters, time runs on and the state's clip events are sent, no posing.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -105,6 +105,27 @@ namespace UnityEngine
 		// parameter turns true while its int parameter (if named) has the value.
 		private AnyStateTransition[] m_AnyStateTransitions = new AnyStateTransition[0];
 
+		// Not in Unity: the controller's transitions that follow its parameters, taken after Update.
+		private StateTransition[] m_Transitions = new StateTransition[0];
+
+		// The state the transitions from the given state lead to with the animator's parameters as they are, or null;
+		// a layer that played no state yet is in the controller's first state (its default state).
+		internal virtual string TransitionOnParameters(string state, Animator animator)
+		{
+			if (state == null && m_Clips.Length > 0 && m_Clips[0] != null)
+			{
+				state = m_States != null && m_States.Length > 0 ? m_States[0] : m_Clips[0].name;
+			}
+			foreach (StateTransition tr in m_Transitions)
+			{
+				if (tr != null && tr.From == state && (animator.ParameterValue(tr.Param) > tr.Greater || animator.ParameterValue(tr.Param) < tr.Less))
+				{
+					return tr.State;
+				}
+			}
+			return null;
+		}
+
 		// The state a bool parameter turning true leads to, or null.
 		internal virtual string TransitionOnBool(string name, Animator animator)
 		{
@@ -157,6 +178,18 @@ namespace UnityEngine
 		public string Int;
 		public int Value;
 		public string State;
+	}
+
+	// Not in Unity: a transition of RuntimeAnimatorController.m_Transitions, from the state From to the state State,
+	// taken when the parameter Param (a float, an int, or a bool as 1 or 0) is above Greater or below Less.
+	[System.Serializable]
+	public sealed class StateTransition
+	{
+		public string From;
+		public string State;
+		public string Param;
+		public float Greater = float.PositiveInfinity;
+		public float Less = float.NegativeInfinity;
 	}
 
 	public sealed class AnimationClipPair
@@ -306,6 +339,11 @@ namespace UnityEngine
 			return m_Controller != null ? m_Controller.TransitionOnBool(name, animator) : null;
 		}
 
+		internal override string TransitionOnParameters(string state, Animator animator)
+		{
+			return m_Controller != null ? m_Controller.TransitionOnParameters(state, animator) : null;
+		}
+
 		// The clip the named state plays: the wrapped controller's clip, or its override.
 		internal override AnimationClip ClipOfState(string state)
 		{
@@ -342,7 +380,8 @@ namespace UnityEngine
 			public float eventTime;		// seconds into the state up to which the clip's events were sent
 		}
 
-		// Animators that played a state: EngineHost.Step sends their clips' events after Update.
+		// Animators that played a state or had a parameter set: EngineHost.Step takes their controllers' transitions and
+		// sends their clips' events after Update.
 		private static readonly List<Animator> s_Playing = new List<Animator>();
 
 		private readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
@@ -491,10 +530,23 @@ namespace UnityEngine
 				l.anchorTime = Time.time;
 				l.eventTime = -0.0001f;
 			}
+			Track();
+		}
+
+		private void Track()
+		{
 			if (!s_Playing.Contains(this))
 			{
 				s_Playing.Add(this);
 			}
+		}
+
+		// A parameter's value for the controller's transitions: a float, an int, or a bool as 1 or 0.
+		internal float ParameterValue(string name)
+		{
+			float f;
+			int i;
+			return m_Floats.TryGetValue(name, out f) ? f : m_Ints.TryGetValue(name, out i) ? i : GetBool(name) ? 1f : 0f;
 		}
 
 		// Sends, for each layer, the events of the playing state's clip whose time was passed since the last call,
@@ -548,6 +600,11 @@ namespace UnityEngine
 				}
 				if (a.enabled && a.gameObject.activeInHierarchy)
 				{
+					string to = a.runtimeAnimatorController != null ? a.runtimeAnimatorController.TransitionOnParameters(a.Layer(0).name, a) : null;
+					if (to != null)
+					{
+						a.Play(to, 0, 0f);
+					}
 					a.SendEvents();
 				}
 			}
@@ -629,8 +686,8 @@ namespace UnityEngine
 			}
 		}
 		public bool GetBool(string name) { bool b; return m_Bools.TryGetValue(name, out b) && b; }
-		public void SetFloat(string name, float value) { m_Floats[name] = value; }
-		public void SetFloat(string name, float value, float dampTime, float deltaTime) { m_Floats[name] = value; }
+		public void SetFloat(string name, float value) { m_Floats[name] = value; Track(); }
+		public void SetFloat(string name, float value, float dampTime, float deltaTime) { SetFloat(name, value); }
 		public float GetFloat(string name) { float f; return m_Floats.TryGetValue(name, out f) ? f : 0f; }
 		public void SetInteger(string name, int value) { m_Ints[name] = value; }
 		public int GetInteger(string name) { int i; return m_Ints.TryGetValue(name, out i) ? i : 0; }
