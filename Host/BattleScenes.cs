@@ -147,6 +147,9 @@ namespace GameHostApp
 			{
 				WireSceneFields(c, 0);
 			}
+			// the message dialog of MessageDialogType.MB_OK has its OK button only
+			UnityEngine.Object.DestroyImmediate(popUp.m_MessageDialog[0].ButtonNo.gameObject);
+			popUp.m_MessageDialog[0].ButtonNo = null;
 			// PopUpManager's message window for the raid boss's first encounter (KokonoeWindow) stood active in the scene, its
 			// window sprite opening over frames 0..10 (open from 5, the text from 5), with its text and name.
 			FaceMessageWindow kokonoe = popUp.KokonoeWindow;
@@ -287,8 +290,14 @@ namespace GameHostApp
 			}
 			if (typeof(BattleButton).IsAssignableFrom(type))
 			{
-				// a battle button animates the sprite on its own object (BattleButton.Awake)
-				go.AddComponent<SsSprite>();
+				// a battle button animates the sprite (and its renderer) on its own object (BattleButton.Awake); a dialog's
+				// yes and no buttons play the battle buttons' animations, whose part gives the touch area
+				go.AddComponent<MeshRenderer>();
+				SsSprite sprite = go.AddComponent<SsSprite>();
+				if (owner is YesNoDialog && name != "ButtonOther")
+				{
+					sprite.Animation = Resources.Load("ssa/Battle/Ss2D/BTL_BUTTON/assets/btl_button_" + (name == "ButtonNo" ? "no" : "yes") + "_ssa") as SsAnimation;
+				}
 			}
 			Component made = go.AddComponent(type);
 			WireSceneFields(made, 0);

@@ -157,11 +157,12 @@ namespace GameHostApp
 			}
 		}
 
-		/// <summary>Sends OnApplicationQuit, saves PlayerPrefs and clears the engine.</summary>
+		/// <summary>Sends OnApplicationPause(true) (the player leaving the game) and OnApplicationQuit, saves PlayerPrefs and clears the engine.</summary>
 		public void Stop()
 		{
 			try
 			{
+				EngineHost.Pause(true);
 				EngineHost.Quit();
 			}
 			finally

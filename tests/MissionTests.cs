@@ -124,7 +124,7 @@ public class MissionTests
 	}
 
 	/// <summary>The party's robots at 1 HP against enemies too strong to fall, until the continue offer shows.</summary>
-	static ContinueDialog Lose(GameHost host)
+	internal static ContinueDialog Lose(GameHost host)
 	{
 		BattleManager.Instance.PlayerRoboList.ForEach(r => r.GetComponent<BattleChara>().HP = 1);
 		BattleManager.Instance.EnemyRoboList.ForEach(e => e.GetComponent<BattleChara>().HP = 100000);
@@ -134,7 +134,7 @@ public class MissionTests
 	}
 
 	/// <summary>A tap on a battle button: the centre of its sprite's button part.</summary>
-	static void TapButton(GameHost host, BattleButtonAnim button)
+	internal static void TapButton(GameHost host, BattleButtonAnim button)
 	{
 		int x, y, w, h;
 		Assert.True(button.GetComponent<SsSprite>().GetPartBounds("cmn_button", out x, out y, out w, out h));

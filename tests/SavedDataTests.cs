@@ -7,7 +7,8 @@ public class SavedDataTests
 	// A battle cut off: the sortie's mission/start is answered and the battle saved (BattleSave, encrypted
 	// through Security.AesCrypt into the saved data), then the game stops. The next start's data init finds
 	// the save and goes back into that battle (BattleCommon and its stage, the battle manager restoring),
-	// without a second mission/start: the energy is spent once.
+	// without a second mission/start: the energy is spent once. Lost there, continued and cut off again, it resumes at
+	// the start after from the save taken on leaving the game, and plays to its result.
 	[Fact]
 	public void BattleCutOffIsResumedAtTheNextStart()
 	{
@@ -44,6 +45,43 @@ public class SavedDataTests
 			host.Step(30);
 			Assert.Equal(energy, GameServer.State.Energy(p));
 			Assert.Equal(10001, p.PlayingMission);
+			// the battle goes on, is lost and continued, then cut off (the enemies weakened just before): the save taken
+			// on leaving the game (OnApplicationPause) is the one the next start resumes
+			host.Step(120);
+			host.Tap(480f, 320f);
+			Assert.True(host.RunUntil(() => BattleManager.Instance.IsInGame(), 600));
+			MissionTests.TapButton(host, MissionTests.Lose(host).ButtonYes);
+			Assert.True(host.RunUntil(() => BattleManager.Instance.IsInGame(), 900));
+			BattleManager.Instance.EnemyRoboList.ForEach(e => e.GetComponent<BattleChara>().HP = 1);
+		}
+		finally
+		{
+			host.Stop();
+		}
+
+		// resumed: the message dialog closed with its button, the battle plays to its result
+		host = MissionPath.Restart();
+		try
+		{
+			MissionPath.TitleToDataInit(host);
+			Assert.True(host.RunUntil(() => host.ScreenShows(StringTable.Instance.GetText("resume_savedata")), 900));
+			Assert.True(BattleManager.Instance.EnemyRoboList.TrueForAll(e => e.GetComponent<BattleChara>().HP == 1));
+			host.Step(30);
+			MissionTests.TapButton(host, PopUpManager.Instance.m_MessageDialog[0].ButtonYes);
+			Assert.True(host.RunUntilState("Result", 1500));
+			// past the first clear's message and on the next page, a drop's details open from its icon and close with their button
+			Assert.True(host.RunUntil(() => host.ScreenShows("First clear"), 600));
+			for (int i = 0; i < 30 && host.ScreenShows("First clear"); i++)
+			{
+				host.Step(30);
+				host.TapCollision("result_message_dialog_ok");
+			}
+			host.Step(300);
+			Assert.True(host.TapCollision("NextSelect"));
+			Assert.True(host.TapUntilCollision("GetItemCol1", "CloseBtn", 900));
+			host.Step(30);
+			Assert.True(host.TapCollision("CloseBtn"));
+			Assert.True(host.RunUntil(() => host.CollisionScreenPos("CloseBtn") == null, 120));
 		}
 		finally
 		{

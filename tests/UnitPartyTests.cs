@@ -36,9 +36,9 @@ public class UnitPartyTests
 		host.Step(40);
 	}
 
-	// A free pilot and a free robot go into the empty fourth slot of party 1; the party screen shows the
-	// slot's life, attack and speed as PartyUnitManager's ParamCalc computes them; finishing sends the party
-	// to the server, and the next start gets the slot back from it.
+	// The pilot list is sorted through its sort button; a free pilot and a free robot go into the empty fourth
+	// slot of party 1; the party screen shows the slot's life, attack and speed as PartyUnitManager's ParamCalc
+	// computes them; finishing sends the party to the server, and the next start gets the slot back from it.
 	[Fact]
 	public void PilotAndRobotPutIntoSlotAreShownWithTheirFiguresAndKept()
 	{
@@ -56,6 +56,14 @@ public class UnitPartyTests
 			Assert.True(host.TapCollision("PilotIcon3"));
 			Assert.True(host.RunUntilState("Unit_PartySelect", 300));
 			host.Step(40);
+			// the list's sort button opens the sort dialog; rarity chosen, the pilots are sorted by it
+			Assert.True(host.TapCollision("SortButton"));
+			host.Step(40);
+			Assert.True(host.TapCollision("Button10_RARITY"));
+			host.Step(10);
+			Assert.True(host.TapCollision("SortDialogObjRoot_Dialog_BtnCol_1"));
+			host.Step(40);
+			Assert.Equal(GameDefine.SORT_RULE.RARITY, ((MenuListBase)Field(Field(GameHost.Menu, "m_MenuState"), "m_MenuListPilot")).GetLastSort());
 			Assert.True(host.TapCollision(ListItem("m_MenuListPilot", "pilot_thumb", 3, false)));
 			host.Step(10);
 			Assert.True(host.TapCollision("change_trail"));
