@@ -10,7 +10,8 @@ public class EnergyTests
 	[Fact]
 	public void MissionRefusedForTooLittleEnergyThenRefilledWithCrystals()
 	{
-		GameServer.Player player = JobSteps.RegisteredPlayer("Tired");
+		GameHost host = MissionPath.StartAs("Tired");
+		GameServer.Player player = MissionPath.Player();
 		int energyItem = GameServer.GameData.Int(GameServer.GameData.Game["energy_item_id"], 3);
 		int cost = GameServer.HandlersShop.ConsumeJewel(1);
 		lock (GameServer.State.Lock)
@@ -18,10 +19,9 @@ public class EnergyTests
 			GameServer.State.AddItem(player, energyItem, -GameServer.State.ItemCount(player, energyItem));
 			player.EnergyRefreshAt = GameServer.State.Now() + GameServer.State.MaxEnergy(player) * 480L;
 		}
-		GameHost host = TestEnv.StartGame(null, false);
 		try
 		{
-			JobSteps.LogIn(host);
+			MissionPath.LogIn(host);
 			Assert.Equal(0, GameServer.State.ItemCount(player, energyItem));
 			int jewel = player.Jewel;
 			Assert.True(jewel >= cost);
@@ -64,7 +64,8 @@ public class EnergyTests
 	[Fact]
 	public void EnergyDrinkUsedFromTheMissionEnergyDialog()
 	{
-		GameServer.Player player = JobSteps.RegisteredPlayer("Thirsty");
+		GameHost host = MissionPath.StartAs("Thirsty");
+		GameServer.Player player = MissionPath.Player();
 		int energyItem = GameServer.GameData.Int(GameServer.GameData.Game["energy_item_id"], 3);
 		lock (GameServer.State.Lock)
 		{
@@ -72,10 +73,9 @@ public class EnergyTests
 		}
 		int drinks = GameServer.State.ItemCount(player, energyItem);
 		Assert.True(drinks > 0);
-		GameHost host = TestEnv.StartGame(null, false);
 		try
 		{
-			JobSteps.LogIn(host);
+			MissionPath.LogIn(host);
 			int jewel = player.Jewel;
 			MissionPath.OpenChapter(host);
 			Assert.True(host.TapCollision("sub_node0"));

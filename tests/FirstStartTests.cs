@@ -104,11 +104,11 @@ public class FirstStartTests
 	[Fact]
 	public void ShopAsksForTheBirthDateFirstAndTheServerKeepsIt()
 	{
-		GameServer.Player player = JobSteps.RegisteredPlayer("Born");
-		GameHost host = TestEnv.StartGame(null, false);
+		GameHost host = MissionPath.StartAs("Born");
+		GameServer.Player player = MissionPath.Player();
 		try
 		{
-			JobSteps.LogIn(host);
+			MissionPath.LogIn(host);
 			JobSteps.RingMenu(host, CircleMenu.Category.SHOP);
 			Assert.True(host.RunUntilCollision("banner0", 300));
 			host.Step(60);

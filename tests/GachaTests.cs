@@ -11,15 +11,15 @@ public class GachaTests
 	[Fact]
 	public void EachPrizeOfADrawIsShownInTurnAndAddedToThePlayersUnits()
 	{
-		GameServer.Player player = JobSteps.RegisteredPlayer("Gambler");
+		GameHost host = MissionPath.StartAs("Gambler");
+		GameServer.Player player = MissionPath.Player();
 		System.Text.Json.Nodes.JsonNode gacha = GameServer.GameData.Game["gacha"][2];
 		Assert.Equal("2", gacha["gasha_id"].ToString());
 		int cost = GameServer.GameData.Int(gacha["consume_jewel"]);
 		int count = GameServer.GameData.Int(gacha["normal_gasha_count"]) + GameServer.GameData.Int(gacha["special_gasha_count"]);
-		GameHost host = TestEnv.StartGame(null, false);
 		try
 		{
-			JobSteps.LogIn(host);
+			MissionPath.LogIn(host);
 			lock (GameServer.State.Lock)
 			{
 				player.Jewel += cost;
@@ -97,12 +97,12 @@ public class GachaTests
 	[Fact]
 	public void ADrawWithTooFewCrystalsIsRefusedWithTheShortfallDialog()
 	{
-		GameServer.Player player = JobSteps.RegisteredPlayer("Saver");
+		GameHost host = MissionPath.StartAs("Saver");
+		GameServer.Player player = MissionPath.Player();
 		int cost = GameServer.GameData.Int(GameServer.GameData.Game["gacha"][2]["consume_jewel"]);
-		GameHost host = TestEnv.StartGame(null, false);
 		try
 		{
-			JobSteps.LogIn(host);
+			MissionPath.LogIn(host);
 			int jewel = player.Jewel;
 			int units = player.Robots.Count;
 			Assert.True(jewel < cost);
@@ -135,14 +135,14 @@ public class GachaTests
 	[Fact]
 	public void ABoxDrawTakesAPrizeOutOfTheBoxAndTheResetPutsItBack()
 	{
-		GameServer.Player player = JobSteps.RegisteredPlayer("Boxer");
+		GameHost host = MissionPath.StartAs("Boxer");
+		GameServer.Player player = MissionPath.Player();
 		System.Text.Json.Nodes.JsonNode box = GameServer.GameData.Game["gacha"][4];
 		int size = box["prizes"].AsArray().Count;
 		int cost = GameServer.GameData.Int(box["consume_jewel"]);
-		GameHost host = TestEnv.StartGame(null, false);
 		try
 		{
-			JobSteps.LogIn(host);
+			MissionPath.LogIn(host);
 			int jewel = player.Jewel;
 			int units = player.Robots.Count;
 			OpenTop(host);
@@ -190,17 +190,17 @@ public class GachaTests
 	[Fact]
 	public void ARarePrizePlaysTheRareCardShow()
 	{
-		GameServer.Player player = JobSteps.RegisteredPlayer("Lucky");
+		GameHost host = MissionPath.StartAs("Lucky");
+		GameServer.Player player = MissionPath.Player();
 		System.Text.Json.Nodes.JsonObject gacha = GameServer.GameData.Game["gacha"][1].AsObject();
 		System.Text.Json.Nodes.JsonNode prizes = gacha["prizes"];
 		System.Text.Json.Nodes.JsonNode rare = null;
 		foreach (System.Text.Json.Nodes.JsonNode pr in prizes.AsArray())
 			if (pr["prize_rarity"].ToString() == "6") rare = pr;
 		Assert.NotNull(rare);
-		GameHost host = TestEnv.StartGame(null, false);
 		try
 		{
-			JobSteps.LogIn(host);
+			MissionPath.LogIn(host);
 			lock (GameServer.State.Lock)
 			{
 				player.Jewel += GameServer.GameData.Int(gacha["consume_jewel"]);

@@ -9,7 +9,8 @@ public class HangarTests
 	[Fact]
 	public void CombineRaisesTheBaseAndConsumesTheMaterialsThenASalePays()
 	{
-		GameServer.Player player = JobSteps.RegisteredPlayer("Hangar");
+		GameHost host = MissionPath.StartAs("Hangar");
+		GameServer.Player player = MissionPath.Player();
 		GameServer.Robot guarded;
 		lock (GameServer.State.Lock)
 		{
@@ -19,10 +20,9 @@ public class HangarTests
 		}
 		// three in the party, three free, one protected
 		int robots = player.Robots.Count;
-		GameHost host = TestEnv.StartGame(null, false);
 		try
 		{
-			JobSteps.LogIn(host);
+			MissionPath.LogIn(host);
 			int money = player.Money;
 			OpenFromUnitMenu(host, "UnitItem2", "trailkrieger_thumb0");
 			Assert.True(host.TapCollision("trailkrieger_thumb0"));
@@ -108,13 +108,13 @@ public class HangarTests
 	[Fact]
 	public void ChangePartsSellsTheDetachedPart()
 	{
-		GameServer.Player player = JobSteps.RegisteredPlayer("Changer");
+		GameHost host = MissionPath.StartAs("Changer");
+		GameServer.Player player = MissionPath.Player();
 		System.Text.Json.Nodes.JsonObject conv = GameServer.GameData.Table("M_robot_convert")[0];
 		int price = GameServer.GameData.Int(GameServer.GameData.Row("M_robot_parts", "id", GameServer.GameData.Int(conv["detach_robot_parts_id"]))["sell_money"]);
-		GameHost host = TestEnv.StartGame(null, false);
 		try
 		{
-			JobSteps.LogIn(host);
+			MissionPath.LogIn(host);
 			int money = player.Money;
 			OpenFromUnitMenu(host, "UnitItem4", "trailkrieger_thumb0");
 			Assert.True(host.TapCollision("trailkrieger_thumb0"));
@@ -147,7 +147,8 @@ public class HangarTests
 	[Fact]
 	public void EquipTwoChipsSwapOneRemoveOne()
 	{
-		GameServer.Player player = JobSteps.RegisteredPlayer("Chipper");
+		GameHost host = MissionPath.StartAs("Chipper");
+		GameServer.Player player = MissionPath.Player();
 		GameServer.Robot robot;
 		GameServer.Owned vitality, attack, limit2;
 		lock (GameServer.State.Lock)
@@ -163,10 +164,9 @@ public class HangarTests
 		}
 		System.Text.Json.Nodes.JsonObject prm = GameServer.GameData.Row("M_robot_param", "robot_id", 3, "level", 33);
 		int life = GameServer.GameData.Int(prm["vitality"]), atk = GameServer.GameData.Int(prm["attack"]);
-		GameHost host = TestEnv.StartGame(null, false);
 		try
 		{
-			JobSteps.LogIn(host);
+			MissionPath.LogIn(host);
 			int money = player.Money;
 			MissionPath.OpenChapter(host);
 			Assert.True(host.TapCollision("sub_node0"));

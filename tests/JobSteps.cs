@@ -1,49 +1,10 @@
 using System.Reflection;
 using GameHostApp;
 using UnityEngine;
-using Xunit;
 
-// Steps the shop, present box and friends tests share: a registered player, the login to home, the ring menu.
+// The ring menu, as the tests at home open it.
 static class JobSteps
 {
-	/// <summary>A player registered on the server, with the saved data a registration leaves (fresh otherwise).</summary>
-	public static GameServer.Player RegisteredPlayer(string name)
-	{
-		GameServer.Request req = new GameServer.Request { Controller = "register" };
-		req.Params["name"] = name;
-		req.Params["attr_id"] = "1";
-		string contentType = null;
-		_ = TestEnv.ServerUrl;
-		lock (GameServer.State.Lock)
-		{
-			GameServer.Program.Answer(req, ref contentType);
-		}
-		GameServer.Player p = req.Player;
-		TestEnv.Start();
-		PlayerPrefs.SetString("uuid", p.Uuid);
-		PlayerPrefs.SetString("password", p.Password);
-		PlayerPrefs.SetString("application_id", p.ApplicationId);
-		PlayerPrefs.SetString("private_user_id", p.PrivateUserId);
-		PlayerPrefs.Save();
-		return p;
-	}
-
-	/// <summary>Title, start, the login's notice, data init, the notices page, home.</summary>
-	public static void LogIn(GameHost host)
-	{
-		Assert.True(host.RunUntilState("Title", 1500));
-		host.Step(200);
-		Assert.True(host.TapCollision("col_gamestart_btn"));
-		Assert.True(host.RunUntilCollision("EventYes", 1500));
-		host.Step(30);
-		Assert.True(host.TapCollision("EventYes"));
-		Assert.True(host.RunUntilCollision("WebViewWindow_CloseBtn", 600));
-		host.Step(60);
-		Assert.True(host.TapCollision("WebViewWindow_CloseBtn"));
-		Assert.True(host.RunUntilState("Home", 600));
-		host.Step(60);
-	}
-
 	/// <summary>
 	/// Opens the ring menu (a touch near its closed button) and taps the icon of a category: the ring takes the
 	/// category from the touch's angle around its centre (0, -568), 35 degrees a slot from the active one.

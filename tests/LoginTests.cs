@@ -10,14 +10,13 @@ public class LoginTests
 	[Fact]
 	public void ReturningPlayerGetsTodaysBonusOnceAndReachesHome()
 	{
-		GameServer.Player player = JobSteps.RegisteredPlayer("Sora");
+		GameHost host = MissionPath.StartAs("Sora");
+		GameServer.Player player = MissionPath.Player();
 		int jewel = player.Jewel;
 		int bonus = GameServer.GameData.Int(GameServer.GameData.Game["login_bonus"][0]["jewel"]);
-
-		GameHost host = TestEnv.StartGame(null, false);
 		try
 		{
-			LogIn(host);
+			MissionPath.LogIn(host);
 			Assert.True(host.ScreenShows("Sora"));
 			Assert.True(host.ScreenShows("Lv." + player.Level));
 			Assert.True(host.ScreenShows(player.Money.ToString("#,0")));
@@ -34,10 +33,10 @@ public class LoginTests
 			host.Stop();
 		}
 
-		host = TestEnv.StartGame(null, false);
+		host = MissionPath.Restart();
 		try
 		{
-			LogIn(host);
+			MissionPath.LogIn(host);
 			Assert.Equal(jewel + bonus, player.Jewel);
 			Assert.True(host.ScreenShows((jewel + bonus).ToString("#,0")));
 		}
@@ -45,25 +44,5 @@ public class LoginTests
 		{
 			host.Stop();
 		}
-	}
-
-
-	/// <summary>Title, start, the login's notice, data init, the notices page, home.</summary>
-	static void LogIn(GameHost host)
-	{
-		Assert.True(host.RunUntilState("Title", 1500));
-		host.Step(200);
-		Assert.True(host.TapCollision("col_gamestart_btn"));
-		Assert.True(host.RunUntilState("LoginBonus", 1500));
-		Assert.True(host.RunUntilCollision("EventYes", 600));
-		Assert.True(host.ScreenShows(GameServer.GameData.Game["notice"][0]["text"].ToString()));
-		host.Step(30);
-		Assert.True(host.TapCollision("EventYes"));
-		Assert.True(host.RunUntilState("InfoNotice", 600));
-		Assert.True(host.RunUntilCollision("WebViewWindow_CloseBtn", 600));
-		host.Step(60);
-		Assert.True(host.TapCollision("WebViewWindow_CloseBtn"));
-		Assert.True(host.RunUntilState("Home", 600));
-		host.Step(40);
 	}
 }

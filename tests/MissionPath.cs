@@ -1,30 +1,20 @@
-using System.IO;
 using GameHostApp;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The way to the missions for the mission, auto battle and saved data tests: a registered player's start, home, the ring menu.</summary>
+/// <summary>The tests' way in: a registered player's start, the login to home; and on to the missions through the ring menu.</summary>
 static class MissionPath
 {
 	/// <summary>A fresh start as a newly registered player (GameHostOptions.Player).</summary>
 	public static GameHost StartAs(string name)
 	{
-		return Start(name, true);
+		return TestEnv.StartGame(null, true, name);
 	}
 
 	/// <summary>The next start of the same player, keeping the saved data of the last one.</summary>
 	public static GameHost Restart()
 	{
-		return Start(null, false);
-	}
-
-	static GameHost Start(string name, bool fresh)
-	{
-		_ = TestEnv.ServerUrl;
-		TestEnv.Start(fresh);
-		GameHost host = new GameHost();
-		host.Start(new GameHostOptions { ServerUrl = TestEnv.ServerUrl, DataDir = TestEnv.Root, ResourcesDir = Path.Combine(TestEnv.Repo, "002_Gacha", "Resources"), Player = name, Output = line => { } });
-		return host;
+		return TestEnv.StartGame(null, false);
 	}
 
 	/// <summary>The server's player of this start.</summary>
@@ -49,7 +39,7 @@ static class MissionPath
 		}
 	}
 
-	/// <summary>Title, start, the login bonus, data init.</summary>
+	/// <summary>Title, start, the login bonus with the server's notice, data init.</summary>
 	public static void TitleToDataInit(GameHost host)
 	{
 		Assert.True(host.RunUntilState("Title", 1500));
@@ -57,6 +47,7 @@ static class MissionPath
 		Assert.True(host.TapCollision("col_gamestart_btn"));
 		Assert.True(host.RunUntilState("LoginBonus", 1500));
 		Assert.True(host.RunUntilCollision("EventYes", 600));
+		Assert.True(host.ScreenShows(GameServer.GameData.Game["notice"][0]["text"].ToString()));
 		host.Step(30);
 		Assert.True(host.TapCollision("EventYes"));
 		Assert.True(host.RunUntilState("DataInit", 600));

@@ -10,11 +10,11 @@ public class OptionsTests
 	[Fact]
 	public void OptionAndNameAreKeptAndAWrongSerialCodeIsRefused()
 	{
-		GameServer.Player player = JobSteps.RegisteredPlayer("Mika");
-		GameHost host = TestEnv.StartGame(null, false);
+		GameHost host = MissionPath.StartAs("Mika");
+		GameServer.Player player = MissionPath.Player();
 		try
 		{
-			JobSteps.LogIn(host);
+			MissionPath.LogIn(host);
 			Others(host, "banner7", "Option");
 			Assert.True(host.TapCollision("SelectCancelMenuStateOption+OptionMenuBGM"));
 			host.Step(10);
@@ -67,10 +67,10 @@ public class OptionsTests
 		}
 		Assert.Equal("false", player.Options["bgm"]);
 
-		host = TestEnv.StartGame(null, false);
+		host = MissionPath.Restart();
 		try
 		{
-			JobSteps.LogIn(host);
+			MissionPath.LogIn(host);
 			Assert.True(host.ScreenShows("Rin"));
 			Assert.False(LogManager.GetOptionData().Bgm);
 		}
@@ -86,11 +86,11 @@ public class OptionsTests
 	[Fact]
 	public void TransferPasswordContinuesThePlayerOnAFreshDevice()
 	{
-		GameServer.Player player = JobSteps.RegisteredPlayer("Kai");
-		GameHost host = TestEnv.StartGame(null, false);
+		GameHost host = MissionPath.StartAs("Kai");
+		GameServer.Player player = MissionPath.Player();
 		try
 		{
-			JobSteps.LogIn(host);
+			MissionPath.LogIn(host);
 			Others(host, "banner7", "Option");
 			Tap(host, "SelectCancelMenuStateOption+OptionMenuAccount");
 			Assert.True(host.RunUntilState("ModelChange", 600));
@@ -112,7 +112,7 @@ public class OptionsTests
 			host.Stop();
 		}
 
-		host = TestEnv.StartGame(null, true);
+		host = TestEnv.StartGame();
 		try
 		{
 			Assert.True(host.RunUntilState("RegisterAgreement", 1500));
@@ -140,7 +140,7 @@ public class OptionsTests
 				host.Step(60);
 			}
 			Assert.Equal(player.Uuid, PlayerPrefs.GetString("uuid"));
-			JobSteps.LogIn(host);
+			MissionPath.LogIn(host);
 			Assert.True(host.ScreenShows("Kai"));
 		}
 		finally

@@ -14,7 +14,8 @@ public class PictureBookTests
 	[Fact]
 	public void PictureBooksShowOwnedSeenAndUnknownFromTheDictionaries()
 	{
-		GameServer.Player player = JobSteps.RegisteredPlayer("Mika");
+		GameHost host = MissionPath.StartAs("Mika");
+		GameServer.Player player = MissionPath.Player();
 		lock (GameServer.State.Lock)
 		{
 			GameServer.State.AddRobot(player, 6);
@@ -23,10 +24,9 @@ public class PictureBookTests
 		Assert.Equal("true", Server(player, "get/mission/list"));
 		Assert.Equal("true", Server(player, "mission/start", "mission_id", "10001"));
 		Assert.Equal("true", Server(player, "mission/finish", "mission_id", "10001", "is_clear", "true", "enemy_index", "1,2,3"));
-		GameHost host = TestEnv.StartGame(null, false);
 		try
 		{
-			JobSteps.LogIn(host);
+			MissionPath.LogIn(host);
 			JobSteps.RingMenu(host, CircleMenu.Category.OTHER);
 			Assert.True(host.RunUntilState("Etc", 600));
 			host.Step(60);
@@ -137,11 +137,11 @@ public class PictureBookTests
 	[Fact]
 	public void MyStatusShowsThePlayersFigures()
 	{
-		GameServer.Player player = JobSteps.RegisteredPlayer("Sumi");
-		GameHost host = TestEnv.StartGame(null, false);
+		GameHost host = MissionPath.StartAs("Sumi");
+		GameServer.Player player = MissionPath.Player();
 		try
 		{
-			JobSteps.LogIn(host);
+			MissionPath.LogIn(host);
 			host.OpenState("MyStatus");
 			Assert.True(host.RunUntilState("MyStatus", 600));
 			Assert.True(host.RunUntil(() => host.ScreenShows("名前:Sumi"), 300));

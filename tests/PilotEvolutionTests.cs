@@ -2,7 +2,7 @@ using System.Reflection;
 using GameHostApp;
 using Xunit;
 
-// Issue 17: pilot evolution (promotion) from the unit menu.
+// Pilot evolution (promotion) from the unit menu.
 public class PilotEvolutionTests
 {
 	static object Field(object o, string name)
@@ -13,7 +13,7 @@ public class PilotEvolutionTests
 	/// <summary>Home, the unit menu, its pilot item (the first visit shows the promotion tutorial), the promotion tab, the pilot.</summary>
 	static void OpenPromotion(GameHost host, int pilotId)
 	{
-		JobSteps.LogIn(host);
+		MissionPath.LogIn(host);
 		JobSteps.RingMenu(host, CircleMenu.Category.UNIT);
 		Assert.True(host.RunUntilState("Unit", 300));
 		host.Step(40);
@@ -40,7 +40,8 @@ public class PilotEvolutionTests
 	[Fact]
 	public void PromotionWithTheRecipesTagsRaisesRarityAndWithoutThemIsRefused()
 	{
-		GameServer.Player p = JobSteps.RegisteredPlayer("Mio");
+		GameHost host = MissionPath.StartAs("Mio");
+		GameServer.Player p = MissionPath.Player();
 		M_pilot_promote[] recipe;
 		lock (GameServer.State.Lock)
 		{
@@ -49,7 +50,6 @@ public class PilotEvolutionTests
 			p.DogTags[1] = 4;
 		}
 		int money = p.Money;
-		GameHost host = TestEnv.StartGame(null, false);
 		try
 		{
 			OpenPromotion(host, 1);
@@ -81,7 +81,7 @@ public class PilotEvolutionTests
 			host.Stop();
 		}
 
-		host = TestEnv.StartGame(null, false);
+		host = MissionPath.Restart();
 		try
 		{
 			OpenPromotion(host, 2);

@@ -8,16 +8,16 @@ public class PresentBoxTests
 	[Fact]
 	public void ReceivedPresentsAreAddedAndHomeCountFalls()
 	{
-		GameServer.Player player = JobSteps.RegisteredPlayer("Gifted");
+		GameHost host = MissionPath.StartAs("Gifted");
+		GameServer.Player player = MissionPath.Player();
 		foreach (GameServer.Present old in player.Presents) old.Received = true;
 		GameServer.State.GiftPresent(player, new System.Text.Json.Nodes.JsonObject { ["jewel"] = "30" }, "Gift one");
 		GameServer.State.GiftPresent(player, new System.Text.Json.Nodes.JsonObject { ["money"] = "700" }, "Gift two");
 		GameServer.State.GiftPresent(player, new System.Text.Json.Nodes.JsonObject { ["item_id"] = "2", ["item_quantity"] = "2" }, "Gift three");
 		int money = player.Money, missiles = GameServer.State.ItemCount(player, 2);
-		GameHost host = TestEnv.StartGame(null, false);
 		try
 		{
-			JobSteps.LogIn(host);
+			MissionPath.LogIn(host);
 			int jewel = player.Jewel;
 			Assert.Equal(3, UserStatusManager.Get().present_num);
 			Assert.True(host.TapCollision("home_col_presentbox"));

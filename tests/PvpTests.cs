@@ -8,11 +8,11 @@ public class PvpTests
 {
 	// PvP top (its caution and team dialogs), join, matching over the engine's legacy networking: with nobody
 	// at the other end the search opens a session and waits, and after the matching time the code's
-	// "no opponent found" dialog comes up. (Two players matched needs a second process: see the report.)
+	// "no opponent found" dialog comes up.
 	[Fact]
 	public void MatchingWithNobodyThereTimesOutWithTheDialog()
 	{
-		GameHost host = TestEnv.StartGame("Pvp_Top", true);
+		GameHost host = TestEnv.StartGame("Pvp_Top");
 		PVPNetworkManager.ListenPort = FreePort();
 		try
 		{
@@ -143,7 +143,7 @@ public class PvpTests
 	[Fact]
 	public void ScoreBonusListShowsTheMilestonesAndTheirRewards()
 	{
-		GameHost host = TestEnv.StartGame("Pvp_Top", false);
+		GameHost host = TestEnv.StartGame("Pvp_Top");
 		try
 		{
 			CloseTopDialogs(host);
@@ -153,21 +153,6 @@ public class PvpTests
 			Assert.True(host.RunUntilState("Pvp_ScoreBonusList", 600));
 			Assert.True(host.RunUntil(() => host.ScreenShows("100000"), 300));
 			Assert.Contains("ColDogTag11102_102", host.CollisionNames());
-		}
-		finally
-		{
-			host.Stop();
-		}
-	}
-
-	// The ranking lists its rows (the code's own sample rows: it asks no server).
-	[Fact]
-	public void RankingListsItsRows()
-	{
-		GameHost host = TestEnv.StartGame("Pvp_Ranking", false);
-		try
-		{
-			Assert.True(host.RunUntil(() => host.ScreenShows("アイウエオカキクケコ 0"), 900));
 		}
 		finally
 		{

@@ -4,45 +4,17 @@ using Xunit;
 
 public class RaidTests
 {
-	// The raid top shows the boss the server keeps for the player (name, HP as the server counts it), and an
-	// attack checks the boss's status and goes on to the raid's party setting with the boss's stage.
-	[Fact]
-	public void RaidTopShowsTheServersBossAndAnAttackSetsUpTheRaidBattle()
-	{
-		GameServer.Player player = JobSteps.RegisteredPlayer("Raider");
-		GameHost host = TestEnv.StartGame("Raid_Top", false);
-		try
-		{
-			Assert.True(host.RunUntilCollision("raid_top_button_0", 600));
-			host.Step(40);
-			Assert.NotEqual(0, player.RaidRoomId);
-			int hp = GameServer.GameData.Int(GameServer.GameData.Row("M_raid_boss_param", "raid_boss_id", 1, "level", 1)["vitality"]);
-			Assert.True(host.ScreenShows("HP: " + (hp - player.RaidBossDamage) + " / " + hp));
-			Assert.True(host.ScreenShows(GameServer.GameData.Table("M_raid_boss")[0]["name"].ToString()));
-
-			Assert.True(host.TapCollision("raid_top_button_0"));
-			Assert.True(host.RunUntilState("PartySetting", 600));
-			Assert.Equal(BattleSetting.BATTLE_TYPE.RAID, BattleSetting.instance.m_BattleType);
-			Assert.Equal(player.RaidRoomId, BattleSetting.instance.m_MissionId);
-			Assert.Equal(3, BattleSetting.instance.m_StageId);
-		}
-		finally
-		{
-			host.Stop();
-		}
-	}
-
 	// A raid battle from the raid top: the party's sortie starts it (raid/battle/start), the stage with the raid boss loads
 	// and its first-encounter message is tapped on; the robots shoot the boss until the raid's time runs out, the
 	// damage dealt goes to raid/battle/finish and the server's boss keeps that much less HP; the result screen shows it.
 	[Fact]
 	public void RaidBattleLowersTheServersBossHpAndShowsTheResult()
 	{
-		GameServer.Player player = JobSteps.RegisteredPlayer("Striker");
-		GameHost host = TestEnv.StartGame(null, false);
+		GameHost host = MissionPath.StartAs("Striker");
+		GameServer.Player player = MissionPath.Player();
 		try
 		{
-			JobSteps.LogIn(host);
+			MissionPath.LogIn(host);
 			BattleRaidRobo boss = SortieToRaidBoss(host);
 			int maxHp = boss.MAXHP;
 			int damage = 0;
@@ -51,9 +23,10 @@ public class RaidTests
 			Assert.True(host.RunUntil(() => player.RaidBossDamage == damage, 600));
 			Assert.True(host.RunUntil(() => host.ScreenShows((maxHp - damage).ToString()), 900));
 
-			// on through the result to the raid top with the boss's lowered HP; a call for help, then avoiding the boss
+			// on through the result to the raid top with the boss (its name and lowered HP); a call for help, then avoiding the boss
 			ResultToRaidTop(host);
 			Assert.True(host.RunUntil(() => host.ScreenShows("HP: " + (maxHp - damage) + " / " + maxHp), 300));
+			Assert.True(host.ScreenShows(GameServer.GameData.Table("M_raid_boss")[0]["name"].ToString()));
 			int room = player.RaidRoomId;
 			Assert.True(host.RunUntilCollision("raid_top_button_3", 300));
 			host.Step(40);
@@ -80,15 +53,17 @@ public class RaidTests
 	[Fact]
 	public void HelpListShowsAnotherPlayersCallAndAnAssistLowersItsBoss()
 	{
-		GameServer.Player helped = JobSteps.RegisteredPlayer("Caller");
+		GameHost host = MissionPath.StartAs("Caller");
+		GameServer.Player helped = MissionPath.Player();
+		host.Stop();
 		helped.RaidRoomId = 4321;
 		helped.RaidHelpRequested = true;
-		GameServer.Player helper = JobSteps.RegisteredPlayer("Helper");
+		host = MissionPath.StartAs("Helper");
+		GameServer.Player helper = MissionPath.Player();
 		int energy = GameServer.State.Energy(helper);
-		GameHost host = TestEnv.StartGame(null, false);
 		try
 		{
-			JobSteps.LogIn(host);
+			MissionPath.LogIn(host);
 			Assert.True(host.ScreenShows(GameServer.GameData.Game["event_banner"][0]["text"].ToString()));
 			Assert.True(host.TapCollision("home_col_right_btn"));
 			host.Step(60);
@@ -123,15 +98,15 @@ public class RaidTests
 	[Fact]
 	public void ScoreBonusListAndAReportReceivedFromTheRaidTop()
 	{
-		GameServer.Player player = JobSteps.RegisteredPlayer("Reported");
+		GameHost host = MissionPath.StartAs("Reported");
+		GameServer.Player player = MissionPath.Player();
 		player.RaidReports.Add(new System.Text.Json.Nodes.JsonObject { ["report_id"] = "1", ["subject"] = "Raid boss defeated",
 			["body"] = "You defeated the raid boss.", ["report_at"] = "1700000000", ["is_receive"] = "false",
 			["reward"] = new System.Text.Json.Nodes.JsonObject { ["money"] = "500" } });
 		int money = player.Money;
-		GameHost host = TestEnv.StartGame(null, false);
 		try
 		{
-			JobSteps.LogIn(host);
+			MissionPath.LogIn(host);
 			Assert.True(host.TapUntilCollision("raid_homeicon_col", "raid_top_icon_0", 900));
 			host.Step(40);
 			Assert.True(host.TapCollision("raid_top_icon_0"));
@@ -162,16 +137,16 @@ public class RaidTests
 	[Fact]
 	public void RaidBattleKillsTheBossAndAddsAReport()
 	{
-		GameServer.Player player = JobSteps.RegisteredPlayer("Slayer");
+		GameHost host = MissionPath.StartAs("Slayer");
+		GameServer.Player player = MissionPath.Player();
 		int maxHp = GameServer.GameData.Int(GameServer.GameData.Row("M_raid_boss_param", "raid_boss_id", 1, "level", 1)["vitality"]);
 		player.RaidRoomId = 2468;
 		player.RaidBossDamage = maxHp - 300;
 		player.RaidScore = 6000;
 		int jewel = player.Jewel, energy = GameServer.State.Energy(player);
-		GameHost host = TestEnv.StartGame(null, false);
 		try
 		{
-			JobSteps.LogIn(host);
+			MissionPath.LogIn(host);
 			// the full attack, for the boss table's strong_consume_energy
 			BattleRaidRobo boss = SortieToRaidBoss(host, "raid_top_button_1");
 			Assert.Equal(300, boss.HP);

@@ -138,12 +138,12 @@ public class SavedDataTests
 	[Fact]
 	public void RaidFinishRefusedBySessionExpiryIsSentAgainAtTheNextStart()
 	{
-		GameServer.Player p = JobSteps.RegisteredPlayer("Relogged");
-		GameHost host = TestEnv.StartGame(null, false);
+		GameHost host = MissionPath.StartAs("Relogged");
+		GameServer.Player p = MissionPath.Player();
 		int damage = 0, maxHp;
 		try
 		{
-			JobSteps.LogIn(host);
+			MissionPath.LogIn(host);
 			BattleRaidRobo boss = RaidTests.SortieToRaidBoss(host);
 			maxHp = boss.MAXHP;
 			MissionPath.Answer(p, "login", "application_id", p.ApplicationId);

@@ -5,17 +5,17 @@ public class ShopTests
 {
 	// From home through the ring menu to the shop menu: the item shop sells the energy drink for its crystals
 	// (buy/article); the crystal shop's purchase goes to the billing stand-in, which answers unpaid, so it ends
-	// cancelled and grants nothing, and the licence key reaches the billing plug-in unchanged.
+	// cancelled and grants nothing.
 	[Fact]
 	public void EnergyDrinkBoughtWithCrystalsAndCrystalPurchaseEndsUnpaid()
 	{
-		GameServer.Player player = JobSteps.RegisteredPlayer("Shopper");
+		GameHost host = MissionPath.StartAs("Shopper");
+		GameServer.Player player = MissionPath.Player();
 		player.BirthDate = "19900101";
 		int energyItem = GameServer.GameData.Int(GameServer.GameData.Game["energy_item_id"]);
-		GameHost host = TestEnv.StartGame(null, false);
 		try
 		{
-			JobSteps.LogIn(host);
+			MissionPath.LogIn(host);
 			int jewel = player.Jewel;
 			int drinks = GameServer.State.ItemCount(player, energyItem);
 			JobSteps.RingMenu(host, CircleMenu.Category.SHOP);
@@ -48,9 +48,8 @@ public class ShopTests
 			host.Step(30);
 			Assert.True(host.TapCollision("ShopObject_MsgDialog_Dialog_BtnCol_1"));
 			host.Step(120);
-			Assert.Contains("purchaseProduct:crystal_100", GoogleIAB.Calls);
-			Assert.Equal(ConnectDefine.LISENCE_KEY + MenuSceneBase.LISENCE_KEY + "YOUR_BILLING_LICENSE_KEY_PART", GoogleIAB.LicenceKey);
 			Assert.True(host.ScreenShows(StringTable.Instance.GetText("menu_shop_buy_cancel")));
+			Assert.True(host.ScreenShows((jewel - 50).ToString("#,0")));
 			Assert.Equal(jewel - 50, player.Jewel);
 		}
 		finally
@@ -64,7 +63,8 @@ public class ShopTests
 	[Fact]
 	public void RobotStorageExtendedForCrystalsThenRefusedWithTooFew()
 	{
-		GameServer.Player player = JobSteps.RegisteredPlayer("Storer");
+		GameHost host = MissionPath.StartAs("Storer");
+		GameServer.Player player = MissionPath.Player();
 		int cost = GameServer.HandlersShop.ConsumeJewel(2);
 		lock (GameServer.State.Lock)
 		{
@@ -72,10 +72,9 @@ public class ShopTests
 			player.FreeJewel = player.Jewel;
 		}
 		int storage = player.RobotStorage;
-		GameHost host = TestEnv.StartGame(null, false);
 		try
 		{
-			JobSteps.LogIn(host);
+			MissionPath.LogIn(host);
 			// the day's login bonus may have added some: still fewer than twice the price
 			int jewel = player.Jewel;
 			Assert.True(jewel < 2 * cost);

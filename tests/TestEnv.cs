@@ -5,6 +5,9 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using GameHostApp;
 using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 // The test run's folders, the game server stand-in (in this process, on a free loopback port) and the start.
 // The game fixes its save path on first use, so every test uses the same folder and a fresh start empties it.
@@ -49,12 +52,13 @@ static class TestEnv
 		EngineHost.Init(Root + "/data", Root + "/persistent", Resources);
 	}
 
-	/// <summary>Starts the game from the start (Host), pointed at the server stand-in, at the given menu state.</summary>
-	public static GameHost StartGame(string state = null, bool fresh = true)
+	/// <summary>Starts the game from the start (Host), pointed at the server stand-in, at the given menu state; with a
+	/// player's name and no player saved, the start registers that player (GameHostOptions.Player).</summary>
+	public static GameHost StartGame(string state = null, bool fresh = true, string player = null)
 	{
 		Start(fresh);
 		GameHost host = new GameHost();
-		host.Start(new GameHostOptions { ServerUrl = ServerUrl, StartState = state, DataDir = Root, ResourcesDir = Resources, Output = line => { } });
+		host.Start(new GameHostOptions { ServerUrl = ServerUrl, StartState = state, DataDir = Root, ResourcesDir = Resources, Player = player, Output = line => { } });
 		return host;
 	}
 }

@@ -2,7 +2,7 @@ using System.Reflection;
 using GameHostApp;
 using Xunit;
 
-// Issue 15: the unit menu, party edit and party select, from home.
+// The unit menu, party edit and party select, from home.
 public class UnitPartyTests
 {
 	static object Field(object o, string name)
@@ -27,7 +27,7 @@ public class UnitPartyTests
 
 	static void OpenParty(GameHost host)
 	{
-		JobSteps.LogIn(host);
+		MissionPath.LogIn(host);
 		JobSteps.RingMenu(host, CircleMenu.Category.UNIT);
 		Assert.True(host.RunUntilState("Unit", 300));
 		host.Step(40);
@@ -42,14 +42,14 @@ public class UnitPartyTests
 	[Fact]
 	public void PilotAndRobotPutIntoSlotAreShownWithTheirFiguresAndKept()
 	{
-		GameServer.Player p = JobSteps.RegisteredPlayer("Kai");
+		GameHost host = MissionPath.StartAs("Kai");
+		GameServer.Player p = MissionPath.Player();
 		GameServer.Robot robot;
 		lock (GameServer.State.Lock)
 		{
 			GameServer.State.AddPilot(p, 3);
 			robot = GameServer.State.AddRobot(p, 2);
 		}
-		GameHost host = TestEnv.StartGame(null, false);
 		try
 		{
 			OpenParty(host);
@@ -87,7 +87,7 @@ public class UnitPartyTests
 			host.Stop();
 		}
 
-		host = TestEnv.StartGame(null, false);
+		host = MissionPath.Restart();
 		try
 		{
 			OpenParty(host);
@@ -107,8 +107,7 @@ public class UnitPartyTests
 	[Fact]
 	public void PartiesSwitchAndARobotFromAnotherSlotMovesButALeaderWithoutOneIsRefused()
 	{
-		JobSteps.RegisteredPlayer("Rin");
-		GameHost host = TestEnv.StartGame(null, false);
+		GameHost host = MissionPath.StartAs("Rin");
 		try
 		{
 			OpenParty(host);
