@@ -19,12 +19,8 @@ namespace GameHostApp
 		public string DataDir;
 		/// <summary>The resources folder (002_Gacha/Resources); null: found from the executable or the current directory.</summary>
 		public string ResourcesDir;
-		/// <summary>Where the log and the screen reports go (null: nowhere; they are kept in Log either way).</summary>
+		/// <summary>Where the log and the screen reports go (null: nowhere).</summary>
 		public Action<string> Output;
-		/// <summary>Frames to wait after a menu state change before its screen texts are printed.</summary>
-		public int TextsDelayFrames = 30;
-		/// <summary>Prefix each game log line with its frame number.</summary>
-		public bool FramePrefix = true;
 		/// <summary>
 		/// When set and no player is saved: registers a player of this name on the server and saves what a
 		/// registration saves (ConnectRegister: the RegisterData keys), so the start is a returning player's.
@@ -44,17 +40,9 @@ namespace GameHostApp
 		string m_LastState = "";
 		int m_StateChangedFrame = -1;
 		bool m_TextsPrinted = true;
-		readonly List<string> m_Log = new List<string>();
-		readonly List<string> m_StateHistory = new List<string>();
 
 		/// <summary>Frames stepped since Start.</summary>
 		public int Frame { get; private set; }
-
-		/// <summary>Everything the host printed (game log and reports), in order.</summary>
-		public IList<string> Log { get { return m_Log; } }
-
-		/// <summary>Every menu state the game entered, in order.</summary>
-		public IList<string> StateHistory { get { return m_StateHistory; } }
 
 		/// <summary>Application.Quit was called.</summary>
 		public bool QuitRequested { get { return EngineHost.QuitRequested; } }
@@ -71,8 +59,6 @@ namespace GameHostApp
 			m_LastState = "";
 			m_StateChangedFrame = -1;
 			m_TextsPrinted = true;
-			m_Log.Clear();
-			m_StateHistory.Clear();
 
 			ResourcesPath = m_Options.ResourcesDir ?? FindResourcesPath();
 			if (ResourcesPath == null)
@@ -83,13 +69,6 @@ namespace GameHostApp
 
 			EngineHost.Reset();
 			EngineHost.Init(Path.Combine(DataDir, "data"), Path.Combine(DataDir, "persistent"), ResourcesPath);
-			// Every start on a device is a new process: a later start in this process first gives the game's statics back
-			// the values a new process has.
-			if (s_Started)
-			{
-				ResetGameStatics();
-			}
-			s_Started = true;
 			EngineHost.LogSink = OnGameLog;
 			EngineHost.LevelLoader = Scenes.Build;
 			// The project's script execution order: the menu's state machine after the sprites whose touch handlers it reads.
@@ -112,49 +91,6 @@ namespace GameHostApp
 			Print("host: data " + DataDir);
 			Print("host: server " + url);
 			EngineHost.LoadLevelNow("MenuScene");
-		}
-
-		static bool s_Started;
-
-		/// <summary>
-		/// Gives every static field of the game assembly's types (and of the generic game types they derive from) the value
-		/// a new process has: default first, then the type's static initializer run again. Readonly fields keep their values
-		/// (the initializer gives them the same ones).
-		/// </summary>
-		static void ResetGameStatics()
-		{
-			const System.Reflection.BindingFlags Statics = System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly;
-			System.Reflection.Assembly game = typeof(MenuSceneMain).Assembly;
-			HashSet<Type> types = new HashSet<Type>();
-			foreach (Type t in game.GetTypes())
-			{
-				for (Type b = t; b != null && b.Assembly == game && !b.ContainsGenericParameters; b = b.BaseType)
-				{
-					types.Add(b);
-				}
-			}
-			foreach (Type t in types)
-			{
-				System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(t.TypeHandle);
-				foreach (System.Reflection.FieldInfo f in t.GetFields(Statics))
-				{
-					if (!f.IsLiteral && !f.IsInitOnly)
-					{
-						f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-					}
-				}
-				if (t.TypeInitializer != null)
-				{
-					// Reflection's Invoke does not run a type initializer a second time: call its code through its address.
-					System.Reflection.Emit.DynamicMethod call = new System.Reflection.Emit.DynamicMethod("cctor", typeof(void), System.Type.EmptyTypes, typeof(GameHost).Module, true);
-					System.Reflection.Emit.ILGenerator il = call.GetILGenerator();
-					il.Emit(System.Reflection.Emit.OpCodes.Ldc_I8, (long)t.TypeInitializer.MethodHandle.GetFunctionPointer());
-					il.Emit(System.Reflection.Emit.OpCodes.Conv_I);
-					il.EmitCalli(System.Reflection.Emit.OpCodes.Calli, System.Reflection.CallingConventions.Standard, typeof(void), System.Type.EmptyTypes, null);
-					il.Emit(System.Reflection.Emit.OpCodes.Ret);
-					((Action)call.CreateDelegate(typeof(Action)))();
-				}
-			}
 		}
 
 		/// <summary>Sends OnApplicationQuit, saves PlayerPrefs and clears the engine.</summary>
@@ -663,13 +599,12 @@ namespace GameHostApp
 				m_LastState = state;
 				if (state.Length > 0)
 				{
-					m_StateHistory.Add(state);
 					Print("=== state " + state + " (frame " + Frame + ")");
 					m_StateChangedFrame = Frame;
 					m_TextsPrinted = false;
 				}
 			}
-			if (!m_TextsPrinted && Frame - m_StateChangedFrame >= m_Options.TextsDelayFrames)
+			if (!m_TextsPrinted && Frame - m_StateChangedFrame >= 30)
 			{
 				m_TextsPrinted = true;
 				PrintScreenTexts();
@@ -678,15 +613,11 @@ namespace GameHostApp
 
 		void OnGameLog(string line)
 		{
-			Print(m_Options != null && m_Options.FramePrefix ? "[" + Frame + "] " + line : line);
+			Print("[" + Frame + "] " + line);
 		}
 
 		void Print(string line)
 		{
-			lock (m_Log)
-			{
-				m_Log.Add(line);
-			}
 			if (m_Options != null && m_Options.Output != null)
 			{
 				m_Options.Output(line);
