@@ -163,7 +163,7 @@ public class BattleRockon : MonoBehaviour
 
     public void SetPlayerActive(bool _isPlyaerActive)
     {
-        // In Target display mode visibility follows attach alone, so this call is ignored.
+        // In Always display mode visibility follows attach alone, so this call is ignored.
         if( SingletonMonoBehaviour<BattleConfig>.Instance.RockonDisp == BattleConfig.RockonDispType.Always )
         {
             return;

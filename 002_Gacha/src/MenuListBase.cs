@@ -673,7 +673,7 @@ internal abstract class MenuListBase
 		if(isProtected){
 			obj.SetSpriteProtected();
 			// The icon flags are written back into item.data, so the FAVORITE sort uses
-			// ENABLE_ICON_PROTECTED as set on the last draw.
+			// IS_FAVORITE as set on the last draw.
 			item.data[(int)DrawItem.DATA.IS_FAVORITE] = 1;
 		}
 		if(isProtected == false){
@@ -697,8 +697,8 @@ internal abstract class MenuListBase
 		
 		// 個々のアイコン
 		bool isProc = false;
-		// Every selectable state other than SELECTABLE hides all the other icons. Entries with no
-		// SELLABLE key, or with SELECTABLE, get the full reset below.
+		// Every selectable state other than CAN hides all the other icons. Entries with no
+		// SELECTABLE key, or with CAN, get the full reset below.
 		if(item.data.ContainsKey((int)DrawItem.DATA.SELECTABLE)){
 			int select_enable = item.data[(int)DrawItem.DATA.SELECTABLE];
 			if(select_enable != (int)DrawItem.SELECTABLE.CAN){
@@ -776,7 +776,7 @@ internal abstract class MenuListBase
 					else if(select_enable >= (int)DrawItem.SELECTABLE.ALREADY_PARTY_MEMBER && select_enable <= (int)DrawItem.SELECTABLE.ALREADY_PARTY_MEMBER_END){
 						obj.SetGrayOut(m_ListItem, false);
 						// Party member ranges are turned into a party number that starts at 1. For
-						// example, MIN+2 gives party 3.
+						// example, ALREADY_PARTY_MEMBER+2 gives party 3.
 						obj.SetSpriteSelectPartyMember(select_enable - (int)DrawItem.SELECTABLE.ALREADY_PARTY_MEMBER + 1);	// 1始まりのPartyNumber
 						obj.SetSpriteActive(DrawIcon.TYPE.PARTY, false);
 						obj.SetSpriteActive(DrawIcon.TYPE.SELECTED,	false);
@@ -826,7 +826,7 @@ internal abstract class MenuListBase
 			int itemsNum = m_ItemDataList.Count;
 		
 			for(int i = 0; i<itemsNum; ++i){
-				// Runs before UpdateDrawItem so the redraw reads fresh SELLABLE values.
+				// Runs before UpdateDrawItem so the redraw reads fresh SELECTABLE values.
 				m_ItemDataList[i].data[(int)DrawItem.DATA.SELECTABLE] = (int)m_IsSelectableProc(m_ItemDataList[i]);
 			}
 		}
@@ -1077,7 +1077,7 @@ internal abstract class MenuListBase
 
 		// ソート順を登録
 		int idx = 0;
-		// SORT_IDX records the final position, including the takeoff entry, so it matches the
+		// DRAW_INDEX records the final position, including the takeoff entry, so it matches the
 		// index into m_ItemDataList.
 		foreach(var item in m_ItemDataList){
 			item.data[(int)DrawItem.DATA.DRAW_INDEX] = idx;

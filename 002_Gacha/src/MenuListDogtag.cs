@@ -259,7 +259,7 @@ internal class MenuListDogtag : MenuListBase {
         DrawItem item_data = m_ItemDataList[request_data_index];
 
         M_dog_tag dogtag = null;
-        // The master row is looked up by the ARG value as a string key.
+        // The master row is looked up by the DOGTAG_ID value as a string key.
         dogtag = DogtagTable.Get(item_data.data[(int)DrawItem.DATA.DOGTAG_ID].ToString());
 		
 		// A null root marks a fresh draw object, so the collision and the layer must be set up

@@ -140,7 +140,7 @@ public class MenuStateGachaList : MenuStateBase
 			// ガチャ交換回避ガチャ使用確認
 			///////////////////////////////////////////////////////////////////////////////////////////////////////
 			case PHASE.SEND_GIFT:
-				// Acts once the dialog leaves its DIALOG state; only DECIDE unlocks the grid, and
+				// Acts once the dialog leaves its NONE state; only DECIDE unlocks the grid, and
 				// any other choice leaves the phase in SEND_GIFT.
 				if (m_GachaSendGift != null && m_GachaSendGift.select != GachaDialogBase.SELECT.NONE)
 				{

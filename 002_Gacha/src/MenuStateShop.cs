@@ -185,7 +185,7 @@ public class MenuStateShop : MenuStateBase
 				return;
 
 			m_NextState = (int)m_ParentScene.GetBackState();
-			// Returning to TOP only fades the menu; other back states slide the item list out
+			// Returning to Home only fades the menu; other back states slide the item list out
 			// through StateOut.
 			if (m_NextState == (int)MenuSceneMain.MenuState.Home)
 			{

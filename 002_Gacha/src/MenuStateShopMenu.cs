@@ -770,7 +770,7 @@ public class MenuStateShopMenu : MenuStateBase {
                 if ( GetPhaseSec() > StateChangeSec ) {
                     if (m_NextState != -1) {
                         if ((MenuSceneMain.MenuState)m_NextState == MenuSceneMain.MenuState.Shop) {
-                            // The billing terms screen returns to the shop menu when it is closed.
+                            // The crystal shop returns to the shop menu when it is closed.
                             m_ParentScene.SetBackState( MenuSceneMain.MenuState.ShopMenu );
                         }
 

@@ -1273,9 +1273,9 @@ internal class MenuStateTrail_Combine : MenuStateBase
 			for(int idx = 0; idx < num; idx++) {
 				// 選択済みならグレーアウト
 				if( key == m_Parent.m_SozaiSelectIdxList[ idx ].userHasId ){
-					// Picked items return ALREADY_SELECT_NO1 + their order. This relies on NO1 to
-					// NO10 being consecutive enum values; for example, the third pick gives NO1 +
-					// 2.
+					// Picked items return ALREADY_SELECT_NUMBER + their order. This relies on
+					// ALREADY_SELECT_NUMBER to ALREADY_SELECT_NUMBER_END being consecutive enum
+					// values; for example, the third pick gives ALREADY_SELECT_NUMBER + 2.
 					return (DrawItem.SELECTABLE)( (int)DrawItem.SELECTABLE.ALREADY_SELECT_NUMBER + idx );
 				}
 			}

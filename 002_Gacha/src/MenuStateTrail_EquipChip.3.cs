@@ -64,7 +64,7 @@ public partial class ChipParamView{
       }
       if(m_FadeMat != null){
         // The swap happens at two points of the shared fade material's cycle, at COLOR_SECOND_WAIT
-        // for the first pair and at INVISIBLE for the second. Each step uses the mirrored
+        // for the first pair and at COLOR_FIRST_WAIT for the second. Each step uses the mirrored
         // material, so one text fades in while the other fades out.
         if( (m_IsFirstColor && m_FadeMat[0].GetStep() == FadeMaterial.FadeStep.COLOR_SECOND_WAIT) ||
             (!m_IsFirstColor && m_FadeMat[0].GetStep() == FadeMaterial.FadeStep.COLOR_FIRST_WAIT) ){

@@ -1040,7 +1040,7 @@ internal class MenuStateTrail_Sell : MenuStateBase
 		int res = this.IsItemSellSelected(item);
 		// The already-selected check must come first. A picked item then keeps showing its pick
 		// number even after the 10-item cap is reached, so it can still be tapped to deselect.
-		// Index 0 maps to SELECTED_1, index 1 to the next value, and so on.
+		// Index 0 maps to ALREADY_SELECT_NUMBER, index 1 to the next value, and so on.
 		if (res != -1)
 		{
 			return DrawItem.SELECTABLE.ALREADY_SELECT_NUMBER + this.IsItemSellSelected(item);

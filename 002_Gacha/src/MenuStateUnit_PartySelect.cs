@@ -2080,7 +2080,7 @@ public override MenuStateBase.Command CreateCommand( string type, bool press, in
 	private DrawItem.SELECTABLE IsSelectablePilotProc(DrawItem pilot) {
 		if(pilot.data.ContainsKey((int)DrawItem.DATA.PILOT_ID) == true) {
 			// A slot id of 0 marks the leader, -1 means not in the party, and 1 to 4 map onto
-			// ALREADY_PARTY_UNIT0 plus the slot id, so that enum's order must match the slot
+			// ALREADY_PARTY_LEADER plus the slot id, so that enum's order must match the slot
 			// numbers.
 			int unit_id = (int)m_TempUnitManager.IsInPartyUnitIdPilot(pilot.data[(int)DrawItem.DATA.PILOT_ID]);
 			if(unit_id == 0) {
