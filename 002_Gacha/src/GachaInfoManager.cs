@@ -30,7 +30,6 @@ public class GachaInfoManager
 		public int			id				= -1;
 		public TYPE			type			= TYPE.RARE;
 		public int			cost			= 0;			//	1回の消費（ジュエル or チケット）
-		public int			play_count		= -1;			//	1回で引く数（-1:サーバー任せ）
 		public bool			is_ticket		= false;		//	チケットで引く
 		public bool			is_play			= false;		//	今引ける
 		public bool			is_detail		= false;		//	詳細ページがある
@@ -542,26 +541,12 @@ public class GachaInfoManager
 		info.end		= ParseLong( json.GetField( "end_time" ), -1 );
 
 		JsonData banner = json.GetField( "banner_image_id" );
-		if( banner != null )
+		for( int i = 0; i < banner.Count; i++ )
 		{
-			if( banner.IsArray )
+			string name = ParseString( banner[i], string.Empty );
+			if( name != string.Empty && name != "-1" )
 			{
-				for( int i = 0; i < banner.Count; i++ )
-				{
-					string name = ParseString( banner[i], string.Empty );
-					if( name != string.Empty && name != "-1" )
-					{
-						info.banner_id.Add( name );
-					}
-				}
-			}
-			else
-			{
-				string name = ParseString( banner, string.Empty );
-				if( name != string.Empty && name != "-1" )
-				{
-					info.banner_id.Add( name );
-				}
+				info.banner_id.Add( name );
 			}
 		}
 
@@ -583,8 +568,7 @@ public class GachaInfoManager
 
 	/// <summary>
 	/// play/gasha・get/gasha/tutorial の答え（RobotRewardData）を当選品にする. False when the
-	/// answer holds no prize. A robot not yet in the robot dictionary is new (once per draw); prizes
-	/// marked to_gift, or else the last present_receive_count ones, went to the present box.
+	/// answer holds no prize; is_new and to_gift (went to the present box) come with each prize.
 	/// </summary>
 	public bool ParseGachaData( JsonData json )
 	{
@@ -600,8 +584,6 @@ public class GachaInfoManager
 			return false;
 		}
 
-		List<int> newCheck = new List<int>();
-		bool hasGiftField = false;
 		for( int i = 0; i < list.Count; i++ )
 		{
 			JsonData data = list[i];
@@ -617,40 +599,9 @@ public class GachaInfoManager
 				continue;
 			}
 
-			JsonData isNew = data.GetField( "is_new" );
-			if( isNew != null )
-			{
-				prize.is_new = ParseBool( isNew, false );
-			}
-			else
-			{
-				prize.is_new = UserHasTrailDictionaryManager.CheckHaveNever( prize.id ) && !newCheck.Contains( prize.id );
-			}
-			newCheck.Add( prize.id );
-
-			JsonData toGift = data.GetField( "to_gift" );
-			if( toGift != null )
-			{
-				prize.to_gift = ParseBool( toGift, false );
-				hasGiftField = true;
-			}
+			prize.is_new			= ParseBool( data.GetField( "is_new" ), false );
+			prize.to_gift			= ParseBool( data.GetField( "to_gift" ), false );
 			m_PrizeList.Add( prize );
-		}
-
-		if( !hasGiftField )
-		{
-			JsonData receive = json.GetField( "ReceiveGashaDirectData" );
-			if( receive != null )
-			{
-				int presentNum = ParseInt( receive.GetField( "present_receive_count" ), 0 );
-				for( int i = m_PrizeList.Count - presentNum; i < m_PrizeList.Count; i++ )
-				{
-					if( i >= 0 )
-					{
-						m_PrizeList[i].to_gift = true;
-					}
-				}
-			}
 		}
 
 		return m_PrizeList.Count > 0;

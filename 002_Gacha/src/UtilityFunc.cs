@@ -1,10 +1,6 @@
 using System;
 using System.Collections;
 using System.Globalization;
-using System.Reflection;
-using System.Text.Json;
-using System.Text.Json.Serialization;
-using System.Text.Json.Serialization.Metadata;
 using UnityEngine;
 
 /// <summary>
@@ -103,43 +99,9 @@ public static class UtilityFunc
 	//-------------------------------------------------------------------------
 	// JSON of the save classes
 
-	private static JsonSerializerOptions s_JsonOptions = CreateJsonOptions();
-
-	private static JsonSerializerOptions CreateJsonOptions()
-	{
-		DefaultJsonTypeInfoResolver resolver = new DefaultJsonTypeInfoResolver();
-		resolver.Modifiers.Add(KeepFieldsOnly);
-		JsonSerializerOptions options = new JsonSerializerOptions();
-		options.IncludeFields = true;
-		options.TypeInfoResolver = resolver;
-		options.NumberHandling = JsonNumberHandling.AllowNamedFloatingPointLiterals;
-		options.ReferenceHandler = ReferenceHandler.IgnoreCycles;
-		return options;
-	}
-
-	/// <summary>
-	/// Like the engine's serializer: public fields only (no properties), without [NonSerialized]
-	/// ones.
-	/// </summary>
-	private static void KeepFieldsOnly(JsonTypeInfo info)
-	{
-		if (info.Kind != JsonTypeInfoKind.Object)
-		{
-			return;
-		}
-		for (int i = info.Properties.Count - 1; i >= 0; i--)
-		{
-			FieldInfo field = info.Properties[i].AttributeProvider as FieldInfo;
-			if (field == null || field.IsDefined(typeof(NonSerializedAttribute), false))
-			{
-				info.Properties.RemoveAt(i);
-			}
-		}
-	}
-
 	public static string SerializeObject<T>(T obj)
 	{
-		return JsonSerializer.Serialize<T>(obj, s_JsonOptions);
+		return LitJson.JsonMapper.ToJson(obj);
 	}
 
 	/// <summary>
@@ -147,7 +109,7 @@ public static class UtilityFunc
 	/// </summary>
 	public static T DeserializeObject<T>(string json)
 	{
-		return JsonSerializer.Deserialize<T>(json, s_JsonOptions);
+		return LitJson.JsonMapper.ToObject<T>(json);
 	}
 
 	//-------------------------------------------------------------------------

@@ -28,12 +28,6 @@ namespace Gacha
 
 		private int m_NumberIndex;
 		private int m_NumberEnd;
-		private int m_Frame;
-
-		/// <summary>
-		/// Frames a piece may take at most, so a missing animation cannot hold the show.
-		/// </summary>
-		private const int STEP_FRAME_MAX = 180;
 
 		/// <summary>
 		///  コンストラクタ
@@ -43,7 +37,6 @@ namespace Gacha
 			m_ShowRes = res;
 			m_Rarity = rarity;
 			m_Rand = rand;
-			m_Frame = 0;
 
 			// The black cover from loading gives way to the machine.
 			m_ShowRes.SetEnableSprite((int)ShowResources.SPRITE_ID.BLACK, false);
@@ -83,7 +76,6 @@ namespace Gacha
 						if (m_NumberIndex < m_NumberEnd)
 						{
 							m_NumberIndex++;
-							m_Frame = 0;
 							Play(m_NumberIndex, false);
 							SoundPlayer.PlaySE(Sound.SE.SE051_MN_GACHA02);
 						}
@@ -151,7 +143,6 @@ namespace Gacha
 
 		private void NextStep(STATE state)
 		{
-			m_Frame = 0;
 			m_State = state;
 		}
 
@@ -171,11 +162,6 @@ namespace Gacha
 
 		private bool IsStepEnd(int index)
 		{
-			++m_Frame;
-			if (m_Frame > STEP_FRAME_MAX)
-			{
-				return true;
-			}
 			MenuSprite sprite = m_ShowRes.GetSprite(index);
 			if (sprite == null)
 			{
