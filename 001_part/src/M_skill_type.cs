@@ -11,25 +11,6 @@ public class M_skill_type : ParamBase
     public string id;
     public string name;
     
-    public M_skill_type()
-    {
-    }
-    
-    public M_skill_type(
-        string id
-        , string name
-    )
-    {
-        this.id = id;
-        this.name = name;
-    }
-    
-    public M_skill_type(M_skill_type obj)
-    {
-        this.id = obj.id;
-        this.name = obj.name;
-    }
-    
     public M_skill_type(LitJson.JsonData json, Dictionary<string, int> keyDic)
     {
         ParseJson(json, keyDic);

@@ -91,15 +91,6 @@ public class BattleTutorialManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// 増援の停止を解く（チュートリアルの進行側から呼ぶ）
-	/// </summary>
-	public void ReleaseReinforce()
-	{
-		StopReinforceCutIn	= false;
-		StopReinforceRobo	= false;
-	}
-
-	/// <summary>
 	/// チュートリアルでチェインバーストを始めてよいか.
 	/// The chain must have been joined before its timer ran out, hold the caster and at least one
 	/// member, and every member must aim at the same single target; otherwise the chain is cancelled

@@ -5,8 +5,7 @@ using UnityEngine;
 /// is a colour whose alpha runs between 0 (clear) and the maximum alpha (covered) over the given
 /// seconds; a time of 0 applies at once. IsFade is true while it runs, IsFadeOut once a fade out has
 /// finished (the screen stays covered), IsFadeOutNow while a fade out runs. The "Anm" fades are the
-/// animated menu transitions and last ANM_SEC. Nothing is drawn in this build: the host can read
-/// GetAlpha and GetColor.
+/// animated menu transitions and last ANM_SEC. Nothing is drawn in this build.
 /// </summary>
 public class FadeControl : MonoBehaviour {
 	private enum FADE {
@@ -32,8 +31,6 @@ public class FadeControl : MonoBehaviour {
 	private float	m_Time = 0.0f;
 	private bool	m_IsFade = false;
 	private FADE	m_Dir = FADE.NONE;
-	private bool	m_IsAnm = false;
-	private bool	m_IsBattleFade = false;
 
 	public static FadeControl Instance {
 		get {
@@ -96,7 +93,6 @@ public class FadeControl : MonoBehaviour {
 		m_Color = m_ColorTo;
 		m_Time = m_Sec;
 		m_IsFade = false;
-		m_IsAnm = false;
 	}
 
 	public void FadeOut(float sec) {
@@ -120,39 +116,24 @@ public class FadeControl : MonoBehaviour {
 	// アニメ付きのフェードアウト
 	public void FadeOutAnm() {
 		FadeOut(ANM_SEC);
-		m_IsAnm = true;
 	}
 
 	// アニメ付きのフェードイン
 	public void FadeInAnm() {
 		FadeIn(ANM_SEC);
-		m_IsAnm = true;
 	}
 
 	/// <summary>
-	/// Stops the transition animation; the fade's alpha stays where it is.
+	/// Stops the transition animation (none is drawn in this build); the fade's alpha stays where it is.
 	/// </summary>
 	public void ResetFadeSsa() {
-		m_IsAnm = false;
-	}
-
-	public bool IsFadeAnm() {
-		return m_IsAnm;
 	}
 
 	/// <summary>
-	/// The next fade out is the transition into a battle (flag true) or a plain one (false).
+	/// The next fade out is the transition into a battle (flag true) or a plain one (false); with
+	/// nothing drawn in this build both fade alike.
 	/// </summary>
-	public void ChagenToBattleFade() {
-		ChagenToBattleFade(true);
-	}
-
-	public void ChagenToBattleFade(bool flag) {
-		m_IsBattleFade = flag;
-	}
-
-	public bool IsBattleFade() {
-		return m_IsBattleFade;
+	public void ChagenToBattleFade(bool flag = true) {
 	}
 
 	public bool IsFade() {
@@ -197,13 +178,5 @@ public class FadeControl : MonoBehaviour {
 	public void SetPriority(float z) {
 		Vector3 pos = transform.localPosition;
 		transform.localPosition = new Vector3(pos.x, pos.y, z);
-	}
-
-	public float GetAlpha() {
-		return m_Alpha;
-	}
-
-	public Color GetColor() {
-		return new Color(m_Color.r, m_Color.g, m_Color.b, m_Alpha);
 	}
 }

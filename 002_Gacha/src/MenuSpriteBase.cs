@@ -280,10 +280,6 @@ public class MenuSpriteBase : MonoBehaviour {
 		m_VertexColor = color;
 	}
 
-	public Color GetVertexColor() {
-		return m_VertexColor;
-	}
-
 	public void SetLayer(int layer) {
 		MenuSceneBase.SetLayer(gameObject, layer, true);
 	}

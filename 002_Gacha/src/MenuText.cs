@@ -17,7 +17,6 @@ public class MenuText : MonoBehaviour {
 
 	protected string	m_Text = string.Empty;
 	protected Color		m_Color = new Color(1.0f, 1.0f, 1.0f, 1.0f);
-	protected string	m_FontName = string.Empty;
 
 	protected bool		m_IsShadow = false;
 	protected Vector3	m_ShadowPos = new Vector3(1.0f, -1.0f, 1.0f);
@@ -87,10 +86,6 @@ public class MenuText : MonoBehaviour {
 		GetTextMesh().text = str;
 	}
 
-	public string GetDisplayText() {
-		return GetTextMesh().text;
-	}
-
 	public string GetText() {
 		return m_Text;
 	}
@@ -111,7 +106,6 @@ public class MenuText : MonoBehaviour {
 	/// An unknown font keeps the current one.
 	/// </summary>
 	public void ChangeFont(string font_name) {
-		m_FontName = font_name;
 		Font font = FontManager.GetFont(font_name);
 		if (font == null) {
 			font = Resources.Load(font_name) as Font;
@@ -123,10 +117,6 @@ public class MenuText : MonoBehaviour {
 		if (font.material != null) {
 			m_Renderer.material = font.material;
 		}
-	}
-
-	public string GetFontName() {
-		return m_FontName;
 	}
 
 	public void SetMaterial(Material mat) {

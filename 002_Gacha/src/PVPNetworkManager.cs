@@ -51,14 +51,13 @@ public class PVPNetworkManager : SingletonMonoBehaviour<PVPNetworkManager>
 	//	やり直しまでの待ち時間
 	private const float		RETRY_WAIT_SEC	= 0.5f;
 
-	public bool				DebugGUI				= false;
+	public bool				DebugGUI				= false;	//	no debug label is drawn
 	public bool				RecieveOtherPlayerInfo	= false;
 	public bool				RecieveOtherStageId		= false;
 
 	private NetworkView		m_View;
 	private static NetworkViewID	s_SceneViewID	= NetworkViewID.unassigned;
 	private MATCH_STATE		m_MatchState	= MATCH_STATE.NONE;
-	private bool			m_GoDirectBattle = false;
 	private float			m_RetryTimer	= 0.0f;
 
 	private bool			m_IsSession		= false;	//	相手とつながっている
@@ -66,9 +65,6 @@ public class PVPNetworkManager : SingletonMonoBehaviour<PVPNetworkManager>
 	private List<NetworkViewID> m_MyViewIDs		= new List<NetworkViewID>();
 	private List<NetworkViewID> m_OtherViewIDs	= new List<NetworkViewID>();
 	private NetworkViewID[]	m_OtherViewIDWork	= new NetworkViewID[VIEW_ID_NUM];
-
-	private int				m_MyStageId		= 0;
-	private int				m_OtherStageId	= 0;
 
 	//	同期待ち
 	private Dictionary<SYNC_STATE, Action>	m_SyncWait		= new Dictionary<SYNC_STATE, Action>();
@@ -109,14 +105,12 @@ public class PVPNetworkManager : SingletonMonoBehaviour<PVPNetworkManager>
 	//	マッチング
 
 	/// <summary>
-	/// マッチング開始. With goDirectBattle the battle scene is loaded as soon as the match is made
-	/// (debug start); otherwise the menu polls isConnected().
+	/// マッチング開始. The menu then polls isConnected(); goDirectBattle is not used.
 	/// </summary>
 	public void StartMatching( bool goDirectBattle )
 	{
 		CloseSession();
 		ResetState();
-		m_GoDirectBattle = goDirectBattle;
 		TryConnect();
 	}
 
@@ -161,8 +155,6 @@ public class PVPNetworkManager : SingletonMonoBehaviour<PVPNetworkManager>
 		m_MyViewIDs.Clear();
 		m_OtherViewIDs.Clear();
 		m_OtherViewIDWork		= new NetworkViewID[VIEW_ID_NUM];
-		m_MyStageId				= 0;
-		m_OtherStageId			= 0;
 		RecieveOtherPlayerInfo	= false;
 		RecieveOtherStageId		= false;
 		m_SyncWait.Clear();
@@ -318,7 +310,6 @@ public class PVPNetworkManager : SingletonMonoBehaviour<PVPNetworkManager>
 	/// </summary>
 	public void SendPVPStageId( int stageId )
 	{
-		m_MyStageId = stageId;
 		m_View.RPC( "RecvStageId", RPCMode.Others, stageId );
 	}
 
@@ -351,15 +342,6 @@ public class PVPNetworkManager : SingletonMonoBehaviour<PVPNetworkManager>
 			m_OtherViewIDs.Add( m_OtherViewIDWork[i] );
 		}
 		m_IsReceiveViewID = true;
-
-		if( m_GoDirectBattle && isConnected() )
-		{
-			m_GoDirectBattle = false;
-			BattleSetting.instance.m_BattleType = BattleSetting.BATTLE_TYPE.PVP;
-			BattleSetting.instance.m_StageId = 1;
-			BattleSetting.instance.m_MissionId = 1;
-			Application.LoadLevel( "BattleCommon" );
-		}
 	}
 
 	[RPC]
@@ -376,7 +358,6 @@ public class PVPNetworkManager : SingletonMonoBehaviour<PVPNetworkManager>
 	[RPC]
 	void RecvStageId( int stageId )
 	{
-		m_OtherStageId = stageId;
 		if( Network.isClient )
 		{
 			BattleManager.StageId = stageId;
@@ -408,19 +389,5 @@ public class PVPNetworkManager : SingletonMonoBehaviour<PVPNetworkManager>
 		}
 		StageCreater.SetPVPEnemyInfo( ref roboList, ref campInfo );
 		RecieveOtherPlayerInfo = true;
-	}
-
-	//---------------------------------------------------------------------------------------
-
-	void OnGUI()
-	{
-		if( !DebugGUI )
-		{
-			return;
-		}
-		string text = "PVP " + m_MatchState + " " + Network.peerType
-			+ " connected:" + isConnected()
-			+ " stage:" + m_MyStageId + "/" + m_OtherStageId;
-		GUI.Label( new Rect( 10, 10, 600, 30 ), text );
 	}
 }

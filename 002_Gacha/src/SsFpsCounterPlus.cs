@@ -16,11 +16,6 @@ public class SsFpsCounterPlus : MonoBehaviour
 	private float	m_TimeLeft	= 0.0f;
 	private float	m_Fps		= 0.0f;
 
-	public float GetFps()
-	{
-		return m_Fps;
-	}
-
 	public int GetFontSize()
 	{
 		return Mathf.Max( 1, (int)( BaseFontSize * Screen.height / 960.0f ) );

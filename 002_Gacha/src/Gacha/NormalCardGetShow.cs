@@ -16,7 +16,6 @@ namespace Gacha
 		private enum STATE
 		{
 			CARD_IN = 0,
-			CARD_GET,
 			CARD_WAIT,
 			CARD_DETAIL_IN,
 			CARD_DETAIL,
@@ -30,11 +29,9 @@ namespace Gacha
 		private CardProduction m_Card;
 
 		private int m_Rarity;
-		private int m_Rand;
 		private bool m_IsContinuous;
 		private bool m_IsSkipTouch;
 		private bool m_GetAnimSkip;
-		private int m_Frame;
 
 		private SsPart m_AnimPart;
 		private UnityEngine.GameObject m_SE;
@@ -51,11 +48,9 @@ namespace Gacha
 			m_ShowRes = res;
 			m_Rarity = rarity;
 			m_Card = card;
-			m_Rand = rand;
 			m_IsContinuous = is_continuous;
 			m_IsSkipTouch = is_detail;
 			m_GetAnimSkip = false;
-			m_Frame = 0;
 
 			m_AnimPart = null;
 			MenuSprite nullAnim = m_ShowRes.GetRaritySprite(RARITY_SPRITE.NULL_ANIM, m_Rarity, 0);
@@ -116,7 +111,6 @@ namespace Gacha
 					}
 					break;
 
-				case STATE.CARD_GET:
 				case STATE.CARD_WAIT:
 					UpdateCardAnim();
 
@@ -174,7 +168,6 @@ namespace Gacha
 			{
 				return;
 			}
-			m_Frame = 0;
 			HideRarityEffect();
 			m_Card.SetCardVisible(true);
 			m_Card.StatusIn();
@@ -255,7 +248,6 @@ namespace Gacha
 					m_GetAnimSkip = true;
 					break;
 
-				case STATE.CARD_GET:
 				case STATE.CARD_WAIT:
 					m_GetAnimSkip = true;
 					break;
