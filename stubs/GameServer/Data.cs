@@ -1,5 +1,5 @@
-// Stands in for the game's server: the small data set (master tables, gacha, shop, rewards) read from data/, and the
-// game's own text tables (002_Gacha/Resources/text) as its texts.
+// Stands in for the game's server: the small data set (gacha, shop, rewards) read from data/, and the game's own master
+// tables (002_Gacha/Resources/parameter) and text tables (002_Gacha/Resources/text) as its tables and texts.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -21,30 +21,31 @@ namespace GameServer
 
 		public static void Load(string dir)
 		{
-			string tableDir = Path.Combine(dir, "tables");
-			foreach (string file in Directory.GetFiles(tableDir, "M_*.json"))
+			string resources = ResourcesDir(dir);
+			foreach (string file in Directory.GetFiles(Path.Combine(resources, "parameter"), "ParameterM_*.asset"))
 			{
-				string name = Path.GetFileNameWithoutExtension(file);
-				JsonArray rows = JsonNode.Parse(File.ReadAllText(file)).AsArray();
+				// {"type":"ParameterM_xxx","fields":{"Table":[rows...]}}, served as M_xxx
+				string name = Path.GetFileNameWithoutExtension(file).Substring("Parameter".Length);
+				JsonArray rows = JsonNode.Parse(File.ReadAllText(file))["fields"]["Table"].AsArray();
 				List<JsonObject> list = new List<JsonObject>();
 				foreach (JsonNode r in rows) list.Add(r.AsObject());
 				Tables[name] = list;
 			}
-			foreach (string lang in Directory.GetDirectories(TextDir(dir))) Texts[Path.GetFileName(lang)] = File.ReadAllText(Path.Combine(lang, "strings.xml"));
+			foreach (string lang in Directory.GetDirectories(Path.Combine(resources, "text"))) Texts[Path.GetFileName(lang)] = File.ReadAllText(Path.Combine(lang, "strings.xml"));
 			Game = JsonNode.Parse(File.ReadAllText(Path.Combine(dir, "game.json"))).AsObject();
 			TableVersion = Str(Game["table_version"], "1");
 			TextVersion = Str(Game["text_version"], "1");
 		}
 
-		/// <summary>The game's 002_Gacha/Resources/text, looked for above the data folder (the source one or the build's copy).</summary>
-		static string TextDir(string dir)
+		/// <summary>The game's 002_Gacha/Resources, looked for above the data folder (the source one or the build's copy).</summary>
+		static string ResourcesDir(string dir)
 		{
 			for (DirectoryInfo d = new DirectoryInfo(dir); d != null; d = d.Parent)
 			{
-				string t = Path.Combine(d.FullName, "002_Gacha", "Resources", "text");
+				string t = Path.Combine(d.FullName, "002_Gacha", "Resources");
 				if (Directory.Exists(t)) return t;
 			}
-			throw new DirectoryNotFoundException("002_Gacha/Resources/text not found above " + dir);
+			throw new DirectoryNotFoundException("002_Gacha/Resources not found above " + dir);
 		}
 
 		public static List<JsonObject> Table(string name)
