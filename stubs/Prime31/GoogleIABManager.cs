@@ -1,5 +1,5 @@
 // Stand-in for Prime31's GoogleIABManager: the billing events, delivered on the frame after the call as the plug-in's
-// Android callbacks would be. Only a test may set a purchase (TestOnlySetPurchase / TestOnlyRaisePurchaseSucceeded).
+// Android callbacks would be.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -17,9 +17,6 @@ public class GoogleIABManager : MonoBehaviour
 	public static Action<string, int> purchaseFailedEvent;
 	public static Action<GooglePurchase> consumePurchaseSucceededEvent;
 	public static Action<string> consumePurchaseFailedEvent;
-
-	/// <summary>Purchases the inventory reports as owned; empty unless a test sets one.</summary>
-	internal static readonly List<GooglePurchase> OwnedPurchases = new List<GooglePurchase>();
 
 	static readonly Queue<Action> s_Pending = new Queue<Action>();
 	static GoogleIABManager s_Instance;
@@ -43,26 +40,5 @@ public class GoogleIABManager : MonoBehaviour
 		{
 			s_Pending.Dequeue()();
 		}
-	}
-
-	/// <summary>FOR TESTS ONLY: makes the inventory report this purchase as owned (so it can be consumed).</summary>
-	public static void TestOnlySetPurchase(GooglePurchase purchase)
-	{
-		OwnedPurchases.Add(purchase);
-	}
-
-	/// <summary>FOR TESTS ONLY: raises purchaseSucceededEvent for this purchase and records it as owned.</summary>
-	public static void TestOnlyRaisePurchaseSucceeded(GooglePurchase purchase)
-	{
-		OwnedPurchases.Add(purchase);
-		if (purchaseSucceededEvent != null) purchaseSucceededEvent(purchase);
-	}
-
-	/// <summary>FOR TESTS ONLY: forgets set purchases, queued events and recorded calls.</summary>
-	public static void TestOnlyReset()
-	{
-		OwnedPurchases.Clear();
-		s_Pending.Clear();
-		GoogleIAB.Calls.Clear();
 	}
 }
