@@ -27,6 +27,7 @@ namespace GameServer
 			// logs are sent from the first screens on, before there is a player (LogManager on registration)
 			r["send/log"] = req => req.Player == null ? new JsonObject() : Status(req.Player);
 			r["get/home"] = GetHome;
+			r["get/home/banner/list"] = req => Banners(new JsonObject());
 			r["get/short/message"] = req => { JsonObject d = Status(req.Need()); d["ShortMessageData"] = ShortMessages(); return d; };
 			r["check/name"] = CheckName;
 			r["change/name"] = ChangeName;
@@ -267,6 +268,12 @@ namespace GameServer
 			d["RaidOpenData"] = HandlersBattle.RaidOpenData();
 			HandlersBattle.AddDiscoveredBoss(d, p);
 			d["ShortMessageData"] = ShortMessages();
+			return Banners(d);
+		}
+
+		/// <summary>The home and event banners (data set), added to an answer.</summary>
+		static JsonObject Banners(JsonObject d)
+		{
 			d["HomeBannerListData"] = GameData.Copy(GameData.Game["home_banner"]);
 			d["EventBannerListData"] = GameData.Copy(GameData.Game["event_banner"]);
 			return d;
