@@ -55,7 +55,7 @@ public class AssetBundleManager : SingletonMonoBehaviour<AssetBundleManager>
     {
         UnLoadAll();
         
-        if ( downloadCommonAssetBundle )
+        if ( downloadCommonAssetBundle && !DownloadListDownloading )
         {
             StartCoroutine(DownloadAssetBundleDownloadList());
         }
@@ -435,9 +435,19 @@ public class AssetBundleManager : SingletonMonoBehaviour<AssetBundleManager>
         }
 
         // A second request for the same name waits here and then takes the cached-bundle branch.
-        while (m_LoadList[name].downloading)
+        while (m_LoadList.ContainsKey(name) && m_LoadList[name].downloading)
         {
             yield return null;
+        }
+
+        // UnLoadAll dropped the entry while this request waited, so it ends as a failed load.
+        if (!m_LoadList.ContainsKey(name))
+        {
+            if (proc != null)
+            {
+                proc(null);
+            }
+            yield break;
         }
 
         if (m_LoadList[name].bundle != null)
@@ -464,6 +474,7 @@ public class AssetBundleManager : SingletonMonoBehaviour<AssetBundleManager>
             GetCrcAndVersionOfAssetBundle( name, out crc, out version );
             // Marked before the throttle wait so requests arriving meanwhile queue behind this
             // one.
+            BundleManager entry = m_LoadList[name];
             m_LoadList[name].downloading = true;
             string _url = ASSET_BUNDLE_URL( name, "?crc=" + crc.ToString() );
             // Uses > rather than >=, so up to MaxActiveWWWCount + 1 downloads run at once, 3 with
@@ -488,6 +499,18 @@ public class AssetBundleManager : SingletonMonoBehaviour<AssetBundleManager>
                 proc(bundle);
             }
 
+            --NowActiveWWWCount;
+            BundleManager current;
+            if (!m_LoadList.TryGetValue(name, out current) || current != entry)
+            {
+                if ( bundle )
+                {
+                    bundle.Unload(false);
+                }
+                SingletonMonoBehaviour<WWWDisposer>.Instance.AddWWWToDispose( www );
+                yield break;
+            }
+
             m_LoadList[name].downloading = false;
             m_LoadList[name].bundle = bundle;
             
@@ -504,7 +527,6 @@ public class AssetBundleManager : SingletonMonoBehaviour<AssetBundleManager>
                 m_LoadList.Remove(name);
             }
             
-            --NowActiveWWWCount;
             // The request is disposed later through WWWDisposer rather than here, after its
             // assetBundle has been read.
             SingletonMonoBehaviour<WWWDisposer>.Instance.AddWWWToDispose( www );
@@ -641,8 +663,8 @@ public class AssetBundleManager : SingletonMonoBehaviour<AssetBundleManager>
         if ( SingletonMonoBehaviour<AssetBundleManager>.IsAlive() &&
             SingletonMonoBehaviour<AssetBundleManager>.Instance.CommonAssetBundle != null )
         {
-            // The reference is not cleared, so HasAssetBundleDownloadList can stay true; ResetAll
-            // starts a fresh download that replaces it.
+            // The reference is not cleared, so HasAssetBundleDownloadList can stay true; ResetAll's
+            // download, or the one already running, replaces it.
             SingletonMonoBehaviour<AssetBundleManager>.Instance.CommonAssetBundle.Unload( true );
         }
     }
