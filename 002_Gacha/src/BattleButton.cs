@@ -52,7 +52,7 @@ public class BattleButton : MonoBehaviour
         HudCam = cameraObject.GetComponent<Camera>();
     }
 
-    void OnEnable()
+    protected virtual void OnEnable()
     {
         Touched = false;
     }  

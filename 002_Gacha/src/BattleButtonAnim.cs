@@ -82,8 +82,9 @@ public class BattleButtonAnim : BattleButton
     /// Clearing the flag on every enable stops a press left over from before the object was hidden
     /// from firing again.
     /// </summary>
-    protected virtual void OnEnable()
+    protected override void OnEnable()
     {
+        base.OnEnable();
         isPushed = false;
     }
 
