@@ -48,10 +48,10 @@ public class BattleCockpitManager : MonoBehaviour {
         Vector3 screenPos = Camera.main.WorldToScreenPoint(camp3dPos);
         //if behind
         if( screenPos.z < 0 ){
-            // A point behind the camera projects mirrored through the screen centre; negating x
-            // and y flips it back to the side the base lies on.
-            screenPos.x *= -1;
-            screenPos.y *= -1;
+            // A point behind the camera projects mirrored through the screen centre; mirroring x
+            // and y through the centre flips it back to the side the base lies on.
+            screenPos.x = Screen.width - screenPos.x;
+            screenPos.y = Screen.height - screenPos.y;
         }
         campPos2D = Camera2D.ScreenToWorldPoint(screenPos);
         
