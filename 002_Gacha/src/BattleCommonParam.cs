@@ -189,8 +189,12 @@ public class BattleCommonParam : SingletonMonoBehaviour<BattleCommonParam>
 						
 						// ReadElementString advances the reader, so later enum names are tested
 						// against the next element in the same pass; matching needs file order to
-						// follow enum order. An element matching no name is never read past, so
-						// the loop may not end.
+						// follow enum order. An element matching no name is skipped so the loop
+						// always moves on.
+						if (!Enum.IsDefined(typeof(ParamType), textReader.Name) || textReader.Name == ParamType.MaxNum.ToString())
+						{
+							textReader.Skip();
+						}
 						for (int i = 0; i < (int)ParamType.MaxNum; i++)
 						{
 							ParamType paramType = (ParamType)i;
