@@ -187,9 +187,9 @@ public class BattleLeaderSkillManager : MonoBehaviour {
 			foreach (GameObject _robo in _roboList ) {
 				BattleNormalRobo _normalRobo = _robo.GetComponent<BattleNormalRobo>();
 				if (_normalRobo.IsLeader) {
-					// Example: attack 100, three matching robots and param1 0.2 give 100 * (1 +
-					// 0.3 + 0.2) = 150.
-					_normalRobo.AddDamageOnLeaderSkill = _normalRobo.AttackValue * (1.0f + ((_attackerCount/10.0f)+_skillParam1));
+					// Example: attack 100, three matching robots and param1 0.2 give an added
+					// 100 * (0.3 + 0.2) = 50.
+					_normalRobo.AddDamageOnLeaderSkill = _normalRobo.AttackValue * ((_attackerCount/10.0f)+_skillParam1);
 				}
 			}
 			break;
