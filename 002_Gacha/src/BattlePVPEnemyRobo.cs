@@ -171,7 +171,7 @@ public class BattlePVPEnemyRobo : BattleEnemyRobo
 			// on both sides.
 			gameObject.transform.position = _pos;
 			gameObject.transform.rotation = _rot;
-			OnRoboSkillStart();
+			StartRoboSkillBase();
 			BattleManager.RoboSkillManager.SetRoboSkill(this, RoboSkillId, RoboSkillLevel, targetObjList, funcOnEnemySkillExec);
 		};
 		
@@ -216,6 +216,12 @@ public class BattlePVPEnemyRobo : BattleEnemyRobo
 		if(!EnableRoboSkill()){ return; }
 		base.OnRoboSkillStart ();
 		BattleManager.RoboSkillManager.SetRoboSkill(this, RoboSkillId, RoboSkillLevel, null, null);
+	}
+
+	private void StartRoboSkillBase()
+	{
+		if(!EnableRoboSkill()){ return; }
+		base.OnRoboSkillStart ();
 	}
 
 	void OnPVPEnemyDisconnected()
