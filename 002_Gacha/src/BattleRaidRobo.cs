@@ -2618,7 +2618,7 @@ public class BattleRaidRobo : BattleRobo
                                     btlChar.OnDamage(gameObject, AttackValue * _curAttackSet.damage * _addDamage, 1.0f, false, _attackType, _knockBack, _knockBackType);
 
                                     // 当たります
-                                    BattleRaidBossModel.HitEffectInfo hitEffInfo = RoboModel.HitEffect[_curAttackSet.animNumber - 1];
+                                    BattleRaidBossModel.HitEffectInfo hitEffInfo = (_curAttackSet.animNumber <= RoboModel.HitEffect.Count) ? RoboModel.HitEffect[_curAttackSet.animNumber - 1] : default(BattleRaidBossModel.HitEffectInfo);
 
                                     // エフェクト作成
                                     GameObject effect = null;
@@ -2639,10 +2639,16 @@ public class BattleRaidRobo : BattleRobo
                                     }
 
                                     // 揺れ
-                                    BattleManager.Instance.BattleCamera.Shake(hitEffInfo.shakeStr, hitEffInfo.shakeTime);
+                                    if (_curAttackSet.animNumber <= RoboModel.HitEffect.Count)
+                                    {
+                                        BattleManager.Instance.BattleCamera.Shake(hitEffInfo.shakeStr, hitEffInfo.shakeTime);
+                                    }
 
                                     // SE
-                                    SoundPlayer.PlaySE(hitEffInfo.se);
+                                    if (_curAttackSet.animNumber <= RoboModel.HitEffect.Count)
+                                    {
+                                        SoundPlayer.PlaySE(hitEffInfo.se);
+                                    }
 
                                     // フラグ
                                     m_onTukami = false;
@@ -2667,7 +2673,7 @@ public class BattleRaidRobo : BattleRobo
                             btlChar.OnDamage(gameObject, AttackValue * _curAttackSet.damage * _addDamage, 1.0f, false, _attackType, _knockBack, _knockBackType);
 
                             // 当たります
-                            BattleRaidBossModel.HitEffectInfo hitEffInfo = RoboModel.HitEffect[_curAttackSet.animNumber - 1];
+                            BattleRaidBossModel.HitEffectInfo hitEffInfo = (_curAttackSet.animNumber <= RoboModel.HitEffect.Count) ? RoboModel.HitEffect[_curAttackSet.animNumber - 1] : default(BattleRaidBossModel.HitEffectInfo);
 
                             // エフェクト作成
                             GameObject effect = null;
@@ -2704,11 +2710,17 @@ public class BattleRaidRobo : BattleRobo
                 if (_curAttackSet.hitType != AttackSet.HitType.Tukami)
                 {
                     // 揺れ
-                    BattleRaidBossModel.HitEffectInfo hitEffInfo = RoboModel.HitEffect[_curAttackSet.animNumber - 1];
-                    BattleManager.Instance.BattleCamera.Shake(hitEffInfo.shakeStr, hitEffInfo.shakeTime);
+                    BattleRaidBossModel.HitEffectInfo hitEffInfo = (_curAttackSet.animNumber <= RoboModel.HitEffect.Count) ? RoboModel.HitEffect[_curAttackSet.animNumber - 1] : default(BattleRaidBossModel.HitEffectInfo);
+                    if (_curAttackSet.animNumber <= RoboModel.HitEffect.Count)
+                    {
+                        BattleManager.Instance.BattleCamera.Shake(hitEffInfo.shakeStr, hitEffInfo.shakeTime);
+                    }
 
                     // SE
-                    SoundPlayer.PlaySE(hitEffInfo.se);
+                    if (_curAttackSet.animNumber <= RoboModel.HitEffect.Count)
+                    {
+                        SoundPlayer.PlaySE(hitEffInfo.se);
+                    }
                 }
             }
 
