@@ -490,6 +490,7 @@ public partial class BattleRoboModel : BattleRoboModelBase
 		if (oAc) {
 			for (int i = 0; i < oAc.clips.Length; i++) {
 				string take = oAc.clips[i].originalClip.name;
+				oAc[take] = null;
 				// Clip names are expected to look like "Take 001": the number minus one is the
 				// RoboAnimationType, so "Take 004" maps to Knife0 (3); any other name makes
 				// int.Parse throw.
