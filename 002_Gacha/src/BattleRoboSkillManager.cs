@@ -1045,6 +1045,7 @@ public class BattleRoboSkillManager : MonoBehaviour
                     else
                     {
                         m_curChara.OnRoboSkillEnd(m_isSkillCancel);
+                        m_isSkillCancel = false;
                     }
 
                     HudLayoutManager.Instance.EnableFaceIconArea(true);
