@@ -232,6 +232,8 @@ public abstract class BattleSkillCircleBase : BattleSkillBase
                     else
                     {
                         Debug.LogError("あり得ない筈。。");
+                        OnAnyButtonPushLocal();
+                        return true;
                     }
                 }
                 else

@@ -213,6 +213,8 @@ public abstract class BattleSkillLaserBase : BattleSkillBase
                     else
                     {
                         Debug.LogError("あり得ない筈。。");
+                        OnAnyButtonPushLocal();
+                        return true;
                     }
                 }
                 else

@@ -102,7 +102,11 @@ public abstract class BattleSkillPointBase : BattleSkillBase {
 					m_targetList.Add(Robo.CurSkillTarget);
 					return false; // スキルダイアログを閉じないように
 				}
-				else Debug.LogError("あり得ない筈。。");
+				else {
+					Debug.LogError("あり得ない筈。。");
+					OnAnyButtonPushLocal();
+					return true;
+				}
 			} else if(IsCancelButtonPush() || ( !(Robo is BattlePlayerRobo) && m_timeOutCnt >= 0.1f )) {
 				OnAnyButtonPushLocal();
 				return true;

@@ -59,7 +59,11 @@ public abstract class BattleSkillTargetBase : BattleSkillBase {
 					m_targetList.Add(Robo.CurSkillTarget);
 					return false; // スキルダイアログを閉じないように
 				}
-				else Debug.LogError("あり得ない筈。。");
+				else {
+					Debug.LogError("あり得ない筈。。");
+					OnAnyButtonPushLocal();
+					_isEnd = true;
+				}
 			} else if(IsCancelButtonPush() || (!(Robo is BattlePlayerRobo) && m_timeOutCnt >= 0.1f)) {
 				OnAnyButtonPushLocal();
 				_isEnd = true;
