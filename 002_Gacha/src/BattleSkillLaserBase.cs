@@ -25,8 +25,7 @@ public abstract class BattleSkillLaserBase : BattleSkillBase
 	private SkillStep m_stepOnSkill;
     private ColliderEventReceiver m_colReceiver;
     /// <summary>
-    /// Set from the robo's forward on confirm, which SetRoboForwardToNavi has already turned toward
-    /// the laser.
+    /// Set from the navi's forward on confirm, the same direction used to pick the targets.
     /// </summary>
     protected Vector3 m_laserVec;		// 攻撃方向.
 	protected float   m_timeOutCnt;
@@ -191,7 +190,7 @@ public abstract class BattleSkillLaserBase : BattleSkillBase
 
 					// The direction is read before Exec; after this the navi is hidden and no
 					// longer steers.
-					m_laserVec = Robo.gameObject.transform.forward;
+					m_laserVec = Navi.transform.forward;
 					m_stepOnSkill = SkillStep.Exec;
 					if (this.GetTargetList().Count <= 0)
 					{
