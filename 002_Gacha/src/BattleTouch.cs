@@ -158,8 +158,9 @@ public class BattleTouch : MonoBehaviour
 		{
 			m_isTouchEnable = true;
 		}
-		// This clears the static m_pauseType, not m_curPauseType, and turns touch on no matter
+		// This clears the flag in m_curPauseType and the static m_pauseType, and turns touch on no matter
 		// what other flags are set.
+		m_curPauseType = m_curPauseType & (~_type);
 		m_pauseType = m_pauseType & (~_type);
 		if(m_pauseType == PauseType.None)
 		{
