@@ -29,6 +29,7 @@ public class Battlemenu : MonoBehaviour {
 	public float fadeColor = 0.75f;
 	ColorPlate m_FadePlane;
 	private float currentAlpha;
+	private bool closing;
 	
 	void Awake () {
 		m_FadePlane = ColorPlate.Create(gameObject , "_FadePlane");
@@ -135,7 +136,7 @@ public class Battlemenu : MonoBehaviour {
 		// fadeTime of 0 sets the final colour at once.
 		if(fadeTime > 0.0f)
 		{
-			while(currentAlpha < fadeColor)
+			while(!closing && currentAlpha < fadeColor)
 			{
 				m_FadePlane.SetColor( new Color( 0,0,0,currentAlpha));
 
@@ -143,6 +144,7 @@ public class Battlemenu : MonoBehaviour {
 				yield return null;
 			}
 		}
+		if(closing) yield break;
 		m_FadePlane.SetColor( new Color( 0,0,0,fadeColor));
 		
 		yield break;
@@ -157,6 +159,7 @@ public class Battlemenu : MonoBehaviour {
     }
 
 	public void Close(){
+		closing = true;
 		StartCoroutine(CloseProc());
 	}
 
