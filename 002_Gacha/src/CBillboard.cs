@@ -40,7 +40,7 @@ public class CBillboard : MonoBehaviour
 	private void Awake() {
 		// A camera set before Awake, for example in the inspector, is kept.
 		if (this.m_targetCamera == null) {
-			this.Init(Camera.main, 0);
+			this.Init(Camera.main, this.m_flag);
 		}
 	}
 	
