@@ -57,17 +57,16 @@ public class CEventTimer
         if( waitTime <= elapsedTime )
         {
 	        // イベントを発火する
-	        if( onFinishedArgData == null )
+	        if( onFinishedArg == null )
 	        {
-	            // A timer that holds data fires only onFinishedArg, and one without data fires
-	            // only onFinished. A timer started with the data overload and a null param
-	            // therefore never calls back.
+	            // A timer started with the data overload fires onFinishedArg, even with a null
+	            // param; any other timer fires onFinished.
 	            if( onFinished != null )
 	            {
 	                onFinished();
 	            }
 	        }
-	        else if( onFinishedArg != null )
+	        else
 	        {
 	            onFinishedArg( onFinishedArgData );
 	        }
@@ -81,7 +80,10 @@ public class CEventTimer
     // 破棄処理
     void OnDestroy()
     {
-        timerObject = null;
+        if( timerObject == null )
+        {
+            timerObject = null;
+        }
     }
 
     //---------------------------------------------------------
@@ -186,9 +188,10 @@ public class CEventTimer
     // 初期化
     void reset()
     {
-        // With the data nulled, Update takes the no-data path, where onFinished is now null. A
-        // cleared timer therefore stays silent until it is destroyed.
+        // With both callbacks nulled, Update has nothing to fire. A cleared timer therefore
+        // stays silent until it is destroyed.
         onFinished = null;
+        onFinishedArg = null;
         onFinishedArgData = null;
     }
 }
