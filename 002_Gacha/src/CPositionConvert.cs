@@ -123,25 +123,45 @@ public class CPositionConvert
         // Reads only the live screen size; unlike the other two methods, it takes no override.
         Vector2 tmp = new Vector2(x, y);
 
+        var screenW = (float)Screen.width;
+        var screenH = (float)Screen.height;
+
         // 画面アスペクト比
-        var screen_aspect = (float)SCREEN_W / (float)SCREEN_H;
+        var screen_aspect_h = screenH / screenW;
+        var screen_aspect_w = screenW / screenH;
+
+        // H方向に余る場合
+        var screen_aspect_h_size = screen_aspect_h * SCREEN_W;
 
         // W方向に余る場合
-        var screen_aspect_w = screen_aspect * Screen.width;
+        var screen_aspect_w_size = screen_aspect_w * SCREEN_H;
 
-        // 変換
-        tmp.y -= Screen.height / 2f;
-        tmp.y += screen_aspect_w / 2f;
+        if(screen_aspect_h_size < SCREEN_H)
+        {
+            // スケールを取る
+            tmp.x /= screenW;
+            tmp.x *= screen_aspect_w_size;
 
-        // スケールを取る
-        tmp.x /= Screen.width;
-        tmp.x *= SCREEN_H;
-        tmp.y /= screen_aspect_w;
-        tmp.y *= SCREEN_W;
+            // 変換
+            tmp.x -= screen_aspect_w_size / 2f;
+            tmp.x += SCREEN_W / 2f;
 
-        // 足元原点基準に移動
-        tmp.x += (-SCREEN_H / 2f);
-        tmp.y += (-SCREEN_W / 2f);
+            tmp.y /= screenH;
+            tmp.y *= SCREEN_H;
+        }
+        else
+        {
+            // スケールを取る
+            tmp.y /= screenH;
+            tmp.y *= screen_aspect_h_size;
+
+            // 変換
+            tmp.y -= screen_aspect_h_size / 2f;
+            tmp.y += SCREEN_H / 2f;
+
+            tmp.x /= screenW;
+            tmp.x *= SCREEN_W;
+        }
 
         return tmp;
     }
