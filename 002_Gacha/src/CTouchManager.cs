@@ -164,6 +164,10 @@ using System.Collections.Generic;
 				CCollisionInfo info = m_CCollisionInfoList[i];
 				// State is cleared each frame and rebuilt from the current touch.
 				info.touchLast = info.touchHit;
+				if (info.state == TouchScreen.TouchState.Ended)
+				{
+					info.touchHold = false;
+				}
 				info.touchHit = false;
 				info.touchMove = new Vector2(0.0f, 0.0f);
 				info.state = TouchScreen.TouchState.None;
