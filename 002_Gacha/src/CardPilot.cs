@@ -193,11 +193,13 @@ public class CardPilot : MonoBehaviour
 		m_CharaTex = null;
 		m_CharaTexMask = null;
 		m_IsLoaded = 0;
+		int loadSeq = ++m_LoadSeq;
 		m_IsDownloadError = false;
 		m_LoadFinish = false;
 		AssetBundleManager.LoadResource("image/CardChr/" + image_id, delegate(Object res) {
 			// Each callback adds one, so IsLoaded needs both the image and the mask to return,
 			// failed or not.
+			if( loadSeq != m_LoadSeq ) return;
 			m_IsLoaded++;
 			if( res == null )
 			{
@@ -209,6 +211,7 @@ public class CardPilot : MonoBehaviour
 			}
 		}, AssetBundleManager.TYPE.AD_HOC);
 		AssetBundleManager.LoadResource(TextureImportDatabase.GetMaskFileName("image/CardChr/" + image_id), delegate(Object res) {
+			if( loadSeq != m_LoadSeq ) return;
 			m_IsLoaded++;
 			if( res == null )
 			{
@@ -599,6 +602,7 @@ public class CardPilot : MonoBehaviour
 	private bool				m_Visible;
 	
 	private int					m_IsLoaded;
+	private int					m_LoadSeq;
 	private bool				m_IsDownloadError;
 	private bool				m_LoadFinish;	// ロード完了しているか
 
