@@ -69,7 +69,7 @@ public class FaceMessageWindow : MonoBehaviour
 
 	public void Open()
 	{
-		if(this.isOpenComp())
+		if(this.isOpenComp() && this.ObjWindow.gameObject.activeSelf)
 		{ return; }
 
 		this.StartCoroutine(this.OpenWindow());
