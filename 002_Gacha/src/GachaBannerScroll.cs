@@ -489,7 +489,10 @@ internal class GachaBannerScroll
 			int index = (m_BannerId + (i - 1) + m_BannerIdMax) % m_BannerIdMax;
 			m_BannerPlane[i].gameObject.SetActive(true);
 			m_BannerPlane[i].transform.localPosition = new Vector3((i - 1) * BANNER_SIZE_W, 0.0f, 0.0f);
-			m_BannerPlane[i].SetTexture(m_BannerTex[index].tex, m_BannerTex[index].mask_tex, false);
+			if (index < m_BannerTex.Count)
+			{
+				m_BannerPlane[i].SetTexture(m_BannerTex[index].tex, m_BannerTex[index].mask_tex, false);
+			}
 			m_BannerPlane[i].SetSize(BANNER_SIZE_W, BANNER_SIZE_W);
 		}
 	}
