@@ -79,8 +79,8 @@ internal class GachaButton : MonoBehaviour
 
 		Transform attachTransform = m_BtnSprite.GetSsSprite().GetPart(1).CreateTransform();
 		
-		// If no texture matches button_id, m_BtnTex stays null and SetTexture below dereferences
-		// it.
+		// If no texture matches button_id, m_BtnTex stays null and the plane is left without a
+		// texture.
 		foreach (var t in tex)
 		{
 			if (info.button_id == t.imageName)
@@ -95,7 +95,10 @@ internal class GachaButton : MonoBehaviour
 		// The artwork plane is attached to part 1 of the sprite. It sits at z -1 so it draws in
 		// front of the base animation.
 		plane_obj.transform.localPosition = new Vector3(0.0f, 0.0f, -1.0f);
-		plane.SetTexture(m_BtnTex.tex, m_BtnTex.mask_tex, false);
+		if (m_BtnTex != null)
+		{
+			plane.SetTexture(m_BtnTex.tex, m_BtnTex.mask_tex, false);
+		}
 		plane.SetSize(BTN_SIZE_W, BTN_SIZE_H);
 		m_BtnPlane = plane;
 		
