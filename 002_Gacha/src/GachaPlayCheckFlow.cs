@@ -295,9 +295,8 @@ public class GachaPlayCheckFlow
 									{
 										//結果を処理する
 										JsonData data = response.data.ToObject();
-										// A reply that succeeds but has no usable data leaves the
-										// flow in CONNECT_WAIT, with no dialog and no further
-										// state change.
+										// A reply that succeeds but has no usable data shows an
+										// error dialog and ends the flow as cancelled.
 										if( data != null && data.GetJsonType() != JsonType.None )
 										{
 											if( GachaInfoManager.instance.ParseGachaData( data ) )
@@ -345,6 +344,14 @@ public class GachaPlayCheckFlow
 																					m_State = STATE.CANCEL;
 																				} );
 											}
+										}
+										else
+										{
+											m_ParentScene.GetMenuMessageDialog().PlaySE();
+											m_ParentScene.DispMessageDialog( response.error, MenuMessageDialog.Type.Ok,
+																			delegate( bool isYes ) {
+																				m_State = STATE.CANCEL;
+																			} );
 										}
 									}
 									else
@@ -403,6 +410,14 @@ public class GachaPlayCheckFlow
 																							m_State = STATE.CANCEL;
 																						} );
 													}
+												}
+												else
+												{
+													m_ParentScene.GetMenuMessageDialog().PlaySE();
+													m_ParentScene.DispMessageDialog( response.error, MenuMessageDialog.Type.Ok,
+																					delegate( bool isYes ) {
+																						m_State = STATE.CANCEL;
+																					} );
 												}
 											}
 											else
