@@ -4,6 +4,7 @@ using UnityEngine;
 
 public class LoopSoundHandle {
 	public int id = 0;
+	public int slot = -1;
 }
 
 /// <summary>
@@ -31,6 +32,7 @@ public class LoopSoundController {
 		LoopSoundHandle handle = new LoopSoundHandle();
 		handleList.Add(handle);
 		if( playCount < sourceList.Length ) {
+			handle.slot = playCount;
 			if( clip ) {
 				// Reusing a slot that is still fading out would let the old coroutine keep
 				// lowering the new sound's volume, so it is stopped first.
@@ -51,10 +53,21 @@ public class LoopSoundController {
 	public void Stop(LoopSoundHandle handle, float fadeSec = 0.0f) {
 		if( !handleList.Contains(handle) ) return;
 		handleList.Remove(handle);
-		int aliveCount = handleList.Count;
-		// Stop always releases the top slot (playCount-1), whichever handle is passed, so stopping
-		// an earlier sound silences the most recent one.
-		if( aliveCount < playCount ) {
+		// The handle's slot is first swapped into the top slot (playCount-1), which is then released.
+		if( handle.slot >= 0 && handle.slot < playCount ) {
+			int top = playCount-1;
+			if( handle.slot != top ) {
+				AudioSource tmpSource		= sourceList[handle.slot];
+				sourceList[handle.slot]		= sourceList[top];
+				sourceList[top]				= tmpSource;
+				IEnumerator tmpFade			= fadeCoroutine[handle.slot];
+				fadeCoroutine[handle.slot]	= fadeCoroutine[top];
+				fadeCoroutine[top]			= tmpFade;
+				foreach( LoopSoundHandle h in handleList ) {
+					if( h.slot == top ) h.slot = handle.slot;
+				}
+			}
+			handle.slot = -1;
 			if( fadeSec <= 0.0f ) {
 				sourceList[playCount-1].Stop();
 			}else {
