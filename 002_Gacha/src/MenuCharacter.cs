@@ -48,6 +48,7 @@ public class MenuCharacter : MenuSprite
 
     private StatusViewBase m_ViewBase;
     private float m_TouchStartTime;
+    private float m_CollisionBaseY;
 
     private MenuSceneMain m_ParentScene;
     private GameObject m_Root;
@@ -1052,6 +1053,7 @@ public class MenuCharacter : MenuSprite
                         {
                             var collInfo = TouchCollisionManager.Instance.GetCollisionInfo(m_CollisionName);
                             Vector2 pos = (Vector2)collInfo.primitive.transform.localPosition;
+                            m_CollisionBaseY = pos.y;
                             pos.y *= (1 / (
                                 m_DefaultScale * 1.2f
                             ));
@@ -1066,6 +1068,7 @@ public class MenuCharacter : MenuSprite
                     {
                         m_TouchStartTime = -1.0f;
                         m_DetailState = DETAIL_STATE.NONE;
+                        RestoreCollisionPosY();
 
                         transform.localScale = new Vector3(
                             m_DefaultScale, 
@@ -1085,6 +1088,7 @@ public class MenuCharacter : MenuSprite
                         m_TouchStartTime = -1.0f;
 
                         SoundPlayer.PlaySE(Sound.SE.SE002_SYS_DECIDE);
+                        RestoreCollisionPosY();
                         
                         transform.localScale = new Vector3(
                             m_DefaultScale, 
@@ -1175,6 +1179,15 @@ public class MenuCharacter : MenuSprite
             }
         }
         return true;
+    }
+
+    //=========================================================================
+    private void RestoreCollisionPosY()
+    {
+        var collInfo = TouchCollisionManager.Instance.GetCollisionInfo(m_CollisionName);
+        Vector2 pos = (Vector2)collInfo.primitive.transform.localPosition;
+        pos.y = m_CollisionBaseY;
+        collInfo.primitive.transform.localPosition = pos;
     }
 
     //=========================================================================
