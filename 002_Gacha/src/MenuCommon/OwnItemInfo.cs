@@ -214,9 +214,10 @@ namespace MenuCommon{
 			m_BG.SetColor(new Color(0,0,0,0));
 			iTween.ColorTo(m_BG.gameObject, new Color(0,0,0,0.5f), time);
 			iTween.MoveTo(m_MessageWindow.gameObject, iTween.Hash("x",0,"islocal",true, "easeType", "easeOutExpo", "loopType", "none", "time", time));
-			// The whole pop-up is moved to the "Top" layer, which also covers the scroll content
-			// that Init placed on the scroll layer.
+			// The whole pop-up is moved to the "Top" layer, and the scroll content is then put
+			// back on the scroll layer.
 			UtilityFunc.SetLayerRecursively(this.gameObject, LayerMask.NameToLayer("Top"));
+			UtilityFunc.SetLayerRecursively(m_MessageWindowObj, MenuSceneBase.GetLayerScrollMenu2());
 
 			// 表示、非表示タイマー
 			m_ChangeSec = time;
