@@ -167,7 +167,7 @@ public class MenuDetailDialog : MonoBehaviour
 		// Dropping the scale just below 1 makes Update's full-scale test fail at once, so Escape
 		// cannot retrigger the close while it is running.
 		gameObject.transform.localScale = new Vector3(0.99f, 0.99f, 1.0f);
-		iTween.FadeTo(m_Back.gameObject, iTween.Hash("alpha", 0.0f, "time", 0.2f));
+		if(m_Back != null) iTween.FadeTo(m_Back.gameObject, iTween.Hash("alpha", 0.0f, "time", 0.2f));
 		iTween.ScaleTo(this.gameObject, iTween.Hash(
 			"x", 0.1f, "y", 0.1f,
 			"easeType", "easeInCubic", "loopType", "none",
@@ -787,10 +787,11 @@ public class MenuDetailDialog : MonoBehaviour
 			m_EnableFavorite = false;
 			m_EachUserId = -1;
 
-			// Rebuild only when the id or kind changed. Because m_Detail was already overwritten
-			// with item above, a non-None item never differs here, so only an id change rebuilds;
-			// passing None with a different id still rebuilds with the old kind.
-			if(m_Id != id || m_Detail != item)
+			// Rebuild only when the id or kind changed, or when a close (SetOut) destroyed the
+			// contents. Because m_Detail was already overwritten with item above, a non-None item
+			// never differs here, so only an id change rebuilds; passing None with a different id
+			// still rebuilds with the old kind.
+			if(m_Id != id || m_Detail != item || m_DialogRoot == null)
 			{
 				if(m_DialogRoot != null)
 				{
