@@ -421,9 +421,9 @@ public class MenuPlane : MenuSpriteBase
 			float height = m_ObjPlane.transform.localScale.y * this.gameObject.transform.localScale.y;
 
 			m_CollisionName = collision_name;
-            TouchCollisionManager.Instance.CreateCollisionRect(this.gameObject, collision_name, new Vector2(0, 0), new Vector2( width, height ));
+            TouchCollisionManager.Instance.CreateCollisionRect(this.gameObject, collision_name, offset, new Vector2( width, height ));
 
-			m_CollisionInitPos = new Vector2(0, 0); //代入
+			m_CollisionInitPos = offset; //代入
 
 		}
 	}
