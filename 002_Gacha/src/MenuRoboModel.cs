@@ -26,6 +26,7 @@ public class MenuRoboModel : MonoBehaviour {
     bool m_IsLoaded;
     bool m_IsResourceError;
     bool m_LoadFinish;
+    int m_LoadCount;
 	
     /// <summary>
     /// インスタンス生成
@@ -112,8 +113,13 @@ public class MenuRoboModel : MonoBehaviour {
         m_IsLoaded = false;
         m_IsResourceError = false;
         m_LoadFinish = false;
+        int load_no = ++m_LoadCount;
         AssetBundleManager.LoadResource(m_RoboName, (res) =>
         {
+            if (load_no != m_LoadCount)
+            {
+                return;
+            }
             // m_IsLoaded is cleared again after the robot is instantiated, so Update does not
             // finish until the weapon callback runs or no weapon is needed. A failed robot load
             // sets it at once, together with the error flag.
@@ -147,6 +153,10 @@ public class MenuRoboModel : MonoBehaviour {
                     string prefab_path = BattleWeaponModel.GetWeaponPrefabPath(wp_id, sub_id);
                     AssetBundleManager.LoadResource(prefab_path, (res_weapon) =>
                     {
+                        if (load_no != m_LoadCount)
+                        {
+                            return;
+                        }
                         m_IsLoaded = true;
                         if (res_weapon == null)
                         {
@@ -384,11 +394,18 @@ public class MenuRoboModel : MonoBehaviour {
         {
             m_RoboModel.gameObject.SetActive(flg);
         }
-        // Showing the model re-applies the stored pose, because reactivating the object may not
-        // keep it.
+        // Showing the model re-applies the stored pose or the wait motion, because reactivating
+        // the object may not keep it.
         if (flg)
         {
-            UpdateRoboMotion();
+            if (m_IsWaitMotion)
+            {
+                SetWaitMotion();
+            }
+            else
+            {
+                UpdateRoboMotion();
+            }
         }
     }
 
