@@ -1078,7 +1078,7 @@ public class MenuSceneMain : MenuSceneBase
 				}
 				CircleMenu.Instance.ResetDicide();
 			}
-			else if (MenuTutorialManager.Instance != null && MenuTutorialManager.Instance.HasChageStateReq())
+			else if (MenuTutorialManager.Instance != null && MenuTutorialManager.Instance.HasChageStateReq() && this.m_MenuState != null)
 			{
 				// The tutorial request stays pending until the current state has no switch of its
 				// own in progress.
