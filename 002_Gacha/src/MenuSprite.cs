@@ -241,6 +241,8 @@ public class MenuSprite : MenuSpriteBase {
 				// Parenthesised integer division moves the centre down by half the height, rounded
 				// toward zero.
 				local_y += ((-image_height) / 2);
+				local_x += offset.x;
+				local_y += offset.y;
 
 				TouchCollisionManager.Instance.CreateCollisionRect(gameObject, collision_name, new Vector2(local_x, local_y),
 																	new Vector2((float)image_width, (float)image_height));
