@@ -87,9 +87,9 @@ public class MenuStateBattleSetting : MenuStateBase {
             M_pilot_rarity _pilot_rarity = PilotTable.Get( _user_has_pilot_leader.pilot_id, _user_has_pilot_leader.rarity );
             M_leader_skill _leader_skill = PilotSkillTable.Get( _pilot_rarity.leader_skill_id );
             playerRoboInfoList[i].leaderSkillId = int.Parse( _pilot_rarity.leader_skill_id );
-            // The skill level is read with the rarity of this unit's own pilot, not the leader's,
-            // so units can get different leader skill levels.
-            playerRoboInfoList[i].leaderSkillLevel = int.Parse( PilotSkillTable.GetSkillLevel( _leader_skill, _user_has_pilot.rarity ).level );
+            // The skill level is read with the rarity of the leader pilot, so every unit gets the
+            // same leader skill level.
+            playerRoboInfoList[i].leaderSkillLevel = int.Parse( PilotSkillTable.GetSkillLevel( _leader_skill, _user_has_pilot_leader.rarity ).level );
             // The table category id is cast to the model type and passed through GetValidRoboType;
             // the base type is then worked out from that checked type.
             BattleRoboModel.RoboModelType attrRoboType = StageCreater.GetValidRoboType( ( BattleRoboModel.RoboModelType )( int.Parse( _robotData.category_id ) ) );
