@@ -91,6 +91,11 @@ internal class MenuStateFriendList : MenuStateBase
 			}
 			if (m_CmnSprite != null)
 			{
+				MenuSprite favorite;
+				if (m_CmnSprite.TryGetValue(SPRITE.FAVORITE, out favorite) && favorite != null)
+				{
+					Object.Destroy(favorite.gameObject);
+				}
 				m_CmnSprite.Clear();
 				m_CmnSprite = null;
 			}
