@@ -550,10 +550,10 @@ internal class MenuStateFriendRequestList : MenuStateBase
 
 		case PHASE.INIT_LIST:
 			if ( IsInitPhase() ) {
-				// An emptied list is not rebuilt here. Its old manager and views remain as they
-				// were.
-				if ( ( m_IsReceiveView == true && m_ReceiveDataList != null && m_ReceiveDataList.Count > 0 ) ||
-					( m_IsReceiveView == false && m_SendDataList != null && m_SendDataList.Count > 0 ) ) {
+				// An emptied list with an existing manager is resized to zero so its old views are
+				// cleared.
+				if ( ( m_IsReceiveView == true && m_ReceiveDataList != null && ( m_ReceiveDataList.Count > 0 || m_ReceiveListItemManager != null ) ) ||
+					( m_IsReceiveView == false && m_SendDataList != null && ( m_SendDataList.Count > 0 || m_SendListItemManager != null ) ) ) {
 
 					CreateFriendList();
 				}
