@@ -149,6 +149,19 @@ public class MenuStateGachaSubPage : MenuStateBase
 				// ガチャデータ削除
 				DeleteItemList();
 
+				if( m_Omake != null )
+				{
+					UnityEngine.Object.Destroy( m_Omake );
+					m_Omake = null;
+					m_OmakeList = null;
+				}
+
+				if( m_OmakeListScroll != null )
+				{
+					UnityEngine.Object.Destroy( m_OmakeListScroll.gameObject );
+					m_OmakeListScroll = null;
+				}
+
 				// 通信表示ON
 				m_ParentScene.SetActiveConnecting( true );
 
@@ -599,7 +612,7 @@ public class MenuStateGachaSubPage : MenuStateBase
 
 				case GachaInfoManager.DetailInfo.ButtonType.OMAKE:
 				collision	= COL_OMAKE;
-				setText		= "リセット";
+				setText		= "おまけ";
 				setPos		= new Vector3( -150, -330, -50 );
 				break;
 			}
@@ -881,7 +894,7 @@ public class MenuStateGachaSubPage : MenuStateBase
 	}
 
 	/// <summary>
-	/// Built only once, the first time the bonus view opens; later opens reuse it.
+	/// Built the first time the bonus view opens after each data fetch; later opens reuse it.
 	/// </summary>
 	void CreateBonusItemList()
 	{
