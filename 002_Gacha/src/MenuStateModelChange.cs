@@ -530,6 +530,7 @@ public class MenuStateModelChange : MenuStateBase
 						this.m_State.m_ParentScene.DispMessageDialog(response.error, MenuMessageDialog.Type.Ok, delegate(bool isYes)
 						{
 							this.CloseBlack();
+							CircleMenu.Instance.SetEnable(true);
 							this.m_State.SetReturnBtnEnable(true);
 							for (int i = 0; i < 2; i++)
 							{
