@@ -5,7 +5,7 @@ using Xunit;
 public class OptionsTests
 {
 	// Others, Options: the music switched off; the name banner (low on the list): an empty name refused with the
-	// code's dialog, then a new name kept by the server and shown; back in Others, a wrong serial code answered with
+	// code's message, then a new name kept by the server and shown; back in Others, a wrong serial code answered with
 	// its dialog. A new start keeps the switch and shows the new name.
 	[Fact]
 	public void OptionAndNameAreKeptAndAWrongSerialCodeIsRefused()
@@ -27,11 +27,9 @@ public class OptionsTests
 			Assert.True(host.Type(""));
 			host.Step(10);
 			Assert.True(host.TapCollision("DecideSelect"));
-			Assert.True(host.RunUntilCollision("MenuMassageDialog_Dialog_BtnCol_1", 300));
 			host.Step(30);
-			Assert.True(host.ScreenShows(ResponseData.GetErrorText("ERR_SEVER")));
-			Assert.True(host.TapCollision("MenuMassageDialog_Dialog_BtnCol_1"));
-			host.Step(30);
+			Assert.True(host.ScreenShows(StringTable.Instance.GetText("menu_name_edit_name_empty")));
+			Assert.Equal("NameEdit", host.CurrentState);
 			Assert.Equal("Mika", player.Name);
 			Assert.True(host.TapCollision("textinput"));
 			Assert.True(host.Type("Rin"));

@@ -194,7 +194,7 @@ public class MenuStateNameEdit : MenuStateBase
 				// An edited name enables the button unless it still matches the rejected banned
 				// name. An unchanged or empty name disables it and only an empty one shows a
 				// message.
-				if ( str != this.m_BeforeName )
+				if ( str != this.m_BeforeName && str.Length > 0 )
 				{
 	
 					if( null != m_NGName )
