@@ -196,9 +196,9 @@ internal class MenuStateRaid_ReportList : MenuStateBase
 			if (info.Count % 2 == 0)
 			{
 				// This centres icons spaced 120 apart. Odd counts use -120*(n/2), so 3 icons sit
-				// at -120, 0 and 120. Even counts use -120*(n/4)-60, so 2 icons sit at -60 and 60,
-				// but 4 icons give -180, -60, 60, 180 only because n/4 happens to be 1.
-				startX = (int)Math.Floor((double)(info.Count / 4)) * -120 - 60;
+				// at -120, 0 and 120. Even counts use -120*(n/2)+60, so 2 icons sit at -60 and 60,
+				// and 4 icons give -180, -60, 60, 180.
+				startX = (int)Math.Floor((double)(info.Count / 2)) * -120 + 60;
 			}
 			else
 			{

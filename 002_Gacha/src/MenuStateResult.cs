@@ -1171,8 +1171,8 @@ public class MenuStateResult : MenuStateBase
 			int parent_offset = 0;
 			if(info.Count%2 == 0) {
 				// Centres the icons 120 apart. Odd count 3: -120, so -120, 0, 120. Even count 4:
-				// 1*-120-60 = -180, so -180, -60, 60, 180; count 2 gives -60, 60.
-				parent_offset = ((int)Math.Floor((double)(info.Count/4))) * -MOVE_X + ((MOVE_X / 2) * -1);
+				// 2*-120+60 = -180, so -180, -60, 60, 180; count 2 gives -60, 60.
+				parent_offset = ((int)Math.Floor((double)(info.Count/2))) * -MOVE_X + (MOVE_X / 2);
 			}else{
 				parent_offset = ((int)Math.Floor((double)(info.Count/2))) * -MOVE_X;
 			}
