@@ -452,7 +452,7 @@ public class MenuStateRaid_ScoreBonusList : MenuStateBase
 		// The endless text sits just below the last row. The 11.0f subtracted here matches the
 		// 11.0f that CalcHeightSum adds for a last row whose rank is not 1.
 		float m_BonusEndressPosY = m_ListItemManager.GetMenuScroll().GetScrollEndOffset() + 
-			SCORE_BONUS_HEIGHT - SCROLL_VIEW_SIZE.y / 2.0f - ((m_ScoreBonusData[m_ScoreBonusData.Count - 1].m_RewardRank != 1) ? 11.0f : 0.0f);
+			SCORE_BONUS_HEIGHT - SCROLL_VIEW_SIZE.y / 2.0f - ((m_ScoreBonusData.Count > 0 && m_ScoreBonusData[m_ScoreBonusData.Count - 1].m_RewardRank != 1) ? 11.0f : 0.0f);
 		m_BonusEndressText.transform.localPosition = new Vector3(-300.0f, m_BonusEndressPosY, -20.0f);
 	}
 	
@@ -554,7 +554,7 @@ public class MenuStateRaid_ScoreBonusList : MenuStateBase
 			
 			if(setData.m_RewardList != null && setData.m_RewardList.Count > 0)
 			{
-				for(int i=0; i<setData.m_RewardList.Count; ++i)
+				for(int i=0; i<setData.m_RewardList.Count && i<SCORE_BONUS_NUM_MAX; ++i)
 				{
 					string detailTitle = StringTable.Instance.GetText("menu_raid_score_bonus_dialog_title");
 					string detailBody  = string.Empty;
