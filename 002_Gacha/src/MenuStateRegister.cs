@@ -150,6 +150,7 @@ public class MenuStateRegister : MenuStateBase {
 					},
 					0
 				);
+				break;
 			}
 
 			// ロード終了検査
@@ -1403,6 +1404,7 @@ public class MenuStateRegister : MenuStateBase {
 		private void LoadStart()
 		{
 			m_IsLoaded = 0;
+			m_IsResourceError = false;
 			m_TexList.Clear();
 
 			m_Parent.m_ParentScene.SetActiveLoading( true );
