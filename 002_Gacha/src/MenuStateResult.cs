@@ -2439,7 +2439,7 @@ public class MenuStateResult : MenuStateBase
 			if(m_Level < int.Parse(iMax.level)) {
 				m_Level++;
 				m_NowLevelExp = int.Parse(UserLevelTable.GetParamToLevel(m_Level).total_exp_start);
-				m_NextLevelExp = int.Parse(UserLevelTable.GetParamToLevel(m_Level+1).total_exp_start);
+				m_NextLevelExp = int.Parse(UserLevelTable.GetParamToLevel((m_Level < int.Parse(iMax.level)) ? m_Level+1 : m_Level).total_exp_start);
 				// Each level-up refills stamina to the new level's maximum.
 				m_NowEn = m_MaxEn = int.Parse(UserLevelTable.GetParamToLevel(m_Level).energy_max);
 				UserStatusManager.MaxRecoveryStamina();
