@@ -440,10 +440,10 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
                 //  表示順のindexテキストに
                 if (i == (int) TEXT_LABEL.DEFAULT || (i == (int) TEXT_LABEL.NOT_MAX_LEVEL && not_max_level) || (i == (int) TEXT_LABEL.EQUIP_TEMP_CHIP && equip_temp_chip)) {
                     // Because index runs by display order, when only EQUIP_TEMP_CHIP is set it
-                    // takes the NOT_MAX_LEVEL string and position in slot 1.
+                    // takes the position in slot 1 while keeping its own string.
                     m_Text[i].SetColor(TEXT_COLOR[index]);
                     m_Text[i].SetAlignment(TEXT_ALIGNMENT[index]);
-                    m_Text[i].SetText(StringTable.Instance.GetText(TEXT_NAME[index]));
+                    m_Text[i].SetText(StringTable.Instance.GetText(TEXT_NAME[i]));
                     m_Text[i].transform.localPosition = TEXT_POS[index];
                     index++;
                 }
