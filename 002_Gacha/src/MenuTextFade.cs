@@ -33,8 +33,9 @@ public class MenuTextFade : MenuText {
 		m_Interval = 1.5f;
 		m_Timer = 0.0f;
 
-		m_Key = 0;
-		m_KeyNext = 1;
+		m_Key = 1;
+		m_KeyNext = 0;
+		m_Max = 1;
 		m_Color = new Dictionary<int, Color>();
 		m_Color[0] = new Color( 1.0f, 1.0f, 1.0f );
 		m_Color[1] = new Color( 1.0f, 1.0f, 1.0f );
@@ -89,14 +90,14 @@ public class MenuTextFade : MenuText {
 
 		float p = m_Timer / m_Interval;
 
-		// p runs from 0 to about 1 over one interval, so the colour starts at m_KeyNext and ends
-		// at m_Key. With a 1.5 s interval, 0.75 s in gives an even mix of the two.
+		// p runs from 0 to about 1 over one interval, so the colour starts at m_Key and ends
+		// at m_KeyNext. With a 1.5 s interval, 0.75 s in gives an even mix of the two.
 		Color col =
 			new Color(
-				m_Color[m_Key].r * p + m_Color[m_KeyNext].r * (1 - p),
-				m_Color[m_Key].g * p + m_Color[m_KeyNext].g * (1 - p),
-				m_Color[m_Key].b * p + m_Color[m_KeyNext].b * (1 - p),
-				m_Color[m_Key].a * p + m_Color[m_KeyNext].a * (1 - p)
+				m_Color[m_Key].r * (1 - p) + m_Color[m_KeyNext].r * p,
+				m_Color[m_Key].g * (1 - p) + m_Color[m_KeyNext].g * p,
+				m_Color[m_Key].b * (1 - p) + m_Color[m_KeyNext].b * p,
+				m_Color[m_Key].a * (1 - p) + m_Color[m_KeyNext].a * p
 				);
 		base.SetColor(col);
 
