@@ -51,7 +51,7 @@ public class MiniMap : MonoBehaviour
     {
         Vector3 offset = new Vector3(trans.position.x + vpWidth, trans.position.y - vpHeight, 0);
         Vector3 pos = worldPos - _worldCenter;
-        Vector3 result = new Vector3(pos.x, pos.z, offsetZ);
+        Vector3 result = new Vector3(pos.x, worldPos.z - _worldCenter.y, offsetZ);
         result = (result * scale) + _windowCenter + offset;
 
         //はみ出し防止
