@@ -129,7 +129,8 @@ public class MoveTrail2 : MonoBehaviour
 				// liner is the fraction of this segment still ahead of the robot. With 3 of 12
 				// left, liner is 0.25, the start vertex moves 3/4 of the way toward the end, and u
 				// advances by 0.75*dis.
-				float liner = Vector3.Distance( l_startPega, m_player.gameObject.transform.position ) / Vector3.Distance( l_startPega, m_TrackPoint[i] );
+				float segLen = Vector3.Distance( l_startPega, m_TrackPoint[i] );
+				float liner = ( segLen > 0f ) ? Vector3.Distance( l_startPega, m_player.gameObject.transform.position ) / segLen : 0f;
 				orgVertPos = l_startPega + ( orgVertPos - l_startPega ) * liner;
 				uv += ( 1f - liner ) * dis;
 				dis *= liner;
