@@ -118,6 +118,12 @@ public class PVPCommonParam : SingletonMonoBehaviour<PVPCommonParam>
 				    {// 要素のノードの名前と中身
 						
 						
+						if (!Enum.IsDefined(typeof(ParamType), textReader.Name) || textReader.Name == ParamType.MaxNum.ToString())
+						{
+							textReader.Skip();
+							continue;
+						}
+						
 						// Element order in the file must follow enum order, since each read
 						// advances past the matched element.
 						for (int i = 0; i < (int)ParamType.MaxNum; i++)
