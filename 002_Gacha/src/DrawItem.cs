@@ -295,10 +295,10 @@ internal class DrawItem {
     item.data[ (int)DrawItem.DATA.TOTAL_EXP ]        = 0;
     // The ratio text is parsed as double, then multiplied in decimal. For example, "0.85" gives
     // 8500. If the text is not a number, double.Parse throws and the item is left partly filled.
-    item.data[ (int)DrawItem.DATA.LIFE ]             = (int)( (decimal)double.Parse( param.vitality_multiple_ratio ) * PERCENT_TO_INT );
-    item.data[ (int)DrawItem.DATA.ATTACK ]           = (int)( (decimal)double.Parse( param.attack_multiple_ratio ) * PERCENT_TO_INT );
-    item.data[ (int)DrawItem.DATA.SPEED ]            = (int)( (decimal)double.Parse( param.mobility_multiple_ratio ) * PERCENT_TO_INT );
-    item.data[ (int)DrawItem.DATA.TECHNIC ]          = (int)( (decimal)double.Parse(param.technique) * PERCENT_TO_INT);
+    item.data[ (int)DrawItem.DATA.LIFE ]             = (int)( (decimal)double.Parse( param.vitality_multiple_ratio, System.Globalization.CultureInfo.InvariantCulture ) * PERCENT_TO_INT );
+    item.data[ (int)DrawItem.DATA.ATTACK ]           = (int)( (decimal)double.Parse( param.attack_multiple_ratio, System.Globalization.CultureInfo.InvariantCulture ) * PERCENT_TO_INT );
+    item.data[ (int)DrawItem.DATA.SPEED ]            = (int)( (decimal)double.Parse( param.mobility_multiple_ratio, System.Globalization.CultureInfo.InvariantCulture ) * PERCENT_TO_INT );
+    item.data[ (int)DrawItem.DATA.TECHNIC ]          = (int)( (decimal)double.Parse(param.technique, System.Globalization.CultureInfo.InvariantCulture) * PERCENT_TO_INT);
     // NAME_ID holds a reading-order number taken from the table and is used for name sorting.
     item.data[ (int)DrawItem.DATA.NAME_ID ]          = int.Parse( pilot_data.list_order_yomi_kana );
     if ( pilot_data != null ){
@@ -339,10 +339,10 @@ internal class DrawItem {
     item.data[ (int)DrawItem.DATA.BATTLE_TYPE ]      = int.Parse( pilot_master.attr_id );
     item.data[ (int)DrawItem.DATA.LEVEL ]            = int.Parse( pilot.level );
     item.data[ (int)DrawItem.DATA.TOTAL_EXP ]        = int.Parse( pilot.total_exp );
-    item.data[ (int)DrawItem.DATA.LIFE ]             = (int)( (decimal)double.Parse( param.vitality_multiple_ratio ) * PERCENT_TO_INT );
-    item.data[ (int)DrawItem.DATA.ATTACK ]           = (int)( (decimal)double.Parse( param.attack_multiple_ratio ) * PERCENT_TO_INT );
-    item.data[ (int)DrawItem.DATA.SPEED ]            = (int)( (decimal)double.Parse( param.mobility_multiple_ratio )  * PERCENT_TO_INT );
-    item.data[ (int)DrawItem.DATA.TECHNIC ]          = (int)( (decimal)double.Parse(param.technique) * PERCENT_TO_INT);
+    item.data[ (int)DrawItem.DATA.LIFE ]             = (int)( (decimal)double.Parse( param.vitality_multiple_ratio, System.Globalization.CultureInfo.InvariantCulture ) * PERCENT_TO_INT );
+    item.data[ (int)DrawItem.DATA.ATTACK ]           = (int)( (decimal)double.Parse( param.attack_multiple_ratio, System.Globalization.CultureInfo.InvariantCulture ) * PERCENT_TO_INT );
+    item.data[ (int)DrawItem.DATA.SPEED ]            = (int)( (decimal)double.Parse( param.mobility_multiple_ratio, System.Globalization.CultureInfo.InvariantCulture )  * PERCENT_TO_INT );
+    item.data[ (int)DrawItem.DATA.TECHNIC ]          = (int)( (decimal)double.Parse(param.technique, System.Globalization.CultureInfo.InvariantCulture) * PERCENT_TO_INT);
     item.data[ (int)DrawItem.DATA.NAME_ID ]          = int.Parse( pilot_data.list_order_yomi_kana );
     if ( pilot_data != null ){
       item.data[ (int)DrawItem.DATA.ZUKAN_ID ]       = int.Parse( pilot_data.dictionary_number );

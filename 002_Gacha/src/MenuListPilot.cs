@@ -588,7 +588,7 @@ internal class MenuListPilot : MenuListBase
                         pr_pos.z = -20;
                         break;
                     case PARAM.LIFE:
-                        item.m_InfoParams[i].SetText(PilotTable.GetParcentTxt(double.Parse(prp.vitality_multiple_ratio)));
+                        item.m_InfoParams[i].SetText(PilotTable.GetParcentTxt(double.Parse(prp.vitality_multiple_ratio, System.Globalization.CultureInfo.InvariantCulture)));
                         pr_pos.x = 268.0f;
                         pr_pos.y = 15.0f;
                         pr_pos.z = -20;
@@ -601,7 +601,7 @@ internal class MenuListPilot : MenuListBase
                         pr_pos.z = -20;
                         break;
                     case PARAM.ATTACK:
-                        item.m_InfoParams[i].SetText(PilotTable.GetParcentTxt(double.Parse(prp.attack_multiple_ratio)));
+                        item.m_InfoParams[i].SetText(PilotTable.GetParcentTxt(double.Parse(prp.attack_multiple_ratio, System.Globalization.CultureInfo.InvariantCulture)));
                         pr_pos.x = 488.0f;
                         pr_pos.y = 15.0f;
                         pr_pos.z = -20;
@@ -614,7 +614,7 @@ internal class MenuListPilot : MenuListBase
                         pr_pos.z = -20;
                         break;
                     case PARAM.SPEED:
-                        item.m_InfoParams[i].SetText(PilotTable.GetParcentTxt(double.Parse(prp.mobility_multiple_ratio)));
+                        item.m_InfoParams[i].SetText(PilotTable.GetParcentTxt(double.Parse(prp.mobility_multiple_ratio, System.Globalization.CultureInfo.InvariantCulture)));
                         pr_pos.x = 268.0f;
                         pr_pos.y = -25.0f;
                         pr_pos.z = -20;
@@ -627,7 +627,7 @@ internal class MenuListPilot : MenuListBase
                         pr_pos.z = -20;
                         break;
                     case PARAM.TECH:
-                        item.m_InfoParams[i].SetText(PilotTable.GetParcentTxt(double.Parse(prp.technique)));
+                        item.m_InfoParams[i].SetText(PilotTable.GetParcentTxt(double.Parse(prp.technique, System.Globalization.CultureInfo.InvariantCulture)));
                         pr_pos.x = 488.0f;
                         pr_pos.y = -25.0f;
                         pr_pos.z = -20;

@@ -1706,10 +1706,10 @@ public class MenuStateResult : MenuStateBase
 				m_Unit[i].level_text.SetText("Lv." + party[i].GetPilotLevel().ToString());
 				
 				M_pilot_param pilot_param = PilotParamTable.Get( party[i].GetPilotId().ToString(), party[i].GetPilotRarity().ToString(), party[i].GetPilotLevel().ToString() );
-				m_Unit[i].up_param[(int)PARAM.DEF] = float.Parse(pilot_param.vitality_multiple_ratio);
-				m_Unit[i].up_param[(int)PARAM.ATK] = float.Parse(pilot_param.attack_multiple_ratio);
-				m_Unit[i].up_param[(int)PARAM.SPD] = float.Parse(pilot_param.mobility_multiple_ratio);
-				m_Unit[i].up_param[(int)PARAM.ARM] = float.Parse(pilot_param.technique);
+				m_Unit[i].up_param[(int)PARAM.DEF] = float.Parse(pilot_param.vitality_multiple_ratio, System.Globalization.CultureInfo.InvariantCulture);
+				m_Unit[i].up_param[(int)PARAM.ATK] = float.Parse(pilot_param.attack_multiple_ratio, System.Globalization.CultureInfo.InvariantCulture);
+				m_Unit[i].up_param[(int)PARAM.SPD] = float.Parse(pilot_param.mobility_multiple_ratio, System.Globalization.CultureInfo.InvariantCulture);
+				m_Unit[i].up_param[(int)PARAM.ARM] = float.Parse(pilot_param.technique, System.Globalization.CultureInfo.InvariantCulture);
 				
 				// Param
 				// Param_name
@@ -1875,10 +1875,10 @@ public class MenuStateResult : MenuStateBase
 					level += m_Unit[index].up_level;
 					M_pilot_level level_param = PilotLevelTable.Get( party[index].GetPilotRarity().ToString(), level.ToString() );
 					M_pilot_param pilot_param = PilotParamTable.Get( party[index].GetPilotId().ToString(), party[index].GetPilotRarity().ToString(), level.ToString() );
-					m_Unit[index].up_param[(int)PARAM.DEF] = float.Parse(pilot_param.vitality_multiple_ratio);
-					m_Unit[index].up_param[(int)PARAM.ATK] = float.Parse(pilot_param.attack_multiple_ratio);
-					m_Unit[index].up_param[(int)PARAM.SPD] = float.Parse(pilot_param.mobility_multiple_ratio);
-					m_Unit[index].up_param[(int)PARAM.ARM] = float.Parse(pilot_param.technique);
+					m_Unit[index].up_param[(int)PARAM.DEF] = float.Parse(pilot_param.vitality_multiple_ratio, System.Globalization.CultureInfo.InvariantCulture);
+					m_Unit[index].up_param[(int)PARAM.ATK] = float.Parse(pilot_param.attack_multiple_ratio, System.Globalization.CultureInfo.InvariantCulture);
+					m_Unit[index].up_param[(int)PARAM.SPD] = float.Parse(pilot_param.mobility_multiple_ratio, System.Globalization.CultureInfo.InvariantCulture);
+					m_Unit[index].up_param[(int)PARAM.ARM] = float.Parse(pilot_param.technique, System.Globalization.CultureInfo.InvariantCulture);
 					
 					// textを生成
 					if(m_Unit[index].param_text[0] == null)

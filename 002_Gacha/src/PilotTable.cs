@@ -46,11 +46,11 @@ public class PilotTable
 	}
 	
 	/// <summary>
-	/// Input is a fraction: 0.125 gives "12.50%". The double.Parse call uses the device culture.
+	/// Input is a fraction: 0.125 gives "12.50%". The double.Parse call uses the invariant culture.
 	/// </summary>
 	public static string GetParcentTxt(string val)
 	{
-		return( GetParcentTxt( double.Parse(val) ) );
+		return( GetParcentTxt( double.Parse(val, System.Globalization.CultureInfo.InvariantCulture) ) );
 	}
 	public static string GetParcentTxt(double val)
 	{
