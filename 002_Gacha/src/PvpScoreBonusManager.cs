@@ -130,8 +130,8 @@ public class PvpScoreBonusManager
 			// Absent fields default to "-1" and reward_rank_id to "0", matching the "-1" no-reward
 			// convention used in the built-in rows.
 			string pvp_score = "-1";
-			// step is never read from the JSON, so every parsed row keeps step "-1" and milestone
-			// groups lose the 1, 2, 3 steps of the built-in table.
+			// step keeps "-1" only when the JSON lacks it; milestone groups rely on it for the
+			// 1, 2, 3 steps of the built-in table.
 			string step = "-1";
 			string money = "-1";
 			string jewel = "-1";
@@ -157,6 +157,8 @@ public class PvpScoreBonusManager
 			
 			field = tempData.GetField ("pvp_score");
 			if (field != null) {pvp_score = field.ToString();}
+			field = tempData.GetField ("step");
+			if (field != null) {step = field.ToString();}
 			field = tempData.GetField ("money");
 			if (field != null) {money = field.ToString();}
 			field = tempData.GetField ("jewel");
