@@ -45,6 +45,8 @@ public class RaidAttackerManager : ParameterBaseInterface
 
 		private bool m_ResouceError;
 
+		private int m_LoadGen;
+
 		/// <summary>
 		/// Builds the MAIN icon at the root origin and the SUB icon offset by (-102, -30, -1), each
 		/// with a damage-ratio text child; textures arrive later through LoadStart.
@@ -109,6 +111,7 @@ public class RaidAttackerManager : ParameterBaseInterface
 			T_raid_killer tkokou_sub = data.Find((T_raid_killer item) => item.raid_killer_type == "2");
 			// The load counters are reset before SetIconLoad runs, because each queued load adds 2
 			// to m_LoadMax and its callbacks raise m_LoadedNum.
+			this.m_LoadGen++;
 			this.m_LoadedNum = 0;
 			this.m_ResouceError = false;
 			this.m_LoadMax = 0;
@@ -201,10 +204,15 @@ public class RaidAttackerManager : ParameterBaseInterface
 				// Two loads per icon: the texture and its mask.
 				this.m_LoadMax += 2;
 			}
+			int gen = this.m_LoadGen;
 			AssetBundleManager.LoadResource("icon_raid" + num.ToString(), delegate(UnityEngine.Object res)
 			{
 				// The count rises even when a load fails, so IsLoaded still becomes true and
 				// IsResourceError tells the two outcomes apart.
+				if(gen != this.m_LoadGen)
+				{
+					return;
+				}
 				this.m_LoadedNum++;
 				if(res == null)
 				{
@@ -221,6 +229,10 @@ public class RaidAttackerManager : ParameterBaseInterface
 			}, AssetBundleManager.TYPE.AD_HOC);
 			AssetBundleManager.LoadResource(TextureImportDatabase.GetMaskFileName("icon_raid" + num.ToString()), delegate(UnityEngine.Object res)
 			{
+				if(gen != this.m_LoadGen)
+				{
+					return;
+				}
 				this.m_LoadedNum++;
 				if(res == null)
 				{
