@@ -181,6 +181,7 @@ public class RaidCommonParam : SingletonMonoBehaviour<RaidCommonParam>
 						// The tags are checked in enum order against the current node.
 						// ReadElementString moves past a matched element, so several matching
 						// siblings can be used in one pass.
+						bool consumed = false;
 						for (int i = 0; i < (int)ParamType.MaxNum; i++)
 						{
 							ParamType type = (ParamType)i;
@@ -190,6 +191,7 @@ public class RaidCommonParam : SingletonMonoBehaviour<RaidCommonParam>
 							{
 								string str = reader.ReadElementString(tag);
 								Instance.Param.paramList[type].value = str;
+								consumed = true;
 								Debug.Log("->" + tag + " : " + str);
 							}
 						}
@@ -204,7 +206,12 @@ public class RaidCommonParam : SingletonMonoBehaviour<RaidCommonParam>
 							{
 								string str = reader.ReadElementString(tag);
 								Debug.Log("Invalid Param->" + tag + " : " + str);
+								consumed = true;
 							}
+						}
+						if (!consumed)
+						{
+							reader.Skip();
 						}
 						
 					}
@@ -212,7 +219,7 @@ public class RaidCommonParam : SingletonMonoBehaviour<RaidCommonParam>
 				else
 				{
 					// Only non-element nodes advance the reader here. An element that matches no
-					// known tag is never consumed, so the loop stops moving forward.
+					// known tag is skipped above, so the loop keeps moving forward.
 					reader.Read();
 				}
 			}
