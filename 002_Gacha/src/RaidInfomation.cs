@@ -231,7 +231,7 @@ public class RaidInfomation : MonoBehaviour
         // The alpha ping-pongs between 0 and WEAK_EFF_MAX in steps of WEAK_EFF per frame. 0.35 /
         // 0.007 gives 50 frames up and 50 down, so the speed depends on frame rate, not on time.
         case State.WAIT:
-            if( m_UseWeakEff )
+            if( m_UseWeakEff && m_BossWeakEff != null )
             {
                 m_BossWeakEff.SetAlpha( m_WeakEffAlpha );
                 m_WeakEffAlpha += m_WeakEffAlphaAdd;
@@ -332,6 +332,11 @@ public class RaidInfomation : MonoBehaviour
             Destroy( m_BossNoAppear.gameObject );
             m_BossNoAppear = null;
         }
+        if( m_BossWeakEff != null )
+        {
+            Destroy( m_BossWeakEff.gameObject );
+            m_BossWeakEff = null;
+        }
         // Clearing the flag here means the red pulse and the damage sprite only come back after a
         // fresh LoadStart finds the boss at or below 25% HP.
         m_UseWeakEff = false;
@@ -371,8 +376,7 @@ public class RaidInfomation : MonoBehaviour
         m_BossImg.transform.localPosition = new Vector3( 0.0f, 30f, BOSS_IMG_POSZ );
 
         // The damage sprite and the red pulse plate only exist when LoadStart flagged the boss as
-        // weak. Update's WAIT case depends on m_BossWeakEff being non-null whenever m_UseWeakEff
-        // is true.
+        // weak.
         if( m_UseWeakEff )
         {
             m_BossDmgEff = MenuSceneBase.InstantiateMenuSsSprite( m_BossImg.gameObject ).GetComponent<MenuSprite>();
