@@ -287,6 +287,10 @@ public class RaidStatusManager
 		}
 		else
 		{
+			if( isAppear && IsTimeOver( Player.m_DiscoverBoss.m_EndTime ) )
+			{
+				Player.m_BossEscaped = true;
+			}
 			Player.m_DiscoverBoss = null;
 		}
 	}
