@@ -581,6 +581,7 @@ internal class SortDialog
 		m_ObjRoot.GetComponent<MenuMessageDialog>().GetDialogRoot().transform.localScale = new Vector3(1,1,1);
 		m_NowSort = rule;
 		m_NowView = win;
+		Clear();
 		SetSelectableSort(win);
 		// 再配置して一番上へ
 		MenuSceneBase.SetLayer(m_ObjRoot, LayerMask.NameToLayer("Top"), true);
