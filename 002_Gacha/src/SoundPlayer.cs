@@ -113,7 +113,7 @@ public class SoundPlayer : SingletonMonoBehaviour<SoundPlayer>
 		new AudioSeClipInfo("30" ,0.4f  ,AudioSeClipInfo.TYPE.ONE_SHOT) ,
 		new AudioSeClipInfo("31" ,0.5f  ,AudioSeClipInfo.TYPE.ONE_SHOT) ,
 		new AudioSeClipInfo("32" ,1.0f  ,AudioSeClipInfo.TYPE.ONE_SHOT) ,
-		new AudioSeClipInfo("44" ,1.0f  ,AudioSeClipInfo.TYPE.ONE_SHOT) ,
+		new AudioSeClipInfo("33" ,1.0f  ,AudioSeClipInfo.TYPE.ONE_SHOT) ,
 		new AudioSeClipInfo("34" ,1.0f  ,AudioSeClipInfo.TYPE.ONE_SHOT) ,
 		new AudioSeClipInfo("35" ,1.0f  ,AudioSeClipInfo.TYPE.ONE_SHOT) ,
 		new AudioSeClipInfo("36" ,1.0f  ,AudioSeClipInfo.TYPE.ONE_SHOT) ,
@@ -413,7 +413,7 @@ public class SoundPlayer : SingletonMonoBehaviour<SoundPlayer>
 			if (forTutorial)
 			{
 				//チュートリアルの場合、最初に再生をリクエストするBGMのみロード
-				if ((Sound.BGM)System.Array.IndexOf(bgmList, info) != BattleSetting.instance.BGMListForSetup[0])
+				if (bgmList[audioClipsBGM.IndexOf(info)] != BattleSetting.instance.BGMListForSetup[0])
 				{
 					// BGMs skipped in the tutorial still count toward progress so the rate
 					// completes.
