@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Text;
 using System.Xml;
+using System.Globalization;
+using System.Threading;
 using UnityEngine;
 using System.Collections.Generic;
 
@@ -35,6 +37,8 @@ public class StageDataIO : MonoBehaviour
     {
         Debug.Log("StageData Read Start.");
         Debug.Log("---------------------");
+        CultureInfo prevCulture = Thread.CurrentThread.CurrentCulture;
+        Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
 
         try
         {
@@ -187,6 +191,10 @@ public class StageDataIO : MonoBehaviour
                             _baseInfo.stageMinZ = float.Parse(_stageMaxMinZ);
                             Debug.Log("->" + "StageMinZ" + " : " + _stageMaxMinZ);
                         }
+                        else
+                        {
+                            SkipUnknownNode(xmlTextReader);
+                        }
                         break;
                     case ElementType.Camera:
                         if (xmlTextReader.NodeType == XmlNodeType.EndElement && xmlTextReader.Name == "Camera")
@@ -216,6 +224,10 @@ public class StageDataIO : MonoBehaviour
                             string _lookY = xmlTextReader.ReadElementString("LookY");
                             _cameraInfo.lookY = float.Parse(_lookY);
                             Debug.Log("->" + "LookY" + " : " + _lookY);
+                        }
+                        else
+                        {
+                            SkipUnknownNode(xmlTextReader);
                         }
                         break;
                     case ElementType.ItemBox:
@@ -325,6 +337,10 @@ public class StageDataIO : MonoBehaviour
                             _itemBoxInfoList[itemBoxInfoListCount].attachEnemyId = int.Parse(_id);
                             Debug.Log("->" + "AttachEnemyId" + " : " + _id);
                         }
+                        else
+                        {
+                            SkipUnknownNode(xmlTextReader);
+                        }
                         break;
                     case ElementType.EnemyCamp:
                         int enemyCampInfoListCount = _enemyCampInfoList.Count -1;
@@ -361,6 +377,10 @@ public class StageDataIO : MonoBehaviour
                             string _angle = xmlTextReader.ReadElementString("Angle");
                             _enemyCampInfoList[enemyCampInfoListCount].angle = float.Parse(_angle);
                             Debug.Log("->" + "Angle" + " : " + _angle);
+                        }
+                        else
+                        {
+                            SkipUnknownNode(xmlTextReader);
                         }
                         break;
                     case ElementType.Enemy:
@@ -586,6 +606,10 @@ public class StageDataIO : MonoBehaviour
                             string _revengeTime = xmlTextReader.ReadElementString("RevengeTime");
                             _enemyInfoList[enemyInfoListCount].revengeTime= float.Parse(_revengeTime);
                             Debug.Log("->" + "RevengeTime" + " : " + _revengeTime);
+                        }
+                        else
+                        {
+                            SkipUnknownNode(xmlTextReader);
                         }
                         break;
                     case ElementType.Raid:
@@ -942,6 +966,10 @@ public class StageDataIO : MonoBehaviour
                                             _raidInfoList[raidInfoListCount].attackSetList[attackSetListLength].hitSetList[hitSetListLength].se = int.Parse(_se);
                                             Debug.Log("->" + "Se" + " : " + _se);
                                         }
+                                        else
+                                        {
+                                            SkipUnknownNode(xmlTextReader);
+                                        }
                                     }
                                     xmlTextReader.Read();
                                 }
@@ -976,8 +1004,16 @@ public class StageDataIO : MonoBehaviour
                                             _raidInfoList[raidInfoListCount].attackSetList[attackSetListLength].effectSetList[effectSetListLength].se = int.Parse(_se);
                                             Debug.Log("->" + "Se" + " : " + _se);
                                         }
+                                        else
+                                        {
+                                            SkipUnknownNode(xmlTextReader);
+                                        }
                                     }
                                     xmlTextReader.Read();
+                                }
+                                else
+                                {
+                                    SkipUnknownNode(xmlTextReader);
                                 }
                             }
                             xmlTextReader.Read();
@@ -1009,6 +1045,10 @@ public class StageDataIO : MonoBehaviour
                                             _raidInfoList[raidInfoListCount].attackPatternList[attackPatternListLength].attackNodeList[attackNodeListLength].outRangeType = _chaseTypeEnum;
                                             Debug.Log("->" + "ChaseType" + " : " + _chaseType);
                                         }
+                                        else
+                                        {
+                                            SkipUnknownNode(xmlTextReader);
+                                        }
                                     }
                                     xmlTextReader.Read();
                                 }
@@ -1031,8 +1071,16 @@ public class StageDataIO : MonoBehaviour
                                     _raidInfoList[raidInfoListCount].attackPatternList[attackPatternListLength].conditionValue = int.Parse(_conditionValue);
                                     Debug.Log("->" + "ConditionValue" + " : " + _conditionValue);
                                 }
+                                else
+                                {
+                                    SkipUnknownNode(xmlTextReader);
+                                }
                             }
                             xmlTextReader.Read();
+                        }
+                        else
+                        {
+                            SkipUnknownNode(xmlTextReader);
                         }
                         break;
                     case ElementType.Npc:
@@ -1162,6 +1210,10 @@ public class StageDataIO : MonoBehaviour
                             _npcInfoList[npcInfoListCount].isSkillChargeOnStart = (int.Parse(_isSkillChargeOnStart) > 0) ? true : false;
                             Debug.Log("->" + "SkillChargeOnStart" + " : " + _isSkillChargeOnStart);
                         }
+                        else
+                        {
+                            SkipUnknownNode(xmlTextReader);
+                        }
                         break;
                     case ElementType.EventPoint:
                         int eventPointListCount = _pointInfoList.Count - 1;
@@ -1199,6 +1251,10 @@ public class StageDataIO : MonoBehaviour
                             _pointInfoList[eventPointListCount].radius = float.Parse(_radius);
                             Debug.Log("->" + "Radius" + " : " + _radius);
                         }
+                        else
+                        {
+                            SkipUnknownNode(xmlTextReader);
+                        }
                         break;
                 }
             }
@@ -1229,11 +1285,17 @@ public class StageDataIO : MonoBehaviour
         {
             Debug.LogError(e.Message);
         }
+        finally
+        {
+            Thread.CurrentThread.CurrentCulture = prevCulture;
+        }
     }
 
     public static void Write(int _stageId, bool _isPvp, StageCreater.StageBaseInfo _baseInfo, StageCreater.StageCameraInfo _cameraInfo, List<StageCreater.ItemBoxInfo> _itemBoxInfoList, List<StageCreater.EnemyCampInfo> _enemyCampInfoList, List<StageCreater.EnemyRoboInfo> _enemyInfoList, List<StageCreater.RaidRoboInfo> _raidInfoList, List<StageCreater.NpcRoboInfo> _npcInfoList, List<StageCreater.EventPointInfo> _pointInfoList)
     {
         Debug.Log("StageData Write Start.");
+        CultureInfo prevCulture = Thread.CurrentThread.CurrentCulture;
+        Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
 
         try
         {
@@ -1359,6 +1421,14 @@ public class StageDataIO : MonoBehaviour
 
                 xmlTextWriter.WriteStartElement("ReinforceCamera");
                 xmlTextWriter.WriteString(((int)itemBoxInfo.reinforceCamera).ToString());
+                xmlTextWriter.WriteEndElement();
+
+                xmlTextWriter.WriteStartElement("Phase");
+                xmlTextWriter.WriteString(itemBoxInfo.phase.ToString());
+                xmlTextWriter.WriteEndElement();
+
+                xmlTextWriter.WriteStartElement("AttachEnemyId");
+                xmlTextWriter.WriteString(itemBoxInfo.attachEnemyId.ToString());
                 xmlTextWriter.WriteEndElement();
 
                 xmlTextWriter.WriteEndElement();
@@ -1979,6 +2049,19 @@ public class StageDataIO : MonoBehaviour
         catch (Exception e)
         {
             Debug.LogError(e.Message);
+        }
+        finally
+        {
+            Thread.CurrentThread.CurrentCulture = prevCulture;
+        }
+    }
+
+    private static void SkipUnknownNode(XmlTextReader _reader)
+    {
+        // 未対応のノードは読み飛ばす
+        if (_reader.NodeType != XmlNodeType.EndElement)
+        {
+            _reader.Skip();
         }
     }
 
