@@ -567,7 +567,7 @@ public class StatusMenu : SingletonMonoBehaviour<StatusMenu> {
 			view = VIEW.OPEN;		//開いてる
 			break;
 		case STATE.CLOSE:
-			view = VIEW.OPEN;		//開いてる
+			view = VIEW.CLOSE;		//閉じてる
 			break;
 		case STATE.WAIT:
 			if(m_Open) {
