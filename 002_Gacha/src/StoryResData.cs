@@ -172,23 +172,28 @@ public class StoryResData {
 			m_CharaMaskTexList.Clear();
 			m_CharaPathList.Clear();
 
-			// Collects each distinct character file from slot 0 of every step, in first-seen
+			// Collects each distinct character file from both slots of every step, in first-seen
 			// order; ChangeLoad later finds textures by IndexOf in this list, so texture, mask and
 			// path lists must stay index-aligned.
 			for (int i = 0; i < m_StoryData.GetStepMax(); i++) {
 				StoryData.StepData step = m_StoryData.GetStep(i);
 
-				string path = m_StoryData.GetCharaFileName(step.chara[0]);
+				for (int j = 0; j < 2; j++) {
+				// 0 is no character (the "none" entry); it has no file to load.
+				if (step.chara[j] == 0) {
+					continue;
+				}
+				string path = m_StoryData.GetCharaFileName(step.chara[j]);
 
 				if (path != string.Empty
 				&& false == m_CharaPathList.Contains(path)) {
 					m_CharaPathList.Add(path);
 				}
+				}
 			}
 
-			// With no paths collected, CHARA_START indexes an empty list, so at least one step
-			// needs a character in slot 0.
-			m_CharaLoad = LOAD.CHARA_START;
+			// With no paths collected, character loading is skipped.
+			m_CharaLoad = (m_CharaPathList.Count > 0) ? LOAD.CHARA_START : LOAD.COMMON_SPRITE;
 			break;
 		case LOAD.CHARA_START:
 			// The state is set to WAIT after this call; if the callback fires synchronously its
@@ -377,8 +382,8 @@ public class StoryResData {
 				} else {
 					MenuPlane chara = m_Obj[(int)SPRITE.CHARA_1 + i].GetComponent<MenuPlane>();
 
-					// Only characters preloaded from slot 0 are found; a character seen only in
-					// slot 1 gives -1 and its plane is left without a texture.
+					// A character that was not preloaded gives -1 and its plane is left without a
+					// texture.
 					int tex_idx = m_CharaPathList.IndexOf(m_StoryData.GetCharaFileName(step.chara[i]));
 
 					if (tex_idx != -1) {
