@@ -547,6 +547,11 @@ public class StoryWork : MonoBehaviour
 								if( m_ScreenParam != null ) {
 									m_ScreenParam = null;
 								}
+								if( m_ScreenSE != null ) {
+									m_ScreenSE.Stop();
+									Object.Destroy(m_ScreenSE.gameObject);
+									m_ScreenSE = null;
+								}
 								m_ScreenParam = new QuakeParam(-1, 0.05f, 0.2f);
 								GameObject o = SoundPlayer.InstantinateSoundObject (Sound.SE.SE081_STORY_ALERT);
 								o.transform.parent = gameObject.transform;
