@@ -166,9 +166,12 @@ public class TempUnitDataManager
 	{
 		List<PartyUnitData> tmp_data = PartyUnitManager.tmp_data.Get(m_PartyId);
 
+		if (tmp_data.Count != m_UnitData.Count) {
+			return	true;
+		}
 		for (int i = tmp_data.Count, j = 0; j < i; j++) {
-			// Walks only as many slots as the stored copy holds, so extra working slots are
-			// ignored; a working list shorter than the stored one throws an index error.
+			// Both lists hold the same number of slots here, so each slot is compared with
+			// the one at the same index.
 			if (tmp_data[j].IsSame(m_UnitData[j]) == false) {
 				return	true;
 			}
