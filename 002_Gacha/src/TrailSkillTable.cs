@@ -58,12 +58,12 @@ public class TrailSkillTable : ParameterBaseInterface
         string text = StringTable.Instance.GetText( skill.detail_text_id );
   
         // 引数2つ
-        if( text.IndexOf("{0}") != -1 )
+        if( skill_level != null && text.IndexOf("{0}") != -1 )
         {
             text = text.Replace("{0}", skill_level.value1);
         }
         // 引数2つ
-        if( text.IndexOf("{1}") != -1 )
+        if( skill_level != null && text.IndexOf("{1}") != -1 )
         {
             text = text.Replace("{1}", skill_level.value2);
         }
