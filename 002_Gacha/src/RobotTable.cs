@@ -172,16 +172,16 @@ public class RobotTable : ParameterBaseInterface
     }
 
     /// <summary>
-    /// The timer and level rows are keyed by the robot id, not its skill_id.
+    /// The timer and level rows are keyed by the robot's skill_id.
     /// </summary>
     public static M_skill_timer GetSkillTimer(M_robot robo, int skill_level = 1)
     {
-        return TrailSkillTable.GetSkillTimer(robo.id, skill_level.ToString());
+        return TrailSkillTable.GetSkillTimer(robo.skill_id, skill_level.ToString());
     }
 
     public static M_skill_level GetSkillLevel(M_robot robo, int skill_level = 1)
     {
-        return TrailSkillTable.GetSkillLevel(robo.id, skill_level.ToString());
+        return TrailSkillTable.GetSkillLevel(robo.skill_id, skill_level.ToString());
     }
 
 

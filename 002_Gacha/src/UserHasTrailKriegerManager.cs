@@ -192,8 +192,7 @@ class UserHasTrailKriegerManager
 	public static int GetSkillTimerWithChip( T_user_has_robot user_robo )
 	{
 		M_robot robot=RobotTable.Get( user_robo.trail_id );
-		// Looks up the skill by the robot's skill_id. GetM_skill_level and GetM_skill_timer pass
-		// trail_id instead.
+		// Looks up the skill by the robot's skill_id.
 		M_skill_level _skill_level = TrailSkillTable.GetSkillLevel( robot.skill_id, user_robo.skill_level);
 		int base_timer = int.Parse(_skill_level.skill_timer_id);
 		// Capped at 10.
@@ -217,12 +216,14 @@ class UserHasTrailKriegerManager
 	/// <returns></returns>
 	public static M_skill_level GetM_skill_level(T_user_has_robot user_robo)
 	{
-		return TrailSkillTable.GetSkillLevel(user_robo.trail_id, user_robo.skill_level);
+		M_robot robot=RobotTable.Get( user_robo.trail_id );
+		return TrailSkillTable.GetSkillLevel(robot.skill_id, user_robo.skill_level);
 	}
 
 	public static M_skill_timer GetM_skill_timer(T_user_has_robot user_robo)
 	{
-		return TrailSkillTable.GetSkillTimer(user_robo.trail_id, user_robo.skill_level);
+		M_robot robot=RobotTable.Get( user_robo.trail_id );
+		return TrailSkillTable.GetSkillTimer(robot.skill_id, user_robo.skill_level);
 	}
 
 	/// <summary>
