@@ -16,6 +16,12 @@ public class MissionTests
 	{
 		GameHost host = MissionPath.StartAs("Mission");
 		GameServer.Player p = MissionPath.Player();
+		// one experience point short of the top level (50): the mission's experience lifts the player to it
+		lock (GameServer.State.Lock)
+		{
+			p.TotalExp = GameServer.GameData.Int(GameServer.GameData.Row("M_user_level", "level", 50)["total_exp_start"]) - 1;
+			p.Level = 49;
+		}
 		int money = p.Money;
 		int exp = p.TotalExp;
 		try
@@ -63,6 +69,9 @@ public class MissionTests
 			Assert.True(host.ScreenShows(gotMoney.ToString()));
 			Assert.True(host.ScreenShows(gotExp.ToString()));
 			Assert.True(host.ScreenShows(p.Money.ToString("#,0")));
+			// the level-up to the top level refills the energy, as the result tells
+			Assert.Equal(50, p.Level);
+			Assert.True(host.ScreenShows(StringTable.Instance.GetText("menu_result_player_en_full")));
 		}
 		finally
 		{
