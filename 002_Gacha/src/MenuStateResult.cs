@@ -1171,8 +1171,8 @@ public class MenuStateResult : MenuStateBase
 			int parent_offset = 0;
 			if(info.Count%2 == 0) {
 				// Centres the icons 120 apart. Odd count 3: -120, so -120, 0, 120. Even count 4:
-				// 1*-120-60 = -180, so -180, -60, 60, 180; count 2 gives -60, 60.
-				parent_offset = ((int)Math.Floor((double)(info.Count/4))) * -MOVE_X + ((MOVE_X / 2) * -1);
+				// 2*-120+60 = -180, so -180, -60, 60, 180; count 2 gives -60, 60.
+				parent_offset = ((int)Math.Floor((double)(info.Count/2))) * -MOVE_X + (MOVE_X / 2);
 			}else{
 				parent_offset = ((int)Math.Floor((double)(info.Count/2))) * -MOVE_X;
 			}
@@ -1706,10 +1706,10 @@ public class MenuStateResult : MenuStateBase
 				m_Unit[i].level_text.SetText("Lv." + party[i].GetPilotLevel().ToString());
 				
 				M_pilot_param pilot_param = PilotParamTable.Get( party[i].GetPilotId().ToString(), party[i].GetPilotRarity().ToString(), party[i].GetPilotLevel().ToString() );
-				m_Unit[i].up_param[(int)PARAM.DEF] = float.Parse(pilot_param.vitality_multiple_ratio);
-				m_Unit[i].up_param[(int)PARAM.ATK] = float.Parse(pilot_param.attack_multiple_ratio);
-				m_Unit[i].up_param[(int)PARAM.SPD] = float.Parse(pilot_param.mobility_multiple_ratio);
-				m_Unit[i].up_param[(int)PARAM.ARM] = float.Parse(pilot_param.technique);
+				m_Unit[i].up_param[(int)PARAM.DEF] = float.Parse(pilot_param.vitality_multiple_ratio, System.Globalization.CultureInfo.InvariantCulture);
+				m_Unit[i].up_param[(int)PARAM.ATK] = float.Parse(pilot_param.attack_multiple_ratio, System.Globalization.CultureInfo.InvariantCulture);
+				m_Unit[i].up_param[(int)PARAM.SPD] = float.Parse(pilot_param.mobility_multiple_ratio, System.Globalization.CultureInfo.InvariantCulture);
+				m_Unit[i].up_param[(int)PARAM.ARM] = float.Parse(pilot_param.technique, System.Globalization.CultureInfo.InvariantCulture);
 				
 				// Param
 				// Param_name
@@ -1875,10 +1875,10 @@ public class MenuStateResult : MenuStateBase
 					level += m_Unit[index].up_level;
 					M_pilot_level level_param = PilotLevelTable.Get( party[index].GetPilotRarity().ToString(), level.ToString() );
 					M_pilot_param pilot_param = PilotParamTable.Get( party[index].GetPilotId().ToString(), party[index].GetPilotRarity().ToString(), level.ToString() );
-					m_Unit[index].up_param[(int)PARAM.DEF] = float.Parse(pilot_param.vitality_multiple_ratio);
-					m_Unit[index].up_param[(int)PARAM.ATK] = float.Parse(pilot_param.attack_multiple_ratio);
-					m_Unit[index].up_param[(int)PARAM.SPD] = float.Parse(pilot_param.mobility_multiple_ratio);
-					m_Unit[index].up_param[(int)PARAM.ARM] = float.Parse(pilot_param.technique);
+					m_Unit[index].up_param[(int)PARAM.DEF] = float.Parse(pilot_param.vitality_multiple_ratio, System.Globalization.CultureInfo.InvariantCulture);
+					m_Unit[index].up_param[(int)PARAM.ATK] = float.Parse(pilot_param.attack_multiple_ratio, System.Globalization.CultureInfo.InvariantCulture);
+					m_Unit[index].up_param[(int)PARAM.SPD] = float.Parse(pilot_param.mobility_multiple_ratio, System.Globalization.CultureInfo.InvariantCulture);
+					m_Unit[index].up_param[(int)PARAM.ARM] = float.Parse(pilot_param.technique, System.Globalization.CultureInfo.InvariantCulture);
 					
 					// textを生成
 					if(m_Unit[index].param_text[0] == null)
@@ -2439,7 +2439,7 @@ public class MenuStateResult : MenuStateBase
 			if(m_Level < int.Parse(iMax.level)) {
 				m_Level++;
 				m_NowLevelExp = int.Parse(UserLevelTable.GetParamToLevel(m_Level).total_exp_start);
-				m_NextLevelExp = int.Parse(UserLevelTable.GetParamToLevel(m_Level+1).total_exp_start);
+				m_NextLevelExp = int.Parse(UserLevelTable.GetParamToLevel((m_Level < int.Parse(iMax.level)) ? m_Level+1 : m_Level).total_exp_start);
 				// Each level-up refills stamina to the new level's maximum.
 				m_NowEn = m_MaxEn = int.Parse(UserLevelTable.GetParamToLevel(m_Level).energy_max);
 				UserStatusManager.MaxRecoveryStamina();
