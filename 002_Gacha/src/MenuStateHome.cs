@@ -338,17 +338,17 @@ public class MenuStateHome : MenuStateBase
 
 	private void CreateIconObj()
 	{
-		float num = 0f;
+		float iconOffsetY = 0f;
         if (RaidStatusManager.IsRaidOpen())
         {
-            num = -150f;
+            iconOffsetY = -150f;
             this.m_RaidHomeIcon = RaidInfomation.HomeIcon.Create(this.m_TopIcon);
             this.m_RaidHomeIcon.transform.localPosition = new Vector3(215f, -5f, 0f);
         }
 		this.m_BtnNotice = MenuSceneBase.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
 		this.m_BtnNotice.name = "Icon_Notice";
 		this.m_BtnNotice.transform.parent = this.m_TopIcon.transform;
-		this.m_BtnNotice.transform.localPosition = new Vector3(240f, 45f + num, 0f);
+		this.m_BtnNotice.transform.localPosition = new Vector3(240f, 45f + iconOffsetY, 0f);
 		this.m_BtnNotice.SetPlayAtStart(false);
 		this.m_BtnNotice.ChangeAnime("ssa/Menu/Home/assets/icon_info_ssa", 1);
 		this.m_BtnNotice.Stop(0);
@@ -357,15 +357,15 @@ public class MenuStateHome : MenuStateBase
 		this.m_BtnNotice.m_TouchEndedProc = TouchEndedProc;
 		if (UserStatusManager.Get().notice_new)
 		{
-			MenuSprite component = MenuSceneBase.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
-			component.transform.parent = this.m_BtnNotice.transform;
-			component.transform.localPosition = new Vector3(-20f, 40f, -10f);
-			component.ChangeAnime("ssa/Dialog/assets/icon_new_anime_1_ssa", 0);
+			MenuSprite noticeNewIcon = MenuSceneBase.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
+			noticeNewIcon.transform.parent = this.m_BtnNotice.transform;
+			noticeNewIcon.transform.localPosition = new Vector3(-20f, 40f, -10f);
+			noticeNewIcon.ChangeAnime("ssa/Dialog/assets/icon_new_anime_1_ssa", 0);
 		}
 		this.m_BtnPresentBox = MenuSceneBase.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
 		this.m_BtnPresentBox.name = "Icon_PresentBox";
 		this.m_BtnPresentBox.transform.parent = this.m_TopIcon.transform;
-		this.m_BtnPresentBox.transform.localPosition = new Vector3(240f, -55f + num, 0f);
+		this.m_BtnPresentBox.transform.localPosition = new Vector3(240f, -55f + iconOffsetY, 0f);
 		this.m_BtnPresentBox.SetPlayAtStart(false);
 		this.m_BtnPresentBox.ChangeAnime("ssa/Menu/Home/assets/icon_present_ssa", 1);
 		this.m_BtnPresentBox.Stop(0);
@@ -374,23 +374,23 @@ public class MenuStateHome : MenuStateBase
 		this.m_BtnPresentBox.m_TouchEndedProc = TouchEndedProc;
 		if (UserStatusManager.Get().present_num > 0)
 		{
-			MenuSprite component2 = MenuSceneBase.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
-			component2.gameObject.transform.parent = this.m_BtnPresentBox.transform;
-			component2.gameObject.transform.localPosition = new Vector3(30f, 35f, -10f);
-			component2.ChangeAnime("ssa/Dialog/assets/icon_num_bace_anime_1_ssa", 0);
-			MenuText component3 = MenuSceneBase.InstantiateMenuText(component2.gameObject).GetComponent<MenuText>();
-			component3.gameObject.transform.localPosition = new Vector3(0f, 0f, -10f);
-			component3.SetAlignment(TextAlignment.Center);
-			component3.SetAnchor(TextAnchor.MiddleCenter);
-			component3.SetCharacterSize(9f);
-			component3.SetText(UserStatusManager.Get().present_num.ToString());
+			MenuSprite presentCountBase = MenuSceneBase.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
+			presentCountBase.gameObject.transform.parent = this.m_BtnPresentBox.transform;
+			presentCountBase.gameObject.transform.localPosition = new Vector3(30f, 35f, -10f);
+			presentCountBase.ChangeAnime("ssa/Dialog/assets/icon_num_bace_anime_1_ssa", 0);
+			MenuText presentCountText = MenuSceneBase.InstantiateMenuText(presentCountBase.gameObject).GetComponent<MenuText>();
+			presentCountText.gameObject.transform.localPosition = new Vector3(0f, 0f, -10f);
+			presentCountText.SetAlignment(TextAlignment.Center);
+			presentCountText.SetAnchor(TextAnchor.MiddleCenter);
+			presentCountText.SetCharacterSize(9f);
+			presentCountText.SetText(UserStatusManager.Get().present_num.ToString());
 		}
 		if (UserStatusManager.Get().present_new)
 		{
-			MenuSprite component4 = MenuSceneBase.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
-			component4.transform.parent = this.m_BtnPresentBox.transform;
-			component4.transform.localPosition = new Vector3(-25f, 40f, -10f);
-			component4.ChangeAnime("ssa/Dialog/assets/icon_new_anime_1_ssa", 0);
+			MenuSprite presentNewIcon = MenuSceneBase.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
+			presentNewIcon.transform.parent = this.m_BtnPresentBox.transform;
+			presentNewIcon.transform.localPosition = new Vector3(-25f, 40f, -10f);
+			presentNewIcon.ChangeAnime("ssa/Dialog/assets/icon_new_anime_1_ssa", 0);
 		}
 		if (this.m_ShortHelpStr != string.Empty)
 		{
@@ -967,25 +967,25 @@ public class MenuStateHome : MenuStateBase
 		// The strip moves by one plate spacing (600) opposite to the direction of travel. The
 		// index is advanced immediately, and BANNER_MOVE later calls SetBannerIdx to snap the
 		// strip back to 0 with the new texture on the centre plate.
-		int num = this.m_BannerIdx;
-		int num2 = 600;
+		int nextIdx = this.m_BannerIdx;
+		int moveX = 600;
 		this.UpdateBannerTex();
 		this.m_BannerPlateList[0].gameObject.SetActive(true);
 		this.m_BannerPlateList[2].gameObject.SetActive(true);
 		if (isRight)
 		{
-			num = (this.m_BannerIdx + 1) % this.m_BannerMax;
-			num2 = -600;
+			nextIdx = (this.m_BannerIdx + 1) % this.m_BannerMax;
+			moveX = -600;
 		}
 		else
 		{
 			// Adding m_BannerMax before the modulo keeps the result non-negative. From index 0
 			// with 4 banners this gives 3.
-			num = (this.m_BannerIdx - 1 + this.m_BannerMax) % this.m_BannerMax;
-			num2 = 600;
+			nextIdx = (this.m_BannerIdx - 1 + this.m_BannerMax) % this.m_BannerMax;
+			moveX = 600;
 		}
-		iTween.MoveAdd(this.m_BannerObj, iTween.Hash("x", num2, "islocal", true, "easeType", "easeOutSine", "loopType", "none", "time", 0.3f));
-		this.m_BannerIdx = num;
+		iTween.MoveAdd(this.m_BannerObj, iTween.Hash("x", moveX, "islocal", true, "easeType", "easeOutSine", "loopType", "none", "time", 0.3f));
+		this.m_BannerIdx = nextIdx;
 	}
 
 	private void SetBannerIdx(int idx)
@@ -1053,15 +1053,15 @@ public class MenuStateHome : MenuStateBase
 				return;
 			}
 			this.m_BannerViewTimer = 0f;
-			bool flag = false;
+			bool reachedTarget = false;
 			this.m_BannerObj.transform.Translate(this.m_MoveTrans, 0f, 0f);
 			Vector3 localPosition = this.m_BannerObj.transform.localPosition;
 			// The target is one full plate (600) when changing banner, or 0 when springing back to
 			// the current banner.
-			float num = 600f;
+			float targetX = 600f;
 			if (this.m_MoveTransReturn)
 			{
-				num = 0f;
+				targetX = 0f;
 			}
 			// The speed decays by 10% per frame but never drops below about 5 in magnitude, so the
 			// strip always reaches its target.
@@ -1071,16 +1071,16 @@ public class MenuStateHome : MenuStateBase
 			}
 			if (this.m_MoveTrans < 0f)
 			{
-				if (localPosition.x <= 0f - num)
+				if (localPosition.x <= 0f - targetX)
 				{
-					flag = true;
+					reachedTarget = true;
 				}
 			}
-			else if (localPosition.x >= num)
+			else if (localPosition.x >= targetX)
 			{
-				flag = true;
+				reachedTarget = true;
 			}
-			if (!flag)
+			if (!reachedTarget)
 			{
 				return;
 			}
@@ -1107,26 +1107,26 @@ public class MenuStateHome : MenuStateBase
 			{
 				// The last three touch positions are kept so that, on release, the flick speed is
 				// measured over about three frames instead of one.
-				for (int num2 = 2; num2 > 0; num2--)
+				for (int i = 2; i > 0; i--)
 				{
-					this.m_TouchOldPos[num2] = this.m_TouchOldPos[num2 - 1];
+					this.m_TouchOldPos[i] = this.m_TouchOldPos[i - 1];
 				}
 				this.m_TouchOldPos[0] = this.m_TouchLastPos;
 				Vector2 touchPos = TouchScreen.Instance.GetTouchPos(0);
-				float num3 = touchPos.x - this.m_TouchLastPos.x;
+				float moveX = touchPos.x - this.m_TouchLastPos.x;
 				this.m_TouchLastPos = touchPos;
 				// A single banner is not dragged, but the touch is still tracked so that a tap can
 				// select it.
 				if (this.m_BannerMax > 1)
 				{
-					this.m_BannerObj.transform.Translate(num3, 0f, 0f);
+					this.m_BannerObj.transform.Translate(moveX, 0f, 0f);
 				}
 				if (this.m_BannerClickFlg)
 				{
-					num3 = this.m_TouchLastPos.x - this.m_TouchStartPos.x;
+					moveX = this.m_TouchLastPos.x - this.m_TouchStartPos.x;
 					// Moving more than 10 pixels from the start turns the touch from a tap into a
 					// drag, so release will not open the banner.
-					if (num3 > 10f || num3 < -10f)
+					if (moveX > 10f || moveX < -10f)
 					{
 						Debug.Log("ClickReset");
 						this.m_BannerClickFlg = false;
@@ -1134,10 +1134,10 @@ public class MenuStateHome : MenuStateBase
 				}
 				return;
 			}
-			// The first non-Moved state after a touch is treated as the release. num4 is the
+			// The first non-Moved state after a touch is treated as the release. flickX is the
 			// horizontal travel over the last three frames.
-			float num4 = this.m_TouchLastPos.x - this.m_TouchOldPos[2].x;
-			Vector3 localPosition2 = this.m_BannerObj.transform.localPosition;
+			float flickX = this.m_TouchLastPos.x - this.m_TouchOldPos[2].x;
+			Vector3 localPosition = this.m_BannerObj.transform.localPosition;
 			this.m_MoveTransReturn = false;
 			this.m_BannerTouchFlg = false;
 			if (this.m_BannerClickFlg)
@@ -1149,7 +1149,7 @@ public class MenuStateHome : MenuStateBase
 				// For a slow release, the banner changes if the strip was dragged at least 256
 				// (about half a 512-wide banner). Otherwise it springs back at 20% of the offset
 				// per frame, starting with the opposite sign.
-				if (Mathf.Abs(num4) < 60f)
+				if (Mathf.Abs(flickX) < 60f)
 				{
 					// A release within 10 pixels of the start settles in place without any
 					// animation.
@@ -1157,24 +1157,24 @@ public class MenuStateHome : MenuStateBase
 					{
 						this.SetBannerIdx(this.m_BannerIdx);
 					}
-					else if (localPosition2.x >= 256f)
+					else if (localPosition.x >= 256f)
 					{
 						this.m_MoveTrans = 60f;
 					}
-					else if (localPosition2.x <= -256f)
+					else if (localPosition.x <= -256f)
 					{
 						this.m_MoveTrans = -60f;
 					}
 					else
 					{
 						this.m_MoveTransReturn = true;
-						this.m_MoveTrans = localPosition2.x * -0.2f;
+						this.m_MoveTrans = localPosition.x * -0.2f;
 					}
 				}
 				else
 				{
 					// A fast flick carries 80% of its recent travel as the starting speed.
-					this.m_MoveTrans = num4 * 0.8f;
+					this.m_MoveTrans = flickX * 0.8f;
 				}
 				// Change-of-banner speeds are forced to at least 60 in magnitude so the slide does
 				// not crawl. The spring-back keeps its small proportional speed.
@@ -1210,10 +1210,10 @@ public class MenuStateHome : MenuStateBase
 			// Plates 0, 1 and 2 show the previous, current and next banners, with the index
 			// wrapped. With 4 banners at index 0 they show 3, 0 and 1. Plates are spaced 600 apart
 			// in x.
-			int num = (this.m_BannerIdx + (i - 1) + this.m_BannerMax) % this.m_BannerMax;
+			int bannerIdx = (this.m_BannerIdx + (i - 1) + this.m_BannerMax) % this.m_BannerMax;
 			this.m_BannerPlateList[i].gameObject.SetActive(true);
 			this.m_BannerPlateList[i].transform.localPosition = new Vector3(0 + (i - 1) * 600, 0f, 0f);
-			this.m_BannerPlateList[i].SetTexture(this.m_BannerList[num].tex);
+			this.m_BannerPlateList[i].SetTexture(this.m_BannerList[bannerIdx].tex);
 			this.m_BannerPlateList[i].SetSize(512f, 128f);
 		}
 	}
@@ -1223,10 +1223,10 @@ public class MenuStateHome : MenuStateBase
 		string id = string.Empty;
 		if (this.m_BannerIdx >= 0 && this.m_BannerIdx < this.m_BannerMax)
 		{
-			string empty = string.Empty;
+			string nextState = string.Empty;
 			id = this.m_BannerList[this.m_BannerIdx].bannerId;
-			empty = this.m_BannerList[this.m_BannerIdx].nextState;
-			this.SelectBanner(id, empty);
+			nextState = this.m_BannerList[this.m_BannerIdx].nextState;
+			this.SelectBanner(id, nextState);
 		}
 	}
 
@@ -1235,10 +1235,10 @@ public class MenuStateHome : MenuStateBase
 		string id = string.Empty;
 		if (this.m_EventIdx >= 0 && this.m_EventIdx < this.m_EventList.Count)
 		{
-			string empty = string.Empty;
+			string nextState = string.Empty;
 			id = this.m_EventList[this.m_EventIdx].bannerId;
-			empty = this.m_EventList[this.m_EventIdx].nextState;
-			this.SelectBanner(id, empty);
+			nextState = this.m_EventList[this.m_EventIdx].nextState;
+			this.SelectBanner(id, nextState);
 		}
 	}
 
@@ -1259,32 +1259,31 @@ public class MenuStateHome : MenuStateBase
 		}
 		if (param.IndexOf("webview:") != -1)
 		{
-			string text = param.Replace("webview:", string.Empty);
+			string url = param.Replace("webview:", string.Empty);
 			// Each placeholder "name=" in the URL has the URL-escaped value inserted after it;
 			// URLs without the placeholder are unchanged.
-			text = this.ReplaceURLParam(text, "platform", ConnectDefine.PLATFORM);
-			text = this.ReplaceURLParam(text, "uuid", PlayerPrefs.GetString("uuid"));
-			text = this.ReplaceURLParam(text, "os_info", SystemInfo.operatingSystem);
-			text = this.ReplaceURLParam(text, "model", SystemInfo.deviceModel);
-			text = this.ReplaceURLParam(text, "revision", 18751.ToString());
-			text = this.ReplaceURLParam(text, "timestamp", GameTimer.GetNowTimeLocal().ToString());
-			this.m_Webview.SetUrl(text);
+			url = this.ReplaceURLParam(url, "platform", ConnectDefine.PLATFORM);
+			url = this.ReplaceURLParam(url, "uuid", PlayerPrefs.GetString("uuid"));
+			url = this.ReplaceURLParam(url, "os_info", SystemInfo.operatingSystem);
+			url = this.ReplaceURLParam(url, "model", SystemInfo.deviceModel);
+			url = this.ReplaceURLParam(url, "revision", 18751.ToString());
+			url = this.ReplaceURLParam(url, "timestamp", GameTimer.GetNowTimeLocal().ToString());
+			this.m_Webview.SetUrl(url);
 			this.SetPhase((int)Phase.WEBVIEW);
 			return;
 		}
 		// The first path segment picks the destination; some take a second segment as an option.
 		// An unknown or empty value leaves menuState at None, so nothing happens.
-		string[] array = param.Split('/');
-		if (array.Length > 0)
+		string[] pathParts = param.Split('/');
+		if (pathParts.Length > 0)
 		{
-			switch (array[0])
+			switch (pathParts[0])
 			{
 			case "mission":
 				menuState = MenuSceneMain.MenuState.Mission;
-				if (array.Length > 1)
+				if (pathParts.Length > 1)
 				{
-					string a = array[1];
-					if (a == "event")
+					if (pathParts[1] == "event")
 					{
 						this.m_ParentScene.SetGiveStateParam("starting_page", "event");
 					}
@@ -1300,10 +1299,9 @@ public class MenuStateHome : MenuStateBase
 				break;
 			case "shop":
 				menuState = MenuSceneMain.MenuState.ShopMenu;
-				if (array.Length > 1)
+				if (pathParts.Length > 1)
 				{
-					string a2 = array[1];
-					if (a2 == "nanocube")
+					if (pathParts[1] == "nanocube")
 					{
 						menuState = MenuSceneMain.MenuState.Shop;
 						this.m_ParentScene.SetBackState(MenuSceneMain.MenuState.ShopMenu);
@@ -1369,10 +1367,10 @@ public class MenuStateHome : MenuStateBase
 	{
 		// Every occurrence of "name=" is filled, including one inside a longer key that ends with
 		// the same text.
-		string text = param + "=";
-		if (url.IndexOf(text) != -1)
+		string key = param + "=";
+		if (url.IndexOf(key) != -1)
 		{
-			url = url.Replace(text, text + Uri.EscapeDataString(str));
+			url = url.Replace(key, key + Uri.EscapeDataString(str));
 		}
 		return url;
 	}
@@ -1422,30 +1420,30 @@ public class MenuStateHome : MenuStateBase
 				// The release flick uses the travel over the last three frames. Under 5 pixels
 				// there is no spin; otherwise the spin rate is -0.05 degrees per pixel, so 100
 				// pixels gives -5 degrees per frame.
-				float num = this.m_TouchLastPos.x - this.m_TouchOldPos[2].x;
-				if (Mathf.Abs(num) < 5f)
+				float flickX = this.m_TouchLastPos.x - this.m_TouchOldPos[2].x;
+				if (Mathf.Abs(flickX) < 5f)
 				{
 					this.m_AngleTrans = 0f;
 				}
 				else
 				{
-					this.m_AngleTrans = num * -0.05f;
+					this.m_AngleTrans = flickX * -0.05f;
 				}
 				this.m_RoboTouchFlg = false;
 			}
 			else
 			{
-				for (int num2 = 2; num2 > 0; num2--)
+				for (int i = 2; i > 0; i--)
 				{
-					this.m_TouchOldPos[num2] = this.m_TouchOldPos[num2 - 1];
+					this.m_TouchOldPos[i] = this.m_TouchOldPos[i - 1];
 				}
 				this.m_TouchOldPos[0] = this.m_TouchLastPos;
 				Vector2 touchPos = TouchScreen.Instance.GetTouchPos(0);
-				float num3 = touchPos.x - this.m_TouchLastPos.x;
+				float moveX = touchPos.x - this.m_TouchLastPos.x;
 				// Dragging right turns the model by -0.2 degrees per pixel. For example, 50 pixels
 				// turns it by -10 degrees.
-				num3 *= -0.2f;
-				this.m_Angle = (this.m_Angle + num3 + 360f) % 360f;
+				moveX *= -0.2f;
+				this.m_Angle = (this.m_Angle + moveX + 360f) % 360f;
 				this.m_RoboObj.SetAngle(this.m_Angle);
 				this.m_TouchLastPos = touchPos;
 			}
@@ -1638,11 +1636,11 @@ public class MenuStateHome : MenuStateBase
 			this.m_BannerObj.transform.localPosition = new Vector3(0f, 0f, 0f);
 			for (int i = 0; i < 3; i++)
 			{
-				MenuPlane component = MenuSceneBase.InstantiateMenuPlane().GetComponent<MenuPlane>();
-				component.transform.parent = this.m_BannerObj.transform;
-				component.transform.localPosition = new Vector3(0 + (i - 1) * 600, 0f, 0f);
-				component.SetSize(512f, 128f);
-				this.m_BannerPlateList.Add(component);
+				MenuPlane bannerPlate = MenuSceneBase.InstantiateMenuPlane().GetComponent<MenuPlane>();
+				bannerPlate.transform.parent = this.m_BannerObj.transform;
+				bannerPlate.transform.localPosition = new Vector3(0 + (i - 1) * 600, 0f, 0f);
+				bannerPlate.SetSize(512f, 128f);
+				this.m_BannerPlateList.Add(bannerPlate);
 			}
 			if (this.m_BannerMax > 1)
 			{
@@ -1669,17 +1667,17 @@ public class MenuStateHome : MenuStateBase
 				instance.SetSize("home_col_left_btn", new Vector2(65f, 100f));
 				// Marks are 26 apart and centred on x = 0. With an even count they shift by 13
 				// because of integer division. For 4 marks the positions are -39, -13, 13, 39.
-				int num = (this.m_BannerMax % 2 == 1) ? 0 : 13;
-				GameObject gameObject = new GameObject("Banner_Mark");
-				gameObject.transform.parent = this.m_BannerArea.transform;
-				gameObject.transform.localPosition = new Vector3(0f, -80f, 0f);
+				int markOffsetX = (this.m_BannerMax % 2 == 1) ? 0 : 13;
+				GameObject markRoot = new GameObject("Banner_Mark");
+				markRoot.transform.parent = this.m_BannerArea.transform;
+				markRoot.transform.localPosition = new Vector3(0f, -80f, 0f);
 				for (int j = 0; j < this.m_BannerMax; j++)
 				{
-					MenuSprite component2 = MenuSceneBase.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
-					component2.transform.parent = gameObject.transform;
-					component2.transform.localPosition = new Vector3((j - this.m_BannerMax / 2) * 26 + num, 0f, 0f);
-					component2.ChangeAnime("ssa/Dialog/assets/page_icon_off_ssa", 1);
-					this.m_BannerIdxMark.Add(component2);
+					MenuSprite mark = MenuSceneBase.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
+					mark.transform.parent = markRoot.transform;
+					mark.transform.localPosition = new Vector3((j - this.m_BannerMax / 2) * 26 + markOffsetX, 0f, 0f);
+					mark.ChangeAnime("ssa/Dialog/assets/page_icon_off_ssa", 1);
+					this.m_BannerIdxMark.Add(mark);
 				}
 			}
 			TouchCollisionManager.Instance.CreateCollisionRect(this.m_BannerArea, "home_col_banner", new Vector2(0f, 0f), new Vector2(512f, 148f));
@@ -1703,22 +1701,22 @@ public class MenuStateHome : MenuStateBase
 		Transform transform = this.m_OpenEventAnim.GetSsSprite().GetPart(1).CreateTransform();
 		for (int k = 0; k < 1; k++)
 		{
-			MenuPlane component3 = MenuSceneBase.InstantiateMenuPlane().GetComponent<MenuPlane>();
-			component3.transform.parent = transform;
-			component3.transform.localPosition = new Vector3(0f, 0f, 0f);
-			component3.SetSize(256f, 256f);
-			component3.SetRenderEnable(false);
-			MenuText component4 = MenuSceneBase.InstantiateMenuText().GetComponent<MenuText>();
-			component4.transform.parent = transform;
-			component4.transform.localPosition = new Vector3(0f, 90f, -5f);
-			component4.SetAlignment(TextAlignment.Center);
-			component4.SetAnchor(TextAnchor.MiddleCenter);
-			component4.SetColor(Color.black);
-			component4.SetText(string.Empty);
-			component4.SetRenderEnable(false, false);
+			MenuPlane eventPlate = MenuSceneBase.InstantiateMenuPlane().GetComponent<MenuPlane>();
+			eventPlate.transform.parent = transform;
+			eventPlate.transform.localPosition = new Vector3(0f, 0f, 0f);
+			eventPlate.SetSize(256f, 256f);
+			eventPlate.SetRenderEnable(false);
+			MenuText eventText = MenuSceneBase.InstantiateMenuText().GetComponent<MenuText>();
+			eventText.transform.parent = transform;
+			eventText.transform.localPosition = new Vector3(0f, 90f, -5f);
+			eventText.SetAlignment(TextAlignment.Center);
+			eventText.SetAnchor(TextAnchor.MiddleCenter);
+			eventText.SetColor(Color.black);
+			eventText.SetText(string.Empty);
+			eventText.SetRenderEnable(false, false);
 			OpenEventBanner openEventBanner = new OpenEventBanner();
-			openEventBanner.bannerImg = component3;
-			openEventBanner.text = component4;
+			openEventBanner.bannerImg = eventPlate;
+			openEventBanner.text = eventText;
 			this.m_EventPlateList.Add(openEventBanner);
 		}
 		// This shows the first event banner straight away, so it is already textured when the IN
