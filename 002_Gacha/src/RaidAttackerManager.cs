@@ -63,36 +63,36 @@ public class RaidAttackerManager : ParameterBaseInterface
 			raidAttackerIcon.m_Root.transform.localScale = Vector3.one;
 			raidAttackerIcon.m_Icon = new Dictionary<RaidAttackerManager.RaidAttackerIcon.ICON_TYPE, RaidAttackerManager.RaidAttackerIcon.IconTex>();
 			raidAttackerIcon.m_Icon[RaidAttackerManager.RaidAttackerIcon.ICON_TYPE.MAIN] = new RaidAttackerManager.RaidAttackerIcon.IconTex();
-			MenuPlane component = MenuSceneBase.InstantiateMenuPlane().GetComponent<MenuPlane>();
-			component.transform.parent = raidAttackerIcon.m_Root.transform;
-			component.name = "RaidAttackerMain";
-			component.transform.localPosition = Vector3.zero;
-			component.transform.localScale = Vector3.one;
-			raidAttackerIcon.m_Icon[RaidAttackerManager.RaidAttackerIcon.ICON_TYPE.MAIN].m_Plane = component;
+			MenuPlane mainPlane = MenuSceneBase.InstantiateMenuPlane().GetComponent<MenuPlane>();
+			mainPlane.transform.parent = raidAttackerIcon.m_Root.transform;
+			mainPlane.name = "RaidAttackerMain";
+			mainPlane.transform.localPosition = Vector3.zero;
+			mainPlane.transform.localScale = Vector3.one;
+			raidAttackerIcon.m_Icon[RaidAttackerManager.RaidAttackerIcon.ICON_TYPE.MAIN].m_Plane = mainPlane;
 			raidAttackerIcon.m_Icon[RaidAttackerManager.RaidAttackerIcon.ICON_TYPE.SUB] = new RaidAttackerManager.RaidAttackerIcon.IconTex();
-			MenuPlane component2 = MenuSceneBase.InstantiateMenuPlane().GetComponent<MenuPlane>();
-			component2.transform.parent = raidAttackerIcon.m_Root.transform;
-			component2.name = "RaidAttackerSub";
+			MenuPlane subPlane = MenuSceneBase.InstantiateMenuPlane().GetComponent<MenuPlane>();
+			subPlane.transform.parent = raidAttackerIcon.m_Root.transform;
+			subPlane.name = "RaidAttackerSub";
 			// The negative z puts the SUB plane in front of the MAIN plane.
-			component2.transform.localPosition = new Vector3(-102f, -30f, -1f);
-			component2.transform.localScale = Vector3.one;
-			raidAttackerIcon.m_Icon[RaidAttackerManager.RaidAttackerIcon.ICON_TYPE.SUB].m_Plane = component2;
+			subPlane.transform.localPosition = new Vector3(-102f, -30f, -1f);
+			subPlane.transform.localScale = Vector3.one;
+			raidAttackerIcon.m_Icon[RaidAttackerManager.RaidAttackerIcon.ICON_TYPE.SUB].m_Plane = subPlane;
 			raidAttackerIcon.m_Text = new Dictionary<RaidAttackerManager.RaidAttackerIcon.TEXT, MenuText>();
 			TextAnchor anchor = TextAnchor.MiddleCenter;
-			MenuText component3 = MenuSceneBase.InstantiateMenuText(raidAttackerIcon.m_Icon[RaidAttackerManager.RaidAttackerIcon.ICON_TYPE.MAIN].m_Plane.gameObject).GetComponent<MenuText>();
-			component3.transform.localPosition = new Vector3(0f, -58f, -1f);
-			component3.ChangeFont("font/RaidTokkouMain");
-			component3.SetAnchor(anchor);
-			component3.SetText(string.Empty);
-			component3.gameObject.transform.FindChild("Text").transform.localPosition = new Vector3(-36f, 0f);
-			raidAttackerIcon.m_Text[RaidAttackerManager.RaidAttackerIcon.TEXT.MAIN_DAMAGE_RATIO] = component3;
-			MenuText component4 = MenuSceneBase.InstantiateMenuText(raidAttackerIcon.m_Icon[RaidAttackerManager.RaidAttackerIcon.ICON_TYPE.SUB].m_Plane.gameObject).GetComponent<MenuText>();
-			component4.transform.localPosition = new Vector3(0f, -30f, -1f);
-			component4.ChangeFont("font/RaidTokkouSub");
-			component4.SetAnchor(anchor);
-			component4.SetText(string.Empty);
-			component4.gameObject.transform.FindChild("Text").transform.localPosition = new Vector3(-36f, 0f);
-			raidAttackerIcon.m_Text[RaidAttackerManager.RaidAttackerIcon.TEXT.SUB_DAMAGE_RATIO] = component4;
+			MenuText mainText = MenuSceneBase.InstantiateMenuText(raidAttackerIcon.m_Icon[RaidAttackerManager.RaidAttackerIcon.ICON_TYPE.MAIN].m_Plane.gameObject).GetComponent<MenuText>();
+			mainText.transform.localPosition = new Vector3(0f, -58f, -1f);
+			mainText.ChangeFont("font/RaidTokkouMain");
+			mainText.SetAnchor(anchor);
+			mainText.SetText(string.Empty);
+			mainText.gameObject.transform.FindChild("Text").transform.localPosition = new Vector3(-36f, 0f);
+			raidAttackerIcon.m_Text[RaidAttackerManager.RaidAttackerIcon.TEXT.MAIN_DAMAGE_RATIO] = mainText;
+			MenuText subText = MenuSceneBase.InstantiateMenuText(raidAttackerIcon.m_Icon[RaidAttackerManager.RaidAttackerIcon.ICON_TYPE.SUB].m_Plane.gameObject).GetComponent<MenuText>();
+			subText.transform.localPosition = new Vector3(0f, -30f, -1f);
+			subText.ChangeFont("font/RaidTokkouSub");
+			subText.SetAnchor(anchor);
+			subText.SetText(string.Empty);
+			subText.gameObject.transform.FindChild("Text").transform.localPosition = new Vector3(-36f, 0f);
+			raidAttackerIcon.m_Text[RaidAttackerManager.RaidAttackerIcon.TEXT.SUB_DAMAGE_RATIO] = subText;
 			return raidAttackerIcon;
 		}
 
@@ -125,16 +125,16 @@ public class RaidAttackerManager : ParameterBaseInterface
 					// A whole number such as "3.0" is shown as "×3倍" at scale 0.8 x 1; a fraction
 					// such as "1.5" keeps the raw string, "×1.5倍", and shrinks to 0.6 x 0.8 to fit
 					// the longer text.
-					float num = float.Parse(tkokou_main.damage_ratio);
-					int num2 = (int)num;
-					if((float)num2 != num)
+					float mainRatio = float.Parse(tkokou_main.damage_ratio);
+					int mainWhole = (int)mainRatio;
+					if(mainWhole != mainRatio)
 					{
 						this.m_Text[RaidAttackerManager.RaidAttackerIcon.TEXT.MAIN_DAMAGE_RATIO].SetText("×" + tkokou_main.damage_ratio + "倍");
 						this.m_Text[RaidAttackerManager.RaidAttackerIcon.TEXT.MAIN_DAMAGE_RATIO].transform.localScale = new Vector3(0.6f, 0.8f, 1f);
 					}
 					else
 					{
-						this.m_Text[RaidAttackerManager.RaidAttackerIcon.TEXT.MAIN_DAMAGE_RATIO].SetText("×" + num2.ToString() + "倍");
+						this.m_Text[RaidAttackerManager.RaidAttackerIcon.TEXT.MAIN_DAMAGE_RATIO].SetText("×" + mainWhole.ToString() + "倍");
 						this.m_Text[RaidAttackerManager.RaidAttackerIcon.TEXT.MAIN_DAMAGE_RATIO].transform.localScale = new Vector3(0.8f, 1f, 1f);
 					}
 				}
@@ -148,16 +148,16 @@ public class RaidAttackerManager : ParameterBaseInterface
 				if(tkokou_sub != null)
 				{
 					this.m_Icon[RaidAttackerManager.RaidAttackerIcon.ICON_TYPE.SUB].m_Plane.gameObject.SetActive(true);
-					float num3 = float.Parse(tkokou_sub.damage_ratio);
-					int num4 = (int)num3;
-					if((float)num4 != num3)
+					float subRatio = float.Parse(tkokou_sub.damage_ratio);
+					int subWhole = (int)subRatio;
+					if(subWhole != subRatio)
 					{
 						this.m_Text[RaidAttackerManager.RaidAttackerIcon.TEXT.SUB_DAMAGE_RATIO].SetText("×" + tkokou_sub.damage_ratio + "倍");
 						this.m_Text[RaidAttackerManager.RaidAttackerIcon.TEXT.SUB_DAMAGE_RATIO].transform.localScale = new Vector3(0.6f, 0.8f, 1f);
 					}
 					else
 					{
-						this.m_Text[RaidAttackerManager.RaidAttackerIcon.TEXT.SUB_DAMAGE_RATIO].SetText("×" + num4.ToString() + "倍");
+						this.m_Text[RaidAttackerManager.RaidAttackerIcon.TEXT.SUB_DAMAGE_RATIO].SetText("×" + subWhole.ToString() + "倍");
 						this.m_Text[RaidAttackerManager.RaidAttackerIcon.TEXT.SUB_DAMAGE_RATIO].transform.localScale = new Vector3(0.8f, 1f, 1f);
 					}
 				}
@@ -178,14 +178,14 @@ public class RaidAttackerManager : ParameterBaseInterface
 			{
 				return;
 			}
-			int num = -1;
+			int categoryId = -1;
 			// A category id of zero or below uses resource "icon_raid0"; an id that does not parse
 			// logs a warning and loads nothing.
-			if(int.TryParse(killer.boss_category_id, out num))
+			if(int.TryParse(killer.boss_category_id, out categoryId))
 			{
-				if(num <= 0)
+				if(categoryId <= 0)
 				{
-					num = 0;
+					categoryId = 0;
 				}
 			}
 			else
@@ -195,7 +195,7 @@ public class RaidAttackerManager : ParameterBaseInterface
 			}
 			// When the icon already shows this category's texture, nothing is queued and m_LoadMax
 			// stays unchanged, so IsLoaded can be true at once.
-			if(icon != null && killer != null && icon.m_ResName == "icon_raid" + num.ToString())
+			if(icon != null && killer != null && icon.m_ResName == "icon_raid" + categoryId.ToString())
 			{
 				return;
 			}
@@ -205,7 +205,7 @@ public class RaidAttackerManager : ParameterBaseInterface
 				this.m_LoadMax += 2;
 			}
 			int gen = this.m_LoadGen;
-			AssetBundleManager.LoadResource("icon_raid" + num.ToString(), delegate(UnityEngine.Object res)
+			AssetBundleManager.LoadResource("icon_raid" + categoryId.ToString(), delegate(UnityEngine.Object res)
 			{
 				// The count rises even when a load fails, so IsLoaded still becomes true and
 				// IsResourceError tells the two outcomes apart.
@@ -227,7 +227,7 @@ public class RaidAttackerManager : ParameterBaseInterface
 					this.SetTexPlane();
 				}
 			}, AssetBundleManager.TYPE.AD_HOC);
-			AssetBundleManager.LoadResource(TextureImportDatabase.GetMaskFileName("icon_raid" + num.ToString()), delegate(UnityEngine.Object res)
+			AssetBundleManager.LoadResource(TextureImportDatabase.GetMaskFileName("icon_raid" + categoryId.ToString()), delegate(UnityEngine.Object res)
 			{
 				if(gen != this.m_LoadGen)
 				{
@@ -270,16 +270,16 @@ public class RaidAttackerManager : ParameterBaseInterface
 		{
 			if(this.m_Icon != null)
 			{
-				foreach(RaidAttackerManager.RaidAttackerIcon.IconTex current in this.m_Icon.Values)
+				foreach(RaidAttackerManager.RaidAttackerIcon.IconTex icon in this.m_Icon.Values)
 				{
-					current.m_Plane.SetRenderEnable(flag);
+					icon.m_Plane.SetRenderEnable(flag);
 				}
 			}
 			if(this.m_Text != null)
 			{
-				foreach(MenuText current2 in this.m_Text.Values)
+				foreach(MenuText menuText in this.m_Text.Values)
 				{
-					current2.SetRenderEnable(flag, false);
+					menuText.SetRenderEnable(flag, false);
 				}
 			}
 		}
@@ -297,9 +297,9 @@ public class RaidAttackerManager : ParameterBaseInterface
 			}
 			if(this.m_Text != null)
 			{
-				foreach(MenuText current2 in this.m_Text.Values)
+				foreach(MenuText menuText in this.m_Text.Values)
 				{
-					UnityEngine.Object.Destroy(current2);
+					UnityEngine.Object.Destroy(menuText);
 				}
 				this.m_Text.Clear();
 				this.m_Text = null;
@@ -365,7 +365,7 @@ public class RaidAttackerManager : ParameterBaseInterface
 
 	public static T_raid_killer GetCategory(string category_id, int robo_id, List<T_raid_killer> cacheList = null)
 	{
-		int num = 0;
+		int robotId = 0;
 		T_raid_killer result = null;
 		// cacheList, when given, replaces the global table for the lookup.
 		List<T_raid_killer> list = (cacheList != null) ? cacheList : RaidAttackerManager.m_RaidATtackerList;
@@ -376,7 +376,7 @@ public class RaidAttackerManager : ParameterBaseInterface
 			T_raid_killer t_raid_killer = list[index];
 			// Returns the first row matching both category and robot; rows with a non-numeric
 			// robot_id never match.
-			if(int.TryParse(t_raid_killer.robot_id, out num) && t_raid_killer.boss_category_id == category_id && num == robo_id)
+			if(int.TryParse(t_raid_killer.robot_id, out robotId) && t_raid_killer.boss_category_id == category_id && robotId == robo_id)
 			{
 				result = t_raid_killer;
 				break;
@@ -443,16 +443,16 @@ public class RaidAttackerManager : ParameterBaseInterface
 	/// </summary>
 	public static int GetAttackerType(int boss_id, int robo_id, List<T_raid_killer> cacheList = null)
 	{
-		int num = 0;
+		int attackerType = 0;
 		if(RaidStatusManager.IsRaidOpen())
 		{
 			T_raid_killer tRaidKiller = RaidAttackerManager.Get(boss_id, robo_id, cacheList);
 			if(tRaidKiller != null)
 			{
-				num = int.Parse(tRaidKiller.raid_killer_type);
+				attackerType = int.Parse(tRaidKiller.raid_killer_type);
 			}
 		}
-		return num;
+		return attackerType;
 	}
 
 	/// <summary>
@@ -461,24 +461,24 @@ public class RaidAttackerManager : ParameterBaseInterface
 	/// </summary>
 	public static float GetDamageRatio(int boss_id, int robo_id, List<T_raid_killer> cacheList = null)
 	{
-		float num = 1f;
+		float damageRatio = 1f;
 		if(RaidStatusManager.IsRaidOpen())
 		{
 			T_raid_killer tRaidKiller = RaidAttackerManager.Get(boss_id, robo_id, cacheList);
 			if(tRaidKiller != null)
 			{
-				num = float.Parse(tRaidKiller.damage_ratio);
+				damageRatio = float.Parse(tRaidKiller.damage_ratio);
 			}
 			else
 			{
 				tRaidKiller = RaidAttackerManager.Get(-1, robo_id, cacheList);
 				if(tRaidKiller != null)
 				{
-					num = float.Parse(tRaidKiller.damage_ratio);
+					damageRatio = float.Parse(tRaidKiller.damage_ratio);
 				}
 			}
 		}
-		return num;
+		return damageRatio;
 	}
 
 	/// <summary>
@@ -486,24 +486,24 @@ public class RaidAttackerManager : ParameterBaseInterface
 	/// </summary>
 	public static float GetStunRatio(int boss_id, int robo_id, List<T_raid_killer> cacheList = null)
 	{
-		float num = 1f;
+		float stunRatio = 1f;
 		if(RaidStatusManager.IsRaidOpen())
 		{
 			T_raid_killer tRaidKiller = RaidAttackerManager.Get(boss_id, robo_id, cacheList);
 			if(tRaidKiller != null)
 			{
-				num = float.Parse(tRaidKiller.stun_ratio);
+				stunRatio = float.Parse(tRaidKiller.stun_ratio);
 			}
 			else
 			{
 				tRaidKiller = RaidAttackerManager.Get(-1, robo_id, cacheList);
 				if(tRaidKiller != null)
 				{
-					num = float.Parse(tRaidKiller.stun_ratio);
+					stunRatio = float.Parse(tRaidKiller.stun_ratio);
 				}
 			}
 		}
-		return num;
+		return stunRatio;
 	}
 
 	public static void ParseJson(JsonData json)
