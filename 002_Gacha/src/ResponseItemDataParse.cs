@@ -307,7 +307,7 @@ public class ResponseItemDataParse
     {
         if(field != null && field.ToString() != null)
         {
-            int temp = (int)int.Parse(field.ToString());
+            int temp = int.Parse(field.ToString());
             if(temp > 0){return temp;}
         }
         return 0;
