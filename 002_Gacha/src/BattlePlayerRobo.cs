@@ -91,9 +91,9 @@ public class BattlePlayerRobo : BattleNormalRobo
 		this.m_swipeCurGoal = base.gameObject.transform.position;
 		// MainRockon comes first; SubRockonList must be assigned before Start or the loop throws.
 		this.m_allRockonList.Add(this.MainRockon);
-		foreach (BattleRockon current in this.SubRockonList)
+		foreach (BattleRockon rockon in this.SubRockonList)
 		{
-			this.m_allRockonList.Add(current);
+			this.m_allRockonList.Add(rockon);
 		}
 		this.m_rendererEventReceiver = this.RoboModel.BlobShadow.AddComponent<RendererEventReceiver>();
 		this.NavMeshAgent.updateRotation = false;
@@ -121,7 +121,7 @@ public class BattlePlayerRobo : BattleNormalRobo
 		}
 		// Sampled before SwipeMoveUpdate dequeues, so a swipe in progress this frame can still
 		// pull Chase back into Run.
-		bool flag = this.m_swipeQueue.Count > 0 || this.MoveTrail.IsAttach();
+		bool swipePending = this.m_swipeQueue.Count > 0 || this.MoveTrail.IsAttach();
 		// During knockback no queued points are consumed, and position is driven directly in the
 		// KnockBack state.
 		if (!this.m_onKnockBack)
@@ -188,8 +188,8 @@ public class BattlePlayerRobo : BattleNormalRobo
 				{
 					if (!this.MoveTrail.IsAttach())
 					{
-						float num = this.ShotRange - this.m_navGoalRadius - 1f;
-						if (this.CheckShotDist(this.m_forceShotTarget, num) && this.CheckShotWall(this.m_forceShotTarget))
+						float stopDist = this.ShotRange - this.m_navGoalRadius - 1f;
+						if (this.CheckShotDist(this.m_forceShotTarget, stopDist) && this.CheckShotWall(this.m_forceShotTarget))
 						{
 							this.CancelSwipeMove(true);
 						}
@@ -271,7 +271,7 @@ public class BattlePlayerRobo : BattleNormalRobo
 					// Stop distance is the shot range less the goal radius and a further unit, so
 					// the robo arrives fully inside range. For example, range 15 with radius 3
 					// gives 11.
-					float num2 = this.ShotRange - this.m_navGoalRadius - 1f;
+					float stopDist = this.ShotRange - this.m_navGoalRadius - 1f;
 					// Re-target the chase about every 0.1 s of chasing, not every frame. The path
 					// is kept (false) so movement does not stall between re-queues.
 					if (this.m_runCount >= 0.1f)
@@ -286,7 +286,7 @@ public class BattlePlayerRobo : BattleNormalRobo
 					}
 					// Require at least 0.5 s of chasing before switching to Shot. This keeps Shot
 					// and Chase from flipping every frame at the range edge.
-					if (this.CheckShotDist(this.m_shotTarget, num2) && this.CheckShotWall(this.m_shotTarget) && this.m_moveCount >= 0.5f)
+					if (this.CheckShotDist(this.m_shotTarget, stopDist) && this.CheckShotWall(this.m_shotTarget) && this.m_moveCount >= 0.5f)
 					{
 						this.CancelSwipeMove(true);
 						this.m_state = RoboState.Shot;
@@ -297,7 +297,7 @@ public class BattlePlayerRobo : BattleNormalRobo
 			{
 				this.m_state = RoboState.Idle;
 			}
-			if (flag)
+			if (swipePending)
 			{
 				this.m_state = RoboState.Run;
 			}
@@ -317,9 +317,9 @@ public class BattlePlayerRobo : BattleNormalRobo
 			this.gameObject.transform.position += this.m_knockBackVec.normalized * this.m_knockBackVel;
 			this.m_knockBackVel *= 0.98f;
 			Vector3 to = this.m_knockBackDst - this.gameObject.transform.position;
-			bool flag2 = Vector3.Dot(this.m_knockBackVec, to) < 0f;
-			bool flag3 = this.m_knockBackVel < 0.1f;
-			if (flag2 || flag3)
+			bool passedDst = Vector3.Dot(this.m_knockBackVec, to) < 0f;
+			bool stopped = this.m_knockBackVel < 0.1f;
+			if (passedDst || stopped)
 			{
 				// OnKnockBackEnd is queued for a later update instead of being called here inside
 				// the state switch.
@@ -357,7 +357,7 @@ public class BattlePlayerRobo : BattleNormalRobo
 		}
 		// Sub markers show only in Shot state. With the OnDouble setting, at least two targets
 		// must be in range.
-		bool flag = true;
+		bool showSub = true;
 		// Rebuilt each frame; IsEnableTapRockon relies on it to list targets that currently carry
 		// a sub marker.
 		this.m_subRockonList.Clear();
@@ -365,17 +365,17 @@ public class BattlePlayerRobo : BattleNormalRobo
 		{
 			if (this.m_rockEnableList.Count < 2)
 			{
-				flag = false;
+				showSub = false;
 			}
 		}
 		if (this.m_state != BattlePlayerRobo.RoboState.Shot)
 		{
-			flag = false;
+			showSub = false;
 		}
 		// A forced lock keeps the main marker even when sub markers are hidden.
 		if (this.m_shotTarget && !this.m_shotTarget.GetComponent<BattleChara>().IsDead())
 		{
-			if (flag || this.m_forceShotTarget)
+			if (showSub || this.m_forceShotTarget)
 			{
 				this.MainRockon.Attach(base.gameObject, this.m_shotTarget, false);
 			}
@@ -388,29 +388,29 @@ public class BattlePlayerRobo : BattleNormalRobo
 		{
 			this.MainRockon.Detach();
 		}
-		foreach (BattleRockon current in this.SubRockonList)
+		foreach (BattleRockon rockon in this.SubRockonList)
 		{
-			current.Detach();
+			rockon.Detach();
 		}
-		if (flag)
+		if (showSub)
 		{
-			foreach (GameObject current2 in this.m_rockEnableList)
+			foreach (GameObject target in this.m_rockEnableList)
 			{
-				if (!(current2 == this.m_shotTarget))
+				if (!(target == this.m_shotTarget))
 				{
-					bool flag2 = false;
-					foreach (BattleRockon current3 in this.SubRockonList)
+					bool attached = false;
+					foreach (BattleRockon rockon in this.SubRockonList)
 					{
-						if (!current3.IsAttach())
+						if (!rockon.IsAttach())
 						{
-							current3.Attach(base.gameObject, current2, false);
-							flag2 = true;
-							this.m_subRockonList.Add(current2);
+							rockon.Attach(base.gameObject, target, false);
+							attached = true;
+							this.m_subRockonList.Add(target);
 							break;
 						}
 					}
 					// More enabled targets than sub markers; the extra targets get no marker.
-					if (!flag2)
+					if (!attached)
 					{
 						Debug.LogError("増やしてください。");
 					}
@@ -467,11 +467,11 @@ public class BattlePlayerRobo : BattleNormalRobo
 			this.CancelSwipeMove(true);
 			if (this.BattleManager.GetMultiMoveGroup().Contains(this))
 			{
-				foreach (BattlePlayerRobo current in this.BattleManager.GetMultiMoveGroup())
+				foreach (BattlePlayerRobo member in this.BattleManager.GetMultiMoveGroup())
 				{
-					if (!(current == this))
+					if (!(member == this))
 					{
-						current.CancelSwipeMove(true);
+						member.CancelSwipeMove(true);
 					}
 				}
 			}
@@ -480,11 +480,11 @@ public class BattlePlayerRobo : BattleNormalRobo
 		// _isSub true, so they neither recurse nor cancel their moves.
 		if (!_isSub && this.BattleManager.IsOnMultiSelect())
 		{
-			foreach (BattlePlayerRobo current2 in this.BattleManager.GetMultiMoveGroup())
+			foreach (BattlePlayerRobo member in this.BattleManager.GetMultiMoveGroup())
 			{
-				if (!(current2 == this))
+				if (!(member == this))
 				{
-					current2.RockOn(_target, true);
+					member.RockOn(_target, true);
 				}
 			}
 			this.BattleManager.EndMultiSelectAddWait();
@@ -530,14 +530,14 @@ public class BattlePlayerRobo : BattleNormalRobo
 		this.CockPit.OnDead();
 		// Detach every marker and remove this robo from both group lists, so allies stop waiting
 		// on a dead member.
-		foreach (BattleRockon current in this.m_allRockonList)
+		foreach (BattleRockon rockon in this.m_allRockonList)
 		{
-			current.Detach();
+			rockon.Detach();
 		}
 		this.BattleManager.RemovePlayerOnMultiMoveGroup(this);
-		foreach (BattlePlayerRobo current2 in this.m_localMultiMoveGroup)
+		foreach (BattlePlayerRobo member in this.m_localMultiMoveGroup)
 		{
-			current2.m_localMultiMoveGroup.Remove(this);
+			member.m_localMultiMoveGroup.Remove(this);
 		}
 		this.m_localMultiMoveGroup.Clear();
 		this.m_defeatCutin = PopUpManager.Instance.StartUnitEvacuation(global::BattleManager.Instance.PlayerRoboList.IndexOf(base.gameObject));
@@ -561,9 +561,9 @@ public class BattlePlayerRobo : BattleNormalRobo
 		base.OnGameClear();
 		this.MoveTrail.Goal();
 		this.CockPit.OnGameEnd();
-		foreach (BattleRockon current in this.m_allRockonList)
+		foreach (BattleRockon rockon in this.m_allRockonList)
 		{
-			current.Detach();
+			rockon.Detach();
 		}
 	}
 
@@ -572,9 +572,9 @@ public class BattlePlayerRobo : BattleNormalRobo
 		base.OnGameOver();
 		this.MoveTrail.Goal();
 		this.CockPit.OnGameEnd();
-		foreach (BattleRockon current in this.m_allRockonList)
+		foreach (BattleRockon rockon in this.m_allRockonList)
 		{
-			current.Detach();
+			rockon.Detach();
 		}
 	}
 
@@ -604,11 +604,11 @@ public class BattlePlayerRobo : BattleNormalRobo
 				this.MoveTrail.Attach(this, float.Parse(BattleCommonParam.Get(BattleCommonParam.ParamType.SwipeTime)));
 				if (this.BattleManager.GetMultiMoveGroup().Contains(this))
 				{
-					foreach (BattlePlayerRobo current in this.BattleManager.GetMultiMoveGroup())
+					foreach (BattlePlayerRobo member in this.BattleManager.GetMultiMoveGroup())
 					{
-						if (!(current == this))
+						if (!(member == this))
 						{
-							current.CancelSwipeMove(true);
+							member.CancelSwipeMove(true);
 						}
 					}
 				}
@@ -622,11 +622,11 @@ public class BattlePlayerRobo : BattleNormalRobo
 					this.CancelSwipeMove(true);
 					if (this.BattleManager.GetMultiMoveGroup().Contains(this))
 					{
-						foreach (BattlePlayerRobo current2 in this.BattleManager.GetMultiMoveGroup())
+						foreach (BattlePlayerRobo member in this.BattleManager.GetMultiMoveGroup())
 						{
-							if (!(current2 == this))
+							if (!(member == this))
 							{
-								current2.CancelSwipeMove(true);
+								member.CancelSwipeMove(true);
 							}
 						}
 					}
@@ -637,9 +637,9 @@ public class BattlePlayerRobo : BattleNormalRobo
 				}
 			}
 		}
-		foreach (BattleRockon current3 in this.m_allRockonList)
+		foreach (BattleRockon rockon in this.m_allRockonList)
 		{
-			current3.SetPlayerActive(isActive);
+			rockon.SetPlayerActive(isActive);
 		}
 		// When deactivating during multi-select, the navi stays on for the group.
 		if (isActive || !this.BattleManager.IsOnMultiSelect())
@@ -687,7 +687,7 @@ public class BattlePlayerRobo : BattleNormalRobo
 
 	private void SwipeMoveUpdate()
 	{
-		bool flag = false;
+		bool goalDequeued = false;
 		if (this.m_traceRelayStep != BattleRobo.TraceRelayStep.None)
 		{
 			switch (this.m_traceRelayStep)
@@ -719,7 +719,7 @@ public class BattlePlayerRobo : BattleNormalRobo
 					if (this.m_relayPointsQueue.Count > 0)
 					{
 						this.m_swipeCurGoal = this.m_relayPointsQueue.Dequeue();
-						flag = true;
+						goalDequeued = true;
 					}
 					else
 					{
@@ -738,13 +738,13 @@ public class BattlePlayerRobo : BattleNormalRobo
 			if (this.m_chaseQueue.Count > 0)
 			{
 				this.m_swipeCurGoal = this.m_chaseQueue.Dequeue();
-				flag = true;
+				goalDequeued = true;
 			}
 			else if (this.m_swipeQueue.Count > 0)
 			{
 				this.m_swipeCurGoal = this.m_swipeQueue.Dequeue();
 				this.MoveTrail.OnDequeueRelayPoint();
-				flag = true;
+				goalDequeued = true;
 			}
 			else if (!this.MoveTrail.IsAttach())
 			{
@@ -756,7 +756,7 @@ public class BattlePlayerRobo : BattleNormalRobo
 		// Re-issue the destination when the goal changed, or when a point was just dequeued and
 		// the last path was complete. Repeating the same point therefore still re-paths, and only
 		// a partial path can block that repeat.
-		if (this.m_swipeCurGoal != this.m_prevDestination || (flag && !this.m_isNavMeshPathPartial))
+		if (this.m_swipeCurGoal != this.m_prevDestination || (goalDequeued && !this.m_isNavMeshPathPartial))
 		{
 			this.NavMeshAgent.SetDestination(this.m_swipeCurGoal);
 			this.m_prevDestination = this.m_swipeCurGoal;
@@ -823,18 +823,18 @@ public class BattlePlayerRobo : BattleNormalRobo
 			// With multi-select, this robo's queue is synced and each grouped ally gets a point on
 			// a circle around pos.
 			this.EnqueueSwipePosSync(pos);
-			float num = 5f;
+			float radius = 5f;
 			// Formation spacing: the full circle is split by the total player robo count, not the
 			// group size. With 4 robos each step is 90 degrees, so followers sit 5 units away at
 			// 90, 180, 270 degrees and so on.
-			float num2 = 0.017453292f * (360f / (float)this.BattleManager.PlayerRoboList.Count);
+			float stepAngle = 0.017453292f * (360f / this.BattleManager.PlayerRoboList.Count);
 			// Start at 90 degrees so the first follower is offset along +z from the tapped point.
-			float num3 = 1.57079637f;
-			foreach (BattlePlayerRobo current in this.m_localMultiMoveGroup)
+			float angle = 1.57079637f;
+			foreach (BattlePlayerRobo member in this.m_localMultiMoveGroup)
 			{
-				Vector3 pos2 = new Vector3(pos.x + num * Mathf.Cos(num3), pos.y, pos.z + num * Mathf.Sin(num3));
-				num3 += num2;
-				current.EnqueueSwipePosSync(pos2);
+				Vector3 memberPos = new Vector3(pos.x + radius * Mathf.Cos(angle), pos.y, pos.z + radius * Mathf.Sin(angle));
+				angle += stepAngle;
+				member.EnqueueSwipePosSync(memberPos);
 			}
 			this.BattleManager.EndMultiSelectAddWait();
 		}
@@ -849,16 +849,16 @@ public class BattlePlayerRobo : BattleNormalRobo
 		this.m_swipeQueue.Enqueue(pos);
 		// Leave every old partner's group before rebuilding from the manager's current group, so
 		// memberships stay mutual.
-		foreach (BattlePlayerRobo current in this.m_localMultiMoveGroup)
+		foreach (BattlePlayerRobo member in this.m_localMultiMoveGroup)
 		{
-			current.m_localMultiMoveGroup.Remove(this);
+			member.m_localMultiMoveGroup.Remove(this);
 		}
 		this.m_localMultiMoveGroup.Clear();
-		foreach (BattlePlayerRobo current2 in this.BattleManager.GetMultiMoveGroup())
+		foreach (BattlePlayerRobo member in this.BattleManager.GetMultiMoveGroup())
 		{
-			if (!(current2 == this))
+			if (!(member == this))
 			{
-				this.m_localMultiMoveGroup.Add(current2);
+				this.m_localMultiMoveGroup.Add(member);
 			}
 		}
 	}
@@ -906,38 +906,38 @@ public class BattlePlayerRobo : BattleNormalRobo
 
 	private bool IsWaitGroupMembar()
 	{
-		foreach (BattlePlayerRobo current in this.m_localMultiMoveGroup)
+		foreach (BattlePlayerRobo member in this.m_localMultiMoveGroup)
 		{
-			if (!(this == current))
+			if (!(this == member))
 			{
-				if (current.m_swipeQueue.Count < this.m_swipeQueue.Count)
+				if (member.m_swipeQueue.Count < this.m_swipeQueue.Count)
 				{
 					return false;
 				}
 			}
 		}
-		foreach (BattlePlayerRobo current2 in this.m_localMultiMoveGroup)
+		foreach (BattlePlayerRobo member in this.m_localMultiMoveGroup)
 		{
-			if (!(this == current2))
+			if (!(this == member))
 			{
-				if (current2.m_swipeQueue.Count > this.m_swipeQueue.Count)
+				if (member.m_swipeQueue.Count > this.m_swipeQueue.Count)
 				{
 					return true;
 				}
 			}
 		}
-		float num = 0f;
-		foreach (BattlePlayerRobo current3 in this.m_localMultiMoveGroup)
+		float maxRemaining = 0f;
+		foreach (BattlePlayerRobo member in this.m_localMultiMoveGroup)
 		{
-			if (current3.NavMeshAgent.remainingDistance > num)
+			if (member.NavMeshAgent.remainingDistance > maxRemaining)
 			{
-				num = current3.NavMeshAgent.remainingDistance;
+				maxRemaining = member.NavMeshAgent.remainingDistance;
 			}
 		}
 		// Returns true when this robo is ahead of the group. If any member has fewer queued
 		// points, this robo is behind and does not wait. If any member has more, it waits. With
 		// equal counts it waits only when the farthest member has over 10 more units of path left,
 		// e.g. 25 against 12.
-		return num - this.NavMeshAgent.remainingDistance > 10f;
+		return maxRemaining - this.NavMeshAgent.remainingDistance > 10f;
 	}
 }
