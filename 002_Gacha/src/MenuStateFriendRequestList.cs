@@ -72,7 +72,7 @@ internal class MenuStateFriendRequestList : MenuStateBase
 			// Entries from earlier loads are dropped before filling.
 			data.Clear();
 			data.Capacity = friend_json.Count;
-			for ( int index = 0, num = friend_json.Count; index < num; index++ ) {
+			for ( int index = 0, count = friend_json.Count; index < count; index++ ) {
 				JsonData user = friend_json[index];
 
 				// Null or empty entries are skipped, so list indices can be lower than their
@@ -1086,14 +1086,14 @@ internal class MenuStateFriendRequestList : MenuStateBase
 			m_ReceiveViewList = new List<FriendView>();
 			// The number of views equals the rows visible in the window. They are created empty
 			// and filled on demand by the Set callbacks.
-			int num = MenuListItemManager.GetCalcViewItemNum( 1, FRIEND_VIEW_HEIGHT, SCROLL_VIEW_SIZE.y );
-			for ( int index = 0; index < num; ++index ) {
+			int view_num = MenuListItemManager.GetCalcViewItemNum( 1, FRIEND_VIEW_HEIGHT, SCROLL_VIEW_SIZE.y );
+			for ( int index = 0; index < view_num; ++index ) {
 				m_ReceiveViewList.Add( new FriendView() );
 			}
 		} else if ( m_IsReceiveView == false && m_SendViewList == null ) {
 			m_SendViewList = new List<FriendView>();
-			int num = MenuListItemManager.GetCalcViewItemNum( 1, FRIEND_VIEW_HEIGHT, SCROLL_VIEW_SIZE.y );
-			for ( int index = 0; index < num; ++index ) {
+			int view_num = MenuListItemManager.GetCalcViewItemNum( 1, FRIEND_VIEW_HEIGHT, SCROLL_VIEW_SIZE.y );
+			for ( int index = 0; index < view_num; ++index ) {
 				m_SendViewList.Add( new FriendView() );
 			}
 		}
@@ -1129,9 +1129,9 @@ internal class MenuStateFriendRequestList : MenuStateBase
 		} else {
 			// リサイズ
 			Debug.Log( "Resize" );
-			int num = MenuListItemManager.GetCalcViewItemNum( 1, FRIEND_VIEW_HEIGHT, SCROLL_VIEW_SIZE.y );
+			int view_num = MenuListItemManager.GetCalcViewItemNum( 1, FRIEND_VIEW_HEIGHT, SCROLL_VIEW_SIZE.y );
 			MenuListItemManager.DrawItemClear clear_proc = ( m_IsReceiveView ? new MenuListItemManager.DrawItemClear( ReceiveViewClear ) : new MenuListItemManager.DrawItemClear( SendViewClear ) );
-			for ( int index = 0; index < num; ++index ) {
+			for ( int index = 0; index < view_num; ++index ) {
 				// Each pooled view is torn down before the resize, and the Set callbacks then
 				// rebuild it for the new data.
 				clear_proc( null, index );
@@ -1190,7 +1190,7 @@ internal class MenuStateFriendRequestList : MenuStateBase
 		// タッチスプライトバッファを初期化
 		if ( view.m_TchSprite == null ) {
 			view.m_TchSprite = new Dictionary<FriendView.TOUCH_SPRITE, MenuSprite>();
-			for ( int index = 0, num = ( int )FriendView.TOUCH_SPRITE.NUM; index < num; index++ ) {
+			for ( int index = 0, count = ( int )FriendView.TOUCH_SPRITE.NUM; index < count; index++ ) {
 				MenuSprite sprite = MenuSceneBase.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
 				sprite.name = ( ( FriendView.TOUCH_SPRITE )index ).ToString() + request_data_index;
 				sprite.transform.parent = view.m_BaseSprite.transform;
@@ -1205,7 +1205,7 @@ internal class MenuStateFriendRequestList : MenuStateBase
 		// 汎用エフェクトバッファを初期化
 		if ( view.m_CmnSprite == null ) {
 			view.m_CmnSprite = new Dictionary<FriendView.SPRITE, MenuSprite>();
-			for ( int index = 0, num = ( int )FriendView.SPRITE.NUM; index < num; index++ ) {
+			for ( int index = 0, count = ( int )FriendView.SPRITE.NUM; index < count; index++ ) {
 				MenuSprite sprite = MenuSceneBase.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
 				sprite.name = ( ( FriendView.SPRITE )index ).ToString() + request_data_index;
 				sprite.transform.parent = view.m_BaseSprite.transform;
@@ -1218,7 +1218,7 @@ internal class MenuStateFriendRequestList : MenuStateBase
 		// 汎用テキストバッファを初期化
 		if ( view.m_CmnText == null ) {
 			view.m_CmnText = new Dictionary<FriendView.TEXT, MenuText>();
-			for ( int index = 0, num = ( int )FriendView.TEXT.NUM; index < num; index++ ) {
+			for ( int index = 0, count = ( int )FriendView.TEXT.NUM; index < count; index++ ) {
 				MenuText text = MenuSceneBase.InstantiateMenuText().GetComponent<MenuText>();
 				text.transform.parent = view.m_BaseSprite.transform;
 				text.transform.localPosition = Vector3.zero;
@@ -1339,7 +1339,7 @@ internal class MenuStateFriendRequestList : MenuStateBase
 		} else {
 			// The division is integer and truncates toward zero, so -150 gives -2 and Max clamps
 			// it to 0. A login time ahead of the clock shows 0分前.
-			buffer = Mathf.Max( 0.0f, ( float )( diff_sec / 60 ) ).ToString() + "分前";
+			buffer = Mathf.Max( 0.0f, diff_sec / 60 ).ToString() + "分前";
 		}
 		buffer = buffer.Insert( 0, "最終プレイ: " );
 		SetText( request_data_index, FriendView.TEXT.LAST_LOGIN, buffer );
@@ -1439,8 +1439,8 @@ internal class MenuStateFriendRequestList : MenuStateBase
 		// 汎用エフェクトバッファを初期化
 		if ( view.m_CmnSprite == null ) {
 			view.m_CmnSprite = new Dictionary<FriendView.SPRITE, MenuSprite>();
-			int num = ( int )FriendView.SPRITE.NUM;
-			for ( int index = 0; index < num; index++ ) {
+			int count = ( int )FriendView.SPRITE.NUM;
+			for ( int index = 0; index < count; index++ ) {
 				MenuSprite sprite = MenuSceneBase.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
 				sprite.name = ( ( FriendView.SPRITE )index ).ToString() + request_data_index;
 				sprite.transform.parent = view.m_BaseSprite.transform;
@@ -1453,8 +1453,8 @@ internal class MenuStateFriendRequestList : MenuStateBase
 		// 汎用テキストバッファを初期化
 		if ( view.m_CmnText == null ) {
 			view.m_CmnText = new Dictionary<FriendView.TEXT, MenuText>();
-			int num = ( int )FriendView.TEXT.NUM;
-			for ( int index = 0; index < num; index++ ) {
+			int count = ( int )FriendView.TEXT.NUM;
+			for ( int index = 0; index < count; index++ ) {
 				MenuText text = MenuSceneBase.InstantiateMenuText().GetComponent<MenuText>();
 				text.transform.parent = view.m_BaseSprite.transform;
 				text.transform.localPosition = Vector3.zero;
@@ -1540,7 +1540,7 @@ internal class MenuStateFriendRequestList : MenuStateBase
 			buffer = ( diff_sec / ( 60 * 60 ) ).ToString() + "時間前";
 		} else {
 			// A future login time yields a negative quotient, which is clamped to 0.
-			buffer = Mathf.Max( 0.0f, ( float )( diff_sec / 60 ) ).ToString() + "分前";
+			buffer = Mathf.Max( 0.0f, diff_sec / 60 ).ToString() + "分前";
 		}
 		buffer = buffer.Insert( 0, "最終プレイ: " );
 		SetText( request_data_index, FriendView.TEXT.LAST_LOGIN, buffer );
@@ -1626,7 +1626,7 @@ internal class MenuStateFriendRequestList : MenuStateBase
 		if ( GetPhase() == ( int )PHASE.UPDATE && state == TouchScreen.TouchState.Ended && scroll.GetTouchState() == TouchScreen.TouchState.Ended ) {
 			SoundPlayer.PlaySE( Sound.SE.SE002_SYS_DECIDE );
 
-			int num;
+			int data_index;
 
 			// 拒否
 			string index_str = sprite.GetCollisionName();
@@ -1635,22 +1635,22 @@ internal class MenuStateFriendRequestList : MenuStateBase
 			// succeeds tells which button was hit.
 			if ( int.TryParse(
 				index_str.Replace( COL_REJECT, String.Empty ),
-				out num ) ) {
+				out data_index ) ) {
 				// This index is the data index the later phase reads from the receive or send
 				// list.
-				m_SelectItemIdx = num;
+				m_SelectItemIdx = data_index;
 				SetPhase( ( int )PHASE.REQUEST_REJECT );
 			} //承認
 			else if ( int.TryParse(
 				index_str.Replace( COL_AGREE, String.Empty ),
-				out num ) ) {
-				m_SelectItemIdx = num;
+				out data_index ) ) {
+				m_SelectItemIdx = data_index;
 				SetPhase( ( int )PHASE.REQUEST_AGREE );
 			} // キャンセル
 			else if ( int.TryParse(
 				index_str.Replace( COL_CANCEL, String.Empty ),
-				out num ) ) {
-				m_SelectItemIdx = num;
+				out data_index ) ) {
+				m_SelectItemIdx = data_index;
 				SetPhase( ( int )PHASE.REQUEST_CANCEL );
 			}
 		} else {
