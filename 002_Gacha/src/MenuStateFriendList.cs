@@ -140,66 +140,66 @@ internal class MenuStateFriendList : MenuStateBase
 			data.Clear();
 			data.Capacity = field.Count;
 			int count = field.Count;
-			for (int num = 0; num < count; num++)
+			for (int i = 0; i < count; i++)
 			{
-				JsonData jsonData2 = field[num];
+				JsonData friendJson = field[i];
 				// Null entries are skipped, so list indices can be fewer than the server's array
 				// length.
-				if (jsonData2 == null || jsonData2.GetJsonType() == JsonType.None)
+				if (friendJson == null || friendJson.GetJsonType() == JsonType.None)
 				{
 					continue;
 				}
 				JsonData jsonData;
 				FriendData friendData = new FriendData();
-				jsonData = jsonData2.GetField("level");
+				jsonData = friendJson.GetField("level");
 				if (jsonData != null && jsonData.ToString() != null)
 				{
 					// int.Parse throws on a non-numeric value, and that aborts the whole parse. A
 					// missing field leaves its default of 0, false or null.
 					friendData.m_Level = int.Parse(jsonData.ToString());
 				}
-				jsonData = jsonData2.GetField("name");
+				jsonData = friendJson.GetField("name");
 				if (jsonData != null && jsonData.ToString() != null)
 				{
 					friendData.m_Name = jsonData.ToString();
 				}
-				jsonData = jsonData2.GetField("vs_level");
+				jsonData = friendJson.GetField("vs_level");
 				if (jsonData != null && jsonData.ToString() != null)
 				{
 					friendData.m_VsLevel = int.Parse(jsonData.ToString());
 				}
-				jsonData = jsonData2.GetField("vs_point");
+				jsonData = friendJson.GetField("vs_point");
 				if (jsonData != null && jsonData.ToString() != null)
 				{
 					friendData.m_VsPoint = int.Parse(jsonData.ToString());
 				}
-				jsonData = jsonData2.GetField("win");
+				jsonData = friendJson.GetField("win");
 				if (jsonData != null && jsonData.ToString() != null)
 				{
 					friendData.m_Win = int.Parse(jsonData.ToString());
 				}
-				jsonData = jsonData2.GetField("lose");
+				jsonData = friendJson.GetField("lose");
 				if (jsonData != null && jsonData.ToString() != null)
 				{
 					friendData.m_Lose = int.Parse(jsonData.ToString());
 				}
-				jsonData = jsonData2.GetField("robo_id");
+				jsonData = friendJson.GetField("robo_id");
 				if (jsonData != null && jsonData.ToString() != null)
 				{
 					friendData.m_TrailId = int.Parse(jsonData.ToString());
 				}
-				jsonData = jsonData2.GetField("fav");
+				jsonData = friendJson.GetField("fav");
 				if (jsonData != null && jsonData.ToString() != null)
 				{
 					// bool.Parse accepts only "True" or "False" in any case.
 					friendData.m_Favorite = bool.Parse(jsonData.ToString());
 				}
-				jsonData = jsonData2.GetField("login");
+				jsonData = friendJson.GetField("login");
 				if (jsonData != null && jsonData.ToString() != null)
 				{
 					friendData.m_LastLogin = long.Parse(jsonData.ToString());
 				}
-				jsonData = jsonData2.GetField("friend_at");
+				jsonData = friendJson.GetField("friend_at");
 				if (jsonData != null && jsonData.ToString() != null)
 				{
 					friendData.m_FriendAt = long.Parse(jsonData.ToString());
@@ -350,14 +350,14 @@ internal class MenuStateFriendList : MenuStateBase
 			{
 				if (!(item.m_TrailIcon == null))
 				{
-					string text = item.m_TrailIcon.GetCollisionName();
-					if (text != null)
+					string colName = item.m_TrailIcon.GetCollisionName();
+					if (colName != null)
 					{
 						// The icon's collision lives in its own scaled space. The list scroll is
 						// divided by the icon's Y scale to move the touch area in step with the
 						// drawn icon.
 						float y = vector.y * (1f / item.m_TrailIcon.transform.localScale.y);
-						instance.SetPosition(text, new Vector2(vector.x, y));
+						instance.SetPosition(colName, new Vector2(vector.x, y));
 					}
 				}
 			}
@@ -547,20 +547,20 @@ internal class MenuStateFriendList : MenuStateBase
 
 	private void CreateFriendList(bool reset_scroll = false)
 	{
-		float num = 0f;
+		float scrollOffset = 0f;
 		int count = m_FriendDataList.Count;
 		if (!reset_scroll && m_ListItemManager != null)
 		{
-			num = m_ListItemManager.GetMenuScroll().GetScrollOffset();
+			scrollOffset = m_ListItemManager.GetMenuScroll().GetScrollOffset();
 			float scrollUpperOffset = m_ListItemManager.GetMenuScroll().GetScrollUpperOffset();
 			float scrollLowerOffset = m_ListItemManager.GetMenuScroll().GetScrollLowerOffset();
 			float listCameraSizeH = m_ListItemManager.GetMenuScroll().GetListCameraSizeH();
 			// Scrollable range is the total list height minus the visible camera height.
-			float num2 = m_ListItemManager.GetCalcScrollHeight(count, 1, 200f, 1) - listCameraSizeH;
+			float scrollRange = m_ListItemManager.GetCalcScrollHeight(count, 1, 200f, 1) - listCameraSizeH;
 			// Rebuilding the list keeps the scroll position in proportion. The upper offset's
 			// share of the upper-plus-lower range is applied to the new range, so a list scrolled
 			// halfway stays halfway after re-sorting.
-			num = scrollUpperOffset / (scrollUpperOffset + scrollLowerOffset) * (0f - num2);
+			scrollOffset = scrollUpperOffset / (scrollUpperOffset + scrollLowerOffset) * (0f - scrollRange);
 		}
 		if (m_FriendViewList == null)
 		{
@@ -578,19 +578,19 @@ internal class MenuStateFriendList : MenuStateBase
 			m_ListItemManager = new MenuListItemManager();
 			m_ListItemManager.SetNotUseDrawObj(true);
 			m_ListItemManager.SetTouchSEEnable(enable: false);
-			m_ListItemManager.Init("Friend", 1, new Vector2(0f, 200f), count, num, SCROLL_OFFSET, SCROLL_VIEW_SIZE, null, FriendViewSet, FriendViewClear);
+			m_ListItemManager.Init("Friend", 1, new Vector2(0f, 200f), count, scrollOffset, SCROLL_OFFSET, SCROLL_VIEW_SIZE, null, FriendViewSet, FriendViewClear);
 		}
 		else
 		{
 			Debug.Log("Resize");
-			int calcViewItemNum2 = MenuListItemManager.GetCalcViewItemNum(1, 200f, SCROLL_VIEW_SIZE.y);
-			for (int j = 0; j < calcViewItemNum2; j++)
+			int calcViewItemNum = MenuListItemManager.GetCalcViewItemNum(1, 200f, SCROLL_VIEW_SIZE.y);
+			for (int j = 0; j < calcViewItemNum; j++)
 			{
 				// Every pool slot is torn down before the resize, so FriendViewSet recreates its
 				// sprites and texts for the new order.
 				FriendViewClear(null, j);
 			}
-			m_ListItemManager.ItemResize(1, new Vector2(0f, 200f), count, num, SCROLL_OFFSET, SCROLL_VIEW_SIZE);
+			m_ListItemManager.ItemResize(1, new Vector2(0f, 200f), count, scrollOffset, SCROLL_OFFSET, SCROLL_VIEW_SIZE);
 		}
 	}
 
@@ -608,11 +608,11 @@ internal class MenuStateFriendList : MenuStateBase
 		friendView.m_RootObj.transform.localPosition = new Vector3(0f, GetHeightOffset(request_data_index), -5f);
 		if (friendView.m_BaseSprite == null)
 		{
-			MenuSprite component = MenuSceneBase.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
-			component.name = "Base";
-			component.transform.parent = friendView.m_RootObj.transform;
-			component.transform.localPosition = Vector3.zero;
-			friendView.m_BaseSprite = component;
+			MenuSprite baseSprite = MenuSceneBase.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
+			baseSprite.name = "Base";
+			baseSprite.transform.parent = friendView.m_RootObj.transform;
+			baseSprite.transform.localPosition = Vector3.zero;
+			friendView.m_BaseSprite = baseSprite;
 		}
 		if (friendView.m_TrailIcon == null)
 		{
@@ -625,29 +625,29 @@ internal class MenuStateFriendList : MenuStateBase
 		{
 			friendView.m_CmnSprite = new Dictionary<FriendView.SPRITE, MenuSprite>();
 			// 3 equals SPRITE.NUM, so every SPRITE key exists in the dictionary.
-			int num = 3;
-			for (int i = 0; i < num; i++)
+			int spriteCount = 3;
+			for (int i = 0; i < spriteCount; i++)
 			{
-				MenuSprite component2 = MenuSceneBase.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
-				component2.name = ((FriendView.SPRITE)i).ToString() + request_data_index;
-				component2.transform.parent = friendView.m_BaseSprite.transform;
-				component2.transform.localPosition = Vector3.zero;
-				component2.SetRenderEnable(enable: false);
-				friendView.m_CmnSprite[(FriendView.SPRITE)i] = component2;
+				MenuSprite sprite = MenuSceneBase.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
+				sprite.name = ((FriendView.SPRITE)i).ToString() + request_data_index;
+				sprite.transform.parent = friendView.m_BaseSprite.transform;
+				sprite.transform.localPosition = Vector3.zero;
+				sprite.SetRenderEnable(enable: false);
+				friendView.m_CmnSprite[(FriendView.SPRITE)i] = sprite;
 			}
 		}
 		if (friendView.m_CmnText == null)
 		{
 			friendView.m_CmnText = new Dictionary<FriendView.TEXT, MenuText>();
 			// 7 equals TEXT.NUM, so every TEXT key exists for SetText.
-			int num2 = 7;
-			for (int j = 0; j < num2; j++)
+			int textCount = 7;
+			for (int j = 0; j < textCount; j++)
 			{
-				MenuText component3 = MenuSceneBase.InstantiateMenuText().GetComponent<MenuText>();
-				component3.transform.parent = friendView.m_BaseSprite.transform;
-				component3.transform.localPosition = Vector3.zero;
-				component3.SetRenderEnable(isEnable: false, is_render_observer: false);
-				friendView.m_CmnText[(FriendView.TEXT)j] = component3;
+				MenuText menuText = MenuSceneBase.InstantiateMenuText().GetComponent<MenuText>();
+				menuText.transform.parent = friendView.m_BaseSprite.transform;
+				menuText.transform.localPosition = Vector3.zero;
+				menuText.SetRenderEnable(isEnable: false, is_render_observer: false);
+				friendView.m_CmnText[(FriendView.TEXT)j] = menuText;
 			}
 		}
 		MenuSprite menuSprite = friendView.m_CmnSprite[FriendView.SPRITE.BG];
@@ -698,18 +698,18 @@ internal class MenuStateFriendList : MenuStateBase
 		// Elapsed seconds since the friend's last play, as Unix seconds. 90000 shows 1 day, 7200
 		// shows 2 hours and 125 shows 2 minutes. The divisions are integer divisions and truncate.
 		// A login time in the future gives a negative value, which the Max clamps to 0 minutes.
-		long num3 = UtilityFunc.ConvertDateTimeToUnix(System.DateTime.Now) - friendData.m_LastLogin;
-		if (num3 >= 86400)
+		long elapsedSec = UtilityFunc.ConvertDateTimeToUnix(System.DateTime.Now) - friendData.m_LastLogin;
+		if (elapsedSec >= 86400)
 		{
-			str = num3 / 86400 + "日前";
+			str = elapsedSec / 86400 + "日前";
 		}
-		else if (num3 >= 3600)
+		else if (elapsedSec >= 3600)
 		{
-			str = num3 / 3600 + "時間前";
+			str = elapsedSec / 3600 + "時間前";
 		}
 		else
 		{
-			str = Mathf.Max(0f, num3 / 60) + "分前";
+			str = Mathf.Max(0f, elapsedSec / 60) + "分前";
 		}
 		str = str.Insert(0, "最終プレイ: ");
 		SetText(request_data_index, FriendView.TEXT.LAST_LOGIN, str);
