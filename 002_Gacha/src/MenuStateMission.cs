@@ -1553,17 +1553,17 @@ public class MenuStateMission : MenuStateBase
 		 */
 		private bool InitMainList()
 		{
-			bool flag = false;
+			bool listCreated = false;
 
 			// 章リスト
 			m_SelectMainIndex = -1;
 			// The root is created even when there are no chapters. The caller then shows the
 			// upcoming-event dialog instead.
-			int num = m_MissionData.GetMainNum();
+			int chapterNum = m_MissionData.GetMainNum();
 			m_MainListRoot = new GameObject( "ListRoot" );
 			m_MainListRoot.transform.parent = m_Root.transform;
 
-			if( 0 < num )
+			if( 0 < chapterNum )
 			{
 				// メニュースクロール設定
 				m_MenuScroll = m_Root.GetComponentInChildren<MenuScroll>();
@@ -1571,7 +1571,7 @@ public class MenuStateMission : MenuStateBase
 				// The current scroll offset is reapplied, so a rebuilt list keeps its position.
 				m_MenuScroll.SetCameraSetting( m_ScrollPosY, new Vector2( 0f, -120f ), new Vector2( 639f, 660f ) );
 				m_MenuScroll.SetScrollEnable( true );
-				m_MenuScroll.SetScrollHeight( m_MainListRoot, num * MAIN_NODE_HEIGHT );
+				m_MenuScroll.SetScrollHeight( m_MainListRoot, chapterNum * MAIN_NODE_HEIGHT );
 
 				Texture tex = Resources.Load( m_TexName ) as Texture;
 				Texture mask = null;
@@ -1583,18 +1583,18 @@ public class MenuStateMission : MenuStateBase
 				int layer = MenuSceneBase.GetLayerScrollMenu();
 				
 				m_MainInfoList.Clear();
-				m_MainInfoList.Capacity = num;
-				for( int i = 0; i < num; i++ )
+				m_MainInfoList.Capacity = chapterNum;
+				for( int i = 0; i < chapterNum; i++ )
 				{
-					// Row i shows data entry num-1-i, so the newest entry is at the top, and rows
+					// Row i shows data entry chapterNum-1-i, so the newest entry is at the top, and rows
 					// are spaced MAIN_NODE_HEIGHT apart starting at MAIN_LIST_Y.
 					m_MainInfoList.Add( new MainInfo(
-						m_MissionData.GetMain( num - 1 - i ),
+						m_MissionData.GetMain( chapterNum - 1 - i ),
 						m_MainListRoot,
 						tex,
 						mask,
 						layer,
-						num - i,
+						chapterNum - i,
 						new Vector3( 0f, -( MAIN_LIST_Y + ( i * MAIN_NODE_HEIGHT ) ) ),
 						m_ScrollPosY,
 						m_MenuScroll,
@@ -1605,7 +1605,7 @@ public class MenuStateMission : MenuStateBase
 
 				UpdateMainList();
 
-				flag = true;
+				listCreated = true;
 			}
 
 			// 開始位置を画面外に変更
@@ -1614,7 +1614,7 @@ public class MenuStateMission : MenuStateBase
 			// 完了するまで非表示
 			m_MainListRoot.SetActive( false );
 
-			return flag;
+			return listCreated;
 		}
 
 		/**
@@ -1765,7 +1765,7 @@ public class MenuStateMission : MenuStateBase
 		{
 			// ミッションリスト
 			m_SelectSubIndex = -1;
-			int num = m_MissionData.GetSubNum( GetMainSelectIndex() );
+			int missionNum = m_MissionData.GetSubNum( GetMainSelectIndex() );
 			m_SubListRoot = new GameObject( "ListRoot" );
 			m_SubListRoot.transform.parent = root.transform;
 
@@ -1773,20 +1773,20 @@ public class MenuStateMission : MenuStateBase
 			m_MenuScroll = m_Root.GetComponentInChildren<MenuScroll>();
 			m_MenuScroll.ResetScroll( true );
 			m_MenuScroll.SetCameraSetting( 0f, new Vector2( 0f, -140f ), new Vector2( 639f, 450f ) );
-			m_MenuScroll.SetScrollHeight( m_SubListRoot, num * SUB_NODE_HEIGHT );
+			m_MenuScroll.SetScrollHeight( m_SubListRoot, missionNum * SUB_NODE_HEIGHT );
 
 			Texture tex = Resources.Load( m_TexName ) as Texture;
 			int layer = MenuSceneBase.GetLayerScrollMenu();
 
 			m_SubInfoList.Clear();
-			m_SubInfoList.Capacity = num;
+			m_SubInfoList.Capacity = missionNum;
 
 			MissionData.Main mainInfo = m_MissionData.GetMain( GetMainSelectIndex() );
-			for( int i = 0; i < num; i++ )
+			for( int i = 0; i < missionNum; i++ )
 			{
 				// Missions are listed newest first, like the chapters. The collision name uses the
 				// data index.
-				int index = num - 1 - i;
+				int index = missionNum - 1 - i;
 
 				m_SubInfoList.Add( new SubInfo(
 					m_MissionData.GetSub( GetMainSelectIndex(), index ),
@@ -3010,8 +3010,8 @@ public class MenuStateMission : MenuStateBase
 				m_IsResourceError = false;
 				m_LoadedNum = 0;
 
-				int num = m_EventTable.GetEventStoryNum();
-				for(int i = 0;i<num;i++)
+				int count = m_EventTable.GetEventStoryNum();
+				for(int i = 0;i<count;i++)
 				{
 					string name = m_EventTable.Get(i).banner_image_id;
 					if(name == null)
@@ -3095,8 +3095,8 @@ public class MenuStateMission : MenuStateBase
 				}
 				else
 				{
-					num = m_EventOthersList.Count;
-					for(int i = 0;i<num;i++)
+					count = m_EventOthersList.Count;
+					for(int i = 0;i<count;i++)
 					{
 						// Chapter banners from the server tabs are added too, so MainInfo can find
 						// them by image name.
