@@ -76,8 +76,8 @@ public class BattleButton : MonoBehaviour
         float offsetH = OffsetHeight;
         float offsetW = OffsetWidth;
         if (result) {
-	        Vector3 p0 = new Vector3((float)(x - (w /2)), (y - (h/2)), 0);
-	        Vector3 p1 = new Vector3((float)(x + (w /2)), (y + (h/2)), 0);
+	        Vector3 p0 = new Vector3(x - (w /2), (y - (h/2)), 0);
+	        Vector3 p1 = new Vector3(x + (w /2), (y + (h/2)), 0);
 	
 	        // Widens the part box by the offsets on every side. Example: x=100, y=50, w=40, h=20,
 	        // both offsets 5 gives (75, 35, 50, 30). Halving is integer division, so an odd w of

@@ -349,7 +349,7 @@ public class BattleCamera : MonoBehaviour {
 	public Vector3 GetCameraMaxZPosFromSpot(Vector3 _spot,float _zoomValue){
 		Vector3 vec = -m_off.normalized;
 		float half 	= Camera.main.fieldOfView*0.5f;
-		float half2 = half *((float)Screen.width / (float)Screen.height);
+		float half2 = half *((float)Screen.width / Screen.height);
 		vec = Quaternion.Euler(-half,0f,half2)*vec;
 		vec = -vec*(m_offMag - _zoomValue);
 		return _spot + vec;
@@ -358,7 +358,7 @@ public class BattleCamera : MonoBehaviour {
 	public Vector3 GetCameraMinZPosFromSpot(Vector3 _spot,float _zoomValue){
 		Vector3 vec = -m_off.normalized;
 		float half 	= Camera.main.fieldOfView*0.5f;
-		float half2 = half *((float)Screen.width / (float)Screen.height);
+		float half2 = half *((float)Screen.width / Screen.height);
 		vec = Quaternion.Euler(half,0f,-half2)*vec;
 		vec = -vec*(m_offMag - _zoomValue);
 		return _spot + vec;

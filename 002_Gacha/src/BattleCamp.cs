@@ -51,7 +51,7 @@ public class BattleCamp : BattleChara
     {
         // Reads as 0/0 (NaN) before Start sets m_maxHealStock if HealStock is zero, and divides by
         // zero whenever the stock was zero at Start.
-        get { return (float)HealStock / (float)m_maxHealStock; }
+        get { return (float)HealStock / m_maxHealStock; }
     }
     [HideInInspector]
     public bool             IsEnemy
@@ -78,7 +78,7 @@ public class BattleCamp : BattleChara
 		BaseHealStock = HealStock;		
 		// Takes the first BoxCollider under this object; Start later adds its own BoxCollider, so
 		// this must run first to pick up the authored one.
-		m_touchCol = gameObject.GetComponentInChildren<BoxCollider>() as BoxCollider;
+		m_touchCol = gameObject.GetComponentInChildren<BoxCollider>();
 		TouchCol = m_touchCol.gameObject;
         ColWidth = m_touchCol.bounds.size.x;
         CenterTrans = gameObject.transform;
@@ -106,7 +106,7 @@ public class BattleCamp : BattleChara
 		m_touchCol.enabled = false;	// 衝突判定消す
 
 		// 押し出し
-		BoxCollider boxCol = gameObject.AddComponent<BoxCollider>() as BoxCollider;
+		BoxCollider boxCol = gameObject.AddComponent<BoxCollider>();
 		// A temporary collider exists only to read world bounds 1.4x the default box, then it is
 		// removed the same frame.
 		boxCol.size *= pushColScale;
@@ -116,7 +116,7 @@ public class BattleCamp : BattleChara
         // 回復
         if(!IsEnemy || BattleManager.IsPVPSystem)
         {
-		    m_healCol = CircleEffect.GetComponent<SphereCollider>() as SphereCollider;
+		    m_healCol = CircleEffect.GetComponent<SphereCollider>();
             if(m_healCol)
             {
                 // The sphere only supplies center and radius for IsHitCircle; its physics contact
@@ -270,7 +270,7 @@ public class BattleCamp : BattleChara
         // points.
         if (m_pushBounds.Contains(_chara.transform.position))
         {
-            BattleRobo robo = _chara.GetComponent<BattleRobo>() as BattleRobo;
+            BattleRobo robo = _chara.GetComponent<BattleRobo>();
             robo.OnCampPush(m_boxCenter, m_boxPoints, m_boxBounds);
         }
     }
@@ -285,7 +285,7 @@ public class BattleCamp : BattleChara
         {
             if(HealStock > 0)
             {
-                BattleRobo robo = _chara.GetComponent<BattleRobo>() as BattleRobo;
+                BattleRobo robo = _chara.GetComponent<BattleRobo>();
                 if(robo is BattleNormalRobo)
                 {
                     // Each call gives up to 5% of the max stock; integer division, e.g. max 5000
@@ -337,7 +337,7 @@ public class BattleCamp : BattleChara
         // hit.
         base.OnDamage(_attacker, _damage, _addValue, _isSkill, _attackType, _knockBack, _knockBackType);
 
-		BattleRobo robo = _attacker.GetComponent<BattleRobo>() as BattleRobo;
+		BattleRobo robo = _attacker.GetComponent<BattleRobo>();
 		_damage = CalcBaseDamage(robo, _damage, _isSkill, 0);
 		_damage *= _addValue;
 
@@ -389,7 +389,7 @@ public class BattleCamp : BattleChara
 
         gameObject.GetComponent<MeshRenderer>().enabled = false;
 
-		GameObject destModel = Instantiate(DestroyModel) as GameObject;
+		GameObject destModel = Instantiate(DestroyModel);
 		destModel.transform.parent = gameObject.transform;
 		destModel.transform.localPosition = Vector3.zero;
 		destModel.transform.localRotation = Quaternion.identity;
@@ -451,7 +451,7 @@ public class BattleCamp : BattleChara
 
         gameObject.GetComponent<MeshRenderer>().enabled = false;
 
-		GameObject destModel = Instantiate(DestroyModel) as GameObject;
+		GameObject destModel = Instantiate(DestroyModel);
 		destModel.transform.parent = gameObject.transform;
 		destModel.transform.localPosition = Vector3.zero;
 		destModel.transform.localRotation = Quaternion.identity;

@@ -208,7 +208,7 @@ public class BattleChara : MonoBehaviour
     {
 		if(!_isSkill && !IsDead())
 		{
-			var attacker = _attacker.GetComponent<BattleRobo>() as BattleRobo;
+			var attacker = _attacker.GetComponent<BattleRobo>();
 			if(attacker is BattleEnemyRobo ||
 			   attacker is BattleRaidRobo)
 			{

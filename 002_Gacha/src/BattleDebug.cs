@@ -178,7 +178,7 @@ public class BattleDebug : MonoBehaviour {
 		// This changes the shared skin's Button style, so every later GUILayout button in the
 		// frame uses this font size until it is set again.
 		GUIStyle buttonStyle = GUI.skin.GetStyle("Button");
-		buttonStyle.fontSize = (int)(width / 4);
+		buttonStyle.fontSize = width / 4;
 		
 		int topSpace = Screen.height / 14 * 1;
 		
@@ -244,7 +244,7 @@ public class BattleDebug : MonoBehaviour {
 		int width = (int)(Screen.width / 4.2f);
 		
 		GUIStyle buttonStyle = GUI.skin.GetStyle("Button");
-		buttonStyle.fontSize = (int)(width / 4);
+		buttonStyle.fontSize = width / 4;
 		
 		int topSpace = Screen.height / 14 * 2;
 		
@@ -299,7 +299,7 @@ public class BattleDebug : MonoBehaviour {
 		int width = (int)(Screen.width / 4.2f);
 		
 		GUIStyle buttonStyle = GUI.skin.GetStyle("Button");
-		buttonStyle.fontSize = (int)(width / 4);
+		buttonStyle.fontSize = width / 4;
 		
 		int topSpace = Screen.height / 14 * 3;
 		
@@ -353,7 +353,7 @@ public class BattleDebug : MonoBehaviour {
 		
 		GUIStyle buttonStyle = GUI.skin.GetStyle("Button");
 		// A smaller font than the other buttons, so the longer ON/OFF label fits the same width.
-		buttonStyle.fontSize = (int)(width / 5);
+		buttonStyle.fontSize = width / 5;
 		
 		int topSpace = Screen.height / 14 * 4;
 		

@@ -469,7 +469,7 @@ public class BattleFormation : MonoBehaviour
 
 
 		// 本拠地
-		GameObject campicon = Instantiate(IconPrefab) as GameObject;
+		GameObject campicon = Instantiate(IconPrefab);
 		campicon.transform.parent = this.transform;
 		campicon.transform.localPosition = new Vector3(81f, -66, -5.0f);
 		// In PVP the camp and units are shifted left by 81 (CenterOffset.x). SetBattleDeployment
@@ -497,7 +497,7 @@ public class BattleFormation : MonoBehaviour
 		// There are only five slots in posList, so more than five units throws.
 		m_UnitArray = new MenuCharacter[robolist.Count];
 		for( int i = robolist.Count - 1; i >= 0; i-- ) {
-			GameObject icon = Instantiate( IconPrefab ) as GameObject;
+			GameObject icon = Instantiate( IconPrefab );
 			icon.transform.parent = this.transform;
 
 			Vector2 runningPos = posList[i];

@@ -733,7 +733,7 @@ public class BattleManager : MonoBehaviour {
 			FadeControl.Instance.FadeIn(1.0f);
 			yield return new WaitForSeconds(0.8f);
 		} else {
-			var startCameraDemo = Instantiate(StartDemoCameraPrefab) as CameraAnimPlayer;
+			var startCameraDemo = Instantiate(StartDemoCameraPrefab);
 			yield return null;
 			var camp = GameObject.FindGameObjectWithTag("MapPlayerCamp");
 			if (camp) {
@@ -2968,7 +2968,7 @@ public class BattleManager : MonoBehaviour {
 					appear = true;
 				}
 				if( appear ){
-					float percent     = ((float)_camp.HP / (float)_camp.MAXHP) * 100;
+					float percent     = ((float)_camp.HP / _camp.MAXHP) * 100;
 					if( percent < battleItem.ReinforceValue ){
 						addItem.Add( battleItem );
 					}
@@ -3000,7 +3000,7 @@ public class BattleManager : MonoBehaviour {
 					appear = true;
 				}
 				if( appear ){
-					float percent = ((float)_camp.HealStock/(float)_camp.MaxHealStock) * 100;
+					float percent = ((float)_camp.HealStock/_camp.MaxHealStock) * 100;
 					if( percent < battleItem.ReinforceValue ){
 						addItem.Add( battleItem );
 					}

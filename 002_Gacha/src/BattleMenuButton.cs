@@ -94,7 +94,7 @@ public class BattleMenuButton : BattleButton {
 		BattleRoot.BroadcastMessage("OnPause" , PauseType.BattleMenu , SendMessageOptions.DontRequireReceiver);
 		isMenuPaused = true;
 		if(OnButtonTargetPrefab){
-			Menu = Instantiate(OnButtonTargetPrefab) as GameObject;
+			Menu = Instantiate(OnButtonTargetPrefab);
 		}
 		// noAnim skips the fade and the sound, used when the app is sent to the background.
 		Menu.GetComponent<Battlemenu>().fadeTime = noAnim ? 0 : 0.2f;

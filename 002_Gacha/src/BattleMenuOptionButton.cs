@@ -36,7 +36,7 @@ public class BattleMenuOptionButton : BattleButtonAnim {
 		
 		if(optionPrefab){
 			isOptionOpened = true;
-			option = Instantiate(optionPrefab) as GameObject;
+			option = Instantiate(optionPrefab);
 		}
 		
 		EnableBrother(false);

@@ -169,7 +169,7 @@ public partial class BattleRoboModel : BattleRoboModelBase
 	/// </summary>
 	public BattleWeaponModel AttachWeaponModel(GameObject _weaponPrefab, bool _isSub = false)
 	{
-		GameObject weaponObj = Instantiate(_weaponPrefab) as GameObject;
+		GameObject weaponObj = Instantiate(_weaponPrefab);
 		BattleWeaponModel weaponModel = weaponObj.GetComponent<BattleWeaponModel>();
 		Vector3		weaponPos = weaponObj.transform.localPosition;
 		Quaternion 	weaponRot = weaponObj.transform.localRotation;

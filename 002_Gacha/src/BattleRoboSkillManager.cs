@@ -1162,7 +1162,7 @@ public class BattleRoboSkillManager : MonoBehaviour
         // first matching row is used.
         foreach (M_skill m in BattleRoboSkillManager.s_roboSkillTable)
         {
-            if (m.id == ((int)_skillId).ToString())
+            if (m.id == _skillId.ToString())
             {
                 skillType = (SkillType)(int.Parse(m.type_id));
                 targetType = (TargetType)(int.Parse(m.target_id));
@@ -1174,8 +1174,8 @@ public class BattleRoboSkillManager : MonoBehaviour
 
         foreach (M_skill_level m in BattleRoboSkillManager.s_roboSkillLevelTable)
         {
-            if (m.skill_id == ((int)_skillId).ToString()
-                && m.level == ((int)_skillLevel).ToString())
+            if (m.skill_id == _skillId.ToString()
+                && m.level == _skillLevel.ToString())
             {
                 // If no level row matches, value1 and value2 stay 0. The meaning of each differs
                 // by skill, e.g. damage rate or duration.

@@ -20,7 +20,7 @@ public class BattleRockon : MonoBehaviour
     // Use this for initialization
     void Awake()
     {
-        m_lineRenderer = gameObject.GetComponent<LineRenderer>() as LineRenderer;
+        m_lineRenderer = gameObject.GetComponent<LineRenderer>();
     }
 
     // Use this for initialization

@@ -68,7 +68,7 @@ public class BattleShot : MonoBehaviour {
                 {
                     BattleBulletLaser2 b = _b as BattleBulletLaser2;
                     // Laser and machine gun hit only the first target in the list.
-                    b.Shot(_attacker, _targetList[0], (float)_damage, _damageAdd, _from, _to, false, _scale, _attackType);
+                    b.Shot(_attacker, _targetList[0], _damage, _damageAdd, _from, _to, false, _scale, _attackType);
                     ret = true;
 
                     // マズルフラッシュ
@@ -98,7 +98,7 @@ public class BattleShot : MonoBehaviour {
                     }
 
                     BattleBulletLauncher b = _b as BattleBulletLauncher;
-                    b.Shot(_attacker, _targetList, _mainTarget, (float)_damage, _damageAdd, _from, _to, Vector3.zero, false, _scale, seHitID, false, false, false, _attackType);
+                    b.Shot(_attacker, _targetList, _mainTarget, _damage, _damageAdd, _from, _to, Vector3.zero, false, _scale, seHitID, false, false, false, _attackType);
                     ret = true;
                     break;
                 }
@@ -150,7 +150,7 @@ public class BattleShot : MonoBehaviour {
 
                         off *= 0.6f;
                         Vector3 moveOff = new Vector3(0.0f, off, 0.0f);
-                        b.Shot(_attacker, _targetList, _mainTarget, (float)_damage, _damageAdd, start, end, moveOff, false, _scale, false, false, true, _attackType);
+                        b.Shot(_attacker, _targetList, _mainTarget, _damage, _damageAdd, start, end, moveOff, false, _scale, false, false, true, _attackType);
 
                         SoundPlayer.PlaySE(Sound.SE.SE019_BTL_CANNON3);
 
@@ -183,7 +183,7 @@ public class BattleShot : MonoBehaviour {
             // 射撃方向に真っ直ぐ進む弾専用はおまじないが必要
             Quaternion rot = Quaternion.LookRotation(normalRobo ? normalRobo.GetShotFireTrans(false).forward : _shotFireTrans.forward);
 
-            b.Shot(_attacker, _targetList[0], (float)_damage, _damageAdd, _from, _to, rot, _interval, false, _scale, _attackType);
+            b.Shot(_attacker, _targetList[0], _damage, _damageAdd, _from, _to, rot, _interval, false, _scale, _attackType);
             ret = true;
         }
         else

@@ -110,7 +110,7 @@ public class BattleSkillCampHeal : BattleSkillTargetBase {
 						// Deferred until the effect calls FuncOnHeal, so the stock fills in step
 						// with the animation. Example: stock 200, HealValue 30, SkillValueAdd 1.5
 						// gives 200 * 0.45 = 90.
-						int total = Mathf.RoundToInt( targetCamp.MaxHealStock * ((float)HealValue * SkillValueAdd / 100f) );
+						int total = Mathf.RoundToInt( targetCamp.MaxHealStock * (HealValue * SkillValueAdd / 100f) );
 						targetCamp.OnChargeStock( total );
 					};
 					m_skillEffect.FuncOnHeal = func;
@@ -119,7 +119,7 @@ public class BattleSkillCampHeal : BattleSkillTargetBase {
 				{
 					// HP heal is applied at once, unlike the charge. Example: MAXHP 1000,
 					// HealValue 20, SkillValueAdd 1 gives 200.
-					int total = Mathf.RoundToInt( targetCamp.MAXHP * ((float)HealValue * SkillValueAdd / 100f) );
+					int total = Mathf.RoundToInt( targetCamp.MAXHP * (HealValue * SkillValueAdd / 100f) );
 					targetCamp.OnHeal( total );
 				}
 				

@@ -79,7 +79,7 @@ public class BattleSkillChargeSkillTime : BattleSkillPointBase {
 				if( targetRobo is BattleNormalRobo ) {
 					// Example: RoboSkillTime 10, ChargeValue 50, SkillValueAdd 1 gives round(5.0)
 					// = 5.
-					int total = Mathf.RoundToInt( ((BattleNormalRobo)targetRobo).RoboSkillTime * ((float)ChargeValue * SkillValueAdd / 100f) );
+					int total = Mathf.RoundToInt( ((BattleNormalRobo)targetRobo).RoboSkillTime * (ChargeValue * SkillValueAdd / 100f) );
 					((BattleNormalRobo)targetRobo).OnChargeSkillTime( total );
 				}
 				else {

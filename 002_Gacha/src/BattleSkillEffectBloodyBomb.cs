@@ -32,7 +32,7 @@ public class BattleSkillEffectBloodyBomb : MonoBehaviour {
 		m_damage = _damage;
 		// Bonus damage is split across shots, so 30 over 6 shots adds 5 per hit; a _shotNum of
 		// zero divides by zero.
-		m_damageAdd = _damageAdd / (float)_shotNum;
+		m_damageAdd = _damageAdd / _shotNum;
 		m_fromPos = _from;
 		m_toPos = _to;
 		m_scale = _scale;

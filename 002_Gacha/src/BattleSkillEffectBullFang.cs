@@ -39,7 +39,7 @@ public class BattleSkillEffectBullFang : MonoBehaviour {
 		m_damage = _damage;
 		// Bonus damage is split evenly over the hits; an end time of 0 leaves no hits and divides
 		// by zero.
-		m_damageAdd = _damageAdd / (float)m_damageTimeQueue.Count;
+		m_damageAdd = _damageAdd / m_damageTimeQueue.Count;
 		m_damageEndTime = _damageEndTime;
 		m_scale = _scale;
 		m_targetList.Clear();

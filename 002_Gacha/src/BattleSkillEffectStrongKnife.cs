@@ -67,7 +67,7 @@ public class BattleSkillEffectStrongKnife : MonoBehaviour
 		m_damageAdd = _damageAdd;
 		// The bonus damage is spread evenly over the hits, e.g. 30 over 3 hits adds 10 per hit.
 		// _hitNum must be above zero.
-		m_damageAdd /= (float)_hitNum;
+		m_damageAdd /= _hitNum;
 		m_scale = _scale;
 		m_strType = _strType;
 		m_target = _target;
@@ -77,7 +77,7 @@ public class BattleSkillEffectStrongKnife : MonoBehaviour
 		for (int i = 0; i < _hitNum; ++i)
 		{
 			// Hits are timed 0.1 s apart from the start, e.g. 3 hits at 0, 0.1 and 0.2 s.
-			m_damageTimeQueue.Enqueue((float)i * 0.1f);
+			m_damageTimeQueue.Enqueue(i * 0.1f);
 		}
 
 		// エフェクトのオフセット調整

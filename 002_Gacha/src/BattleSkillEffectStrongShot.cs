@@ -39,7 +39,7 @@ public class BattleSkillEffectStrongShot : MonoBehaviour
 		m_damage = _damage;
 		m_damageAdd = _damageAdd;
 		m_scale = _scale;
-		GameObject go = Instantiate(m_attacker.BulletsOriginal) as GameObject;
+		GameObject go = Instantiate(m_attacker.BulletsOriginal);
 		m_bullets = go.GetComponent<BattleBullets>();
 
 		// Dividing by speed shortens both interval and duration together, so speed alone never

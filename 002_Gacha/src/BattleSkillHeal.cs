@@ -75,7 +75,7 @@ public class BattleSkillHeal : BattleSkillTargetBase {
 
 				// The heal is a percentage of max HP. Example: MAXHP 800, HealValue 25,
 				// SkillValueAdd 1 gives 200.
-				int total = Mathf.RoundToInt( targetChara.MAXHP * ((float)HealValue * SkillValueAdd / 100f) );
+				int total = Mathf.RoundToInt( targetChara.MAXHP * (HealValue * SkillValueAdd / 100f) );
 				targetChara.OnHeal( total );
 
 				GameObject goEffect = BattleEffects.Skill("SkillEffectHeal");

@@ -12,7 +12,7 @@ public class ContinueDialog : MonoBehaviour {
 	void Start(){
 		// The menu is created with its buttons and title turned off and placed below the dialog's
 		// own content.
-		GameObject obj = Instantiate(BattleMenuPrefab) as GameObject;
+		GameObject obj = Instantiate(BattleMenuPrefab);
 		obj.transform.parent = gameObject.transform;
 		obj.transform.localPosition = new Vector3(0, -100, 0);
 		obj.transform.localRotation = Quaternion.identity;

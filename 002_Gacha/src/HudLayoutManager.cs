@@ -168,7 +168,7 @@ public class HudLayoutManager : MonoBehaviour
         var trans = gameObject.transform;
         foreach (var childPrefab in childPrefabs)
         {
-            GameObject childObj = Instantiate(childPrefab) as GameObject;
+            GameObject childObj = Instantiate(childPrefab);
             Transform childTrans = childObj.transform;
             childTrans.parent = trans;
             childTrans.localPosition = Vector3.zero;

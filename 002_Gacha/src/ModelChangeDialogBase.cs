@@ -82,7 +82,7 @@ public class ModelChangeDialogBase : MonoBehaviour {
                 decide.ChangeAnime("ssa/Dialog/assets/cmn_button_ok_ssa");
                 // The OK and cancel buttons mirror each other: ±100 on the small window, ±120 on
                 // the others.
-                decide.transform.localPosition = new Vector3((int)size == (int)SIZE.S ? -100 : -120, ignoreDialogType, -1f);
+                decide.transform.localPosition = new Vector3(size == (int)SIZE.S ? -100 : -120, ignoreDialogType, -1f);
                 break;
             case TYPE.OK_ONLY:
                 decide.ChangeAnime("ssa/Dialog/assets/cmn_button_ok_ssa");
@@ -104,7 +104,7 @@ public class ModelChangeDialogBase : MonoBehaviour {
                 cancel = MenuSceneBase.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
                 cancel.ChangeAnime("ssa/Dialog/assets/cmn_button_cancel_ssa");
                 cancel.transform.parent = dialog.transform;
-                cancel.transform.localPosition = new Vector3((int)size == (int)SIZE.S ? 100 : 120, ignoreDialogType, -1f);
+                cancel.transform.localPosition = new Vector3(size == (int)SIZE.S ? 100 : 120, ignoreDialogType, -1f);
                 cancel.transform.localScale = new Vector3(0.8f, 0.8f, 1.0f);
                 cancel.CreateCollision("SelectCancel", new Vector2(0f, 0f));
                 cancel.m_TouchBeganProc = ItemTouchBeganProc;

@@ -545,7 +545,7 @@ public class PopUpManager : MonoBehaviour {
 				rarity = Mathf.Clamp(int.Parse(robodata.rarity), 1, 6);
 			}
 
-			var cutinObject = Instantiate(skillCutinPrefab[0]) as GameObject;
+			var cutinObject = Instantiate(skillCutinPrefab[0]);
 
 			cutinObject.transform.parent = transform;
 			// Each later cut-in is placed 5 units nearer the camera, so it overlaps the earlier
@@ -970,7 +970,7 @@ public class PopUpManager : MonoBehaviour {
 	public ContinueDialog StartContinueDialog( int cost )
 	{
 		ResetCutIn();
-		GameObject obj = Instantiate( ContinueDialogPrefab ) as GameObject;
+		GameObject obj = Instantiate( ContinueDialogPrefab );
 		obj.transform.parent = gameObject.transform;
 		// The retire dialog sits at z -130, in front of the continue dialog at z -100.
 		obj.transform.localPosition = new Vector3(0.0f,0.0f,-100.0f);
@@ -988,7 +988,7 @@ public class PopUpManager : MonoBehaviour {
 	public YesNoDialog StartRetireDialog()
 	{
 		ResetCutIn();
-		GameObject obj = Instantiate( RetireDialogPrefab ) as GameObject;
+		GameObject obj = Instantiate( RetireDialogPrefab );
 		obj.transform.parent = gameObject.transform;
 		obj.transform.localPosition = new Vector3(0.0f,0.0f,-130.0f);
 		obj.transform.localRotation = Quaternion.identity;
@@ -1102,7 +1102,7 @@ public class PopUpManager : MonoBehaviour {
 	}
 
 	public void PlayReinforceArrow(BattleChara target) {
-		ReinforceIcon icon = (Instantiate(arrowPrefab) as GameObject).GetComponent<ReinforceIcon>();
+		ReinforceIcon icon = Instantiate(arrowPrefab).GetComponent<ReinforceIcon>();
 		icon.Play(target);
 	}
 

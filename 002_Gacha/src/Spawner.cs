@@ -79,7 +79,7 @@ public class Spawner : MonoBehaviour
 			}
 			while( list.Count < cache.cacheSize )
 			{
-				GameObject obj = Instantiate( cache.prefab ) as GameObject;
+				GameObject obj = Instantiate( cache.prefab );
 				obj.name = cache.prefab.name;
 				obj.transform.parent = transform;
 				obj.SetActive( false );

@@ -509,7 +509,7 @@ public class StageCreater : MonoBehaviour {
 
 		// 陣地を生成する
 		GameObject campPrefab = GetCampPrefab(BattleManager.MapRoot.name);
-		GameObject campSetter = Instantiate(campPrefab) as GameObject;
+		GameObject campSetter = Instantiate(campPrefab);
 		if( !campSetter.activeSelf ) {
 			campSetter.SetActive(true);
 		}
@@ -526,7 +526,7 @@ public class StageCreater : MonoBehaviour {
 		BattleManager.PlayerList.Add(battleCamp.gameObject);
 
 		// 陣地の当たり判定を用意
-		GameObject circleEffect = Instantiate(CampCirclePrefab) as GameObject;
+		GameObject circleEffect = Instantiate(CampCirclePrefab);
 		circleEffect.transform.parent = campSetter.transform;
 		circleEffect.transform.localPosition = Vector3.zero;
 		circleEffect.transform.localRotation = Quaternion.identity;
@@ -562,7 +562,7 @@ public class StageCreater : MonoBehaviour {
 	public void SetInitPVPEnemyToStage() {
 		// 陣地を生成する
 		GameObject campPrefab = GetCampPrefab(BattleManager.MapRoot.name);
-		GameObject campSetter = Instantiate(campPrefab) as GameObject;
+		GameObject campSetter = Instantiate(campPrefab);
 		if( !campSetter.activeSelf ) {
 			campSetter.SetActive(true);
 		}
@@ -578,7 +578,7 @@ public class StageCreater : MonoBehaviour {
 		BattleManager.EnemyList.Add(battleCamp.gameObject);
 
 		// 陣地の当たり判定を用意
-		GameObject circleEffect = Instantiate(CampCirclePrefab) as GameObject;
+		GameObject circleEffect = Instantiate(CampCirclePrefab);
 		circleEffect.transform.parent = campSetter.transform;
 		circleEffect.transform.localPosition = Vector3.zero;
 		circleEffect.transform.localRotation = Quaternion.identity;
@@ -593,7 +593,7 @@ public class StageCreater : MonoBehaviour {
 		campSetter.transform.localRotation = campRotate;
 
 		// 陣地のHPゲージを生成
-		GameObject campHpGauge = Instantiate(CampHPGaugePrefab) as GameObject;
+		GameObject campHpGauge = Instantiate(CampHPGaugePrefab);
 		battleCamp.EnemyCampHpGauge = campHpGauge.GetComponent<RoboHPGauge>();
 		battleCamp.EnemyCampHpGauge.SetChara(battleCamp);
 
@@ -632,7 +632,7 @@ public class StageCreater : MonoBehaviour {
 			Pauser pauser = BattleManager.MapRoot.AddComponent<Pauser>();
 			// Every object under MapRoot gets a Pauser that pauses all types, so the whole map
 			// freezes with the battle.
-			pauser.PauseType = (PauseType)Pauser.PauseTypeAll;
+			pauser.PauseType = Pauser.PauseTypeAll;
 			GameObject[] floorAtariList = GameObject.FindGameObjectsWithTag("MapFloorAtari");
 			foreach(GameObject floorAtari in floorAtariList) {
 				// Floor collision objects are doubled in size from their authored scale. Running
@@ -1049,7 +1049,7 @@ public class StageCreater : MonoBehaviour {
 		GameObject campPrefab = GetCampPrefab(BattleManager.MapRoot.name);
 		foreach(var campInfo in EnemyCampInfoList) {
 			// Campをステージにセットする
-			GameObject campSetter = Instantiate(campPrefab) as GameObject;
+			GameObject campSetter = Instantiate(campPrefab);
 			if( campSetter ) {
 				campSetter.transform.parent = BattleManager.MapRoot.transform;
 				BattleCamp battleCamp = campSetter.GetComponent<BattleCamp>();
@@ -1074,7 +1074,7 @@ public class StageCreater : MonoBehaviour {
 				campSetter.transform.localRotation = campRotate;
 
 				// （敵陣地の）HPゲージ生成
-				GameObject campHpGauge = Instantiate(CampHPGaugePrefab) as GameObject;
+				GameObject campHpGauge = Instantiate(CampHPGaugePrefab);
 				battleCamp.EnemyCampHpGauge = campHpGauge.GetComponent<RoboHPGauge>();
 				battleCamp.EnemyCampHpGauge.SetChara(battleCamp);
 
@@ -1365,7 +1365,7 @@ public class StageCreater : MonoBehaviour {
 			// A null prefab means no entry was found in BulletsList. The robot then has no
 			// BattleShot.
 			if( (bool)bulletsPrefab ) {
-				GameObject bulletsSetter = Instantiate(bulletsPrefab) as GameObject;
+				GameObject bulletsSetter = Instantiate(bulletsPrefab);
 				BattleBullets bullets = bulletsSetter.GetComponent<BattleBullets>();
 				bulletsSetter.transform.parent = charaPrefab.transform;
 				battleRobo.BulletsOriginal = bulletsPrefab;
@@ -1376,7 +1376,7 @@ public class StageCreater : MonoBehaviour {
 
 				// 二刀流用のものをセット
 				if( battleRobo.RoboModel.IsDoubleWeapon(attackType) ) {
-					bulletsSetter = Instantiate(bulletsPrefab) as GameObject;
+					bulletsSetter = Instantiate(bulletsPrefab);
 					bullets = bulletsSetter.GetComponent<BattleBullets>();
 					bulletsSetter.transform.parent = charaPrefab.transform;
 
@@ -1711,7 +1711,7 @@ public class StageCreater : MonoBehaviour {
 					// One BattleShot is made for each fire point of that weapon type on the boss
 					// model. A model with no fire points gets none.
 					for(int idx = 0; idx < cloneNum; idx++) {
-						GameObject bulletsSetter = Instantiate(bulletsPrefab) as GameObject;
+						GameObject bulletsSetter = Instantiate(bulletsPrefab);
 						BattleBullets bullets = bulletsSetter.GetComponent<BattleBullets>();
 						bulletsSetter.transform.parent = raidBossSetter.transform;
 
