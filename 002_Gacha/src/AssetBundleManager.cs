@@ -722,7 +722,7 @@ public class AssetBundleManager : SingletonMonoBehaviour<AssetBundleManager>
                       SsAssetBundleManager.DownloadProgress;
 
             // 常駐アセットの管理数で割る
-            return sum / (float)2;
+            return sum / 2;
         }
     }
 

@@ -438,9 +438,9 @@ public class CCameraControl : MonoBehaviour
         if (camera != null)
         {
             // 元になる横幅(width)を基準に倍率算出
-            var rate1 = (float)Screen.width / width;
+            var rate1 = Screen.width / width;
             // 元になる縦幅(height)を基準に倍率算出
-            var rate2 = (float)Screen.height / height;
+            var rate2 = Screen.height / height;
             // 上記の2つのうちより小さい方を採用して
             // 元のサイズに掛けて目的サイズを算出
             var rate = System.Math.Min(rate1, rate2);
@@ -514,9 +514,9 @@ public class CCameraControl : MonoBehaviour
         if (camera != null)
         {
             // 元になる横幅(width)を基準に倍率算出
-            var rate1 = (float)Screen.width / width;
+            var rate1 = Screen.width / width;
             // 元になる縦幅(height)を基準に倍率算出
-            var rate2 = (float)Screen.height / height;
+            var rate2 = Screen.height / height;
             // 上記の2つのうちより小さい方を採用して
             // 元のサイズに掛けて目的サイズを算出
             var rate = System.Math.Min(rate1, rate2);
@@ -556,7 +556,7 @@ public class CCameraControl : MonoBehaviour
 
         const float SCREEN_ASPECT = 1136.0f / 639f; // カメラのアスペクト比
         // スクリーンのアスペクト比
-        float screenAspect = (float)Screen.height / (float)Screen.width;
+        float screenAspect = (float)Screen.height / Screen.width;
         // 出力ポートサイズ保存
         Rect screenRect = new Rect(0, 0, 1, 1);
 
@@ -788,7 +788,7 @@ public class CCameraControl : MonoBehaviour
             float tmp_height = h;
 
             // スクリーンのアスペクト比
-            float screenAspect = (float)Screen.height / (float)Screen.width;
+            float screenAspect = (float)Screen.height / Screen.width;
 
             // 出力ポートサイズ保存
             Rect screenRect = camera.rect;

@@ -49,8 +49,8 @@ public class CPositionConvert
         var screen_aspect_w_size = (float)screen_aspect_w * SCREEN_H;
 
         // 値の変換
-        var scaleW = (float)screenW / (float)SCREEN_W;
-        var scaleH = (float)screenH / (float)SCREEN_H;
+        var scaleW = (float)screenW / SCREEN_W;
+        var scaleH = (float)screenH / SCREEN_H;
 
         var minScaleRate = Math.Min(scaleW, scaleH);
 
@@ -103,8 +103,8 @@ public class CPositionConvert
 
         Vector2 tmp;
 
-        var scaleW = (float)screenW / (float)SCREEN_W;
-        var scaleH = (float)screenH / (float)SCREEN_H;
+        var scaleW = (float)screenW / SCREEN_W;
+        var scaleH = (float)screenH / SCREEN_H;
 
         var minScaleRate = Math.Min(scaleW, scaleH);
 

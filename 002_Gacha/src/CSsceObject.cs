@@ -84,15 +84,15 @@ public class CSsceObject : MonoBehaviour
 		if (m_ssce == null) return;
 		if (name == null) return;
 		Ssce.TexData data = m_ssce.GetTexData(name);
-		Vector2 ssce_size = (Vector2)m_ssce.GetTexSize();
+		Vector2 ssce_size = m_ssce.GetTexSize();
 
 		if (data != null) {
-			float x = (float)data.pos.x / ssce_size.x;
+			float x = data.pos.x / ssce_size.x;
 			// Cell positions are measured from the top-left, but UV v starts at the bottom. With a
 			// 256-high atlas, a cell at y=0 that is 64 high gives v from 0.75 to 1.
 			float y = (float)(ssce_size.y - (data.pos.y + data.size.y)) / ssce_size.y;
-			float width = (float)data.size.x / ssce_size.x;
-			float height = (float)data.size.y / ssce_size.y;
+			float width = data.size.x / ssce_size.x;
+			float height = data.size.y / ssce_size.y;
 			
 			// The quad is sized in pixels to the cell and centred on the object; vertex order is
 			// top-left, top-right, bottom-left, bottom-right, matching the UVs.

@@ -92,7 +92,7 @@ public class CTextObject : MonoBehaviour {
 		matMain.color = colMain;
 		// One copy shared by all four sub meshes, so one change to colSub or alpha recolours the
 		// whole shadow or outline together.
-		matSub = new Material( GameObject.Instantiate(matMain) as Material );
+		matSub = new Material( GameObject.Instantiate(matMain) );
 		matSub.color = colSub;
 
 		obj = txtSub1.GetComponent<TextMesh>();
@@ -139,13 +139,13 @@ public class CTextObject : MonoBehaviour {
 	}
 	
 	public void setText( string str, float x, float y ){
-		this.setText( (object)str );
+		this.setText( str );
 		this.setPosition( x, y );
 	}
 	
 	public void setTextWait( string str, int waitfrm ){
 		// Frames are converted at a fixed 60 per second: 30 frames gives 0.5 s.
-		float wait = (float)waitfrm / 60.0f;
+		float wait = waitfrm / 60.0f;
 		CEventTimer.startTimer( wait, new CEventTimer.eventCallbackArg( setText ), str, "Text_setTextWait" );
 	}
 	
@@ -206,7 +206,7 @@ public class CTextObject : MonoBehaviour {
 			txtSub4.SetActive( false );
 			break;
 		}
-		this.setText( (object)viewText );
+		this.setText( viewText );
 		this.setFontSize( fontSize );
 		this.setAnchor( anchor );
 	}
@@ -216,7 +216,7 @@ public class CTextObject : MonoBehaviour {
 		setAnimation( to, frm );
 	}
 	public void setAnimation( Vector2 to, int frm ){
-		float time = (float)frm/60.0f;
+		float time = frm/60.0f;
 		Hashtable args = new Hashtable();
 		args.Add( "x", to.x );
 		args.Add( "y", to.y );
@@ -239,7 +239,7 @@ public class CTextObject : MonoBehaviour {
 		tmp.frame = movefrm;
 		tmp.from = from;
 		tmp.to = to;
-		float wait = (float)waitfrm / 60.0f;
+		float wait = waitfrm / 60.0f;
 		// Stops every tween on this object, including a running alpha fade.
 		iTween.Stop( gameObject );
 		Hashtable args = new Hashtable();
@@ -299,7 +299,7 @@ public class CTextObject : MonoBehaviour {
 	/// Stops any running move tween as well before starting the fade.
 	/// </summary>
 	public void setAlphaAnimation( float from, float to, int movefrm ){
-		float time = (float)movefrm / 60f;
+		float time = movefrm / 60f;
 		iTween.Stop( gameObject );
 		Hashtable args = new Hashtable();
 		args.Add( "from", from );
@@ -311,7 +311,7 @@ public class CTextObject : MonoBehaviour {
 	}
 	
 	public void setAlphaAnimationWait( float from, float to, int movefrm, int waitfrm ){
-		float wait = (float)waitfrm / 60f;
+		float wait = waitfrm / 60f;
 		// The three values travel as one comma-separated string, because the timer passes a single
 		// object; invariant culture keeps '.' as the decimal point so ',' is only ever the
 		// separator.

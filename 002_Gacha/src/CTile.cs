@@ -108,7 +108,7 @@ public class CTile : MonoBehaviour
         vertices = new Vector3[vertex_x * vertex_y];
         for (int i = 0; i < vertices.Length; i++) {
             // Columns go from -width/2 to +width/2: width 100, 3 tiles gives -50, -16.7, 16.7, 50.
-            float x = Mathf.Lerp(width * -0.5f, width * 0.5f, ((float)(i % vertex_x) / (float)slice_x));
+            float x = Mathf.Lerp(width * -0.5f, width * 0.5f, ((float)(i % vertex_x) / slice_x));
             // (i / vertex_x) is integer division, so it gives the row; rows go from +height/2 down
             // to -height/2.
             float y = Mathf.Lerp(height * 0.5f, height * -0.5f, (float)((i / vertex_x) / (float)slice_y));
@@ -118,9 +118,9 @@ public class CTile : MonoBehaviour
         // UV情報設定(0.0〜1.0)
         uvs = new Vector2[vertex_x * vertex_y];
         for (int i = 0; i < uvs.Length; i++) {
-            float x = Mathf.Lerp(0, 1, ((float)(i % vertex_x) / (float)slice_x));
+            float x = Mathf.Lerp(0, 1, ((float)(i % vertex_x) / slice_x));
             // V goes from 1 on the top row to 0 on the bottom, so the texture is not flipped.
-            float y = Mathf.Lerp(1, 0, ((float)(i / vertex_x) / (float)slice_y));
+            float y = Mathf.Lerp(1, 0, ((float)(i / vertex_x) / slice_y));
             uvs[i] = new Vector2(x, y);
         }
 
@@ -268,9 +268,9 @@ public class CTile : MonoBehaviour
 		for(int i = 0 ; i < uvs.Length ; i ++) {
 			int tile_x = i % (slice_x + 1);
 			int tile_y = i / (slice_x + 1);
-			float x = Mathf.Lerp(min_x, max_x, ((float)tile_x / (float)slice_x));
+			float x = Mathf.Lerp(min_x, max_x, ((float)tile_x / slice_x));
 			// Unlike Init, V runs from min_y on the top row to max_y on the bottom.
-			float y = Mathf.Lerp(min_y, max_y, ((float)tile_y / (float)slice_y));
+			float y = Mathf.Lerp(min_y, max_y, ((float)tile_y / slice_y));
 			uvs[i] = new Vector2(x, y);
 		}
 		

@@ -47,7 +47,7 @@ public class ConnectRaidReportGet : ConnectBase
 		// The body is that many lines, each holding its index: an id of 3 gives "0\n1\n2\n".
 		for(int i = 0, num = msgID; i < num; i++)
 		{
-			body	+= (i + (string)"\n");
+			body	+= (i + "\n");
 		}
 
 		//	返却値

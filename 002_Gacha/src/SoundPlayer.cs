@@ -225,7 +225,7 @@ public class SoundPlayer : SingletonMonoBehaviour<SoundPlayer>
 		{
 			// The divisor 114 equals the 88 SE entries plus the 26 BGM entries. The load counts
 			// one step per entry, so the rate reaches 1.0 when both passes finish.
-			return (float)soundLoadNum / (float)114; 
+			return (float)soundLoadNum / 114; 
 		}
 	}
 
@@ -287,7 +287,7 @@ public class SoundPlayer : SingletonMonoBehaviour<SoundPlayer>
 		}
 
 		// Kept across scene loads so downloaded clips and playing sources survive scene changes.
-		DontDestroyOnLoad( (UnityEngine.Object)this.gameObject );
+		DontDestroyOnLoad( this.gameObject );
 		if (PackagedSeList != null)
 		{
 			foreach (AudioClipSE item in PackagedSeList)

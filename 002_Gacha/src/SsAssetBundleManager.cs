@@ -30,7 +30,7 @@ public class SsAssetBundleManager
 	/// </summary>
 	public static float DownloadProgress {
 		get {
-			return (float)downloadNum / (float)(SsNameList.Length);
+			return (float)downloadNum / SsNameList.Length;
 		}
 	}
 
