@@ -11,7 +11,7 @@ public class PVPCommonParamSettingMenu : MonoBehaviour {
 	{
 		// Layout scales from a 480x800 reference: width drives font size and horizontal sizes,
 		// height drives row heights.
-		float aspect = (float)Screen.width / 480.0f * 1.5f;
+		float aspect = Screen.width / 480.0f * 1.5f;
 		float aspectY = Screen.height / 800f * 1.5f;
 		GUIStyle labelStyle = GUI.skin.GetStyle("Label");
 		labelStyle.fontSize = (int)(10.0f * aspect);
@@ -120,7 +120,7 @@ public class PVPCommonParamSettingMenu : MonoBehaviour {
 			// Adding and subtracting min leaves max as it is. The step factor then reduces to
 			// 0.01, so "+" adds 0.01 and "++" adds 0.1 when add1 is 1.
 			float max = float.Parse(_max)+ float.Parse(_min) - float.Parse(_min);
-			buf += (float)_add * (max/(max/10f)/10f/100f);
+			buf += _add * (max/(max/10f)/10f/100f);
 			return CapValue(buf.ToString(), _type, _min, _max);
 		}
 		else

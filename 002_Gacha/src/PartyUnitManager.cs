@@ -915,13 +915,13 @@ public static class ParamCalc
             param.attack += (float)( pilot_base.attack * trail_base.attack * assist_ratio ) + trail_chip.attack;
             param.speed  += (float)( pilot_base.speed  * trail_base.speed  * assist_ratio ) + trail_chip.speed;
         } else if( pilot_param!=null ) {
-            param.life   += (float)( pilot_base.life   );
-            param.attack += (float)( pilot_base.attack );
-            param.speed  += (float)( pilot_base.speed  );
+            param.life   += pilot_base.life;
+            param.attack += pilot_base.attack;
+            param.speed  += pilot_base.speed;
         } else if( robo_param!=null ) {
-            param.life   += (float)( trail_base.life   ) + trail_chip.life;
-            param.attack += (float)( trail_base.attack ) + trail_chip.attack;
-            param.speed  += (float)( trail_base.speed  ) + trail_chip.speed;
+            param.life   += trail_base.life + trail_chip.life;
+            param.attack += trail_base.attack + trail_chip.attack;
+            param.speed  += trail_base.speed + trail_chip.speed;
         }
 
         return param;

@@ -11,7 +11,7 @@ public class RaidCommonParamSettingMenu : MonoBehaviour {
 	{
 		// Layout scales from a 480x800 reference. The row height is 17 here, not 18, so all the
 		// raid rows fit.
-		float aspect = (float)Screen.width / 480.0f * 1.5f;
+		float aspect = Screen.width / 480.0f * 1.5f;
 		float aspectY = Screen.height / 800f * 1.5f;
 		GUIStyle labelStyle = GUI.skin.GetStyle("Label");
 		labelStyle.fontSize = (int)(10.0f * aspect);
@@ -116,7 +116,7 @@ public class RaidCommonParamSettingMenu : MonoBehaviour {
 			// max is left unchanged, so the step factor reduces to 0.01. "+" adds 0.01 and "++"
 			// adds 0.1.
 			float max = float.Parse(_max)+ float.Parse(_min) - float.Parse(_min);
-			buf += (float)_add * (max/(max/10f)/10f/100f);
+			buf += _add * (max/(max/10f)/10f/100f);
 			return CapValue(buf.ToString(), _type, _min, _max);
 		}
 		else

@@ -418,7 +418,7 @@ public class RaidInfomation : MonoBehaviour
         // This is the HP ratio that picks the texture suffix. For example, 2500/10000 = 0.25 is
         // still at or below the threshold, so it loads the "c" image and turns on the weak effect.
         // 2501/10000 loads "b".
-        float per = (float)bossData.m_Hp / (float)bossData.m_MaxHp;
+        float per = (float)bossData.m_Hp / bossData.m_MaxHp;
         string imgName = "raidboss" + int.Parse(bossData.m_BossID).ToString("D3");
         string suffix  = "b";
         if( per <= 0.25f )
@@ -638,7 +638,7 @@ public class RaidInfomation : MonoBehaviour
                     m_TextLv.SetColor( Color.yellow );
                 }
 
-                float per = (float)m_BossData.m_Hp / (float)m_BossData.m_MaxHp;
+                float per = (float)m_BossData.m_Hp / m_BossData.m_MaxHp;
                 m_TextHp = MenuSceneBase.InstantiateMenuText( obj ).GetComponent<MenuText>();
                 m_TextHp  .transform.localPosition = new Vector3( 600f, -307f, -5f );
                 m_TextHp  .SetAlignment( TextAlignment.Right );
@@ -790,7 +790,7 @@ public class RaidInfomation : MonoBehaviour
             }
 
             // 表示更新
-            float per = (float)m_BossData.m_Hp / (float)m_BossData.m_MaxHp;
+            float per = (float)m_BossData.m_Hp / m_BossData.m_MaxHp;
             m_TextName.SetText( m_BossData.m_Name );
             m_TextLv.SetText( "Lv." + m_BossData.m_Lv );
             m_TextLv.SetColor( Color.white );
@@ -1016,7 +1016,7 @@ public class RaidInfomation : MonoBehaviour
 			GameObject parent = m_DataObj;
 
 			MenuSprite data = MenuSceneBase.InstantiateMenuSsSprite(parent).GetComponent<MenuSprite>();
-			data.transform.localPosition = new Vector3((float)anchorX, (float)anchorY, (float)anchorZ);
+			data.transform.localPosition = new Vector3(anchorX, anchorY, anchorZ);
 			data.ChangeAnime( "ssa/Menu/Home/assets/raid_win_bace_anime_1_ssa" , 0);
             anchorZ -= 2;
 
@@ -1024,7 +1024,7 @@ public class RaidInfomation : MonoBehaviour
 			if( RaidStatusManager.IsBossAppear() )
             {
 				data = MenuSceneBase.InstantiateMenuSsSprite(parent).GetComponent<MenuSprite>();
-				data.transform.localPosition = new Vector3((float)anchorX, (float)anchorY, (float)anchorZ);
+				data.transform.localPosition = new Vector3(anchorX, anchorY, anchorZ);
 				data.SetPlayAtStart(false);
 				data.ChangeAnime( "ssa/Menu/Home/assets/raid_boss_img_anime_1_ssa" , 1);
 				data.Stop( int.Parse(RaidStatusManager.GetBossData().m_BossID) );
@@ -1032,7 +1032,7 @@ public class RaidInfomation : MonoBehaviour
 			}
 			
 			data = MenuSceneBase.InstantiateMenuSsSprite(parent).GetComponent<MenuSprite>();
-			data.transform.localPosition = new Vector3((float)anchorX, (float)anchorY, (float)anchorZ);
+			data.transform.localPosition = new Vector3(anchorX, anchorY, anchorZ);
 			data.SetPlayAtStart(false);
 			data.ChangeAnime( "ssa/Menu/Home/assets/raid_win_waku_anime_1_ssa" , 1);
 			if( RaidStatusManager.IsBossAppear() )
@@ -1047,7 +1047,7 @@ public class RaidInfomation : MonoBehaviour
 			anchorZ -= 2;
 			
 			data = MenuSceneBase.InstantiateMenuSsSprite(parent).GetComponent<MenuSprite>();
-			data.transform.localPosition = new Vector3((float)anchorX, (float)anchorY, (float)anchorZ);
+			data.transform.localPosition = new Vector3(anchorX, anchorY, anchorZ);
 			data.ChangeAnime("ssa/Menu/Home/assets/raid_icon_boss_anime_1_ssa", 0);
 			if ( RaidStatusManager.IsBossAppear() )
 			{
@@ -1083,7 +1083,7 @@ public class RaidInfomation : MonoBehaviour
 			
 			// ヘルプお知らせ
 			data = MenuSceneBase.InstantiateMenuSsSprite(parent).GetComponent<MenuSprite>();
-			data.transform.localPosition = new Vector3((float)anchorX, (float)anchorY, (float)anchorZ);
+			data.transform.localPosition = new Vector3(anchorX, anchorY, anchorZ);
 			data.SetPlayAtStart(false);
 			data.ChangeAnime("ssa/Menu/Home/assets/raid_icon_help_anime_1_ssa", 1);
 			// Badge frame 10 is shown when there is any help (or report) and frame 0 when there is
@@ -1100,7 +1100,7 @@ public class RaidInfomation : MonoBehaviour
 			
 			// 報酬お知らせ
 			data = MenuSceneBase.InstantiateMenuSsSprite(parent).GetComponent<MenuSprite>();
-			data.transform.localPosition = new Vector3((float)anchorX, (float)anchorY, (float)anchorZ);
+			data.transform.localPosition = new Vector3(anchorX, anchorY, anchorZ);
 			data.SetPlayAtStart(false);
 			data.ChangeAnime("ssa/Menu/Home/assets/raid_icon_report_anime_1_ssa", 1);
 			if( RaidStatusManager.Player.m_NewReportCount > 0 )

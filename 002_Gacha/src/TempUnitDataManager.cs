@@ -43,7 +43,7 @@ public class TempUnitDataManager
 
 		// When the slot is not found, a new blank slot with both ids set to -1 is returned. It is
 		// not added to the working list, so changes to it are not kept.
-		return	new PartyUnitData(m_PartyId, unit_id, -1, (int)-1);
+		return	new PartyUnitData(m_PartyId, unit_id, -1, -1);
 	}
 
 	// tmpデータからunit情報を作る
@@ -95,7 +95,7 @@ public class TempUnitDataManager
 		}
 		// An unknown slot id adds a new slot holding only the pilot. Its machine is -1, so the
 		// slot stays unfinished until a machine is set.
-		m_UnitData.Add(new PartyUnitData(m_PartyId, unit_id, pilot_id, (int)-1));
+		m_UnitData.Add(new PartyUnitData(m_PartyId, unit_id, pilot_id, -1));
 	}
 
 	public	void	SetTrailKrieger(int unit_id, int user_trailkrieger_id)

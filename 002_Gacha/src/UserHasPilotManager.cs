@@ -147,7 +147,7 @@ public class UserHasPilotManager
 			{
 				int id = int.Parse(user_trail.pilot_id);
 				new_exist_check.Add( id );
-				if( (bool) user_trail.is_new ) new_not_exist_check.Add( id );
+				if( user_trail.is_new ) new_not_exist_check.Add( id );
 			}
 
 		}
@@ -163,7 +163,7 @@ public class UserHasPilotManager
 			new_not_exist_check	= new List<int>();
 			check = KeepOldNew;
 
-			foreach(var user_trail in Get()) if( (bool) user_trail.is_new ) new_not_exist_check.Add( int.Parse(user_trail.pilot_id) );
+			foreach(var user_trail in Get()) if( user_trail.is_new ) new_not_exist_check.Add( int.Parse(user_trail.pilot_id) );
 		}
 
 		if(check != null)

@@ -557,7 +557,7 @@ class UserHasTrailKriegerManager
 			{
 				int id = int.Parse(user_trail.user_trail_id);
 				new_exist_check.Add( id );
-				if( (bool) user_trail.is_new ) new_not_exist_check.Add( id );
+				if( user_trail.is_new ) new_not_exist_check.Add( id );
 			}
 
 		}
@@ -573,7 +573,7 @@ class UserHasTrailKriegerManager
 			new_not_exist_check	= new List<int>();
 			check = KeepOldNew;
 
-			foreach(var user_trail in Get()) if( (bool) user_trail.is_new ) new_not_exist_check.Add( int.Parse(user_trail.user_trail_id) );
+			foreach(var user_trail in Get()) if( user_trail.is_new ) new_not_exist_check.Add( int.Parse(user_trail.user_trail_id) );
 		}
 
 

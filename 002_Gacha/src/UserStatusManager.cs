@@ -89,7 +89,7 @@ public class UserStatusManager {
 		if (red != null) { SetConnectRequestID (red.ToString()); }
 
 		if (updateStatusMenu == true) {
-			StatusMenu menu = (StatusMenu)(SingletonMonoBehaviour<StatusMenu>.Instance);
+			StatusMenu menu = SingletonMonoBehaviour<StatusMenu>.Instance;
 			menu.SetUpdateVisible ();
 		}
 
