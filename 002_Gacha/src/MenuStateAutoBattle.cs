@@ -1574,7 +1574,7 @@ public class MenuStateAutoBattle : MenuStateBase
                 // Five icons per row, 100 units apart, with x running from -200 to 200. Each new
                 // row goes 110 units lower. For example, item 7 sits at (0, -150).
                 float x = -200 + (((i % 5) * 100));
-                float y = -40 - (((int)i/5) * 110);
+                float y = -40 - ((i/5) * 110);
 
                 MenuSprite ms = (MenuSceneBase.InstantiateMenuSsSprite()).GetComponent<MenuSprite>();
                 ms.transform.parent = m_GetItemWindow.transform;

@@ -72,7 +72,7 @@ public class MenuStateCopyright : MenuStateBase
 
     public override void Update()
     {
-        switch( (ePhase)GetPhase() )
+        switch( GetPhase() )
         {
         //フェードがかかりだすのを待つフレーム
         case ePhase.InWait:

@@ -355,11 +355,11 @@ public class MenuStateGachaList : MenuStateBase
 			// For example, with 9 prizes, index 8 goes to x = -130 and not -195.
 			if (size < MAX_PRIZE && i > CORRECT_PRIZE)
 			{
-				m_CharaList[i].transform.localPosition = new UnityEngine.Vector3((float)(-130 + i % 4 * 130), (float)(135 - i / 4 * 140), -1);
+				m_CharaList[i].transform.localPosition = new UnityEngine.Vector3(-130 + i % 4 * 130, 135 - i / 4 * 140, -1);
 			}
 			else
 			{
-				m_CharaList[i].transform.localPosition = new UnityEngine.Vector3((float)(-195 + i % 4 * 130), (float)(135 - i / 4 * 140), -1);
+				m_CharaList[i].transform.localPosition = new UnityEngine.Vector3(-195 + i % 4 * 130, 135 - i / 4 * 140, -1);
 			}
 			// A single prize marked to_gift sends the whole screen through the storage dialog
 			// before selection.

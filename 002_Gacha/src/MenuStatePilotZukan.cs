@@ -67,7 +67,7 @@ internal class MenuStatePilotZukan : MenuStateBase
         ListItemIn(m_MenuListPilot.GetItemRoot(),
                     m_MenuListPilot.GetItemNum(),
                     MenuStateBase.DIR.LEFT,
-                    0.014f / (float)m_MenuListPilot.GetItemNum(),
+                    0.014f / m_MenuListPilot.GetItemNum(),
                     false, false);
 
         // ソートダイアログの初期化.
@@ -159,7 +159,7 @@ internal class MenuStatePilotZukan : MenuStateBase
                     ListItemOut(m_MenuListPilot.GetItemRoot(),
                                 m_MenuListPilot.GetItemNum(),
                                 MenuStateBase.DIR.LEFT,
-                                0.013f / (float)m_MenuListPilot.GetItemNum(),
+                                0.013f / m_MenuListPilot.GetItemNum(),
                                 false, false, false);
                 }
 

@@ -2491,7 +2491,7 @@ internal class MenuStatePilot_Evolution : MenuStateBase
 				status.transform.parent = parent.transform;
 				// The four stats form a 2x2 grid: columns 171 apart, rows 35 apart. For example,
 				// i=3 is placed at (553, 215).
-				status.transform.localPosition = new Vector3(382f + (171*(i%2)), 250f - (35*(int)(i/2)),-10);
+				status.transform.localPosition = new Vector3(382f + (171*(i%2)), 250f - (35*(i/2)),-10);
 				status.transform.localScale = new Vector3(0.9f,1,1);
 				status.SetAnchor(TextAnchor.MiddleCenter);
 				status.SetAlignment(TextAlignment.Center);

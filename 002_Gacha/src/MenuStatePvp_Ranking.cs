@@ -769,7 +769,7 @@ internal class MenuStatePvp_Ranking : MenuStateBase
 		// Row y position: with the constants here, row 0 is at 47 + 590/2 - 202/2 = 241, row 1 at
 		// 39, and each further row 202 lower. Row 0's centre is half a row below the top edge of
 		// the scroll view.
-		new_y = -( ( ( float )request_data_index ) * RANK_HEIGHT );
+		new_y = -( request_data_index * RANK_HEIGHT );
 		new_y += SCROLL_OFFSET.y + SCROLL_VIEW_SIZE.y / 2.0f;
 		new_y -= RANK_HEIGHT / 2.0f;
 		return new_y;

@@ -600,7 +600,7 @@ public class MenuStatePvp_Result : MenuStateResult
 				}
 			}
 
-			int spr	= (int)(((float)(m_NowPoint-m_StartPoint)/(float)(m_EndPoint-m_StartPoint))*300f);
+			int spr	= (int)(((float)(m_NowPoint-m_StartPoint)/(m_EndPoint-m_StartPoint))*300f);
 			m_Sprite[(int)SPRITE_GAUGE.GAUGE].Play(spr, spr, false);
 
 			m_Param[(int)PARAM_GAUGE.VSPOINT].SetNumber(m_PointAnim.m_Cnt, false);

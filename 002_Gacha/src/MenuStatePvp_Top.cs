@@ -774,7 +774,7 @@ public class MenuStatePvp_Top : MenuStateBase {
 			}
 			// Gives the blue share as a truncated percent: 123456789 blue and 98765432 red gives
 			// 55.
-			int	ratio = (int) ( (float)m_BlueWinCount / (float)sum * 100.0f );
+			int	ratio = (int) ( m_BlueWinCount / (float)sum * 100.0f );
 			m_Gauge.Stop(ratio);
 		}
 

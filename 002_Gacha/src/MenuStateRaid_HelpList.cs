@@ -550,7 +550,7 @@ internal class MenuStateRaid_HelpList : MenuStateBase
 		hpIcon.SetRenderEnable(true);
 
 		// HP is mapped onto bar frames 0 to 300. For example, 500 of 2000 HP gives frame 75.
-		int				barIdx			= (int)( (float)helper.m_BossData.m_Hp / (float)helper.m_BossData.m_MaxHp * 300.0f );
+		int				barIdx			= (int)( (float)helper.m_BossData.m_Hp / helper.m_BossData.m_MaxHp * 300.0f );
 		// Truncation can round a live boss down to frame 0, for example 1 of 1000 HP gives 0.3,
 		// which becomes 0. Forcing frame 1 means only a boss with 0 HP shows an empty bar.
 		if( barIdx <= 0 && helper.m_BossData.m_Hp > 0 )
@@ -586,7 +586,7 @@ internal class MenuStateRaid_HelpList : MenuStateBase
 
 		// ボスのHP
 		disp_text						= StringTable.Instance.GetText( "menu_raid_boss_hp_header" );
-		float			percen			= (float)helper.m_BossData.m_Hp / (float)helper.m_BossData.m_MaxHp;
+		float			percen			= (float)helper.m_BossData.m_Hp / helper.m_BossData.m_MaxHp;
 		disp_text						= disp_text + " " + helper.m_BossData.m_Hp + " / " + helper.m_BossData.m_MaxHp;
 		// HP above 99999999 is shown as the fixed "maximum" text instead of the numbers.
 		if( helper.m_BossData.m_Hp > 99999999 )

@@ -261,7 +261,7 @@ internal class MenuStateRaid_ReportList : MenuStateBase
 					break;
 				}
 				menuCharacter.transform.parent = m_DialogRoot.transform;
-				menuCharacter.transform.localPosition = new Vector3((float)startX + 120f * (float)j + iconOffset.x, iconOffset.y, -1f);
+				menuCharacter.transform.localPosition = new Vector3(startX + 120f * j + iconOffset.x, iconOffset.y, -1f);
 				menuCharacter.transform.localScale = new Vector3(0f, 0f, 1f);
 				menuCharacter.SetDetailDialogParentObj(m_Root);
 				menuCharacter.SetDetail(m_Parent.m_ParentScene, root, true, -1, (info[j].level > 0) ? info[j].level : 1, info[j].slot);
@@ -721,7 +721,7 @@ internal class MenuStateRaid_ReportList : MenuStateBase
 			reportBody.m_MenuScroll.Create(MenuSceneBase.GetLayerScrollMenu(), 0f, SCROLL_OFS, new Vector2(639f, 554f), false, "Scroll_ReportBody", 0f);
 			reportBody.m_MenuScroll.SetCameraDepth(15);
 			reportBody.m_MenuScroll.SetScrollBarParent(reportBody.m_RootObj);
-			reportBody.m_MenuScroll.SetScrollHeight(reportBody.m_RootObj, (float)(lineCount + 1) * 32.672f);
+			reportBody.m_MenuScroll.SetScrollHeight(reportBody.m_RootObj, (lineCount + 1) * 32.672f);
 			reportBody.m_MenuScroll.SetScrollBarOfsSize(Vector2.zero, new Vector2(1.7f, 0.95f));
 			reportBody.m_MenuScroll.SetScrollBarPos(new Vector3(250f, SCROLL_OFS.y, -5f));
 			return reportBody;
@@ -981,7 +981,7 @@ internal class MenuStateRaid_ReportList : MenuStateBase
 				ListItemIn(m_BtnRoot, 4, MenuStateBase.DIR.LEFT, 0.004666667f);
 				// Each row's slide-in delay is scaled so the whole list takes 0.014 in total,
 				// whatever the number of visible rows.
-				ListItemIn(m_ListItemManager.GetItemRoot(), GetViewNum(), MenuStateBase.DIR.LEFT, 0.014f / (float)GetViewNum());
+				ListItemIn(m_ListItemManager.GetItemRoot(), GetViewNum(), MenuStateBase.DIR.LEFT, 0.014f / GetViewNum());
 			}
 			if (GetPhaseSec() > StateChangeSec)
 			{
@@ -1019,7 +1019,7 @@ internal class MenuStateRaid_ReportList : MenuStateBase
 			{
 				SetBtnEnable(enable: false);
 				ListItemOut(m_BtnRoot, 4, MenuStateBase.DIR.LEFT, 0.013f);
-				ListItemOut(m_ListItemManager.GetItemRoot(), m_ListItemManager.GetItemNumWindow(), MenuStateBase.DIR.LEFT, 0.014f / (float)GetViewNum());
+				ListItemOut(m_ListItemManager.GetItemRoot(), m_ListItemManager.GetItemNumWindow(), MenuStateBase.DIR.LEFT, 0.014f / GetViewNum());
 			}
 			if (GetPhaseSec() > StateChangeSec)
 			{
@@ -1358,7 +1358,7 @@ internal class MenuStateRaid_ReportList : MenuStateBase
 		}
 		if (m_ListItemManager != null && m_ListItemManager.GetItemRoot() != null)
 		{
-			ListItemOut(m_ListItemManager.GetItemRoot(), GetViewNum(), MenuStateBase.DIR.LEFT, 0.014f / (float)GetViewNum());
+			ListItemOut(m_ListItemManager.GetItemRoot(), GetViewNum(), MenuStateBase.DIR.LEFT, 0.014f / GetViewNum());
 		}
 		SetPhase(18);
 	}
@@ -1655,7 +1655,7 @@ internal class MenuStateRaid_ReportList : MenuStateBase
 	private float GetHeightOffset(int request_data_index)
 	{
 		float offset = 0f;
-		offset = (float)(-request_data_index) * 155f;
+		offset = -request_data_index * 155f;
 		offset += SCROLL_OFFSET.y + SCROLL_VIEW_SIZE.y / 2f;
 		return offset - 77.5f;
 	}

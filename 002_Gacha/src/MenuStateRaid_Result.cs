@@ -444,7 +444,7 @@ public class MenuStateRaid_Result : MenuStateResult {
     private void InitSprite() {
         m_SpriteBaseArray = new MenuSprite[ (int)SPRITEBASE.NUM ];
         for ( int i = 0 ; i < (int)SPRITEBASE.NUM ; ++i ) {
-            m_SpriteBaseArray[i] = ( MenuSceneBase.InstantiateMenuSsSprite() as GameObject ).GetComponent<MenuSprite>();
+            m_SpriteBaseArray[i] = MenuSceneBase.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
             m_SpriteBaseArray[i].ChangeAnime( BASE_RES_PATH[i] , 1 );
             m_SpriteBaseArray[i].transform.parent = m_Root.transform;
         }
@@ -461,7 +461,7 @@ public class MenuStateRaid_Result : MenuStateResult {
 
         m_TextBaseArray = new MenuText[ (int)TEXTBASE.NUM ];
         for ( int i = 0 ; i < (int)TEXTBASE.NUM ; ++i ) {
-            m_TextBaseArray[i] = ( MenuSceneBase.InstantiateMenuText( m_Root ) as GameObject ).GetComponent<MenuText>();
+            m_TextBaseArray[i] = MenuSceneBase.InstantiateMenuText( m_Root ).GetComponent<MenuText>();
             m_TextBaseArray[i].SetAnchor( TextAnchor.UpperCenter );
         }
         m_TextBaseArray[(int)TEXTBASE.MESSAGE].SetText( StringTable.Instance.GetText( "raid_result_title_text" ) );
@@ -937,7 +937,7 @@ public class MenuStateRaid_Result : MenuStateResult {
 
             m_Sprite = new MenuSprite[ (int)SPRITE.NUM ];
             for ( int i = 0; i < (int)SPRITE.NUM; i++ ) {
-                m_Sprite[i] = ( MenuSceneBase.InstantiateMenuSsSprite() as GameObject ).GetComponent<MenuSprite>();
+                m_Sprite[i] = MenuSceneBase.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
                 m_Sprite[i].ChangeAnime( RES_PATH[i] , 0 );
                 m_Sprite[i].transform.parent = m_Root.transform;
                 m_Sprite[i].transform.localPosition = new Vector3( 0.0f , 0.0f , i * -2 );
@@ -947,7 +947,7 @@ public class MenuStateRaid_Result : MenuStateResult {
             // Gauge frames run from 0 at empty to 300 at full. Example: 2500 of 10000 HP gives
             // frame 75. If m_MaxHp is 0 the float division gives NaN or infinity, not an
             // exception.
-            int gaugeGetFrame = (int)( ((float)m_NowHp / (float)m_MaxHp) * 300 );
+            int gaugeGetFrame = (int)( ((float)m_NowHp / m_MaxHp) * 300 );
             m_Sprite[(int)SPRITE.GAUGE].Play( gaugeGetFrame , gaugeGetFrame , false );
 
             m_Sprite[(int)SPRITE.WIN].transform.localPosition = new Vector3( 0.0f , 0.0f , -20.0f );
@@ -955,7 +955,7 @@ public class MenuStateRaid_Result : MenuStateResult {
 
             m_Text = new MenuText[(int)TEXT.NUM];
             for ( int i = 0; i < (int)TEXT.NUM; i++ ) {
-                m_Text[i] = ( MenuSceneBase.InstantiateMenuText( m_Root ) as GameObject ).GetComponent<MenuText>();
+                m_Text[i] = MenuSceneBase.InstantiateMenuText( m_Root ).GetComponent<MenuText>();
                 m_Text[i].SetAnchor( TextAnchor.MiddleLeft );
                 if ( i == (int)TEXT.DAMAGE ) {
                     m_Text[i].ChangeFont( "font/Custom/font_typeA" );
@@ -972,7 +972,7 @@ public class MenuStateRaid_Result : MenuStateResult {
 
             m_Param = new MenuText[(int)PARAM.NUM];
             for ( int i = 0; i < (int)PARAM.NUM; i++ ) {
-                m_Param[i] = ( MenuSceneBase.InstantiateMenuText( m_Root ) as GameObject ).GetComponent<MenuText>();
+                m_Param[i] = MenuSceneBase.InstantiateMenuText( m_Root ).GetComponent<MenuText>();
                 m_Param[i].SetAnchor( TextAnchor.MiddleRight );
             }
             m_Sprite[(int)SPRITE.GAUGE].GetNullPos( "exp_no_RC" , ref tmpPos.x , ref tmpPos.y );
@@ -1165,7 +1165,7 @@ public class MenuStateRaid_Result : MenuStateResult {
             // The gauge keeps at least frame 1 while any HP is left, so a boss that is still alive
             // is never drawn empty. Example: 10 of 100000 HP gives 0.03, which would otherwise
             // truncate to 0.
-            int gaugeGetFrame = (int)( ((float)m_NowHp / (float)m_MaxHp) * 300 );
+            int gaugeGetFrame = (int)( ((float)m_NowHp / m_MaxHp) * 300 );
             if ( gaugeGetFrame <= 0 && m_NowHp > 0 ) {
                 gaugeGetFrame = 1;
             }
@@ -1281,7 +1281,7 @@ public class MenuStateRaid_Result : MenuStateResult {
                     case 9:
                     case 10: {
                             icon.InitResultItem( bonus.m_Type , bonus.m_Id , bonus.m_Rarity , null );
-                            MenuText text = ( MenuSceneBase.InstantiateMenuText( icon.gameObject ) as GameObject ).GetComponent<MenuText>();
+                            MenuText text = MenuSceneBase.InstantiateMenuText( icon.gameObject ).GetComponent<MenuText>();
                             text.transform.localPosition = new Vector3( 0.0f , -40.0f , -2.0f );
                             text.SetAnchor( TextAnchor.MiddleCenter);
                             text.ChangeFont( "font/Custom/font_typeC" );
@@ -1296,7 +1296,7 @@ public class MenuStateRaid_Result : MenuStateResult {
                     case 999: {
                             icon.InitResultItem( bonus.m_Type , bonus.m_Id , bonus.m_Rarity , "GetItemCol" + i.ToString() );
                             if ( bonus.m_Num >= 2 ) {
-                                MenuText text = ( MenuSceneBase.InstantiateMenuText( icon.gameObject ) as GameObject ).GetComponent<MenuText>();
+                                MenuText text = MenuSceneBase.InstantiateMenuText( icon.gameObject ).GetComponent<MenuText>();
                                 text.transform.localPosition = new Vector3( 0.0f , -40.0f , -2.0f );
                                 text.SetAnchor( TextAnchor.MiddleCenter );
                                 text.ChangeFont( "font/Custom/font_typeC" );
@@ -1321,19 +1321,19 @@ public class MenuStateRaid_Result : MenuStateResult {
             int beforeScore = RaidStatusManager.Player.m_RaidScore - getScore;
             int restScore   = m_NextBonusData.m_NeedPoint - beforeScore;
 
-            MenuText nextRewardText = ( MenuSceneBase.InstantiateMenuText( m_Root ) as GameObject ).GetComponent<MenuText>();
+            MenuText nextRewardText = MenuSceneBase.InstantiateMenuText( m_Root ).GetComponent<MenuText>();
             nextRewardText.transform.localPosition = new Vector3( 0f , -200.0f , -10.0f );
             nextRewardText.SetAnchor( TextAnchor.MiddleCenter );
             nextRewardText.SetAlignment( TextAlignment.Center );
             nextRewardText.SetText( ScoreGetView.GetNextScorePointStr( restScore ) );
 
-            MenuText nextRestText = ( MenuSceneBase.InstantiateMenuText( m_Root ) as GameObject ).GetComponent<MenuText>();
+            MenuText nextRestText = MenuSceneBase.InstantiateMenuText( m_Root ).GetComponent<MenuText>();
             nextRestText.transform.localPosition = new Vector3( 0f , -170.0f , -10.0f );
             nextRestText.SetAnchor( TextAnchor.MiddleCenter );
             nextRestText.SetAlignment( TextAlignment.Center );
             nextRestText.SetText( StringTable.Instance.GetText( "menu_next_reward_remain" ) );
 
-            MenuText reward_caution = ( MenuSceneBase.InstantiateMenuText( m_Root ) as GameObject ).GetComponent<MenuText>();
+            MenuText reward_caution = MenuSceneBase.InstantiateMenuText( m_Root ).GetComponent<MenuText>();
             reward_caution.transform.localPosition = new Vector3( 0f , -250.0f , -10.0f );
             reward_caution.SetAnchor( TextAnchor.MiddleCenter );
             reward_caution.SetAlignment( TextAlignment.Center );
@@ -1438,7 +1438,7 @@ public class MenuStateRaid_Result : MenuStateResult {
 
             m_Sprite = new MenuSprite[ (int)SPRITE.NUM ];
             for ( int i = 0; i < (int)SPRITE.NUM; i++ ) {
-                m_Sprite[i] = ( MenuSceneBase.InstantiateMenuSsSprite( m_Root ) as GameObject ).GetComponent<MenuSprite>();
+                m_Sprite[i] = MenuSceneBase.InstantiateMenuSsSprite( m_Root ).GetComponent<MenuSprite>();
                 m_Sprite[i].transform.localPosition = new Vector3( 0.0f , 0.0f , -i );
                 m_Sprite[i].ChangeAnime( RES_PATH[i] , 1 );
                 m_Sprite[i].SetPlayAtStart( false );
@@ -1448,7 +1448,7 @@ public class MenuStateRaid_Result : MenuStateResult {
 
             m_Text = new MenuText[(int)TEXT.NUM];
             for ( int i = 0; i < (int)TEXT.NUM; i++ ) {
-                m_Text[i] = ( MenuSceneBase.InstantiateMenuText( m_Root ) as GameObject ).GetComponent<MenuText>();
+                m_Text[i] = MenuSceneBase.InstantiateMenuText( m_Root ).GetComponent<MenuText>();
                 m_Text[i].SetAnchor( TextAnchor.MiddleLeft );
                 m_Text[i].SetAlignment( TextAlignment.Left );
                 if ( i != (int)TEXT.NEXT_REWARD && i != (int)TEXT.NEXT_PT && i != (int)TEXT.REWARD_CAUTION ) {
@@ -1609,7 +1609,7 @@ public class MenuStateRaid_Result : MenuStateResult {
                 case 9:
                 case 10: {
                         icon.InitResultItem( bonus.m_Type , bonus.m_Id , bonus.m_Rarity , null);
-                        MenuText text = ( MenuSceneBase.InstantiateMenuText( icon.gameObject ) as GameObject ).GetComponent<MenuText>();
+                        MenuText text = MenuSceneBase.InstantiateMenuText( icon.gameObject ).GetComponent<MenuText>();
                         text.transform.localPosition = new Vector3( 0.0f , -40.0f , -2.0f );
                         text.SetAnchor( TextAnchor.MiddleCenter);
                         text.ChangeFont( "font/Custom/font_typeC" );
@@ -1624,7 +1624,7 @@ public class MenuStateRaid_Result : MenuStateResult {
                 case 999: {
                         icon.InitResultItem( bonus.m_Type , bonus.m_Id , bonus.m_Rarity , "GetItemCol" + i.ToString());
                         if ( bonus.m_Num >= 2 ) {
-                            MenuText text = ( MenuSceneBase.InstantiateMenuText( icon.gameObject ) as GameObject ).GetComponent<MenuText>();
+                            MenuText text = MenuSceneBase.InstantiateMenuText( icon.gameObject ).GetComponent<MenuText>();
                             text.transform.localPosition = new Vector3( 0.0f , -40.0f , -2.0f );
                             text.SetAnchor( TextAnchor.MiddleCenter);
                             text.ChangeFont( "font/Custom/font_typeC" );
@@ -1898,7 +1898,7 @@ public class MenuStateRaid_Result : MenuStateResult {
 
             m_Sprite = new MenuSprite[ (int)SPRITE.NUM ];
             for ( int i = 0 ; i < (int)SPRITE.NUM ; i++ ) {
-                m_Sprite[i] = ( MenuSceneBase.InstantiateMenuSsSprite() as GameObject ).GetComponent<MenuSprite>();
+                m_Sprite[i] = MenuSceneBase.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
                 m_Sprite[i].ChangeAnime( RES_PATH[i] , 0 );
                 m_Sprite[i].transform.parent = m_Root.transform;
             }
@@ -1913,7 +1913,7 @@ public class MenuStateRaid_Result : MenuStateResult {
             m_Sprite[(int)SPRITE.OK].transform.localScale = new Vector3( 0.8f , 0.8f , 1f );
             m_Sprite[(int)SPRITE.OK].Play( 0 , ( int )BUTTON_ANIM.NONE , false );
 
-            m_Text = ( MenuSceneBase.InstantiateMenuText( m_Root ) as GameObject ).GetComponent<MenuText>();
+            m_Text = MenuSceneBase.InstantiateMenuText( m_Root ).GetComponent<MenuText>();
             m_Text.transform.localPosition = new Vector3( 0.0f , -25.0f , -1.0f );
             m_Text.SetText( StringTable.Instance.GetFormat("raid_get_raidscore", score) );
             m_Text.SetAlignment( TextAlignment.Center );
@@ -2055,7 +2055,7 @@ public class MenuStateRaid_Result : MenuStateResult {
 
             m_Sprite = new MenuSprite[ (int)SPRITE.NUM ];
             for ( int i = 0 ; i < (int)SPRITE.NUM ; i++ ) {
-                m_Sprite[i] = ( MenuSceneBase.InstantiateMenuSsSprite() as GameObject ).GetComponent<MenuSprite>();
+                m_Sprite[i] = MenuSceneBase.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
                 m_Sprite[i].ChangeAnime( RES_PATH[i] , 0 );
                 m_Sprite[i].transform.parent = m_Root.transform;
             }
@@ -2070,7 +2070,7 @@ public class MenuStateRaid_Result : MenuStateResult {
             m_Sprite[(int)SPRITE.OK].transform.localScale = new Vector3( 0.8f , 0.8f , 1f );
             m_Sprite[(int)SPRITE.OK].Play( 0 , ( int )BUTTON_ANIM.NONE , false );
 
-            m_Text = ( MenuSceneBase.InstantiateMenuText( m_Root ) as GameObject ).GetComponent<MenuText>();
+            m_Text = MenuSceneBase.InstantiateMenuText( m_Root ).GetComponent<MenuText>();
             m_Text.transform.localPosition = new Vector3( 0.0f , -25.0f , -1.0f );
             m_Text.SetText( StringTable.Instance.GetFormat("raid_get_raidscore", score) );
             m_Text.SetAlignment( TextAlignment.Center );
@@ -2206,7 +2206,7 @@ public class MenuStateRaid_Result : MenuStateResult {
 
             m_Sprite = new MenuSprite[ (int)SPRITE.NUM ];
             for ( int i = 0 ; i < (int)SPRITE.NUM ; i++ ) {
-                m_Sprite[i] = ( MenuSceneBase.InstantiateMenuSsSprite() as GameObject ).GetComponent<MenuSprite>();
+                m_Sprite[i] = MenuSceneBase.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
                 m_Sprite[i].ChangeAnime( RES_PATH[i] , 0 );
                 m_Sprite[i].transform.parent = m_Root.transform;
             }
@@ -2228,7 +2228,7 @@ public class MenuStateRaid_Result : MenuStateResult {
                 bonusMessage += "\n\n";
                 bonusMessage += StringTable.Instance.GetText("menu_raid_result_win_report");
             }
-            m_Text = ( MenuSceneBase.InstantiateMenuText( m_Root ) as GameObject ).GetComponent<MenuText>();
+            m_Text = MenuSceneBase.InstantiateMenuText( m_Root ).GetComponent<MenuText>();
             m_Text.transform.localPosition = new Vector3( 0.0f , -10.0f , -1.0f );
             m_Text.SetText(bonusMessage);
             m_Text.SetAlignment( TextAlignment.Center );

@@ -365,7 +365,7 @@ public class MenuStateRaid_Top : MenuStateBase {
         case (int)Phase.CONNECT:
             if(IsInitPhase()) {
                 //	一回目の戦闘終わってたら消す
-                if((int)BattleSetting.instance.m_MissionResult != 0) {
+                if(BattleSetting.instance.m_MissionResult != 0) {
                     BattleSave.Delete();
                 }
                 // The connecting indicator is turned on before the request and off first thing in

@@ -189,7 +189,7 @@ class MenuStateRoboZukan : MenuStateBase
 			switch((DrawItem.ZUKAN_STATE)item.data[(int)DrawItem.DATA.ZUKAN_STATE])
 			{
 			 case DrawItem.ZUKAN_STATE.FULL :
-				m_MenuListTrail.SetDetailInZukan((int)item.data[(int)DrawItem.DATA.TRAILKRIEGER_ID], 0.1f);
+				m_MenuListTrail.SetDetailInZukan(item.data[(int)DrawItem.DATA.TRAILKRIEGER_ID], 0.1f);
 				LogManager.AddLog(LogFormat.ResultsPointId("138"));
 				break;
 			 default :

@@ -65,7 +65,7 @@ public class MenuStateSerialCodeInput : MenuStateBase
 			this.m_InputTextBox[i].SetVisible(true);
 			this.m_InputTextBox[i].SetInputText(string.Empty, 11);
 			// With a 150 spacing the boxes sit at x = -150, 0 and 150.
-			this.m_InputTextBox[i].SetPos(new Vector3((float)((i - 1) * 150), 20f, -10f));
+			this.m_InputTextBox[i].SetPos(new Vector3((i - 1) * 150, 20f, -10f));
 		}
 		this.m_InputTextBox[0].SetResultLogID("128");
 		for (int j = 0; j < 2; j++)
@@ -73,7 +73,7 @@ public class MenuStateSerialCodeInput : MenuStateBase
 			this.m_CodeLine[j] = MenuSceneMain.InstantiateMenuText().GetComponent<MenuText>();
 			this.m_CodeLine[j].transform.parent = this.m_SsaWindow.transform;
 			// The dashes sit at x = -75 and 75, halfway between neighbouring boxes.
-			this.m_CodeLine[j].transform.localPosition = new Vector3((float)(-75 + (j * 150)), 20f, -10f);
+			this.m_CodeLine[j].transform.localPosition = new Vector3(-75 + (j * 150), 20f, -10f);
 			this.m_CodeLine[j].SetAnchor(TextAnchor.MiddleCenter);
 			this.m_CodeLine[j].SetCharacterSize(15.0f);
 			this.m_CodeLine[j].SetText("-");

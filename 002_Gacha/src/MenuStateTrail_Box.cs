@@ -141,7 +141,7 @@ internal class MenuStateTrail_Box : MenuStateBase
 			// index.
 			m_ViewTab[ i] = new ViewTab( this, ( VIEW_MODE)i, ( i == ( int)m_ViewMode));
 			// Tabs sit 200 apart, centred on x=0: tab 0 at -100, tab 1 at +100.
-			m_ViewTab[ i].SetTabPos( firstPos + new Vector3( ( float)i * 200.0f - 100.0f, 0, 0));
+			m_ViewTab[ i].SetTabPos( firstPos + new Vector3( i * 200.0f - 100.0f, 0, 0));
 			m_ViewTab[ i].m_TabSprite.m_TouchBeganProc = TabTouchBeganProc;
 			m_ViewTab[ i].m_TabSprite.m_TouchEndedProc = TabTouchEndedProc;
 		}

@@ -411,7 +411,7 @@ internal class MenuStateTrail_Develop : MenuStateBase
 			m_MenuListPlan.SetItemNumEnable(true);
 			
 			// リスト部分を最初にスクロールのみさせる
-			m_MenuListPlan.SetListPhase( (int)MenuListBase.Phase.SCROLL_ONLY );
+			m_MenuListPlan.SetListPhase( MenuListBase.Phase.SCROLL_ONLY );
 			
 			// ちょっとずつソートリストにそってソート
 			if( sro .Count > 1 )
@@ -2258,8 +2258,8 @@ internal class MenuStateTrail_Develop : MenuStateBase
 
 					// Icon scale comes from the "dummy_card" part bounds over a 99x122 base card;
 					// e.g. bounds of 198x122 give scaleX 2.0 and scaleY 1.0.
-					float scaleX = (float)width/99.0f;
-					float scaleY = (float)height/122.0f;
+					float scaleX = width/99.0f;
+					float scaleY = height/122.0f;
 					float z = -10;
 
 					m_AnimSozaiCardIcon[i].transform.localPosition = new Vector3(x,y,z);

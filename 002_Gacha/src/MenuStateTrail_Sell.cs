@@ -618,7 +618,7 @@ internal class MenuStateTrail_Sell : MenuStateBase
 		if (m_ParentScene.ContainsTakeStateParam(TAKE_PARAM_SELL_MODE))
 		{
 			m_SellMode     = (SELL_MODE)m_ParentScene.GetTakeIntStateParam(TAKE_PARAM_SELL_MODE);
-			m_SellModeNext = (SELL_MODE)m_SellMode;
+			m_SellModeNext = m_SellMode;
 		}
 
 		//--共通処理--

@@ -1170,8 +1170,8 @@ public override MenuStateBase.Command CreateCommand( string type, bool press, in
 		//----------------
 
 		// 前の画面で選んだものを設定
-		m_PartyId = (int)m_ParentScene.GetTakeIntStateParam( "SelectParty" );
-		int select_item_id = (int)m_ParentScene.GetTakeIntStateParam( "SelectItemIdx" );
+		m_PartyId = m_ParentScene.GetTakeIntStateParam( "SelectParty" );
+		int select_item_id = m_ParentScene.GetTakeIntStateParam( "SelectItemIdx" );
 		// The previous screen passes one index over both icons of the five slots: even means the
 		// pilot icon, odd the machine icon, and index / 2 is the slot. For example, 7 means slot
 		// 3, machine side.
@@ -2082,11 +2082,11 @@ public override MenuStateBase.Command CreateCommand( string type, bool press, in
 			// A slot id of 0 marks the leader, -1 means not in the party, and 1 to 4 map onto
 			// ALREADY_PARTY_LEADER plus the slot id, so that enum's order must match the slot
 			// numbers.
-			int unit_id = (int)m_TempUnitManager.IsInPartyUnitIdPilot(pilot.data[(int)DrawItem.DATA.PILOT_ID]);
+			int unit_id = m_TempUnitManager.IsInPartyUnitIdPilot(pilot.data[(int)DrawItem.DATA.PILOT_ID]);
 			if(unit_id == 0) {
 				return DrawItem.SELECTABLE.ALREADY_PARTY_LEADER;
 			} else if(unit_id != -1) {
-				return (DrawItem.SELECTABLE)(DrawItem.SELECTABLE.ALREADY_PARTY_LEADER + unit_id);
+				return DrawItem.SELECTABLE.ALREADY_PARTY_LEADER + unit_id;
 			}
 		}
 		return DrawItem.SELECTABLE.CAN;
@@ -2101,7 +2101,7 @@ public override MenuStateBase.Command CreateCommand( string type, bool press, in
 			if(unit_id == 0) {
 				return DrawItem.SELECTABLE.ALREADY_PARTY_LEADER;
 			} else if(unit_id != -1) {
-				return (DrawItem.SELECTABLE)(DrawItem.SELECTABLE.ALREADY_PARTY_LEADER + unit_id);
+				return DrawItem.SELECTABLE.ALREADY_PARTY_LEADER + unit_id;
 			}
 		}
 		return DrawItem.SELECTABLE.CAN;
