@@ -201,7 +201,7 @@ public class FaceMessageWindow : MonoBehaviour
 	// 顔indexで指定
 	public void SetFaceIndex(int index) {
 		// Start, end and current frame are all set to the index so the face holds one still frame.
-		ObjFace.EndFrame = ObjFace.StartFrame = ObjFace.AnimFrame = (float)index;
+		ObjFace.EndFrame = ObjFace.StartFrame = ObjFace.AnimFrame = index;
 	}
 
 	public bool IsDrawText()

@@ -1414,26 +1414,26 @@ public class MenuCharacter : MenuSprite
             case GameCommon.ITEM_TYPE_ID_TRAIL:
                 return (int)MenuCharacter.ICON_FRAME.TRAIL;
 
-            case (Int32)GameCommon.ITEM_TYPE_ID_TRAIL_PARTS:
+            case GameCommon.ITEM_TYPE_ID_TRAIL_PARTS:
                 return (int)MenuCharacter.ICON_FRAME.TRAIL_PARTS;
 
             case GameCommon.ITEM_TYPE_ID_CHIP:
                 return (int)MenuCharacter.ICON_FRAME.CHIP;
 
-            case (Int32)GameCommon.ITEM_TYPE_ID_DOG_TAG:
+            case GameCommon.ITEM_TYPE_ID_DOG_TAG:
                 return (int)MenuCharacter.ICON_FRAME.DOG_TAG;
 
-            case (Int32)GameCommon.ITEM_TYPE_ID_JEWEL:
+            case GameCommon.ITEM_TYPE_ID_JEWEL:
                 return (int)MenuCharacter.ICON_FRAME.JEWAL;
 
-            case (Int32)GameCommon.ITEM_TYPE_ID_MONEY:
+            case GameCommon.ITEM_TYPE_ID_MONEY:
                 return (int)MenuCharacter.ICON_FRAME.MONEY;
 
-            case (Int32)GameCommon.ITEM_TYPE_ID_ITEM:
-            case (Int32)GameCommon.ITEM_TYPE_ID_BATTLE_ITEM:
-            case (Int32)GameCommon.ITEM_TYPE_ID_BTL_MODEL_CHANGE:
-            case (Int32)GameCommon.ITEM_TYPE_ID_BTL_MODEL_CHANGE_CD_RESET:
-            case (Int32)GameCommon.ITEM_TYPE_ID_SIZE_EXTEND:
+            case GameCommon.ITEM_TYPE_ID_ITEM:
+            case GameCommon.ITEM_TYPE_ID_BATTLE_ITEM:
+            case GameCommon.ITEM_TYPE_ID_BTL_MODEL_CHANGE:
+            case GameCommon.ITEM_TYPE_ID_BTL_MODEL_CHANGE_CD_RESET:
+            case GameCommon.ITEM_TYPE_ID_SIZE_EXTEND:
                 return ItemTable.GetItemImgFrame(id);
 
             default:
@@ -1448,17 +1448,17 @@ public class MenuCharacter : MenuSprite
     {
         switch (item_type)
         {
-            case (Int32)GameCommon.ITEM_TYPE_ID_JEWEL:
+            case GameCommon.ITEM_TYPE_ID_JEWEL:
                 return (int)MenuCharacter.ICON_FRAME.JEWAL;
 
-            case (Int32)GameCommon.ITEM_TYPE_ID_MONEY:
+            case GameCommon.ITEM_TYPE_ID_MONEY:
                 return (int)MenuCharacter.ICON_FRAME.MONEY;
 
-            case (Int32)GameCommon.ITEM_TYPE_ID_ITEM:
-            case (Int32)GameCommon.ITEM_TYPE_ID_BATTLE_ITEM:
-            case (Int32)GameCommon.ITEM_TYPE_ID_BTL_MODEL_CHANGE:
-            case (Int32)GameCommon.ITEM_TYPE_ID_BTL_MODEL_CHANGE_CD_RESET:
-            case (Int32)GameCommon.ITEM_TYPE_ID_SIZE_EXTEND:
+            case GameCommon.ITEM_TYPE_ID_ITEM:
+            case GameCommon.ITEM_TYPE_ID_BATTLE_ITEM:
+            case GameCommon.ITEM_TYPE_ID_BTL_MODEL_CHANGE:
+            case GameCommon.ITEM_TYPE_ID_BTL_MODEL_CHANGE_CD_RESET:
+            case GameCommon.ITEM_TYPE_ID_SIZE_EXTEND:
                 return ItemTable.GetItemImgFrame(id);
 
             default:

@@ -1422,7 +1422,7 @@ class MenuListItemManager {
 	/// Returns the scroll offset of the row that holds the item. Example: item 13 with 4 per row
 	/// and row height 100 gives 3 * 100 = 300.
 	/// </summary>
-	public float GetItemViewScrollPos(int item_idx){ return (float)(item_idx / m_LineItemNum) * m_ItemSize.y; }
+	public float GetItemViewScrollPos(int item_idx){ return (item_idx / m_LineItemNum) * m_ItemSize.y; }
 
 	public DrawObj GetDrawObj(int item_idx){
 		// Returns the pooled slot the item currently maps to; it can be a slot drawing another

@@ -134,7 +134,7 @@ internal class MenuListParts
     {
         // m_Phase holds an int matching LIST_PHASE. SetListPhase(1) is SCROLL and SetListPhase(4)
         // is PARTS_INFO.
-        switch ((MenuListParts.LIST_PHASE)(int)m_Phase)
+        switch ((MenuListParts.LIST_PHASE)m_Phase)
         {
             case MenuListParts.LIST_PHASE.NONE:
                 break;
@@ -413,7 +413,7 @@ internal class MenuListParts
         {
             // Icon grid: the column is index % 5 and the row is index / 5. For example, index 7
             // sits in column 2, row 1, which is x = 240 and y = -170 before m_Ofs is added.
-            localPosition.x = (float)(request_data_index % MenuListParts.PARTS_NUM_ONE_LINE) * this.GetItemWidth();
+            localPosition.x = (request_data_index % MenuListParts.PARTS_NUM_ONE_LINE) * this.GetItemWidth();
             localPosition.y = -(float)(request_data_index / MenuListParts.PARTS_NUM_ONE_LINE) * this.GetItemHeight();
             localPosition.x += m_Ofs.x;
             localPosition.y += m_Ofs.y;

@@ -607,8 +607,8 @@ internal class MenuListTrailPlan : MenuListBase
 		{
 			// In the icon grid there are 5 items per row. Index 7, for example, lands at column 2
 			// and row 1, which is x=240 and y=-200 before m_Ofs is added.
-			localPosition.x = (float)(request_data_index % 5) * GetItemWidth();
-			localPosition.y = (float)(-(request_data_index / 5)) * GetItemHeight();
+			localPosition.x = (request_data_index % 5) * GetItemWidth();
+			localPosition.y = -(request_data_index / 5) * GetItemHeight();
 			localPosition.x += m_Ofs.x;
 			localPosition.y += m_Ofs.y;
 		}
@@ -616,7 +616,7 @@ internal class MenuListTrailPlan : MenuListBase
 		{
 			localPosition.x = 0f;
 			// In the detail list there is one item per row, spaced by the 240 row height.
-			localPosition.y = (float)(-request_data_index) * GetItemHeight();
+			localPosition.y = -request_data_index * GetItemHeight();
 			localPosition.x += m_Ofs.x;
 			localPosition.y += m_Ofs.y;
 		}
@@ -679,7 +679,7 @@ internal class MenuListTrailPlan : MenuListBase
 		item.m_InfoParams[num2].SetCharacterSize(10f);
 		item.m_InfoParams[num2].SetText(parts_name);
 		// Rows are spaced 34 units apart going down from y=42, so row 3 sits at 42-102 = -60.
-		item.m_InfoParams[num2].transform.localPosition = new Vector3(94f, 42f - 34f * (float)idx, -20f);
+		item.m_InfoParams[num2].transform.localPosition = new Vector3(94f, 42f - 34f * idx, -20f);
 		item.m_InfoParams[num2].SetRenderEnable(true, false);
 		item.m_InfoParams[num2].transform.transform.gameObject.SetActive(true);
 		// Long part names are squeezed horizontally so they fit before the "所持:" label at x=434.
@@ -695,7 +695,7 @@ internal class MenuListTrailPlan : MenuListBase
 			item.m_InfoParams[num2].transform.localScale = new Vector3(0.9f, 1f, 1f);
 		}
 		item.m_InfoParams[(num2 + 1)].SetText("所持:");
-		item.m_InfoParams[(num2 + 1)].transform.localPosition = new Vector3(434f, 42f - 34f * (float)idx, -20f);
+		item.m_InfoParams[(num2 + 1)].transform.localPosition = new Vector3(434f, 42f - 34f * idx, -20f);
 		item.m_InfoParams[(num2 + 1)].SetRenderEnable(true, false);
 		item.m_InfoParams[(num2 + 1)].transform.transform.gameObject.SetActive(true);
 		// A count of exactly "0" is drawn in red. Any other string, negative values included, is
@@ -709,20 +709,20 @@ internal class MenuListTrailPlan : MenuListBase
 			item.m_InfoParams[(num2 + 2)].SetMaterial(m_FontMaterial[FontColor.White]);
 		}
 		item.m_InfoParams[(num2 + 2)].SetText(num);
-		item.m_InfoParams[(num2 + 2)].transform.localPosition = new Vector3(534f, 42f - 34f * (float)idx, -20f);
+		item.m_InfoParams[(num2 + 2)].transform.localPosition = new Vector3(534f, 42f - 34f * idx, -20f);
 		item.m_InfoParams[(num2 + 2)].SetRenderEnable(true, false);
 		item.m_InfoParams[(num2 + 2)].transform.transform.gameObject.SetActive(true);
 		// Each part row also owns two sprites: the frame at idx*2 and the part icon at idx*2+1.
 		// Rows 0–3 use sprite slots 0–7, which is all eight that DrawItemSet creates.
 		item.m_InfoSprites[idx * 2].ChangeAnime("ssa/Menu/List/assets/sekkeizu_waku_anime_1_ssa");
-		item.m_InfoSprites[idx * 2].transform.localPosition = new Vector3(258f, 42f - 34f * (float)idx, -15f);
+		item.m_InfoSprites[idx * 2].transform.localPosition = new Vector3(258f, 42f - 34f * idx, -15f);
 		item.m_InfoSprites[idx * 2].SetRenderEnable(true);
 		item.m_InfoSprites[idx * 2 + 1].SetPlayAtStart(false);
 		item.m_InfoSprites[idx * 2 + 1].ChangeAnime("ssa/Menu/List/assets/sekkeizu_icon_anime_1_ssa");
 		// The icon sprite is stopped on a frame chosen by the PARTS_ICON value, so the order of
 		// that enum has to match the frame order of the icon animation.
 		item.m_InfoSprites[idx * 2 + 1].Stop((int)icon);
-		item.m_InfoSprites[idx * 2 + 1].transform.localPosition = new Vector3(70f, 42f - 34f * (float)idx, -15f);
+		item.m_InfoSprites[idx * 2 + 1].transform.localPosition = new Vector3(70f, 42f - 34f * idx, -15f);
 		item.m_InfoSprites[idx * 2 + 1].SetRenderEnable(true);
 	}
 

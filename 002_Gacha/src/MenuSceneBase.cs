@@ -69,7 +69,7 @@ public class MenuSceneBase : MonoBehaviour
 			return;
 		}
 		float num = width / height;
-		float num2 = (float)Screen.width / (float)Screen.height;
+		float num2 = (float)Screen.width / Screen.height;
 		float num3 = num2 / num;
 		Rect rect = new Rect(0f, 0f, 1f, 1f);
 		if (1f > num3)

@@ -18,7 +18,7 @@ public class MenuSceneMain : MenuSceneBase
 	public static readonly int RENDER_PRIO_BTM_UI = -850;
 	public static readonly int RENDER_PRIO_MENU_TITLE = -900;
 	public static readonly int RENDER_PRIO_MENU_BG = 1000;
-	public float m_FadePriority = (float)MenuSceneMain.RENDER_PRIO_MENU_FADE;
+	public float m_FadePriority = MenuSceneMain.RENDER_PRIO_MENU_FADE;
 	public static readonly int DISP_USER_LEVEL_MAX = 999;
 	public static readonly int DISP_USER_MONEY_MAX = 0x98967F;
 	public static readonly int DISP_USER_CRYSTAL_MAX = 0x98967F;
@@ -469,7 +469,7 @@ public class MenuSceneMain : MenuSceneBase
 		{
 			// The stored value is Unix seconds. Shifting it by the UTC offset puts it on the same
 			// local clock as GameTimer.GetNowTimeLocal, so the day strings compare like for like.
-			DateTime dateTime = UtilityFunc.ConvertUnixTimeToDateTime(long.Parse(@string)).AddSeconds((double)UtilityFunc.GetUtcOffset());
+			DateTime dateTime = UtilityFunc.ConvertUnixTimeToDateTime(long.Parse(@string)).AddSeconds(UtilityFunc.GetUtcOffset());
 			DateTime dateTime2 = UtilityFunc.ConvertUnixTimeToDateTime(GameTimer.GetNowTimeLocal());
 			string text = dateTime.ToString("yyyy/MM/dd");
 			string text2 = dateTime2.ToString("yyyy/MM/dd");
@@ -655,7 +655,7 @@ public class MenuSceneMain : MenuSceneBase
 	/// </summary>
 	public void FullFadeOut(float sec = 0.2f, float delay = 0f)
 	{
-		this.m_FadePriority = (float)MenuSceneMain.RENDER_PRIO_TOP_UI;
+		this.m_FadePriority = MenuSceneMain.RENDER_PRIO_TOP_UI;
 		this.MenuFadeOut(sec, delay);
 	}
 	public void MenuFadeInNotUI(float sec = 0.2f, float delay = 0f)
@@ -668,7 +668,7 @@ public class MenuSceneMain : MenuSceneBase
 	/// </summary>
 	public void MenuFadeOutNotUI(float sec = 0.2f, float delay = 0f)
 	{
-		this.m_FadePriority = (float)(MenuSceneMain.RENDER_PRIO_BTM_UI + 1);
+		this.m_FadePriority = MenuSceneMain.RENDER_PRIO_BTM_UI + 1;
 		this.MenuFadeOut(sec, delay);
 	}
 	public bool IsMenuFade()
@@ -714,7 +714,7 @@ public class MenuSceneMain : MenuSceneBase
 	{
 		if (this.m_MenuTutorialManager == null)
 		{
-			GameObject gameObject = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("prefab/menu/MenuTutorialManager")) as GameObject;
+			GameObject gameObject = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("prefab/menu/MenuTutorialManager"));
 			this.m_MenuTutorialManager = gameObject.GetComponent<MenuTutorialManager>();
 		}
 	}
@@ -749,7 +749,7 @@ public class MenuSceneMain : MenuSceneBase
 		this.InitBillingManager();
 		int num = 639;
 		int num2 = 1136;
-		float num3 = (float)Screen.height / (float)Screen.width;
+		float num3 = (float)Screen.height / Screen.width;
 		Debug.Log("aspect = " + num3);
 		// 1136 by 639 is about 1.778. Screens whose height-to-width ratio is at most 1.775 use a
 		// width of 640, so a slightly wider device maps onto 640 units.
@@ -758,9 +758,9 @@ public class MenuSceneMain : MenuSceneBase
 			num = 640;
 		}
 		CCameraControl.Instance.SearchCamera();
-		CCameraControl.Instance.SetCameraAspect("Main Camera", (float)num, (float)num2);
-		CCameraControl.Instance.SetCameraAspect("Top Camera", (float)num, (float)num2);
-		CCameraControl.Instance.SetCameraAspect("Frame Camera", (float)num, (float)num2);
+		CCameraControl.Instance.SetCameraAspect("Main Camera", num, num2);
+		CCameraControl.Instance.SetCameraAspect("Top Camera", num, num2);
+		CCameraControl.Instance.SetCameraAspect("Frame Camera", num, num2);
 		CCameraControl.Instance.SetCameraViewport("Frame Camera", 0f, 0f, 1f, 1f);
 		CCameraControl.Instance.SetCameraViewport("Top Camera", 0f, 0f, 1f, 1f);
 		TouchCollisionManager instance = TouchCollisionManager.Instance;
@@ -781,7 +781,7 @@ public class MenuSceneMain : MenuSceneBase
 		MenuSprite component = MenuSceneBase.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
 		component.name = "_BG";
 		component.transform.parent = this.m_Root.transform;
-		component.transform.localPosition = new Vector3(-319f, 568f, (float)MenuSceneMain.RENDER_PRIO_MENU_BG);
+		component.transform.localPosition = new Vector3(-319f, 568f, MenuSceneMain.RENDER_PRIO_MENU_BG);
 		component.ChangeAnime("ssa/Menu/Home/assets/bg_anime_1_ssa", 0);
 		UtilityFunc.SetLayerRecursively(component.gameObject, LayerMask.NameToLayer("BG"));
 		this.m_MenuBg = component;

@@ -178,7 +178,7 @@ public class MenuScroll : MonoBehaviour
         const float DefSizeW = DefHeight / DefWidth;
         const float DefSizeH = DefHeight / DefHeight;
         const float DefScreenAspect = DefSizeW / DefSizeH;
-        float screenAspect = (float)Screen.height / (float)Screen.width;
+        float screenAspect = (float)Screen.height / Screen.width;
         Rect cameraRect = listCameraComp.rect;
 
         float rectX = ofsx / DefWidth;

@@ -202,7 +202,7 @@ public class MenuSprite : MenuSpriteBase {
 
 		m_CollisionInitPos = new Vector2 (local_x + offset.x, local_y + offset.y);
 		TouchCollisionManager.Instance.CreateCollisionRect(gameObject, collision_name, m_CollisionInitPos,
-															new Vector2((float)image_width, (float)image_height));
+															new Vector2(image_width, image_height));
 		m_CollisionName = collision_name;
 		return true;
 	}
@@ -245,7 +245,7 @@ public class MenuSprite : MenuSpriteBase {
 				local_y += offset.y;
 
 				TouchCollisionManager.Instance.CreateCollisionRect(gameObject, collision_name, new Vector2(local_x, local_y),
-																	new Vector2((float)image_width, (float)image_height));
+																	new Vector2(image_width, image_height));
 				m_CollisionInitPos = new Vector2(local_x, local_y);
 
 				m_CollisionName = collision_name;

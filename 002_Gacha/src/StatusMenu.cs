@@ -428,7 +428,7 @@ public class StatusMenu : SingletonMonoBehaviour<StatusMenu> {
 			m_Root.transform.position = new Vector3(XPOS, 683 - m_MoveCnt, ZPOS);
 			break;
 		case STATE.CLOSE:
-			m_Root.transform.position = new Vector3(XPOS, (float)(YPOS + m_MoveCnt), ZPOS);
+			m_Root.transform.position = new Vector3(XPOS, YPOS + m_MoveCnt, ZPOS);
 			break;
 		default:
 			m_Root.transform.position = new Vector3(XPOS, 568, ZPOS);
@@ -667,7 +667,7 @@ public class StatusMenu : SingletonMonoBehaviour<StatusMenu> {
 		}
 
 		//位置更新
-		m_Root.transform.position = new Vector3(XPOS, (float)(YPOS + m_MoveCnt), ZPOS);
+		m_Root.transform.position = new Vector3(XPOS, YPOS + m_MoveCnt, ZPOS);
 		
 		//目的地に達したか
 		return m_Root.transform.position.y == 683;

@@ -111,7 +111,7 @@ public class StatusViewRobo : StatusViewBase
 			"trail_bace_anime_1_ssa",						// 選択中画面背景.
 		};
 		// スプライト分のメモリ確保.
-		m_Status = new MenuSprite[(int)sprite_data.Length];
+		m_Status = new MenuSprite[sprite_data.Length];
 		// 位置設定.
 		Vector3 pos_ofs = GameDefine.SCREEN_ORIGIN_POS;
 		// The first sprite sits at the origin depth, and each later sprite moves 1 unit closer so

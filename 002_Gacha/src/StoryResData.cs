@@ -404,7 +404,7 @@ public class StoryResData {
 
 			// Position comes from the step every time, even when nothing else changed.
 			if (m_Obj[(int)SPRITE.CHARA_1 + i]) {
-				m_Obj[(int)SPRITE.CHARA_1 + i].transform.localPosition = new Vector3((float)step.pos_x[i], CHARA_POS_Y, -5.0f);
+				m_Obj[(int)SPRITE.CHARA_1 + i].transform.localPosition = new Vector3(step.pos_x[i], CHARA_POS_Y, -5.0f);
 			}
 		}
 
