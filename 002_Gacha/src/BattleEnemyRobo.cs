@@ -1114,7 +1114,7 @@ public class BattleEnemyRobo : BattleNormalRobo
 						}
 						RoboModel.Animator.Play("Damage", 0, 0);
 						
-						AddBomb(3, 0.5f, 2f, RadiusOnMoveFadeSpeed, 0.9f);
+						AddBomb(3, 0.5f, 2f, 0.3f, 0.9f);
 						
 						CancelRun();
 						
@@ -1147,7 +1147,7 @@ public class BattleEnemyRobo : BattleNormalRobo
 		// Queued so the defeat cutin runs on a later update, not inside the death callback.
 		System.Action _defeatEnd = () => {
 			if (IsRareRaid) {
-				AddBomb(5, RadiusOnMoveFadeSpeed, 2f, RadiusOnMoveFadeSpeed, 0.9f);
+				AddBomb(5, 0.3f, 2f, 0.3f, 0.9f);
 				m_defeatCutin = PopUpManager.Instance.StartRaidBossDefeat();
 			} else if (CutinId > 0) {
 				m_defeatMessage = PopUpManager.Instance.GoHomeMessageStart(CutinId, false, () => {

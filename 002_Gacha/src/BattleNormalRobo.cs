@@ -532,7 +532,7 @@ public class BattleNormalRobo : BattleRobo
 		if(IsRareRaid) {
 			if(HP < MAXHP * BattleRaidRobo.WeakIdleHpRate) {
 				float weakValue = RoboModel.Animator.GetFloat("Weak");
-				float next = Mathf.Lerp(weakValue, 1.0f, RoboSkillRangeCheckInterval);
+				float next = Mathf.Lerp(weakValue, 1.0f, 0.1f);
 				RoboModel.Animator.SetFloat("Weak", next);
 			} else {
 				RoboModel.Animator.SetFloat("Weak", 0.0f);
@@ -550,7 +550,7 @@ public class BattleNormalRobo : BattleRobo
 			} else {
 				// When stopping, Run fades out at 30% per frame; it is written only while it is
 				// decreasing.
-				runAnmVal = Mathf.Lerp(m_runAnmVal, 0.0f, RadiusOnMoveFadeSpeed);
+				runAnmVal = Mathf.Lerp(m_runAnmVal, 0.0f, 0.3f);
 			}
 
 			if(m_onRun || m_prevRunAnmVal > runAnmVal) {
@@ -590,9 +590,9 @@ public class BattleNormalRobo : BattleRobo
 			}
 
 			if(m_onShot) {
-				m_atkAnmVal = Mathf.Lerp(m_atkAnmVal, 1.0f, RadiusOnMoveFadeSpeed);
+				m_atkAnmVal = Mathf.Lerp(m_atkAnmVal, 1.0f, 0.3f);
 			} else {
-				m_atkAnmVal = Mathf.Lerp(m_atkAnmVal, 0.0f, RadiusOnMoveFadeSpeed);
+				m_atkAnmVal = Mathf.Lerp(m_atkAnmVal, 0.0f, 0.3f);
 			}
 			if(WeaponType == BattleWeaponModel.WeaponType.Gatling) {
 				RoboModel.Animator.SetFloat("Attack", m_atkAnmVal);
@@ -608,7 +608,7 @@ public class BattleNormalRobo : BattleRobo
 						if(!m_prevOnShot) {
 							if(AttackType == RoboAttackType.Jyuugeki || WeaponType == BattleWeaponModel.WeaponType.Rocket) {
 								if(RoboModel.WeaponModel) {
-									float blendValue = AttackInterval * RadiusOnMoveFadeSpeed * m_attackAnmSpeed;
+									float blendValue = AttackInterval * 0.3f * m_attackAnmSpeed;
 									RoboModel.Animator.SetFloat("Attack", 1.0f);
 									RoboModel.Animator.CrossFade(attackTypeName, blendValue, 0, 0.0f);
 								}
@@ -903,8 +903,8 @@ public class BattleNormalRobo : BattleRobo
 		if(Vector3.Angle(unitVecOrg, unitVecGoal) < 1.0f)	//仮
 			return;
 
-		if(radPerSec >= RadiusOnMoveFadeSpeed) {
-			radPerSec = RadiusOnMoveFadeSpeed;
+		if(radPerSec >= 0.3f) {
+			radPerSec = 0.3f;
 		}
 		Vector3 newVec = Vector3.Slerp(unitVecOrg, unitVecGoal, radPerSec);
 		gameObject.transform.rotation = Quaternion.LookRotation(newVec);
@@ -1388,7 +1388,7 @@ public class BattleNormalRobo : BattleRobo
 		for(int i = 0; i < _num; ++i)
 		{
 			_func();
-			yield return new WaitForSeconds(RoboSkillRangeCheckInterval);
+			yield return new WaitForSeconds(0.1f);
 		}
 	}
 

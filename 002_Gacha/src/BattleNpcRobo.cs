@@ -264,8 +264,8 @@ public class BattleNpcRobo : BattleNormalRobo
 			}
 			break;
 		case RoboState.LeaveWait:
-			// RadiusOnWait is reused here as the 2-second wait before leaving.
-			if ( m_stateWorkCnt >= RadiusOnWait )
+			// Waits 2 seconds before leaving.
+			if ( m_stateWorkCnt >= 2f )
 			{
 				BattleEffects.Play("Leave", this.gameObject.transform.position );
 				m_leavePos			= this.gameObject.transform.position;

@@ -1485,7 +1485,7 @@ public class BattleRaidRobo : BattleRobo
         ResetCurAttackPattern();
         CancelRun(true);
 
-        AddBomb(3, 0.6f, 5.0f, RadiusOnMoveFadeSpeed, 0.9f, false, true);
+        AddBomb(3, 0.6f, 5.0f, 0.3f, 0.9f, false, true);
 
         if (!m_stanEffect)
         {
@@ -2059,9 +2059,9 @@ public class BattleRaidRobo : BattleRobo
 
         Quaternion prevRotation = gameObject.transform.rotation;
         Quaternion nextRotationRot = Quaternion.LookRotation(forward);
-        if (rate >= RadiusOnMoveFadeSpeed)
+        if (rate >= 0.3f)
         {
-            rate = RadiusOnMoveFadeSpeed;
+            rate = 0.3f;
         }
         gameObject.transform.rotation = Quaternion.Lerp(prevRotation, nextRotationRot, rate);
 
@@ -3715,7 +3715,7 @@ public class BattleRaidRobo : BattleRobo
         // reacting, stunned or holding a grab.
         if (isScared && !IsDead() && !m_onTukami)
         {
-            AddBomb(3, 0.6f, 5.0f, RadiusOnMoveFadeSpeed, 0.9f, false, true);
+            AddBomb(3, 0.6f, 5.0f, 0.3f, 0.9f, false, true);
 
             // 中断して命中動作。
             if (m_state != RoboState.Damage && m_state != RoboState.Stun)

@@ -581,7 +581,7 @@ public class CircleMenu : MonoBehaviour
 									// 決定できていたら決定アニメを再生
 									if( m_TouchCategory == m_ActiveCategory )
 									{
-										m_MenuActiveIcon.Play( ANGLE_OFFSET, 39, false );
+										m_MenuActiveIcon.Play( 20, 39, false );
 										m_DecideWait = Time.realtimeSinceStartup;
 									}
 									

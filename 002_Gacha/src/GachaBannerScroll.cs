@@ -319,9 +319,9 @@ internal class GachaBannerScroll
 					m_MoveTransReturn = false;
 					m_BannerTouchFlg = false;
 					
-					// The click and swipe threshold reuses BANNER_CHANGE_SEC as a pixel distance.
+					// Tap or swipe is told apart by the drag distance.
 					// A drag under 10 units along x counts as a tap and snaps straight back.
-					if (Mathf.Abs(m_TouchLastPos.x - m_TouchStartPos.x) < BANNER_CHANGE_SEC)
+					if (Mathf.Abs(m_TouchLastPos.x - m_TouchStartPos.x) < 10)
 					{
 						SetBannerIdx(m_BannerId);
 					}
@@ -382,7 +382,7 @@ internal class GachaBannerScroll
 					if (m_BannerClickFlg)
 					{
 						moveX = m_TouchLastPos.x - m_TouchStartPos.x;
-						if (moveX > BANNER_CHANGE_SEC || moveX < -BANNER_CHANGE_SEC)
+						if (moveX > 10 || moveX < -10)
 						{
 							m_BannerClickFlg = false;
 						}

@@ -339,9 +339,9 @@ public class MenuStateResult : MenuStateBase
 			break;
 		case (int)PHASE.PLAYER_UP_WAIT:
 			if( m_PlayerResult.LevelUpUpdate() ) {
-				// RESULT_ITEM_MAX is 11, which as a PHASE value is PLAYER_WAIT; the touch handler
+				// Moves on to PLAYER_WAIT; the touch handler
 				// then waits here for the player to press next.
-				SetPhase( (int)RESULT_ITEM_MAX );
+				SetPhase( (int)PHASE.PLAYER_WAIT );
 			}
 			break;
 		case (int)PHASE.PLAYER_ITEM_GET_WAIT:

@@ -721,7 +721,7 @@ internal class MenuStateTrail_Combine : MenuStateBase
 			T_user_has_robot uhr	= UserHasTrailKriegerManager.Get( key );
 
 			// スキル最高レベルで訓練済みの機体は除外
-			if( uhr != null && int.Parse(uhr.skill_level) >= SOZAI_ROBO_MAX &&
+			if( uhr != null && int.Parse(uhr.skill_level) >= GameDefine.TRAIL_SKILL_VIEW_SKILL_LEVEL_MAX &&
 				int.Parse(uhr.trail_level) >= UserHasTrailKriegerManager.GetMaxLevel( uhr )
 				){
 				return true;

@@ -70,9 +70,9 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
             m_FadeOther = other.AddComponent<FadeText>();
             m_FadeOther.Init(m_Root, ref m_FadeMaterial);
 
-            // One counter per ChipUpType, sized from m_SozaiChipMax; every ChipUpType index used
+            // One counter per ChipUpType; every ChipUpType index used
             // in SetSlot must stay below this length.
-            m_ChipUp = new int[(int) m_SozaiChipMax];
+            m_ChipUp = new int[(int) ChipUpType.MAX];
         }
 
         public void SetSlot(TrailSlot trail_slot) {
@@ -488,8 +488,8 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 
             //  確認用素材チップ画像
             MenuSprite chi = AddSpriteAssetsBundle(parentObj, "ssa/Menu/List/assets/icon_item_anime_1_ssa", new Vector3(0.0f, 170.0f, -5.0f));
-            // The sprite animation is stopped on frame m_SozaiChipMax to show a fixed image.
-            chi.Stop(m_SozaiChipMax);
+            // The sprite animation is stopped on frame 10 to show a fixed image.
+            chi.Stop(10);
 
             //  確認文言の追加
             MenuText yesText = AddText(parentObj, StringTable.Instance.GetText("dialog_text_equipchip_takeoff_use_item"), new Vector3(0.0f, 68.0f, -5.0f), TextAnchor.MiddleCenter, TextAlignment.Center);

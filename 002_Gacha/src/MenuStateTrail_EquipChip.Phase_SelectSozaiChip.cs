@@ -149,7 +149,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
             if (this.m_ChipSelectNotSelectDialog.select != MenuStateTrail_EquipChip.EquipChipDialogBase.SELECT.NONE)
             {
               this.m_ChipSelectNotSelectDialog.Close();
-              this.SetSelectDialogStateNext(MenuStateTrail_EquipChip.Phase_SelectSozaiChip.SelectDialogState.FAILED, m_SozaiChipMax);
+              this.SetSelectDialogStateNext(MenuStateTrail_EquipChip.Phase_SelectSozaiChip.SelectDialogState.FAILED, 10);
               break;
             }
             break;
@@ -189,9 +189,9 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
             {
               this.m_ChipSelectNotMaximumDialog.Close();
               if (this.m_ChipSelectNotMaximumDialog.select == MenuStateTrail_EquipChip.EquipChipDialogBase.SELECT.DECIDE)
-                this.SetSelectDialogStateNext(MenuStateTrail_EquipChip.Phase_SelectSozaiChip.SelectDialogState.CHECK_TAKEOFF, m_SozaiChipMax);
+                this.SetSelectDialogStateNext(MenuStateTrail_EquipChip.Phase_SelectSozaiChip.SelectDialogState.CHECK_TAKEOFF, 10);
               else
-                this.SetSelectDialogStateNext(MenuStateTrail_EquipChip.Phase_SelectSozaiChip.SelectDialogState.FAILED, m_SozaiChipMax);
+                this.SetSelectDialogStateNext(MenuStateTrail_EquipChip.Phase_SelectSozaiChip.SelectDialogState.FAILED, 10);
             }
           }
           else if (this.m_ChipSelectNotMaximumDialog == null)
@@ -222,9 +222,9 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
             {
               this.m_ChipSelectNotTakeoffDialog.Close();
               if (this.m_ChipSelectNotTakeoffDialog.select == MenuStateTrail_EquipChip.EquipChipDialogBase.SELECT.DECIDE)
-                this.SetSelectDialogStateNext(MenuStateTrail_EquipChip.Phase_SelectSozaiChip.SelectDialogState.FINISH, m_SozaiChipMax);
+                this.SetSelectDialogStateNext(MenuStateTrail_EquipChip.Phase_SelectSozaiChip.SelectDialogState.FINISH, 10);
               else
-                this.SetSelectDialogStateNext(MenuStateTrail_EquipChip.Phase_SelectSozaiChip.SelectDialogState.FAILED, m_SozaiChipMax);
+                this.SetSelectDialogStateNext(MenuStateTrail_EquipChip.Phase_SelectSozaiChip.SelectDialogState.FAILED, 10);
             }
           }
           else if (this.m_ChipSelectNotTakeoffDialog == null)
@@ -269,12 +269,12 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 
     /// <summary>
     /// True when the timer id for the robot's current skill level is already at or above
-    /// m_SozaiChipMax.
+    /// GameDefine.TRAIL_SKILL_TIMER_LEVEL_MAX.
     /// </summary>
     private bool CheckConditionMaximumSkillTimer(T_user_has_robot user_robo, M_robot robo)
     {
       M_skill_level skillLevel = TrailSkillTable.GetSkillLevel(robo.skill_id, user_robo.skill_level);
-      return int.Parse(skillLevel.skill_timer_id) >= m_SozaiChipMax;
+      return int.Parse(skillLevel.skill_timer_id) >= GameDefine.TRAIL_SKILL_TIMER_LEVEL_MAX;
     }
 
     /// <summary>
@@ -324,8 +324,8 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 
     private bool CheckWithoutWasteSkillTimer(T_user_has_robot user_robo, M_custom_tip check_chip)
     {
-      // Same test for the skill timer, with m_SozaiChipMax as the cap.
-      return UserHasTrailKriegerManager.GetSkillTimerWithChip(user_robo) + UserHasChipManager.GetChipValueInt(check_chip, UserHasChipManager.ChipUpValue.SKILL_TIMER) > m_SozaiChipMax;
+      // Same test for the skill timer, with GameDefine.TRAIL_SKILL_TIMER_LEVEL_MAX as the cap.
+      return UserHasTrailKriegerManager.GetSkillTimerWithChip(user_robo) + UserHasChipManager.GetChipValueInt(check_chip, UserHasChipManager.ChipUpValue.SKILL_TIMER) > GameDefine.TRAIL_SKILL_TIMER_LEVEL_MAX;
     }
 
     /// <summary>
@@ -404,7 +404,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 
     private void ListSwitchBeganProc(MenuSpriteBase sprite)
     {
-      this.m_MenuListBtn.m_Btn[2].Play(m_SozaiChipMax, 15, false);
+      this.m_MenuListBtn.m_Btn[2].Play(10, 15, false);
     }
 
     private void ListSwitchEndedProc(MenuSpriteBase sprite, TouchScreen.TouchState state)
@@ -418,7 +418,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 
     private void ListSortBeganProc(MenuSpriteBase sprite)
     {
-      this.m_MenuListBtn.m_Btn[1].Play(m_SozaiChipMax, 15, false);
+      this.m_MenuListBtn.m_Btn[1].Play(10, 15, false);
     }
 
     private void ListSortEndedProc(MenuSpriteBase sprite, TouchScreen.TouchState state)
@@ -439,7 +439,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
       // The clear button shows no press feedback and takes no action while nothing is picked.
       if (component.GetCollisionName() == "col_selectsozai_clear" && this.m_Parent.m_TrailSlot.GetSelectNum() <= 0)
         return;
-      component.Play(m_SozaiChipMax, 15, false);
+      component.Play(10, 15, false);
     }
 
     private void TouchEndedProc(MenuSpriteBase sprite, TouchScreen.TouchState state)

@@ -325,7 +325,7 @@ public partial class ChipParamView{
     }
 
     void ListSwitchBeganProc(MenuSpriteBase sprite){
-      m_MenuListBtn.m_Btn[(int)MenuListButton.BTN.SWITCH].Play(m_SozaiChipMax, 15, false);
+      m_MenuListBtn.m_Btn[(int)MenuListButton.BTN.SWITCH].Play(10, 15, false);
     }
     void ListSwitchEndedProc(MenuSpriteBase sprite, TouchScreen.TouchState state){
       m_MenuListBtn.m_Btn[(int)MenuListButton.BTN.SWITCH].Play(0, 5, false);
@@ -336,7 +336,7 @@ public partial class ChipParamView{
     }
 
     void ListSortBeganProc(MenuSpriteBase sprite){
-      m_MenuListBtn.m_Btn[(int)MenuListButton.BTN.SORT].Play(m_SozaiChipMax, 15, false);
+      m_MenuListBtn.m_Btn[(int)MenuListButton.BTN.SORT].Play(10, 15, false);
     }
     void ListSortEndedProc(MenuSpriteBase sprite, TouchScreen.TouchState state){
       m_MenuListBtn.m_Btn[(int)MenuListButton.BTN.SORT].Play(0, 5, false);
@@ -468,7 +468,7 @@ public partial class ChipParamView{
       btm.ChangeAnime("ssa/Menu/List/assets/bottom_waku_anime_1_ssa", 1);
       // In limited change mode the bottom frame is held on a fixed frame and not animated.
       if(m_Parent.m_IsLimitChipChange){
-        btm.Stop(m_SozaiChipMax);
+        btm.Stop(10);
       }
 
       m_ClearBtn = MenuSceneBase.InstantiateMenuSsSprite().GetComponent<MenuSprite>();

@@ -253,7 +253,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 						if (this.m_TakeoffNoItemDialog.select == MenuStateTrail_EquipChip.EquipChipDialogBase.SELECT.DECIDE)
 						{
 							this.m_Parent.SetButtonEnable(true);
-							this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.TakeOff].SetStateNext(m_SozaiChipMax, 0, 0);
+							this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.TakeOff].SetStateNext((int)TakeoffState.FINISH, 0, 0);
 							this.m_Parent.m_NextState = MenuSceneMain.MenuState.Mission;
 							this.m_Parent.m_NextPhase = MenuStateTrail_EquipChip.Phase.End;
 							this.PhaseOut();
@@ -403,18 +403,18 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 				}
 				if (this.m_TakeoffResultDialog.select != MenuStateTrail_EquipChip.EquipChipDialogBase.SELECT.NONSELECT)
 				{
-					this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.TakeOff].SetStateNext(m_SozaiChipMax, 20, 0);
+					this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.TakeOff].SetStateNext((int)TakeoffState.FINISH, 20, 0);
 					this.m_TakeoffResultDialog.Close();
 				}
 				break;
 			case MenuStateTrail_EquipChip.Phase_EquipChipMain.TakeoffState.FAILED:
-				this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.TakeOff].SetStateNext(m_SozaiChipMax, 0, 0);
+				this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.TakeOff].SetStateNext((int)TakeoffState.FINISH, 0, 0);
 				break;
 			case MenuStateTrail_EquipChip.Phase_EquipChipMain.TakeoffState.WAIT:
 				this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.TakeOff].UpdateWait();
 				break;
 			case MenuStateTrail_EquipChip.Phase_EquipChipMain.TakeoffState.CANCEL:
-				this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.TakeOff].SetStateNext(m_SozaiChipMax, 0, 0);
+				this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.TakeOff].SetStateNext((int)TakeoffState.FINISH, 0, 0);
 				break;
 			default:
 				this.m_Parent.SetButtonEnable(true);

@@ -104,7 +104,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 			case COL_CLEAR:
 			{
 				MenuSprite menuSprite = sprite.GetComponent<MenuSprite>();
-				menuSprite.Play(m_SozaiChipMax, 13);
+				menuSprite.Play(10, 13);
 				break;
 			}
 			default:
@@ -235,7 +235,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 				return;
 			}
 			MenuSprite menuSprite = sprite.GetComponent<MenuSprite>();
-			menuSprite.Play(m_SozaiChipMax, 13);
+			menuSprite.Play(10, 13);
 		}
 
 		/// <summary>
