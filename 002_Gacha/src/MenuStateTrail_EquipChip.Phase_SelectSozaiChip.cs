@@ -317,9 +317,9 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 
     private bool CheckWithoutWasteSkillLevel(T_user_has_robot user_robo, M_custom_tip check_chip)
     {
-      // Skill level with chips plus this chip's skill-level bonus is compared against a fixed cap
-      // of 13. Example: 11 + 3 = 14 > 13 warns.
-      return UserHasTrailKriegerManager.GetSkillLevelWithChip(user_robo) + UserHasChipManager.GetChipValueInt(check_chip, UserHasChipManager.ChipUpValue.SKILL_LEVEL) > 13;
+      // Skill level with chips plus this chip's skill-level bonus is compared against the skill-level cap
+      // GameDefine.TRAIL_SKILL_SKILL_LEVEL_MAX (13). Example: 11 + 3 = 14 > 13 warns.
+      return UserHasTrailKriegerManager.GetSkillLevelWithChip(user_robo) + UserHasChipManager.GetChipValueInt(check_chip, UserHasChipManager.ChipUpValue.SKILL_LEVEL) > GameDefine.TRAIL_SKILL_SKILL_LEVEL_MAX;
     }
 
     private bool CheckWithoutWasteSkillTimer(T_user_has_robot user_robo, M_custom_tip check_chip)

@@ -18,7 +18,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 					this.m_Confirm.transform.localPosition = new Vector3(0f, 0f, -100f);
 					this.m_Parent.SetButtonEnable(false);
 				}
-				this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.Confirm].SetStateNext(3, 0, 0);
+				this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.Confirm].SetStateNext((int)ConfirmState.NEED_ITEM, 0, 0);
 				break;
 			case MenuStateTrail_EquipChip.Phase_EquipChipMain.ConfirmState.NEED_ITEM:
 				if (this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.Confirm].IsStateInit())
@@ -55,11 +55,11 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 					{
 						if (this.m_ExecNeedItemDialog.select == MenuStateTrail_EquipChip.EquipChipDialogBase.SELECT.DECIDE)
 						{
-							this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.Confirm].SetStateNext(2, 20, 0);
+							this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.Confirm].SetStateNext((int)ConfirmState.HIGH_RARE, 20, 0);
 						}
 						else
 						{
-							this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.Confirm].SetStateNext(5, 20, 0);
+							this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.Confirm].SetStateNext((int)ConfirmState.CANCEL, 20, 0);
 						}
 						// Close is called after the next state is chosen. The choice is read
 						// before the dialog goes away.
@@ -68,7 +68,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 				}
 				else
 				{
-					this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.Confirm].SetStateNext(2, 0, 0);
+					this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.Confirm].SetStateNext((int)ConfirmState.HIGH_RARE, 0, 0);
 				}
 				break;
 			case MenuStateTrail_EquipChip.Phase_EquipChipMain.ConfirmState.HIGH_RARE:
@@ -113,18 +113,18 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 					{
 						if (this.m_ExecHighRareDialog.select == MenuStateTrail_EquipChip.EquipChipDialogBase.SELECT.DECIDE)
 						{
-							this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.Confirm].SetStateNext(6, 20, 0);
+							this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.Confirm].SetStateNext((int)ConfirmState.FINISH, 20, 0);
 						}
 						else
 						{
-							this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.Confirm].SetStateNext(5, 20, 0);
+							this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.Confirm].SetStateNext((int)ConfirmState.CANCEL, 20, 0);
 						}
 						this.m_ExecHighRareDialog.Close();
 					}
 				}
 				else
 				{
-					this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.Confirm].SetStateNext(4, 0, 0);
+					this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.Confirm].SetStateNext((int)ConfirmState.NORMAL_CONFIRM, 0, 0);
 				}
 				break;
 			case MenuStateTrail_EquipChip.Phase_EquipChipMain.ConfirmState.NORMAL_CONFIRM:
@@ -147,11 +147,11 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 				{
 					if (this.m_ExecFinalConfirmDialog.select == MenuStateTrail_EquipChip.EquipChipDialogBase.SELECT.DECIDE)
 					{
-						this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.Confirm].SetStateNext(6, 20, 0);
+						this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.Confirm].SetStateNext((int)ConfirmState.FINISH, 20, 0);
 					}
 					else
 					{
-						this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.Confirm].SetStateNext(5, 20, 0);
+						this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.Confirm].SetStateNext((int)ConfirmState.CANCEL, 20, 0);
 					}
 					this.m_ExecFinalConfirmDialog.Close();
 				}
@@ -194,7 +194,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 				if (this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.TakeOff].IsStateInit())
 				{
 					this.m_Parent.SetButtonEnable(false);
-					this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.TakeOff].SetStateNext(2, 0, 0);
+					this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.TakeOff].SetStateNext((int)TakeoffState.CONFIRM_PARAM_DOWN, 0, 0);
 				}
 				break;
 			case MenuStateTrail_EquipChip.Phase_EquipChipMain.TakeoffState.CONFIRM_PARAM_DOWN:
@@ -218,11 +218,11 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 				{
 					if (this.m_TakeoffDownParamDialog.select == MenuStateTrail_EquipChip.EquipChipDialogBase.SELECT.DECIDE)
 					{
-						this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.TakeOff].SetStateNext(3, 20, 0);
+						this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.TakeOff].SetStateNext((int)TakeoffState.CONFIRM_NO_ITEM, 20, 0);
 					}
 					else
 					{
-						this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.TakeOff].SetStateNext(9, 20, 0);
+						this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.TakeOff].SetStateNext((int)TakeoffState.CANCEL, 20, 0);
 					}
 					this.m_TakeoffDownParamDialog.Close();
 				}
@@ -260,14 +260,14 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 						}
 						else
 						{
-							this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.TakeOff].SetStateNext(9, 20, 0);
+							this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.TakeOff].SetStateNext((int)TakeoffState.CANCEL, 20, 0);
 						}
 						this.m_TakeoffNoItemDialog.Close();
 					}
 				}
 				else
 				{
-					this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.TakeOff].SetStateNext(4, 0, 0);
+					this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.TakeOff].SetStateNext((int)TakeoffState.CONFIRM_HAVE_MAX, 0, 0);
 				}
 				break;
 			case MenuStateTrail_EquipChip.Phase_EquipChipMain.TakeoffState.CONFIRM_HAVE_MAX:
@@ -302,7 +302,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 						{
 							this.m_Parent.SetButtonEnable(true);
 							this.m_Parent.m_ParentScene.SetGiveStateParam<int>("SellMode", 2);
-							this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.TakeOff].SetStateNext(9, 20, 0);
+							this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.TakeOff].SetStateNext((int)TakeoffState.CANCEL, 20, 0);
 							this.m_Parent.m_NextState = MenuSceneMain.MenuState.Trail_Sell;
 							this.m_Parent.m_NextPhase = MenuStateTrail_EquipChip.Phase.End;
 							this.PhaseOut();
@@ -310,7 +310,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 						else if (this.m_TakeoffHaveMaxDialog.select == MenuStateTrail_EquipChip.EquipChipDialogBase.SELECT.ETC)
 						{
 							this.m_Parent.SetButtonEnable(true);
-							this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.TakeOff].SetStateNext(9, 20, 0);
+							this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.TakeOff].SetStateNext((int)TakeoffState.CANCEL, 20, 0);
 							this.m_Parent.m_NextState = MenuSceneMain.MenuState.ShopMenu;
 							this.m_Parent.m_NextPhase = MenuStateTrail_EquipChip.Phase.End;
 							this.PhaseOut();
@@ -320,7 +320,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 				}
 				else
 				{
-					this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.TakeOff].SetStateNext(5, 0, 0);
+					this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.TakeOff].SetStateNext((int)TakeoffState.CONFIRM_LAST, 0, 0);
 				}
 				break;
 			case MenuStateTrail_EquipChip.Phase_EquipChipMain.TakeoffState.CONFIRM_LAST:
@@ -341,11 +341,11 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 				{
 					if (this.m_TakeoffLastConfirmDialog.select == MenuStateTrail_EquipChip.EquipChipDialogBase.SELECT.DECIDE)
 					{
-						this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.TakeOff].SetStateNext(6, 20, 0);
+						this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.TakeOff].SetStateNext((int)TakeoffState.CONNECT_UNATTACH, 20, 0);
 					}
 					else
 					{
-						this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.TakeOff].SetStateNext(9, 20, 0);
+						this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.TakeOff].SetStateNext((int)TakeoffState.CANCEL, 20, 0);
 					}
 					this.m_TakeoffLastConfirmDialog.Close();
 				}
@@ -364,7 +364,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 						if (response.result)
 						{
 							Debug.Log("ConnectChipUnattach Complete !");
-							this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.TakeOff].SetStateNext(7, 20, 0);
+							this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.TakeOff].SetStateNext((int)TakeoffState.RESULT, 20, 0);
 							SoundPlayer.PlaySE(Sound.SE.SE047_MN_CHIP2);
 							// The local slot is cleared first. Then the unit data is read again
 							// from the manager by its id, and only after that are the slots and
@@ -385,7 +385,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 							// before it moves on.
 							this.m_Parent.m_ParentScene.DispMessageDialog(response.error, MenuMessageDialog.Type.Ok, delegate(bool isYes)
 							{
-								this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.TakeOff].SetStateNext(8, 20, 0);
+								this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.TakeOff].SetStateNext((int)TakeoffState.FAILED, 20, 0);
 							}, 0);
 						}
 					});
@@ -454,11 +454,11 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 						this.m_LimitChangeStartDialog.Close();
 						if (this.m_LimitChangeStartDialog.select == MenuStateTrail_EquipChip.EquipChipDialogBase.SELECT.DECIDE)
 						{
-							this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.LimitChange].SetStateNext(2, 20, 0);
+							this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.LimitChange].SetStateNext((int)LimitChangeState.FIRST_CONFIRM, 20, 0);
 						}
 						else
 						{
-							this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.LimitChange].SetStateNext(4, 20, 0);
+							this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.LimitChange].SetStateNext((int)LimitChangeState.FINISH, 20, 0);
 						}
 					}
 				}
@@ -491,7 +491,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 							this.m_LimitChangeMissDialog = null;
 						}
 						this.m_LimitChangeMissDialog = new MenuStateTrail_EquipChip.LimitChangeMissDialog(this.m_Parent, !isMaxLevel, !noTempChip);
-						this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.LimitChange].SetStateNext(3, 0, 0);
+						this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.LimitChange].SetStateNext((int)LimitChangeState.FAILED_DIALOG, 0, 0);
 					}
 					else
 					{
@@ -511,7 +511,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 				if (this.m_LimitChangeMissDialog.select != MenuStateTrail_EquipChip.EquipChipDialogBase.SELECT.NONSELECT)
 				{
 					this.m_LimitChangeMissDialog.Close();
-					this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.LimitChange].SetStateNext(4, 20, 0);
+					this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.LimitChange].SetStateNext((int)LimitChangeState.FINISH, 20, 0);
 				}
 				break;
 			case MenuStateTrail_EquipChip.Phase_EquipChipMain.LimitChangeState.WAIT:
@@ -555,7 +555,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 					this.m_ExecSprite[0].Play(0, 53, false);
 					this.m_ExecSprite[0].SetRenderEnable(true);
 				}
-				this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.Exec].SetStateNext(2, 0, 0);
+				this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.Exec].SetStateNext((int)ExecState.ANIM, 0, 0);
 				break;
 			case MenuStateTrail_EquipChip.Phase_EquipChipMain.ExecState.ANIM:
 				if (this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.Exec].IsStateInit())
@@ -586,7 +586,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 				}
 				else if (!this.m_ExecSprite[this.m_ExecSprite.Count - 1].IsAnimPlaying())
 				{
-					this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.Exec].SetStateNext(4, 0, 0);
+					this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.Exec].SetStateNext((int)ExecState.FINISH, 0, 0);
 					this.CreateSozaiData();
 				}
 				break;
@@ -598,7 +598,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 					this.m_ExecSprite[l].Stop(53);
 					this.m_ExecSprite[l].SetRenderEnable(true);
 				}
-				this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.Exec].SetStateNext(4, 0, 0);
+				this.m_SubState[MenuStateTrail_EquipChip.Phase_EquipChipMain.SubState.Exec].SetStateNext((int)ExecState.FINISH, 0, 0);
 				this.CreateSozaiData();
 				break;
 			case MenuStateTrail_EquipChip.Phase_EquipChipMain.ExecState.WAIT:
