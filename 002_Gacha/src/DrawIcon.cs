@@ -68,10 +68,8 @@ public class DrawIcon
 		RAID_ATTACKER,
 		MAX,
 
-		// Values the pilot list passes as ints: PILOT is the level argument of the library
-		// pilot's ConvertArgToDrawItem (1, as the robot library uses); TAKEOFF is compared with
+		// Value the pilot list passes as an int: TAKEOFF is compared with
 		// DrawItem.DATA.DATA_TYPE (the take-off slot).
-		PILOT = 1,
 		TAKEOFF = (int)DrawItem.DATA_TYPE.TAKEOFF,
 	}
 

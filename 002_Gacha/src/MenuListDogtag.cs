@@ -5,11 +5,6 @@ using UnityEngine;
 /// </summary>
 internal class MenuListDogtag : MenuListBase {
 
-	// Loop count of list_waku_card_ssa (played once, as the other lists do).
-	enum CARD {
-		CARD_GOLD = 1,
-	}
-
 	public const	float	DOGTAG_ICON_HEIGHT	= 170.0f;	//!< アイコン表示時の要素の高さ
 	public const	float	DOGTAG_ICON_WIDTH	= 120.0f;	//!< アイコン表示時の要素の幅
 	public const	float	DOGTAG_ICON_PARAM_HEIGHT	= 80.0f;
@@ -291,7 +286,7 @@ internal class MenuListDogtag : MenuListBase {
             var bg = MenuSceneBase.InstantiateMenuSsSprite();
             bg.transform.parent = item.m_Obj.transform;
             item.m_InfoBG = bg.GetComponent<MenuSprite>();
-            item.m_InfoBG.ChangeAnime("ssa/Menu/List/assets/list_waku_card_ssa", (int)CARD.CARD_GOLD);
+            item.m_InfoBG.ChangeAnime("ssa/Menu/List/assets/list_waku_card_ssa", 1);
             item.m_InfoBG.transform.localPosition = new Vector3(-58, 99, 20);
             item.m_InfoBG.SetRenderEnable(false);
         }

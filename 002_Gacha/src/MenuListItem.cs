@@ -9,11 +9,4 @@ public class MenuListItem {
 	public static class PHASE {
 		public const int PILOT = 1;
 	}
-
-	/// <summary>
-	/// Keys into DrawItem.data. SHARPNESS is the selectable state (DrawItem.SELECTABLE, 0 = CAN).
-	/// </summary>
-	public enum DATA {
-		SHARPNESS = (int)DrawItem.DATA.SELECTABLE,
-	}
 }

@@ -343,7 +343,7 @@ internal class MenuListPilot : MenuListBase
                 // is marked as a real entry (38 = 0). Key 22 is set to CLEAR for "full", PROGRESS
                 // for "half", and LOCK for any other status.
                 if (p != null) {
-                    DrawItem.ConvertArgToDrawItem(PilotTable.Get(p.pilot_id, p.rarity), ref d, (int)DrawIcon.TYPE.PILOT);
+                    DrawItem.ConvertArgToDrawItem(PilotTable.Get(p.pilot_id, p.rarity), ref d, 1);
                     d.data[38] = 0;
                     if (p.status == "full") {
                         d.data[22] = (int)DrawIcon.STATUS.CLEAR;
@@ -356,7 +356,7 @@ internal class MenuListPilot : MenuListBase
                     // A pilot with no dictionary record is drawn from the master row, is marked
                     // with 38 = 1 and is locked. Because of the 38 = 1 mark it is drawn as a blank
                     // icon and cannot be long-pressed.
-                    DrawItem.ConvertArgToDrawItem(prp, ref d, (int)DrawIcon.TYPE.PILOT);
+                    DrawItem.ConvertArgToDrawItem(prp, ref d, 1);
                     d.data[38] = 1;
                     d.data[22] = (int)DrawIcon.STATUS.LOCK;
                 }

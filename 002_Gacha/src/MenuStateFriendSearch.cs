@@ -10,11 +10,6 @@ internal class MenuStateFriendSearch : MenuStateBase
     {
         public const int ONCE = 1;
     }
-    // Message dialog priority (prio of DispMessageDialog).
-    public static class DirTable
-    {
-        public const int UP = 0;
-    }
 
     /// <summary>
     /// Phases run in declaration order only for IN to UPDATE; the rest are entered by touch
@@ -230,7 +225,7 @@ internal class MenuStateFriendSearch : MenuStateBase
                                         // to Init.
                                         m_TextBox.SetInputText(string.Empty, INPUT_MAX - 5);    // INPUT_MAXから全角文字数を引く
                                         SetPhase((int)PHASE.UPDATE);
-                                    }, DirTable.UP);
+                                    }, MenuMessageDialog.DialogPriority.Default);
                     SetPhase((int)PHASE.RESULT);
                 }
                 break;
