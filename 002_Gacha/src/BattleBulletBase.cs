@@ -23,7 +23,7 @@ public class BattleBulletBase : MonoBehaviour
 	protected bool				m_isActive;
 
 	//	ポーズ要因
-	private PauseType			m_pauseType = (PauseType)0;
+	private PauseType			m_pauseType = PauseType.None;
 
 	protected virtual void Start()
 	{
@@ -119,12 +119,12 @@ public class BattleBulletBase : MonoBehaviour
 
 	public void OnResume( PauseType _type )
 	{
-		if( m_pauseType == (PauseType)0 )
+		if( m_pauseType == PauseType.None )
 		{
 			return;
 		}
 		m_pauseType &= ~_type;
-		if( m_pauseType == (PauseType)0 )
+		if( m_pauseType == PauseType.None )
 		{
 			enabled = true;
 		}

@@ -16,7 +16,7 @@ public class Pauser : MonoBehaviour
 	public static PauseType PauseTypeAll = (PauseType)( -1 );
 
 	//	現在有効なポーズ要因（全体）
-	public static PauseType CurPauseTypeGrobal = (PauseType)0;
+	public static PauseType CurPauseTypeGrobal = PauseType.None;
 
 	//	ポーズを受けてもなにも止めない
 	public static bool IgnorePause = false;
@@ -25,14 +25,14 @@ public class Pauser : MonoBehaviour
 	public PauseType PauseType = PauseType.Default;
 
 	//	このPauserで現在有効なポーズ要因
-	private PauseType m_CurPauseType = (PauseType)0;
+	private PauseType m_CurPauseType = PauseType.None;
 
 	//	止めたもの
 	private List<Behaviour> m_StopBehaviours = new List<Behaviour>();
 
 	public bool IsPause()
 	{
-		return m_CurPauseType != (PauseType)0;
+		return m_CurPauseType != PauseType.None;
 	}
 
 	public PauseType GetCurPauseType()
@@ -48,7 +48,7 @@ public class Pauser : MonoBehaviour
 		{
 			return;
 		}
-		if( ( type & PauseType ) == (PauseType)0 )
+		if( ( type & PauseType ) == PauseType.None )
 		{
 			return;
 		}
@@ -65,7 +65,7 @@ public class Pauser : MonoBehaviour
 	{
 		CurPauseTypeGrobal &= ~type;
 
-		if( ( type & PauseType ) == (PauseType)0 )
+		if( ( type & PauseType ) == PauseType.None )
 		{
 			return;
 		}
