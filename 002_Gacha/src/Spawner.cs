@@ -79,7 +79,7 @@ public class Spawner : MonoBehaviour
 			}
 			while( list.Count < cache.cacheSize )
 			{
-				GameObject obj = Instantiate( cache.prefab ) as GameObject;
+				GameObject obj = Instantiate( cache.prefab );
 				obj.name = cache.prefab.name;
 				obj.transform.parent = transform;
 				obj.SetActive( false );
@@ -115,8 +115,7 @@ public class Spawner : MonoBehaviour
 				}
 			}
 		}
-		GameObject created = Instantiate( prefab, position, rotation ) as GameObject;
-		return created;
+		return Instantiate( prefab, position, rotation ) as GameObject;
 	}
 
 	/// <summary>

@@ -234,7 +234,7 @@ public class TouchScreen : MonoBehaviour {
 	/// Screen pixels (origin bottom left) to menu coordinates.
 	/// </summary>
 	public static Vector2 ScreenToMenuPos(Vector2 screen_pos) {
-		float scale = SCREEN_H / (float)Screen.height;
+		float scale = SCREEN_H / Screen.height;
 		return new Vector2((screen_pos.x - Screen.width * 0.5f) * scale, (screen_pos.y - Screen.height * 0.5f) * scale);
 	}
 
@@ -242,7 +242,7 @@ public class TouchScreen : MonoBehaviour {
 	/// Menu coordinates to screen pixels; the host uses it to tap on a collision.
 	/// </summary>
 	public static Vector2 MenuPosToScreenPos(Vector2 menu_pos) {
-		float scale = (float)Screen.height / SCREEN_H;
+		float scale = Screen.height / SCREEN_H;
 		return new Vector2(menu_pos.x * scale + Screen.width * 0.5f, menu_pos.y * scale + Screen.height * 0.5f);
 	}
 }

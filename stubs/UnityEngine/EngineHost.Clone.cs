@@ -292,8 +292,7 @@ namespace UnityEngine
 				}
 				if (!typeof(Object).IsAssignableFrom(declared) && !declared.IsValueType && IsSerializableType(declared, depth))
 				{
-					object fresh = CreateBlank(declared);
-					return fresh;
+					return CreateBlank(declared);
 				}
 				return null;
 			}

@@ -281,8 +281,7 @@ namespace UnityEngine
 
 		internal static Component CreateComponentInstance(Type type)
 		{
-			Component c = (Component)CreateBlank(type);
-			return c;
+			return (Component)CreateBlank(type);
 		}
 
 		internal static Component AddComponentTo(GameObject go, Type type)
