@@ -42,7 +42,7 @@ public class CResourceManager : MonoBehaviour {
 		if (string.IsNullOrEmpty(path)) {
 			return null;
 		}
-		Object obj = null;
+		Object obj;
 		if (s_Cache.TryGetValue(path, out obj) && obj != null) {
 			return obj;
 		}

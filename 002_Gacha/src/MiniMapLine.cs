@@ -54,7 +54,7 @@ public class MiniMapLine : MonoBehaviour
         for (int i = 0; i < 4; i++)
         {
             Ray ray = mainCam.ScreenPointToRay(screenCorners[i]);
-            Vector3 ground = ray.origin;
+            Vector3 ground;
             // A ray that does not go down toward the ground is cut at the far plane.
             if (ray.direction.y < 0)
             {
