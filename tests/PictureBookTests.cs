@@ -49,7 +49,7 @@ public class PictureBookTests
 				Assert.Equal(int.Parse(RobotTable.Get(id).dictionary_number), (int)data[Key("ZUKAN_ID")]);
 				if (status != null)
 				{
-					Assert.Equal(status == "full" ? 2 : 1, (int)data[Key("ZUKAN_STATE")]);
+					Assert.Equal((int)(status == "full" ? DrawItem.ZUKAN_STATE.FULL : DrawItem.ZUKAN_STATE.HALF), (int)data[Key("ZUKAN_STATE")]);
 					Assert.Equal((int)(status == "full" ? DrawItem.SELECTABLE.CAN : DrawItem.SELECTABLE.GRAY_OUT), (int)data[Key("SELECTABLE")]);
 				}
 				if (status != "full")
