@@ -109,7 +109,7 @@ public class FirstStartTests
 		try
 		{
 			MissionPath.LogIn(host);
-			JobSteps.RingMenu(host, CircleMenu.Category.SHOP);
+			RingMenuSteps.RingMenu(host, CircleMenu.Category.SHOP);
 			Assert.True(host.RunUntilCollision("banner0", 300));
 			host.Step(60);
 			Assert.True(host.TapCollision("banner0"));

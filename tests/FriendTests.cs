@@ -16,7 +16,7 @@ public class FriendTests
 		try
 		{
 			MissionPath.LogIn(host);
-			JobSteps.RingMenu(host, CircleMenu.Category.OTHER);
+			RingMenuSteps.RingMenu(host, CircleMenu.Category.OTHER);
 			Assert.True(host.RunUntilState("Etc", 600));
 			host.Step(60);
 			Assert.True(host.TapCollision("banner3"));

@@ -233,7 +233,7 @@ public class GachaTests
 	/// <summary>Home, the ring menu's gacha, the gacha top with its buttons.</summary>
 	static void OpenTop(GameHost host)
 	{
-		JobSteps.RingMenu(host, CircleMenu.Category.GASHA);
+		RingMenuSteps.RingMenu(host, CircleMenu.Category.GASHA);
 		Assert.True(host.RunUntilState("GachaTop", 300));
 		Assert.True(host.RunUntilCollision("GachaBtn1", 300));
 		host.Step(40);

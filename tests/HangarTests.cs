@@ -293,7 +293,7 @@ public class HangarTests
 	{
 		if (host.CurrentState != "Unit")
 		{
-			JobSteps.RingMenu(host, CircleMenu.Category.UNIT);
+			RingMenuSteps.RingMenu(host, CircleMenu.Category.UNIT);
 			Assert.True(host.RunUntilState("Unit", 300));
 		}
 		Assert.True(host.RunUntilCollision(item, 300));

@@ -150,7 +150,7 @@ public class OptionsTests
 	/// <summary>The ring menu's Others, then a banner of its list.</summary>
 	static void Others(GameHost host, string banner, string state)
 	{
-		JobSteps.RingMenu(host, CircleMenu.Category.OTHER);
+		RingMenuSteps.RingMenu(host, CircleMenu.Category.OTHER);
 		Assert.True(host.RunUntilState("Etc", 600));
 		host.Step(60);
 		Tap(host, banner);

@@ -14,7 +14,7 @@ public class PilotEvolutionTests
 	static void OpenPromotion(GameHost host, int pilotId)
 	{
 		MissionPath.LogIn(host);
-		JobSteps.RingMenu(host, CircleMenu.Category.UNIT);
+		RingMenuSteps.RingMenu(host, CircleMenu.Category.UNIT);
 		Assert.True(host.RunUntilState("Unit", 300));
 		host.Step(40);
 		Assert.True(host.TapCollision("UnitItem1"));

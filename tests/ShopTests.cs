@@ -18,7 +18,7 @@ public class ShopTests
 			MissionPath.LogIn(host);
 			int jewel = player.Jewel;
 			int drinks = GameServer.State.ItemCount(player, energyItem);
-			JobSteps.RingMenu(host, CircleMenu.Category.SHOP);
+			RingMenuSteps.RingMenu(host, CircleMenu.Category.SHOP);
 			Assert.True(host.RunUntilState("ShopMenu", 300));
 			Assert.True(host.RunUntilCollision("banner2", 300));
 			host.Step(60);
@@ -78,7 +78,7 @@ public class ShopTests
 			// the day's login bonus may have added some: still fewer than twice the price
 			int jewel = player.Jewel;
 			Assert.True(jewel < 2 * cost);
-			JobSteps.RingMenu(host, CircleMenu.Category.SHOP);
+			RingMenuSteps.RingMenu(host, CircleMenu.Category.SHOP);
 			Assert.True(host.RunUntilState("ShopMenu", 300));
 			Assert.True(host.RunUntilCollision("banner1", 300));
 			host.Step(60);

@@ -28,7 +28,7 @@ public class UnitPartyTests
 	static void OpenParty(GameHost host)
 	{
 		MissionPath.LogIn(host);
-		JobSteps.RingMenu(host, CircleMenu.Category.UNIT);
+		RingMenuSteps.RingMenu(host, CircleMenu.Category.UNIT);
 		Assert.True(host.RunUntilState("Unit", 300));
 		host.Step(40);
 		Assert.True(host.TapCollision("UnitItem0"));

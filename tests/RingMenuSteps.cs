@@ -3,7 +3,7 @@ using GameHostApp;
 using UnityEngine;
 
 // The ring menu, as the tests at home open it.
-static class JobSteps
+static class RingMenuSteps
 {
 	/// <summary>
 	/// Opens the ring menu (a touch near its closed button) and taps the icon of a category: the ring takes the
