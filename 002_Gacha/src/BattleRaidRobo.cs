@@ -386,7 +386,7 @@ public class BattleRaidRobo : BattleRobo
 
         // 移動系
         m_navGoalRadius = NavGoalRadius;
-        m_stunGauge = (float)StunMax;
+        m_stunGauge = StunMax;
 
         TouchCol = RoboModel.TouchCol;
         CenterTrans = RoboModel.SpineTrans;

@@ -681,7 +681,7 @@ public class CircleMenu : MonoBehaviour
 							{
 								// In tutorial mode the drag is capped at one slot (35 degrees) in
 								// the positive direction only.
-								deg = Mathf.Min(deg, (int)CIRCLE_ANGLE);
+								deg = Mathf.Min(deg, CIRCLE_ANGLE);
 							}
 							
 							if( m_TouchCategory != Category.NONE )

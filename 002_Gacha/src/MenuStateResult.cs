@@ -1643,7 +1643,7 @@ public class MenuStateResult : MenuStateBase
 			
 			// Counting speed is the number of decimal digits of the experience: 1234 counts 4 per
 			// frame. Zero experience gives speed 0, so the count ends at once.
-			m_ExpAnim = new AcquisitionAnim(up_exp, 0, (up_exp==0)? 0 : ((int)Math.Log10((double)up_exp))+1);
+			m_ExpAnim = new AcquisitionAnim(up_exp, 0, (up_exp==0)? 0 : ((int)Math.Log10(up_exp))+1);
 			
 			m_Complete = false;
 			
@@ -2077,7 +2077,7 @@ public class MenuStateResult : MenuStateBase
 			m_BeforeMoney = UserStatusManager.GetUserMoney();
 			// Money counts by its digit count per frame, like pilot experience; player experience
 			// always counts 1 per frame.
-			m_MoneyAnim = new AcquisitionAnim( up_money, 0, (up_money==0)? 0 : ((int)Math.Log10((double)up_money))+1 );
+			m_MoneyAnim = new AcquisitionAnim( up_money, 0, (up_money==0)? 0 : ((int)Math.Log10(up_money))+1 );
 			m_ExpAnim = new AcquisitionAnim( up_exp, 0, 1 );
 			
 			m_TotalExp = int.Parse(UserStatusManager.Get().total_exp);

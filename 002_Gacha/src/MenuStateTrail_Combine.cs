@@ -1195,7 +1195,7 @@ internal class MenuStateTrail_Combine : MenuStateBase
 		{
 			if( m_PhaseSub != SubPhase.SELECT ){	return; }
 
-			MenuSprite msprite				= (MenuSprite)sprite.GetComponent<MenuSprite>();
+			MenuSprite msprite				= sprite.GetComponent<MenuSprite>();
 			if( msprite.GetCollisionName() == COL_CLEAR ){
 				// The clear button only animates when there is something to clear.
 				if( m_Parent.m_SozaiSelectIdxList.Count > 0 ){
@@ -1214,7 +1214,7 @@ internal class MenuStateTrail_Combine : MenuStateBase
 		{	
 			if( m_PhaseSub != SubPhase.SELECT ){	return; }
 
-			MenuSprite msprite				= (MenuSprite)sprite.GetComponent<MenuSprite>();
+			MenuSprite msprite				= sprite.GetComponent<MenuSprite>();
 			
 			if( msprite.GetCollisionName() == COL_CLEAR ){
 				if( m_Parent.m_SozaiSelectIdxList.Count > 0 ){
@@ -1346,11 +1346,11 @@ internal class MenuStateTrail_Combine : MenuStateBase
 				return;
 			}
 
-			int key			= (int)item.data[43];
+			int key			= item.data[43];
 			// 選択可能な時だけ選択肢に入れる
 			if( key == (int)DrawItem.SELECTABLE.CAN || ( (int)DrawItem.SELECTABLE.ALREADY_SELECT_NUMBER <= key && key <= (int)DrawItem.SELECTABLE.ALREADY_SELECT_NUMBER_END ) ){
 				// 素材機選択.
-				SelectListItem( itemData, (int)item.data[42] );
+				SelectListItem( itemData, item.data[42] );
 				
 				// 素材機選択状態の表示を更新して、経験値が来る場所と消費する場所を更新
 				m_MenuListRobo.UpdateDrawItemList(false);
@@ -2542,7 +2542,7 @@ internal class MenuStateTrail_Combine : MenuStateBase
 			case COL_START:
 			case COL_CLEAR:
 				// 開始ボタンとか
-				MenuSprite msprite	= (MenuSprite)sprite.GetComponent<MenuSprite>();
+				MenuSprite msprite	= sprite.GetComponent<MenuSprite>();
 				msprite.Play( 10, 13, false );
 				break;
 				
@@ -2572,7 +2572,7 @@ internal class MenuStateTrail_Combine : MenuStateBase
 			case COL_START:
 			case COL_CLEAR:
 				// 見えるやつらは見えるなりの動作ありで.
-				MenuSprite msprite	= (MenuSprite)sprite.GetComponent<MenuSprite>();
+				MenuSprite msprite	= sprite.GetComponent<MenuSprite>();
 				msprite.Play( 14, 19, false );
 				break;
 				
@@ -2645,7 +2645,7 @@ internal class MenuStateTrail_Combine : MenuStateBase
 				return;
 			}
 			
-			MenuSprite msprite	= (MenuSprite)sprite.GetComponent<MenuSprite>();
+			MenuSprite msprite	= sprite.GetComponent<MenuSprite>();
 			msprite.Play( 10, 13, false );
 		}
 		
@@ -2655,7 +2655,7 @@ internal class MenuStateTrail_Combine : MenuStateBase
 				return;
 			}
 			
-			MenuSprite msprite	= (MenuSprite)sprite.GetComponent<MenuSprite>();
+			MenuSprite msprite	= sprite.GetComponent<MenuSprite>();
 			msprite.Play( 14, 19, false );
 			
 			if(state != TouchScreen.TouchState.Ended) {
@@ -3318,8 +3318,8 @@ internal class MenuStateTrail_Combine : MenuStateBase
 					// The icons follow the "card" part's bounds, scaled against a 99 by 122 base
 					// card. Below full height they move to the Default layer so they draw behind
 					// the "Top" effects.
-					float		 		scale_x = (float)w / 99.0f;
-					float		 		scale_y = (float)h / 122.0f;
+					float		 		scale_x = w / 99.0f;
+					float		 		scale_y = h / 122.0f;
 					float		 		order_z = -scale_y * 2;
 					
 					if(scale_y < 1.0f) {
@@ -3331,7 +3331,7 @@ internal class MenuStateTrail_Combine : MenuStateBase
 						UtilityFunc.SetLayerRecursively(m_AnimSozaiCardEff[i].gameObject, LayerMask.NameToLayer("Top") );
 					}
 					
-					m_AnimSozaiCardIcon[i].transform.localPosition	= new Vector3((float)x, (float)y, order_z );
+					m_AnimSozaiCardIcon[i].transform.localPosition	= new Vector3(x, y, order_z );
 					m_AnimSozaiCardIcon[i].transform.localScale	= new Vector3(scale_x, scale_y, 1.0f);
 					m_AnimSozaiCardEff[i].transform.localPosition		= new Vector3( 0.0f, 0.0f, order_z - 5.0f );
 				}
@@ -3433,7 +3433,7 @@ internal class MenuStateTrail_Combine : MenuStateBase
 			}
 			
 			if( need ){
-				MenuSprite msprite		= (MenuSprite)sprite.GetComponent<MenuSprite>();
+				MenuSprite msprite		= sprite.GetComponent<MenuSprite>();
 				msprite.Play( 10, 15, false );
 			}
 		}
@@ -3446,7 +3446,7 @@ internal class MenuStateTrail_Combine : MenuStateBase
 				// 合成状態.
 			case SubPhase.EXEC:
 				if( m_AnmState < 3 ){
-					MenuSprite msprite		= (MenuSprite)sprite.GetComponent<MenuSprite>();
+					MenuSprite msprite		= sprite.GetComponent<MenuSprite>();
 					msprite.Play( -1, 19, false );
 					
 					if(state != TouchScreen.TouchState.Ended) {
@@ -3481,7 +3481,7 @@ internal class MenuStateTrail_Combine : MenuStateBase
 				// 合成結果表示.
 			case SubPhase.RESULT:
 				if( m_ResultState < ResultState.SKILL_CHECK ){
-					MenuSprite msprite		= (MenuSprite)sprite.GetComponent<MenuSprite>();
+					MenuSprite msprite		= sprite.GetComponent<MenuSprite>();
 					msprite.Play( -1, 19, false );
 					if(state != TouchScreen.TouchState.Ended) {
 						return;

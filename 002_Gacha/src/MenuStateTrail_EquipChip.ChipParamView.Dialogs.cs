@@ -25,8 +25,8 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
             foreach (FontColor color in Enum.GetValues(typeof(FontColor))) {
                 //  フォントマテリアルはMenuTextのものを流用しているが、
                 //  例外対応用に仮作成するローカルゲームオブジェクトをここで即破棄
-                GameObject local = (GameObject) MenuSceneBase.InstantiateMenuText();
-                m_FontMaterial[color] = new Material(((MeshRenderer)local.transform.FindChild("Text").GetComponent<MeshRenderer>()).material);
+                GameObject local = MenuSceneBase.InstantiateMenuText();
+                m_FontMaterial[color] = new Material(local.transform.FindChild("Text").GetComponent<MeshRenderer>().material);
                 UnityEngine.Object.Destroy(local);
                 switch (color) {
                     case FontColor.White:

@@ -16,8 +16,8 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
         GameData.SetLastIsIconList(this.m_MenuListChip.GetIsIconList());
       }
       this.m_MenuListChip.Destroy();
-      Object.Destroy((Object) this.m_Root);
-      this.m_Root = (GameObject) null;
+      Object.Destroy(this.m_Root);
+      this.m_Root = null;
       this.m_SortDialog.Destroy();
       this.m_MenuListBtn.Destroy();
     }
@@ -27,10 +27,10 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
       if (black)
       {
         this.m_BlackPlate.SetVisible(true);
-        iTween.FadeTo(this.m_BlackPlate.gameObject, iTween.Hash((object) "alpha", (object) 0.8f, (object) "time", (object) 0.2f));
+        iTween.FadeTo(this.m_BlackPlate.gameObject, iTween.Hash("alpha", 0.8f, "time", 0.2f));
       }
       else
-        iTween.FadeTo(this.m_BlackPlate.gameObject, iTween.Hash((object) "alpha", (object) 0f, (object) "time", (object) 0.2f));
+        iTween.FadeTo(this.m_BlackPlate.gameObject, iTween.Hash("alpha", 0f, "time", 0.2f));
     }
 
     /// <summary>
@@ -61,7 +61,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
             if (this.m_ChipSelectNotSelectDialog != null)
             {
               this.m_ChipSelectNotSelectDialog.Destroy();
-              this.m_ChipSelectNotSelectDialog = (MenuStateTrail_EquipChip.ChipSelectNotSelectDialog) null;
+              this.m_ChipSelectNotSelectDialog = null;
             }
             // intList1 collects the condition ids that block this chip, intList2 the type ids of
             // chips already attached, and intList3 the type ids of the other chips picked in this
@@ -73,7 +73,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
             {
               if (data.attachChipId != 0)
               {
-                M_custom_tip m_custom_tip = (M_custom_tip) null;
+                M_custom_tip m_custom_tip = null;
                 // A slot still waiting on a limit-break swap holds its chip in limit_temp, so the
                 // type comes from there and not from the slot's own id. Slots in any other state
                 // add no type.
@@ -81,7 +81,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
                 {
                   m_custom_tip = ChipTable.Get(this.m_Parent.m_TrailSlot.limit_temp.attachChipId);
                   if (!this.m_Parent.m_IsLimitChipChange)
-                    Debug.LogWarning((object) "ERROR: 通常のチップ選択に換装途中のレベル限界突破チップが紛れています !!!!!");
+                    Debug.LogWarning("ERROR: 通常のチップ選択に換装途中のレベル限界突破チップが紛れています !!!!!");
                 }
                 else if (data.slotState == MenuStateTrail_EquipChip.SLOT_STATE.EQUIPED)
                   m_custom_tip = ChipTable.Get(data.attachChipId);
@@ -166,7 +166,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
             if (this.m_ChipSelectNotMaximumDialog != null)
             {
               this.m_ChipSelectNotMaximumDialog.Destroy();
-              this.m_ChipSelectNotMaximumDialog = (MenuStateTrail_EquipChip.ChipSelectNotMaximumDialog) null;
+              this.m_ChipSelectNotMaximumDialog = null;
             }
             M_custom_tip check_chip = ChipTable.Get(UserHasChipManager.Get(this.m_Parent.m_TrailSlot.selectUserId[this.m_Parent.m_TrailSlot.selectIdx]).custom_tip_id);
             bool flag = false;
@@ -206,7 +206,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
             if (this.m_ChipSelectNotTakeoffDialog != null)
             {
               this.m_ChipSelectNotTakeoffDialog.Destroy();
-              this.m_ChipSelectNotTakeoffDialog = (MenuStateTrail_EquipChip.ChipSelectNotTakeoffDialog) null;
+              this.m_ChipSelectNotTakeoffDialog = null;
             }
             M_custom_tip chip = ChipTable.Get(UserHasChipManager.Get(this.m_Parent.m_TrailSlot.selectUserId[this.m_Parent.m_TrailSlot.selectIdx]).custom_tip_id);
             // Only chips of type 8 ask for extra confirmation here. Other chips go straight to
@@ -367,9 +367,9 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
       // Shows picked/free slots, for example 2/(5 - 3 equipped) gives "2/3". A limit-break swap
       // always allows exactly 1.
       if (!this.m_Parent.m_IsLimitChipChange)
-        this.m_TextParam[0] = selectNum.ToString() + "/" + (object) (this.m_Parent.m_TrailSlot.slotLimit - this.m_Parent.m_TrailSlot.GetEquipNum());
+        this.m_TextParam[0] = selectNum.ToString() + "/" + (this.m_Parent.m_TrailSlot.slotLimit - this.m_Parent.m_TrailSlot.GetEquipNum());
       else
-        this.m_TextParam[0] = selectNum.ToString() + "/" + (object) 1;
+        this.m_TextParam[0] = selectNum.ToString() + "/" + 1;
       // Total cost is rebuilt from scratch on every call from all picked chips. Chips that are not
       // found in the table add nothing.
       this.m_Parent.m_UseMoney = 0;
@@ -435,7 +435,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
     {
       if (this.m_PhaseSub != MenuStateTrail_EquipChip.Phase_SelectSozaiChip.SubPhase.SELECT)
         return;
-      MenuSprite component = ((Component) sprite).GetComponent<MenuSprite>();
+      MenuSprite component = sprite.GetComponent<MenuSprite>();
       // The clear button shows no press feedback and takes no action while nothing is picked.
       if (component.GetCollisionName() == "col_selectsozai_clear" && this.m_Parent.m_TrailSlot.GetSelectNum() <= 0)
         return;
@@ -446,7 +446,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
     {
       if (this.m_PhaseSub != MenuStateTrail_EquipChip.Phase_SelectSozaiChip.SubPhase.SELECT)
         return;
-      MenuSprite component = ((Component) sprite).GetComponent<MenuSprite>();
+      MenuSprite component = sprite.GetComponent<MenuSprite>();
       if (component.GetCollisionName() == "col_selectsozai_clear" && this.m_Parent.m_TrailSlot.GetSelectNum() <= 0)
         return;
       component.Play(-1, 19, false);

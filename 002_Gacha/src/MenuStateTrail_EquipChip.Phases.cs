@@ -504,7 +504,7 @@ public partial class ChipParamView{
         param.transform.parent = m_Main.transform;
         // Rows are spaced 25 units apart from y = -410, so rows 0 to 3 sit at -410, -435, -460 and
         // -485. Only the first two rows are kept as fields.
-        param.transform.localPosition = new Vector3(-275.0f, (int)(-410-i*25), -100.0f);
+        param.transform.localPosition = new Vector3(-275.0f, -410-i*25, -100.0f);
         param.SetCharacterSize(9.0f);
         param.SetAnchor(TextAnchor.MiddleLeft);
         param.SetText(string.Empty);

@@ -620,9 +620,9 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 			case MenuStateTrail_EquipChip.Phase_EquipChipMain.ResultState.START:
 				// The shown values start from the base stats, and their maximums start equal to
 				// them.
-				this.m_ViewHp = (float)this.m_BaseHp;
-				this.m_ViewAtk = (float)this.m_BaseAtk;
-				this.m_ViewSpd = (float)this.m_BaseSpd;
+				this.m_ViewHp = this.m_BaseHp;
+				this.m_ViewAtk = this.m_BaseAtk;
+				this.m_ViewSpd = this.m_BaseSpd;
 				this.m_ViewMaxLevelMax = UserHasTrailKriegerManager.GetMaxLevel(int.Parse(this.m_Parent.m_BaseRoboData.user_trail_id));
 				this.m_ViewHpMax = (int)this.m_ViewHp;
 				this.m_ViewAtkMax = (int)this.m_ViewAtk;
@@ -643,9 +643,9 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 			if (this.m_ResultState != MenuStateTrail_EquipChip.Phase_EquipChipMain.ResultState.FINISH && TouchScreen.Instance.GetTouchState(0) == TouchScreen.TouchState.Ended)
 			{
 				this.UpdateResultParam();
-				this.m_ViewHp = (float)this.m_ViewHpMax;
-				this.m_ViewAtk = (float)this.m_ViewAtkMax;
-				this.m_ViewSpd = (float)this.m_ViewSpdMax;
+				this.m_ViewHp = this.m_ViewHpMax;
+				this.m_ViewAtk = this.m_ViewAtkMax;
+				this.m_ViewSpd = this.m_ViewSpdMax;
 				this.m_ResultState = MenuStateTrail_EquipChip.Phase_EquipChipMain.ResultState.FINISH;
 			}
 			// The text is refreshed every frame, including the frame where a tap snaps the values.

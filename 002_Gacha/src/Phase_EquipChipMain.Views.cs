@@ -485,7 +485,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 				paramValue += (int)UserHasTrailKriegerManager.GetChipUpValue(m_Parent.m_BaseRoboData, chipUpValue);
 				string paramString = paramValue.ToString();
 				paramText.transform.parent = parent.transform;
-				paramText.transform.localPosition = new UnityEngine.Vector3(520f, (float)(252 - 34 * j), -100f);
+				paramText.transform.localPosition = new UnityEngine.Vector3(520f, 252 - 34 * j, -100f);
 				paramText.SetAnchor(UnityEngine.TextAnchor.MiddleCenter);
 				paramText.SetAlignment(UnityEngine.TextAlignment.Center);
 				paramText.SetText(paramString);
@@ -616,7 +616,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 		/// </summary>
 		private UnityEngine.Vector3 GetSozaiPos(int slot_idx, float ofs_z = 0f)
 		{
-			return new UnityEngine.Vector3((float)((slot_idx % 3 - 1) * 180 + 80) - 90f, (float)(slot_idx / 3 * -160 - 40), -100f + ofs_z);
+			return new UnityEngine.Vector3((slot_idx % 3 - 1) * 180 + 80 - 90f, slot_idx / 3 * -160 - 40, -100f + ofs_z);
 		}
 
 		private void UpdateBtnState()
