@@ -581,7 +581,7 @@ public class CircleMenu : MonoBehaviour
 									// 決定できていたら決定アニメを再生
 									if( m_TouchCategory == m_ActiveCategory )
 									{
-										m_MenuActiveIcon.Play( ANGLE_OFFSET, 39, false );
+										m_MenuActiveIcon.Play( 20, 39, false );
 										m_DecideWait = Time.realtimeSinceStartup;
 									}
 									
@@ -681,7 +681,7 @@ public class CircleMenu : MonoBehaviour
 							{
 								// In tutorial mode the drag is capped at one slot (35 degrees) in
 								// the positive direction only.
-								deg = Mathf.Min(deg, (int)CIRCLE_ANGLE);
+								deg = Mathf.Min(deg, CIRCLE_ANGLE);
 							}
 							
 							if( m_TouchCategory != Category.NONE )

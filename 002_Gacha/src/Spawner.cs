@@ -115,8 +115,7 @@ public class Spawner : MonoBehaviour
 				}
 			}
 		}
-		GameObject created = Instantiate( prefab, position, rotation ) as GameObject;
-		return created;
+		return Instantiate( prefab, position, rotation ) as GameObject;
 	}
 
 	/// <summary>

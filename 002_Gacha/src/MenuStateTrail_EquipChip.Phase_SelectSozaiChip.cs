@@ -16,8 +16,8 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
         GameData.SetLastIsIconList(this.m_MenuListChip.GetIsIconList());
       }
       this.m_MenuListChip.Destroy();
-      Object.Destroy((Object) this.m_Root);
-      this.m_Root = (GameObject) null;
+      Object.Destroy(this.m_Root);
+      this.m_Root = null;
       this.m_SortDialog.Destroy();
       this.m_MenuListBtn.Destroy();
     }
@@ -27,10 +27,10 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
       if (black)
       {
         this.m_BlackPlate.SetVisible(true);
-        iTween.FadeTo(this.m_BlackPlate.gameObject, iTween.Hash((object) "alpha", (object) 0.8f, (object) "time", (object) 0.2f));
+        iTween.FadeTo(this.m_BlackPlate.gameObject, iTween.Hash("alpha", 0.8f, "time", 0.2f));
       }
       else
-        iTween.FadeTo(this.m_BlackPlate.gameObject, iTween.Hash((object) "alpha", (object) 0f, (object) "time", (object) 0.2f));
+        iTween.FadeTo(this.m_BlackPlate.gameObject, iTween.Hash("alpha", 0f, "time", 0.2f));
     }
 
     /// <summary>
@@ -61,7 +61,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
             if (this.m_ChipSelectNotSelectDialog != null)
             {
               this.m_ChipSelectNotSelectDialog.Destroy();
-              this.m_ChipSelectNotSelectDialog = (MenuStateTrail_EquipChip.ChipSelectNotSelectDialog) null;
+              this.m_ChipSelectNotSelectDialog = null;
             }
             // intList1 collects the condition ids that block this chip, intList2 the type ids of
             // chips already attached, and intList3 the type ids of the other chips picked in this
@@ -73,7 +73,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
             {
               if (data.attachChipId != 0)
               {
-                M_custom_tip m_custom_tip = (M_custom_tip) null;
+                M_custom_tip m_custom_tip = null;
                 // A slot still waiting on a limit-break swap holds its chip in limit_temp, so the
                 // type comes from there and not from the slot's own id. Slots in any other state
                 // add no type.
@@ -81,7 +81,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
                 {
                   m_custom_tip = ChipTable.Get(this.m_Parent.m_TrailSlot.limit_temp.attachChipId);
                   if (!this.m_Parent.m_IsLimitChipChange)
-                    Debug.LogWarning((object) "ERROR: 通常のチップ選択に換装途中のレベル限界突破チップが紛れています !!!!!");
+                    Debug.LogWarning("ERROR: 通常のチップ選択に換装途中のレベル限界突破チップが紛れています !!!!!");
                 }
                 else if (data.slotState == MenuStateTrail_EquipChip.SLOT_STATE.EQUIPED)
                   m_custom_tip = ChipTable.Get(data.attachChipId);
@@ -149,7 +149,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
             if (this.m_ChipSelectNotSelectDialog.select != MenuStateTrail_EquipChip.EquipChipDialogBase.SELECT.NONE)
             {
               this.m_ChipSelectNotSelectDialog.Close();
-              this.SetSelectDialogStateNext(MenuStateTrail_EquipChip.Phase_SelectSozaiChip.SelectDialogState.FAILED, m_SozaiChipMax);
+              this.SetSelectDialogStateNext(MenuStateTrail_EquipChip.Phase_SelectSozaiChip.SelectDialogState.FAILED, 10);
               break;
             }
             break;
@@ -166,7 +166,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
             if (this.m_ChipSelectNotMaximumDialog != null)
             {
               this.m_ChipSelectNotMaximumDialog.Destroy();
-              this.m_ChipSelectNotMaximumDialog = (MenuStateTrail_EquipChip.ChipSelectNotMaximumDialog) null;
+              this.m_ChipSelectNotMaximumDialog = null;
             }
             M_custom_tip check_chip = ChipTable.Get(UserHasChipManager.Get(this.m_Parent.m_TrailSlot.selectUserId[this.m_Parent.m_TrailSlot.selectIdx]).custom_tip_id);
             bool flag = false;
@@ -189,9 +189,9 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
             {
               this.m_ChipSelectNotMaximumDialog.Close();
               if (this.m_ChipSelectNotMaximumDialog.select == MenuStateTrail_EquipChip.EquipChipDialogBase.SELECT.DECIDE)
-                this.SetSelectDialogStateNext(MenuStateTrail_EquipChip.Phase_SelectSozaiChip.SelectDialogState.CHECK_TAKEOFF, m_SozaiChipMax);
+                this.SetSelectDialogStateNext(MenuStateTrail_EquipChip.Phase_SelectSozaiChip.SelectDialogState.CHECK_TAKEOFF, 10);
               else
-                this.SetSelectDialogStateNext(MenuStateTrail_EquipChip.Phase_SelectSozaiChip.SelectDialogState.FAILED, m_SozaiChipMax);
+                this.SetSelectDialogStateNext(MenuStateTrail_EquipChip.Phase_SelectSozaiChip.SelectDialogState.FAILED, 10);
             }
           }
           else if (this.m_ChipSelectNotMaximumDialog == null)
@@ -206,7 +206,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
             if (this.m_ChipSelectNotTakeoffDialog != null)
             {
               this.m_ChipSelectNotTakeoffDialog.Destroy();
-              this.m_ChipSelectNotTakeoffDialog = (MenuStateTrail_EquipChip.ChipSelectNotTakeoffDialog) null;
+              this.m_ChipSelectNotTakeoffDialog = null;
             }
             M_custom_tip chip = ChipTable.Get(UserHasChipManager.Get(this.m_Parent.m_TrailSlot.selectUserId[this.m_Parent.m_TrailSlot.selectIdx]).custom_tip_id);
             // Only chips of type 8 ask for extra confirmation here. Other chips go straight to
@@ -222,9 +222,9 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
             {
               this.m_ChipSelectNotTakeoffDialog.Close();
               if (this.m_ChipSelectNotTakeoffDialog.select == MenuStateTrail_EquipChip.EquipChipDialogBase.SELECT.DECIDE)
-                this.SetSelectDialogStateNext(MenuStateTrail_EquipChip.Phase_SelectSozaiChip.SelectDialogState.FINISH, m_SozaiChipMax);
+                this.SetSelectDialogStateNext(MenuStateTrail_EquipChip.Phase_SelectSozaiChip.SelectDialogState.FINISH, 10);
               else
-                this.SetSelectDialogStateNext(MenuStateTrail_EquipChip.Phase_SelectSozaiChip.SelectDialogState.FAILED, m_SozaiChipMax);
+                this.SetSelectDialogStateNext(MenuStateTrail_EquipChip.Phase_SelectSozaiChip.SelectDialogState.FAILED, 10);
             }
           }
           else if (this.m_ChipSelectNotTakeoffDialog == null)
@@ -269,12 +269,12 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 
     /// <summary>
     /// True when the timer id for the robot's current skill level is already at or above
-    /// m_SozaiChipMax.
+    /// GameDefine.TRAIL_SKILL_TIMER_LEVEL_MAX.
     /// </summary>
     private bool CheckConditionMaximumSkillTimer(T_user_has_robot user_robo, M_robot robo)
     {
       M_skill_level skillLevel = TrailSkillTable.GetSkillLevel(robo.skill_id, user_robo.skill_level);
-      return int.Parse(skillLevel.skill_timer_id) >= m_SozaiChipMax;
+      return int.Parse(skillLevel.skill_timer_id) >= GameDefine.TRAIL_SKILL_TIMER_LEVEL_MAX;
     }
 
     /// <summary>
@@ -317,15 +317,15 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 
     private bool CheckWithoutWasteSkillLevel(T_user_has_robot user_robo, M_custom_tip check_chip)
     {
-      // Skill level with chips plus this chip's skill-level bonus is compared against a fixed cap
-      // of 13. Example: 11 + 3 = 14 > 13 warns.
-      return UserHasTrailKriegerManager.GetSkillLevelWithChip(user_robo) + UserHasChipManager.GetChipValueInt(check_chip, UserHasChipManager.ChipUpValue.SKILL_LEVEL) > 13;
+      // Skill level with chips plus this chip's skill-level bonus is compared against the skill-level cap
+      // GameDefine.TRAIL_SKILL_SKILL_LEVEL_MAX (13). Example: 11 + 3 = 14 > 13 warns.
+      return UserHasTrailKriegerManager.GetSkillLevelWithChip(user_robo) + UserHasChipManager.GetChipValueInt(check_chip, UserHasChipManager.ChipUpValue.SKILL_LEVEL) > GameDefine.TRAIL_SKILL_SKILL_LEVEL_MAX;
     }
 
     private bool CheckWithoutWasteSkillTimer(T_user_has_robot user_robo, M_custom_tip check_chip)
     {
-      // Same test for the skill timer, with m_SozaiChipMax as the cap.
-      return UserHasTrailKriegerManager.GetSkillTimerWithChip(user_robo) + UserHasChipManager.GetChipValueInt(check_chip, UserHasChipManager.ChipUpValue.SKILL_TIMER) > m_SozaiChipMax;
+      // Same test for the skill timer, with GameDefine.TRAIL_SKILL_TIMER_LEVEL_MAX as the cap.
+      return UserHasTrailKriegerManager.GetSkillTimerWithChip(user_robo) + UserHasChipManager.GetChipValueInt(check_chip, UserHasChipManager.ChipUpValue.SKILL_TIMER) > GameDefine.TRAIL_SKILL_TIMER_LEVEL_MAX;
     }
 
     /// <summary>
@@ -367,9 +367,9 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
       // Shows picked/free slots, for example 2/(5 - 3 equipped) gives "2/3". A limit-break swap
       // always allows exactly 1.
       if (!this.m_Parent.m_IsLimitChipChange)
-        this.m_TextParam[0] = selectNum.ToString() + "/" + (object) (this.m_Parent.m_TrailSlot.slotLimit - this.m_Parent.m_TrailSlot.GetEquipNum());
+        this.m_TextParam[0] = selectNum.ToString() + "/" + (this.m_Parent.m_TrailSlot.slotLimit - this.m_Parent.m_TrailSlot.GetEquipNum());
       else
-        this.m_TextParam[0] = selectNum.ToString() + "/" + (object) 1;
+        this.m_TextParam[0] = selectNum.ToString() + "/" + 1;
       // Total cost is rebuilt from scratch on every call from all picked chips. Chips that are not
       // found in the table add nothing.
       this.m_Parent.m_UseMoney = 0;
@@ -404,7 +404,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 
     private void ListSwitchBeganProc(MenuSpriteBase sprite)
     {
-      this.m_MenuListBtn.m_Btn[2].Play(m_SozaiChipMax, 15, false);
+      this.m_MenuListBtn.m_Btn[2].Play(10, 15, false);
     }
 
     private void ListSwitchEndedProc(MenuSpriteBase sprite, TouchScreen.TouchState state)
@@ -418,7 +418,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 
     private void ListSortBeganProc(MenuSpriteBase sprite)
     {
-      this.m_MenuListBtn.m_Btn[1].Play(m_SozaiChipMax, 15, false);
+      this.m_MenuListBtn.m_Btn[1].Play(10, 15, false);
     }
 
     private void ListSortEndedProc(MenuSpriteBase sprite, TouchScreen.TouchState state)
@@ -435,18 +435,18 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
     {
       if (this.m_PhaseSub != MenuStateTrail_EquipChip.Phase_SelectSozaiChip.SubPhase.SELECT)
         return;
-      MenuSprite component = ((Component) sprite).GetComponent<MenuSprite>();
+      MenuSprite component = sprite.GetComponent<MenuSprite>();
       // The clear button shows no press feedback and takes no action while nothing is picked.
       if (component.GetCollisionName() == "col_selectsozai_clear" && this.m_Parent.m_TrailSlot.GetSelectNum() <= 0)
         return;
-      component.Play(m_SozaiChipMax, 15, false);
+      component.Play(10, 15, false);
     }
 
     private void TouchEndedProc(MenuSpriteBase sprite, TouchScreen.TouchState state)
     {
       if (this.m_PhaseSub != MenuStateTrail_EquipChip.Phase_SelectSozaiChip.SubPhase.SELECT)
         return;
-      MenuSprite component = ((Component) sprite).GetComponent<MenuSprite>();
+      MenuSprite component = sprite.GetComponent<MenuSprite>();
       if (component.GetCollisionName() == "col_selectsozai_clear" && this.m_Parent.m_TrailSlot.GetSelectNum() <= 0)
         return;
       component.Play(-1, 19, false);
