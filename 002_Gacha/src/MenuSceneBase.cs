@@ -68,23 +68,23 @@ public class MenuSceneBase : MonoBehaviour
 		{
 			return;
 		}
-		float num = width / height;
-		float num2 = (float)Screen.width / Screen.height;
-		float num3 = num2 / num;
+		float designAspect = width / height;
+		float screenAspect = (float)Screen.width / Screen.height;
+		float viewRatio = screenAspect / designAspect;
 		Rect rect = new Rect(0f, 0f, 1f, 1f);
-		if (1f > num3)
+		if (1f > viewRatio)
 		{
 			rect.x = 0f;
 			rect.width = 1f;
-			rect.y = (1f - num3) / 2f;
-			rect.height = num3;
+			rect.y = (1f - viewRatio) / 2f;
+			rect.height = viewRatio;
 		}
 		else
 		{
 			// A wider screen inverts the ratio and narrows the view horizontally instead, centred.
-			num3 = 1f / num3;
-			rect.x = (1f - num3) / 2f;
-			rect.width = num3;
+			viewRatio = 1f / viewRatio;
+			rect.x = (1f - viewRatio) / 2f;
+			rect.width = viewRatio;
 			rect.y = 0f;
 			rect.height = 1f;
 		}
@@ -258,9 +258,9 @@ public class MenuSceneBase : MonoBehaviour
 		GameObject gameObject = InstantiateMenuPlane();
 		gameObject.transform.parent = root.transform;
 		gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
-		MenuPlane component = gameObject.GetComponent<MenuPlane>();
-		component.SetTexture(tex);
-		component.SetSsce(ssce, cell);
+		MenuPlane plane = gameObject.GetComponent<MenuPlane>();
+		plane.SetTexture(tex);
+		plane.SetSsce(ssce, cell);
 		return gameObject;
 	}
 
@@ -269,9 +269,9 @@ public class MenuSceneBase : MonoBehaviour
 		GameObject gameObject = InstantiateMenuPlane();
 		gameObject.transform.parent = root.transform;
 		gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
-		MenuPlane component = gameObject.GetComponent<MenuPlane>();
-		component.SetTexture(tex, mask);
-		component.SetSsce(ssce, cell);
+		MenuPlane plane = gameObject.GetComponent<MenuPlane>();
+		plane.SetTexture(tex, mask);
+		plane.SetSsce(ssce, cell);
 		return gameObject;
 	}
 
@@ -284,8 +284,8 @@ public class MenuSceneBase : MonoBehaviour
 		}
 		// Fixed position near the centre of a 640 by 1136 layout, in front of most menu parts.
 		gameObject.transform.localPosition = new Vector3(319f, -568f, -900f);
-		MenuSprite component = gameObject.GetComponent<MenuSprite>();
-		component.ChangeAnime("UI/Loading/assets/pw_loading_anime_1_ssa", 0);
+		MenuSprite sprite = gameObject.GetComponent<MenuSprite>();
+		sprite.ChangeAnime("UI/Loading/assets/pw_loading_anime_1_ssa", 0);
 		return gameObject;
 	}
 
@@ -347,9 +347,9 @@ public class MenuSceneBase : MonoBehaviour
 	{
 		if (is_child)
 		{
-			foreach (Transform item in root.transform)
+			foreach (Transform child in root.transform)
 			{
-				SetLayer(item.gameObject, layer);
+				SetLayer(child.gameObject, layer);
 			}
 		}
 		root.transform.gameObject.layer = layer;
