@@ -46,10 +46,10 @@ public class PvpStatusManager
 		}
 		// A missing "new_report_count" leaves the previous count untouched rather than resetting
 		// it to zero.
-		JsonData jsonData = json.GetField("new_report_count");
-		if(jsonData != null)
+		JsonData reportCount = json.GetField("new_report_count");
+		if(reportCount != null)
 		{
-			PvpStatusManager.Player.m_NewReportCount = int.Parse(jsonData.ToString());
+			PvpStatusManager.Player.m_NewReportCount = int.Parse(reportCount.ToString());
 		}
 	}
 
@@ -139,12 +139,12 @@ public class PvpStatusManager
 		{
 			// A missing or None-typed "PvpRankingListData" returns early and keeps the old list;
 			// otherwise the list is cleared and rebuilt.
-			JsonData field = JsonDataExtensions.GetField(json, "PvpRankingListData");
-			if(field == null)
+			JsonData rankingList = JsonDataExtensions.GetField(json, "PvpRankingListData");
+			if(rankingList == null)
 			{
 				return;
 			}
-			if(field.GetJsonType() == JsonType.None)
+			if(rankingList.GetJsonType() == JsonType.None)
 			{
 				return;
 			}
@@ -155,65 +155,65 @@ public class PvpStatusManager
 				ranking = new List<PvpStatusManager.RankingData>();
 			}
 			ranking.Clear();
-			int num = 0;
-			int count = field.Count;
-			while(num < count)
+			int index = 0;
+			int count = rankingList.Count;
+			while(index < count)
 			{
-				JsonData jsonData = field[num];
-				if(jsonData != null)
+				JsonData entry = rankingList[index];
+				if(entry != null)
 				{
 					// Null or None-typed entries are skipped, so the list can be shorter than the
 					// JSON array.
-					if(jsonData.GetJsonType() != JsonType.None)
+					if(entry.GetJsonType() != JsonType.None)
 					{
-						JsonData field2;
+						JsonData value;
 						PvpStatusManager.RankingData rankingData = new PvpStatusManager.RankingData();
-						field2 = jsonData.GetField("rank");
-						if(field2 != null && field2.ToString() != null)
+						value = entry.GetField("rank");
+						if(value != null && value.ToString() != null)
 						{
-							rankingData.m_Rank = int.Parse(field2.ToString());
+							rankingData.m_Rank = int.Parse(value.ToString());
 						}
-						field2 = jsonData.GetField("user_name");
-						if(field2 != null && field2.ToString() != null)
+						value = entry.GetField("user_name");
+						if(value != null && value.ToString() != null)
 						{
-							rankingData.m_Name = field2.ToString();
+							rankingData.m_Name = value.ToString();
 						}
-						field2 = jsonData.GetField("robot_id");
-						if(field2 != null && field2.ToString() != null)
+						value = entry.GetField("robot_id");
+						if(value != null && value.ToString() != null)
 						{
-							rankingData.m_TrailId = int.Parse(field2.ToString());
+							rankingData.m_TrailId = int.Parse(value.ToString());
 						}
-						field2 = jsonData.GetField("team_id");
-						if(field2 != null && field2.ToString() != null)
+						value = entry.GetField("team_id");
+						if(value != null && value.ToString() != null)
 						{
 							// team_id is cast straight to TEAM: 0 is NONE, 1 is RED, 2 is BLUE,
 							// and any other number gives an unnamed enum value.
-							rankingData.m_Team = (PvpStatusManager.TEAM)(int.Parse(field2.ToString()));
+							rankingData.m_Team = (PvpStatusManager.TEAM)(int.Parse(value.ToString()));
 						}
-						field2 = jsonData.GetField("vs_level");
-						if(field2 != null && field2.ToString() != null)
+						value = entry.GetField("vs_level");
+						if(value != null && value.ToString() != null)
 						{
-							rankingData.m_VsLevel = int.Parse(field2.ToString());
+							rankingData.m_VsLevel = int.Parse(value.ToString());
 						}
-						field2 = jsonData.GetField("vs_point");
-						if(field2 != null && field2.ToString() != null)
+						value = entry.GetField("vs_point");
+						if(value != null && value.ToString() != null)
 						{
-							rankingData.m_VsPoint = int.Parse(field2.ToString());
+							rankingData.m_VsPoint = int.Parse(value.ToString());
 						}
-						field2 = jsonData.GetField("win_num");
-						if(field2 != null && field2.ToString() != null)
+						value = entry.GetField("win_num");
+						if(value != null && value.ToString() != null)
 						{
-							rankingData.m_Win = int.Parse(field2.ToString());
+							rankingData.m_Win = int.Parse(value.ToString());
 						}
-						field2 = jsonData.GetField("lose_num");
-						if(field2 != null && field2.ToString() != null)
+						value = entry.GetField("lose_num");
+						if(value != null && value.ToString() != null)
 						{
-							rankingData.m_Lose = int.Parse(field2.ToString());
+							rankingData.m_Lose = int.Parse(value.ToString());
 						}
 						ranking.Add(rankingData);
 					}
 				}
-				num++;
+				index++;
 			}
 		}
 	}
@@ -241,12 +241,12 @@ public class PvpStatusManager
 		{
 			// As with rankings, a missing or None-typed "PvpReportListData" keeps the previous
 			// reports, and a present one replaces them all.
-			JsonData field = JsonDataExtensions.GetField(json, "PvpReportListData");
-			if(field == null)
+			JsonData reportList = JsonDataExtensions.GetField(json, "PvpReportListData");
+			if(reportList == null)
 			{
 				return;
 			}
-			if(field.GetJsonType() == JsonType.None)
+			if(reportList.GetJsonType() == JsonType.None)
 			{
 				return;
 			}
@@ -255,43 +255,43 @@ public class PvpStatusManager
 				report = new List<PvpStatusManager.ReportData>();
 			}
 			report.Clear();
-			int num = 0;
-			int count = field.Count;
-			while(num < count)
+			int index = 0;
+			int count = reportList.Count;
+			while(index < count)
 			{
-				JsonData jsonData = field[num];
-				if(jsonData != null)
+				JsonData entry = reportList[index];
+				if(entry != null)
 				{
-					if(jsonData.GetJsonType() != JsonType.None)
+					if(entry.GetJsonType() != JsonType.None)
 					{
-						JsonData field2;
+						JsonData value;
 						PvpStatusManager.ReportData reportData = new PvpStatusManager.ReportData();
-						field2 = jsonData.GetField("report_id");
-						if(field2 != null && field2.ToString() != null)
+						value = entry.GetField("report_id");
+						if(value != null && value.ToString() != null)
 						{
-							reportData.m_ReportId = int.Parse(field2.ToString());
+							reportData.m_ReportId = int.Parse(value.ToString());
 						}
-						field2 = jsonData.GetField("expiration_at");
-						if(field2 != null && field2.ToString() != null)
+						value = entry.GetField("expiration_at");
+						if(value != null && value.ToString() != null)
 						{
-							reportData.m_LimitTime = long.Parse(field2.ToString());
+							reportData.m_LimitTime = long.Parse(value.ToString());
 						}
-						field2 = jsonData.GetField("is_new");
-						if(field2 != null && field2.ToString() != null)
+						value = entry.GetField("is_new");
+						if(value != null && value.ToString() != null)
 						{
 							// bool.Parse accepts only "True" or "False" in any letter case; any
 							// other text throws.
-							reportData.m_IsNew = bool.Parse(field2.ToString());
+							reportData.m_IsNew = bool.Parse(value.ToString());
 						}
-						field2 = jsonData.GetField("subject");
-						if(field2 != null && field2.ToString() != null)
+						value = entry.GetField("subject");
+						if(value != null && value.ToString() != null)
 						{
-							reportData.m_Title = field2.ToString();
+							reportData.m_Title = value.ToString();
 						}
 						report.Add(reportData);
 					}
 				}
-				num++;
+				index++;
 			}
 		}
 	}
@@ -317,29 +317,29 @@ public class PvpStatusManager
 		/// </summary>
 		public static void ParseReportDetailData(JsonData json, ref PvpStatusManager.ReportDetailData report)
 		{
-			JsonData field = JsonDataExtensions.GetField(json, "PvpReportData");
-			if(field == null)
+			JsonData detail = JsonDataExtensions.GetField(json, "PvpReportData");
+			if(detail == null)
 			{
 				return;
 			}
-			if(field.GetJsonType() == JsonType.None)
+			if(detail.GetJsonType() == JsonType.None)
 			{
 				return;
 			}
-			JsonData field2 = field.GetField("report_at");
-			if(field2 != null && field2.ToString() != null)
+			JsonData value = detail.GetField("report_at");
+			if(value != null && value.ToString() != null)
 			{
-				report.m_ReportAt = long.Parse(field2.ToString());
+				report.m_ReportAt = long.Parse(value.ToString());
 			}
-			field2 = field.GetField("subject");
-			if(field2 != null && field2.ToString() != null)
+			value = detail.GetField("subject");
+			if(value != null && value.ToString() != null)
 			{
-				report.m_Title = field2.ToString();
+				report.m_Title = value.ToString();
 			}
-			field2 = field.GetField("body");
-			if(field2 != null && field2.ToString() != null)
+			value = detail.GetField("body");
+			if(value != null && value.ToString() != null)
 			{
-				report.m_Body = field2.ToString();
+				report.m_Body = value.ToString();
 			}
 		}
 	}
@@ -377,35 +377,35 @@ public class PvpStatusManager
 			// raid open.
 			this.m_OpenRaidIdx = -1;
 			this.m_RaidList.Clear();
-			int num = 0;
+			int index = 0;
 			int count = json.Count;
-			while(num < count)
+			while(index < count)
 			{
-				JsonData jsonData = json[num];
+				JsonData entry = json[index];
 				// An entry missing raid_id gets "1"; missing start_at or end_at parse as 0, giving
 				// a window that only time 0 falls inside.
 				string id = "1";
 				string start = "0";
 				string end = "0";
-				JsonData field = jsonData.GetField("raid_id");
-				if(field != null)
+				JsonData value = entry.GetField("raid_id");
+				if(value != null)
 				{
-					id = field.ToString();
+					id = value.ToString();
 				}
-				field = jsonData.GetField("start_at");
-				if(field != null)
+				value = entry.GetField("start_at");
+				if(value != null)
 				{
-					start = field.ToString();
+					start = value.ToString();
 				}
-				field = jsonData.GetField("end_at");
-				if(field != null)
+				value = entry.GetField("end_at");
+				if(value != null)
 				{
-					end = field.ToString();
+					end = value.ToString();
 				}
 				// The schedule keeps the JSON order, and GetOpenRaidIdx returns the first open
 				// window in that order when windows overlap.
 				this.m_RaidList.Add(new PvpStatusManager.OpenData.DateData(id, long.Parse(start), long.Parse(end)));
-				num++;
+				index++;
 			}
 		}
 
