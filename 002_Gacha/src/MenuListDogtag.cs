@@ -191,11 +191,11 @@ internal class MenuListDogtag : MenuListBase {
 
 	void CreateDogtagDataList(bool enbale_box_space = true) {
 		M_dog_tag[] dogtag = DogtagTable.Get();
-        int num = dogtag.Length;
+        int dogtag_count = dogtag.Length;
 		m_ItemDataList.Clear();
 
 		if (enbale_box_space) {
-			for (int i = 0; i < num; i++) {
+			for (int i = 0; i < dogtag_count; i++) {
                 DrawItem	item = new DrawItem();
 
                 DrawItem.ConvertArgToDrawItem(dogtag[i], ref item);
@@ -214,7 +214,7 @@ internal class MenuListDogtag : MenuListBase {
                 m_ItemDataList.Add(item);
 			}
 		} else {
-			if (num > 0) {
+			if (dogtag_count > 0) {
 				//持ち数が0ならIDが0でもよくなる。
 				foreach (var p in dogtag) {
 					if (int.Parse(p.id) > 0) {
@@ -342,8 +342,8 @@ internal class MenuListDogtag : MenuListBase {
 
                     case PARAM.VALUE:
                         // The count is capped at 999 to keep the label at three digits or fewer.
-                        int num = Mathf.Min(999, item_data.data[(int)DrawItem.DATA.NUM]);
-                        item.m_InfoParams[i].SetText(StringTable.Instance.GetText("icon_thumb_have_num") + Mathf.Min(999, num).ToString());
+                        int have_num = Mathf.Min(999, item_data.data[(int)DrawItem.DATA.NUM]);
+                        item.m_InfoParams[i].SetText(StringTable.Instance.GetText("icon_thumb_have_num") + Mathf.Min(999, have_num).ToString());
                         par_pos = new Vector3(56.0f, 15.0f, -20.0f);
                         break;
                 }
@@ -435,8 +435,8 @@ internal class MenuListDogtag : MenuListBase {
         }
 
         var data = m_ItemDataList[request_data_index];
-        var num = Mathf.Min(999, data.data[(int)DrawItem.DATA.NUM]);
-        item.m_IconParam.SetText(StringTable.Instance.GetText("icon_thumb_have_num") + Mathf.Min(999, num).ToString());
+        var have_num = Mathf.Min(999, data.data[(int)DrawItem.DATA.NUM]);
+        item.m_IconParam.SetText(StringTable.Instance.GetText("icon_thumb_have_num") + Mathf.Min(999, have_num).ToString());
         item.m_IconParam.SetRenderEnable(true);
 
         // The plate is 95 wide (icon width minus 25) and is placed at the label's height.
@@ -464,18 +464,18 @@ internal class MenuListDogtag : MenuListBase {
 	/// </summary>
 	public override void UpdateListItemNumText() {
 		if (m_ListNumText != null) {
-			int num = 0;
+			int have_num = 0;
 			int sum = 0;
 
 			if(m_IsLibrary) {
-				num = 0;
+				have_num = 0;
 				sum	= DogtagTable.Get().Length;
 			} else {
-				num = m_ItemMax;
+				have_num = m_ItemMax;
                 sum = 500;
 			}
 			
-			m_ListNumText.SetText(num.ToString() + "/" + sum.ToString());
+			m_ListNumText.SetText(have_num.ToString() + "/" + sum.ToString());
 		}
 	}
 
