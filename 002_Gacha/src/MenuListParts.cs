@@ -50,9 +50,9 @@ internal class MenuListParts
         this.m_FontMaterial = new Dictionary<MenuListParts.FontColor, UnityEngine.Material>();
         // One material is made per FontColor, each copied from a menu text prefab's material so
         // the shader and font match. The temporary prefab instance is then destroyed.
-        foreach (object obj in System.Enum.GetValues(typeof(MenuListParts.FontColor)))
+        foreach (object fontColorValue in System.Enum.GetValues(typeof(MenuListParts.FontColor)))
         {
-            MenuListParts.FontColor fontColor = (MenuListParts.FontColor)obj;
+            MenuListParts.FontColor fontColor = (MenuListParts.FontColor)fontColorValue;
             UnityEngine.GameObject gameObject = MenuSceneBase.InstantiateMenuText();
             this.m_FontMaterial[fontColor] = new UnityEngine.Material(gameObject.transform.FindChild("Text").GetComponent<UnityEngine.MeshRenderer>().material);
             UnityEngine.Object.Destroy(gameObject);
@@ -84,9 +84,9 @@ internal class MenuListParts
         UnityEngine.GameObject objFadeMat = new UnityEngine.GameObject();
         objFadeMat.transform.parent = this.m_ObjRoot.transform;
         this.m_FadeMaterial = new Dictionary<MenuListParts.FadeMat, FadeMaterial>();
-        foreach (object obj2 in System.Enum.GetValues(typeof(MenuListParts.FadeMat)))
+        foreach (object fadeMatValue in System.Enum.GetValues(typeof(MenuListParts.FadeMat)))
         {
-            MenuListParts.FadeMat fadeMat = (MenuListParts.FadeMat)obj2;
+            MenuListParts.FadeMat fadeMat = (MenuListParts.FadeMat)fadeMatValue;
             this.m_FadeMaterial[fadeMat] = objFadeMat.AddComponent<FadeMaterial>();
             switch (fadeMat)
             {
@@ -178,10 +178,10 @@ internal class MenuListParts
     protected override void InitDataList(GameDefine.SORT_RULE sort)
     {
         this.m_ItemDataList.Clear();
-        M_robot_parts[] array = RobotPartsTable.Get();
+        M_robot_parts[] allParts = RobotPartsTable.Get();
         if (this.m_IsLibrary)
         {
-            foreach (M_robot_parts m_robot_parts in array)
+            foreach (M_robot_parts m_robot_parts in allParts)
             {
                 DrawItem drawItem = new DrawItem();
                 DrawItem.ConvertArgToDrawItem(m_robot_parts, ref drawItem, 1);
@@ -214,20 +214,20 @@ internal class MenuListParts
     {
         // A null owned-parts list returns early and leaves the data list as InitDataList cleared
         // it, so the list shows empty.
-        List<T_user_has_robot_parts> list = UserHasPartsManager.Get();
-        if (list == null)
+        List<T_user_has_robot_parts> ownedParts = UserHasPartsManager.Get();
+        if (ownedParts == null)
         {
             return;
         }
 
-        int num = UserHasPartsManager.Length();
+        int ownedCount = UserHasPartsManager.Length();
         this.m_ItemDataList.Clear();
         if (enbale_box_space)
         {
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < ownedCount; i++)
             {
                 DrawItem drawItem = new DrawItem();
-                DrawItem.ConvertArgToDrawItem(list[i], ref drawItem);
+                DrawItem.ConvertArgToDrawItem(ownedParts[i], ref drawItem);
                 // The invisible filter runs first. Skipped parts never get a selectable or
                 // sort-priority value, and they are not counted.
                 if (this.m_IsInvisibleProc != null && this.m_IsInvisibleProc(drawItem))
@@ -250,9 +250,9 @@ internal class MenuListParts
                 this.m_ItemDataList.Add(drawItem);
             }
         }
-        else if (num > 0)
+        else if (ownedCount > 0)
         {
-            foreach (T_user_has_robot_parts t_user_has_robot_parts in list)
+            foreach (T_user_has_robot_parts t_user_has_robot_parts in ownedParts)
             {
                 // In this path, entries whose part id is "-1" are left out.
                 if (t_user_has_robot_parts.robot_parts_id != "-1")
@@ -274,8 +274,8 @@ internal class MenuListParts
     protected override void DrawItemSet(MenuListItemManager.DrawObj item, int request_data_index, bool init)
     {
         UnityEngine.Vector3 localPosition = UnityEngine.Vector3.zero;
-        bool flag = false;
-        bool flag2 = false;
+        bool needsLayer = false;
+        bool needsTouchProcs = false;
         DrawItem drawItem = this.m_ItemDataList[request_data_index];
         M_robot_parts mPartsData = null;
         // The master table row is looked up by the part id in data slot 6. Detail texts are built
@@ -285,8 +285,8 @@ internal class MenuListParts
         {
             // A new root needs its layer set, and its touch callbacks attached, exactly once.
             // Reused roots keep both, so the callbacks are never added twice.
-            flag = true;
-            flag2 = true;
+            needsLayer = true;
+            needsTouchProcs = true;
             item.m_Root = MenuSceneBase.InstantiateMenuSsSprite();
             item.m_Root.transform.parent = this.m_ListItemManager.GetItemRoot().transform;
             item.m_Root.transform.localPosition = UnityEngine.Vector3.zero;
@@ -437,18 +437,18 @@ internal class MenuListParts
         {
             // A changed icon creates new sprites under the root, which also need the layer applied
             // below.
-            flag = true;
+            needsLayer = true;
         }
 
         // Make touch collider
         string key = this.GetItemColName() + request_data_index.ToString();
-        UnityEngine.Vector3 pos2 = UnityEngine.Vector3.zero;
+        UnityEngine.Vector3 colPos = UnityEngine.Vector3.zero;
         if (!this.m_IsIconList)
         {
-            pos2.x = MenuListParts.INFO_COL_OFFSET_X;
+            colPos.x = MenuListParts.INFO_COL_OFFSET_X;
         }
 
-        item.m_IconRoot.CreateCollision(key, pos2);
+        item.m_IconRoot.CreateCollision(key, colPos);
         if (!this.m_IsIconList)
         {
             // The detail collider is shifted right by INFO_COL_OFFSET_X and made taller by one row
@@ -460,12 +460,12 @@ internal class MenuListParts
         this.DrawItemUpdate(item, request_data_index);
 
         // Finalize object setting
-        if (flag)
+        if (needsLayer)
         {
             MenuSceneBase.SetLayer(item.m_Root, this.m_Layer, true);
         }
 
-        if (flag2)
+        if (needsTouchProcs)
         {
             // Set collision proc
             item.m_IconRoot.m_TouchBeganProc = new MenuSpriteBase.TouchBeganProc(this.ItemTouchBeganProc);
@@ -506,28 +506,28 @@ internal class MenuListParts
         else
         {
             DrawItem drawItem = this.m_ItemDataList[request_data_index];
-            int[] array = new int[2];
-            // This fills array[0] and array[1] with the DrawItem.DATA indices to show on the
+            int[] paramKeys = new int[2];
+            // This fills paramKeys[0] and paramKeys[1] with the DrawItem.DATA indices to show on the
             // thumbnail.
-            this.GetDrawItemThumbParamKey(DrawItem.DATA_TYPE.USER_HAS_PARTS, out array[0], out array[1], DrawItem.DATA.PARTS_TYPE, false);
+            this.GetDrawItemThumbParamKey(DrawItem.DATA_TYPE.USER_HAS_PARTS, out paramKeys[0], out paramKeys[1], DrawItem.DATA.PARTS_TYPE, false);
             // A second key of -1 means only one parameter is shown, in a static colour. Otherwise
             // the two parameters are drawn with fading materials of their own.
-            bool flag = array[1] != -1;
-            if (!flag)
+            bool hasSecondParam = paramKeys[1] != -1;
+            if (!hasSecondParam)
             {
                 MenuListParts.FontColor color = MenuListParts.FontColor.White;
-                switch ((DrawItem.DATA)array[0])
+                switch ((DrawItem.DATA)paramKeys[0])
                 {
                     case DrawItem.DATA.BATTLE_TYPE:
-                        if (drawItem.data[array[0]] == 1)
+                        if (drawItem.data[paramKeys[0]] == 1)
                         {
                             color = MenuListParts.FontColor.Red;
                         }
-                        else if (drawItem.data[array[0]] == 3)
+                        else if (drawItem.data[paramKeys[0]] == 3)
                         {
                             color = MenuListParts.FontColor.Green;
                         }
-                        else if (drawItem.data[array[0]] == 2)
+                        else if (drawItem.data[paramKeys[0]] == 2)
                         {
                             color = MenuListParts.FontColor.Cyan;
                         }
@@ -537,25 +537,25 @@ internal class MenuListParts
 
                 item.m_IconParams[0].SetRenderEnable(true, false);
                 item.m_IconParams[0].SetMaterial(this.m_FontMaterial[color]);
-                item.m_IconParams[0].SetText(this.GetThumbParamText(drawItem, (DrawItem.DATA)array[0]));
+                item.m_IconParams[0].SetText(this.GetThumbParamText(drawItem, (DrawItem.DATA)paramKeys[0]));
                 item.m_IconParams[1].SetRenderEnable(false, false);
             }
             else
             {
                 MenuListParts.FadeMat fadeMat = MenuListParts.FadeMat.WHITE_INVISIBLE;
                 MenuListParts.FadeMat fadeMat2 = MenuListParts.FadeMat.INVISIBLE_WHITE;
-                switch ((DrawItem.DATA)array[0])
+                switch ((DrawItem.DATA)paramKeys[0])
                 {
                     case DrawItem.DATA.BATTLE_TYPE:
-                        if (drawItem.data[array[0]] == 1)
+                        if (drawItem.data[paramKeys[0]] == 1)
                         {
                             fadeMat = MenuListParts.FadeMat.RED_INVISIBLE;
                         }
-                        else if (drawItem.data[array[0]] == 3)
+                        else if (drawItem.data[paramKeys[0]] == 3)
                         {
                             fadeMat = MenuListParts.FadeMat.GREEN_INVISIBLE;
                         }
-                        else if (drawItem.data[array[0]] == 2)
+                        else if (drawItem.data[paramKeys[0]] == 2)
                         {
                             fadeMat = MenuListParts.FadeMat.CYAN_INVISIBLE;
                         }
@@ -563,18 +563,18 @@ internal class MenuListParts
                         break;
                 }
 
-                switch ((DrawItem.DATA)array[1])
+                switch ((DrawItem.DATA)paramKeys[1])
                 {
                     case DrawItem.DATA.BATTLE_TYPE:
-                        if (drawItem.data[array[1]] == 1)
+                        if (drawItem.data[paramKeys[1]] == 1)
                         {
                             fadeMat2 = MenuListParts.FadeMat.RED_INVISIBLE;
                         }
-                        else if (drawItem.data[array[1]] == 3)
+                        else if (drawItem.data[paramKeys[1]] == 3)
                         {
                             fadeMat2 = MenuListParts.FadeMat.GREEN_INVISIBLE;
                         }
-                        else if (drawItem.data[array[1]] == 2)
+                        else if (drawItem.data[paramKeys[1]] == 2)
                         {
                             fadeMat2 = MenuListParts.FadeMat.CYAN_INVISIBLE;
                         }
@@ -584,10 +584,10 @@ internal class MenuListParts
 
                 item.m_IconParams[0].SetRenderEnable(true, false);
                 item.m_IconParams[0].SetMaterial(this.m_FadeMaterial[fadeMat].GetMaterial());
-                item.m_IconParams[0].SetText(this.GetThumbParamText(drawItem, (DrawItem.DATA)array[0]));
+                item.m_IconParams[0].SetText(this.GetThumbParamText(drawItem, (DrawItem.DATA)paramKeys[0]));
                 item.m_IconParams[1].SetRenderEnable(true, false);
                 item.m_IconParams[1].SetMaterial(this.m_FadeMaterial[fadeMat2].GetMaterial());
-                item.m_IconParams[1].SetText(this.GetThumbParamText(drawItem, (DrawItem.DATA)array[1]));
+                item.m_IconParams[1].SetText(this.GetThumbParamText(drawItem, (DrawItem.DATA)paramKeys[1]));
             }
             // A translucent black plate, alpha 0.6 from m_PlateMat, sits behind the thumbnail text
             // at the same y of -80.
@@ -650,12 +650,12 @@ internal class MenuListParts
             float scrollUpperOffset = this.m_ListItemManager.GetMenuScroll().GetScrollUpperOffset();
             float scrollLowerOffset = this.m_ListItemManager.GetMenuScroll().GetScrollLowerOffset();
             float listCameraSizeH = this.m_ListItemManager.GetMenuScroll().GetListCameraSizeH();
-            float num = this.m_ListItemManager.GetCalcScrollHeight(this.m_ItemMax, this.m_ItemNumOneLine, this.GetItemHeight(), 0) - listCameraSizeH;
+            float scrollRange = this.m_ListItemManager.GetCalcScrollHeight(this.m_ItemMax, this.m_ItemNumOneLine, this.GetItemHeight(), 0) - listCameraSizeH;
             // Keeps the scroll at the same proportion of the new scrollable range. Upper / (upper
-            // + lower) is the fraction already scrolled, and num is the content height minus the
+            // + lower) is the fraction already scrolled, and scrollRange is the content height minus the
             // camera height. For example, upper 300 and lower 100 over a range of 800 gives 0.75 *
             // -800 = -600. Note that v read from GetScrollOffset above is overwritten here.
-            v = scrollUpperOffset / (scrollUpperOffset + scrollLowerOffset) * -num;
+            v = scrollUpperOffset / (scrollUpperOffset + scrollLowerOffset) * -scrollRange;
         }
 
         this.UpdateListOffset();
