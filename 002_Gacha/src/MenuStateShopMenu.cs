@@ -464,11 +464,11 @@ public class MenuStateShopMenu : MenuStateBase {
                                     m_ConsumeData = ConsumeData.Get(ConsumeData.ID.STORAGE_CHIP);
                                 }
 
-                                int num = UserHasItemManager.GetItemNum(ItemTable.ItemID.STORAGE_TICKET);
+                                int ticket_num = UserHasItemManager.GetItemNum(ItemTable.ItemID.STORAGE_TICKET);
                                 // A storage ticket takes priority over currency whenever the user
                                 // owns at least one. The cost is then one ticket, otherwise the
                                 // consume amount from the server data.
-                                if (num > 0)
+                                if (ticket_num > 0)
                                 {
                                     m_UseBoxTicket = true;
                                     m_ItemCost = 1;
@@ -509,7 +509,7 @@ public class MenuStateShopMenu : MenuStateBase {
 
                     SetBoxDialogText();
                     int current_jewel = int.Parse(UserStatusManager.Get().jewel);
-                    int num = UserHasItemManager.GetItemNum(ItemTable.ItemID.STORAGE_TICKET);
+                    int ticket_num = UserHasItemManager.GetItemNum(ItemTable.ItemID.STORAGE_TICKET);
                     int have = 0;
                     // Both storage types use a cap of 500. The default only matters if a new
                     // BoxType value is added.
@@ -550,7 +550,7 @@ public class MenuStateShopMenu : MenuStateBase {
                             }
                         });
                     }
-                    else if ((num - m_ItemCost) < 0 && m_UseBoxTicket)
+                    else if ((ticket_num - m_ItemCost) < 0 && m_UseBoxTicket)
                     {
                         string text = StringTable.Instance.GetText("dialog_text_add_storage_no_ticket");
                         m_ParentScene.MessageDialogUseBG();
@@ -634,22 +634,22 @@ public class MenuStateShopMenu : MenuStateBase {
             case (int)Phase.ADD_BOX_COMPLETE:
                 if (IsInitPhase()) {
                     SoundPlayer.PlaySE(Sound.SE.SE049_MN_GARAGE);
-                    int num = 0;
+                    int storage_count = 0;
 
                     switch (m_SelectBoxType) {
                         case BoxType.TRAIL:
                             // The count is read after the server call succeeds and is shown as the
                             // new total, so it relies on the connect having already updated
                             // UserStatusManager.
-                            num = int.Parse(UserStatusManager.Get().robot_storage_count);
+                            storage_count = int.Parse(UserStatusManager.Get().robot_storage_count);
                             break;
                         case BoxType.CHIP:
-                            num = int.Parse(UserStatusManager.Get().custom_tip_storage_count);
+                            storage_count = int.Parse(UserStatusManager.Get().custom_tip_storage_count);
                             break;
                     }
 
                     m_ParentScene.UpdateUITop(true);
-                    string text = string.Format(StringTable.Instance.GetText("menu_add_storage_complete"), num);
+                    string text = string.Format(StringTable.Instance.GetText("menu_add_storage_complete"), storage_count);
                     m_ParentScene.MessageDialogUseBG();
                     m_ParentScene.DispMessageDialog(text, MenuMessageDialog.Type.Ok,
                     delegate(bool isYes)
@@ -667,7 +667,7 @@ public class MenuStateShopMenu : MenuStateBase {
                     CircleMenu.Instance.SetEnable(false);
                     m_MenuItemEnable = false;
 
-                    int num = UserHasItemManager.GetItemNum(m_ItemID.ToString());
+                    int item_num = UserHasItemManager.GetItemNum(m_ItemID.ToString());
                     string name = ItemTable.GetItemName(m_ItemID.ToString());
 
                     // check
@@ -888,7 +888,7 @@ public class MenuStateShopMenu : MenuStateBase {
         }
         else
         {
-            int num = 0;
+            int storage_count = 0;
             string box_name = m_BoxName;
             int item_cost = m_ItemCost;
             string item_amount = string.Empty;
@@ -918,10 +918,10 @@ public class MenuStateShopMenu : MenuStateBase {
             switch (m_SelectBoxType)
             {
                 case BoxType.TRAIL:
-                    num = int.Parse(UserStatusManager.Get().robot_storage_count);
+                    storage_count = int.Parse(UserStatusManager.Get().robot_storage_count);
                     break;
                 case BoxType.CHIP:
-                    num = int.Parse(UserStatusManager.Get().custom_tip_storage_count);
+                    storage_count = int.Parse(UserStatusManager.Get().custom_tip_storage_count);
                     break;
             }
 
@@ -929,7 +929,7 @@ public class MenuStateShopMenu : MenuStateBase {
             text += "\n\n" + StringTable.Instance.GetText("menu_add_storage_confirm_box");
             // Each purchase is shown as adding 5 slots. For example, 100 stored gives "100 → 105".
             // This is display only, and the real count after the purchase comes from the server.
-            text = string.Format(text, num, num + 5); 
+            text = string.Format(text, storage_count, storage_count + 5); 
             text += "\n\n" + StringTable.Instance.GetText("menu_add_storage_confirm_item"); ;
             // The balance is shown as remaining after payment. For example, with 3 tickets the
             // text shows 3 → 2. With jewel 120 and cost 50 it shows 120 → 70.
