@@ -247,7 +247,7 @@ internal class MenuListTrailPlan : MenuListBase
 	protected override void InitDataList(GameDefine.SORT_RULE sort)
 	{
 		m_ItemDataList.Clear();
-		List<T_user_has_robot_plan> list = UserHasTrailPlanManager.Get();
+		List<T_user_has_robot_plan> user_has_trailplan_data = UserHasTrailPlanManager.Get();
 		CreateTrailPlanDataList();
 		DataListSort(sort);
 		// m_ItemMax is recomputed from the filtered list, because filtering can make it smaller
@@ -314,13 +314,13 @@ internal class MenuListTrailPlan : MenuListBase
 		}
 		else if (count > 0)
 		{
-			foreach (T_user_has_robot_plan item2 in user_has_trailplan_data)
+			foreach (T_user_has_robot_plan plan in user_has_trailplan_data)
 			{
-				if (item2.create_at != "0")
+				if (plan.create_at != "0")
 				{
-					DrawItem item3 = new DrawItem();
-					DrawItem.ConvertArgToDrawItem(item2, ref item3);
-					m_ItemDataList.Add(item3);
+					DrawItem item = new DrawItem();
+					DrawItem.ConvertArgToDrawItem(plan, ref item);
+					m_ItemDataList.Add(item);
 				}
 			}
 		}
@@ -507,20 +507,20 @@ internal class MenuListTrailPlan : MenuListBase
 			item.m_InfoParams[13].transform.localPosition = new Vector3(176f, -94f, -20f);
 			item.m_InfoParams[13].transform.transform.gameObject.SetActive(true);
 			string text = string.Empty;
-			Color color2 = new Color(1f, 1f, 1f);
+			Color state_color = new Color(1f, 1f, 1f);
 			FontColor font_id = FontColor.White;
 			// Missing money takes priority over missing parts when choosing the state message. The
 			// develop message appears only when both are enough.
 			if (!is_enough)
 			{
 				text = StringTable.Instance.GetText("menu_develop_money_error");
-				color2 = new Color(1f, 0f, 0f);
+				state_color = new Color(1f, 0f, 0f);
 				font_id = FontColor.Red;
 			}
 			else if (!is_parts_enough)
 			{
 				text = StringTable.Instance.GetText("menu_develop_parts_error");
-				color2 = new Color(1f, 0f, 0f);
+				state_color = new Color(1f, 0f, 0f);
 				font_id = FontColor.Red;
 			}
 			else
@@ -675,43 +675,43 @@ internal class MenuListTrailPlan : MenuListBase
 		// Each part row owns three consecutive text slots: name at idx*3+1, the "所持:" label next,
 		// then the count. For idx 2 that is slots 7, 8 and 9, which matches the PARAM layout, with
 		// slot 0 left for the robot name.
-		int num2 = idx * 3 + 1;
-		item.m_InfoParams[num2].SetCharacterSize(10f);
-		item.m_InfoParams[num2].SetText(parts_name);
+		int key = idx * 3 + 1;
+		item.m_InfoParams[key].SetCharacterSize(10f);
+		item.m_InfoParams[key].SetText(parts_name);
 		// Rows are spaced 34 units apart going down from y=42, so row 3 sits at 42-102 = -60.
-		item.m_InfoParams[num2].transform.localPosition = new Vector3(94f, 42f - 34f * idx, -20f);
-		item.m_InfoParams[num2].SetRenderEnable(true, false);
-		item.m_InfoParams[num2].transform.transform.gameObject.SetActive(true);
+		item.m_InfoParams[key].transform.localPosition = new Vector3(94f, 42f - 34f * idx, -20f);
+		item.m_InfoParams[key].SetRenderEnable(true, false);
+		item.m_InfoParams[key].transform.transform.gameObject.SetActive(true);
 		// Long part names are squeezed horizontally so they fit before the "所持:" label at x=434.
 		// Names over 17 characters get 0.8 width and those of 16–17 get 0.9. Shorter names keep
 		// whatever scale the pooled object last had.
 		if (parts_name.Length > 17)
 		{
-			item.m_InfoParams[num2].SetCharacterSize(9.8f);
-			item.m_InfoParams[num2].transform.localScale = new Vector3(0.8f, 1f, 1f);
+			item.m_InfoParams[key].SetCharacterSize(9.8f);
+			item.m_InfoParams[key].transform.localScale = new Vector3(0.8f, 1f, 1f);
 		}
 		else if (parts_name.Length > 15)
 		{
-			item.m_InfoParams[num2].transform.localScale = new Vector3(0.9f, 1f, 1f);
+			item.m_InfoParams[key].transform.localScale = new Vector3(0.9f, 1f, 1f);
 		}
-		item.m_InfoParams[(num2 + 1)].SetText("所持:");
-		item.m_InfoParams[(num2 + 1)].transform.localPosition = new Vector3(434f, 42f - 34f * idx, -20f);
-		item.m_InfoParams[(num2 + 1)].SetRenderEnable(true, false);
-		item.m_InfoParams[(num2 + 1)].transform.transform.gameObject.SetActive(true);
+		item.m_InfoParams[(key + 1)].SetText("所持:");
+		item.m_InfoParams[(key + 1)].transform.localPosition = new Vector3(434f, 42f - 34f * idx, -20f);
+		item.m_InfoParams[(key + 1)].SetRenderEnable(true, false);
+		item.m_InfoParams[(key + 1)].transform.transform.gameObject.SetActive(true);
 		// A count of exactly "0" is drawn in red. Any other string, negative values included, is
 		// drawn in white.
 		if (num == "0")
 		{
-			item.m_InfoParams[(num2 + 2)].SetMaterial(m_FontMaterial[FontColor.Red]);
+			item.m_InfoParams[(key + 2)].SetMaterial(m_FontMaterial[FontColor.Red]);
 		}
 		else
 		{
-			item.m_InfoParams[(num2 + 2)].SetMaterial(m_FontMaterial[FontColor.White]);
+			item.m_InfoParams[(key + 2)].SetMaterial(m_FontMaterial[FontColor.White]);
 		}
-		item.m_InfoParams[(num2 + 2)].SetText(num);
-		item.m_InfoParams[(num2 + 2)].transform.localPosition = new Vector3(534f, 42f - 34f * idx, -20f);
-		item.m_InfoParams[(num2 + 2)].SetRenderEnable(true, false);
-		item.m_InfoParams[(num2 + 2)].transform.transform.gameObject.SetActive(true);
+		item.m_InfoParams[(key + 2)].SetText(num);
+		item.m_InfoParams[(key + 2)].transform.localPosition = new Vector3(534f, 42f - 34f * idx, -20f);
+		item.m_InfoParams[(key + 2)].SetRenderEnable(true, false);
+		item.m_InfoParams[(key + 2)].transform.transform.gameObject.SetActive(true);
 		// Each part row also owns two sprites: the frame at idx*2 and the part icon at idx*2+1.
 		// Rows 0–3 use sprite slots 0–7, which is all eight that DrawItemSet creates.
 		item.m_InfoSprites[idx * 2].ChangeAnime("ssa/Menu/List/assets/sekkeizu_waku_anime_1_ssa");
@@ -923,26 +923,26 @@ internal class MenuListTrailPlan : MenuListBase
 	{
 		if (m_ListNumText != null)
 		{
-			int num = 0;
-			int num2 = 0;
+			int current = 0;
+			int sum = 0;
 			if (m_IsLibrary)
 			{
-				num = 0;
-				num2 = UserHasTrailPlanManager.Get().Count;
+				current = 0;
+				sum = UserHasTrailPlanManager.Get().Count;
 			}
 			else
 			{
-				num = m_ItemMax;
-				num2 = 0;
+				current = m_ItemMax;
+				sum = 0;
 			}
 			// A library list shows "0/total", while the normal list shows only its filtered count.
-			if (num2 != 0)
+			if (sum != 0)
 			{
-				m_ListNumText.SetText(num.ToString() + '/' + num2.ToString());
+				m_ListNumText.SetText(current.ToString() + '/' + sum.ToString());
 			}
 			else
 			{
-				m_ListNumText.SetText(num.ToString());
+				m_ListNumText.SetText(current.ToString());
 			}
 		}
 	}
@@ -984,8 +984,8 @@ internal class MenuListTrailPlan : MenuListBase
 		int result = -1;
 		if (touchItemName != string.Empty)
 		{
-			int num = touchItemName.IndexOf(GetItemBtnColName());
-			if (num != -1)
+			int name_pos = touchItemName.IndexOf(GetItemBtnColName());
+			if (name_pos != -1)
 			{
 				// The index is whatever is left after the button prefix is removed from the
 				// touched collision name. A name with extra text would make int.Parse throw.
@@ -1019,22 +1019,22 @@ internal class MenuListTrailPlan : MenuListBase
 			m_ItemNumOneLine = 1;
 		}
 		m_ItemMax = m_ItemDataList.Count;
-		float num = 0f;
+		float scrollOffset = 0f;
 		if (!reset_scroll)
 		{
-			num = m_ListItemManager.GetMenuScroll().GetScrollOffset();
+			scrollOffset = m_ListItemManager.GetMenuScroll().GetScrollOffset();
 			float scrollUpperOffset = m_ListItemManager.GetMenuScroll().GetScrollUpperOffset();
 			float scrollLowerOffset = m_ListItemManager.GetMenuScroll().GetScrollLowerOffset();
 			float listCameraSizeH = m_ListItemManager.GetMenuScroll().GetListCameraSizeH();
 			float calcScrollHeight = m_ListItemManager.GetCalcScrollHeight(m_ItemMax, m_ItemNumOneLine, GetItemHeight());
-			float num2 = calcScrollHeight - listCameraSizeH;
+			float scrollRange = calcScrollHeight - listCameraSizeH;
 			// The scroll position is kept as the fraction already scrolled past and reapplied to
 			// the new content height. For example, upper 100 and lower 300 with a new overflow of
 			// 800 gives -200. Upper plus lower equal to zero would make this NaN.
-			num = scrollUpperOffset / (scrollUpperOffset + scrollLowerOffset) * -num2;
+			scrollOffset = scrollUpperOffset / (scrollUpperOffset + scrollLowerOffset) * -scrollRange;
 		}
 		UpdateListOffset();
-		m_ListItemManager.ItemResize(m_ItemNumOneLine, new Vector2(GetItemWidth(), GetItemHeight()), m_ItemMax, num, m_ViewOfs, m_ViewSize);
+		m_ListItemManager.ItemResize(m_ItemNumOneLine, new Vector2(GetItemWidth(), GetItemHeight()), m_ItemMax, scrollOffset, m_ViewOfs, m_ViewSize);
 	}
 
 	public int GetItemNum()
