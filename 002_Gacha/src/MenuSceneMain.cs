@@ -247,7 +247,7 @@ public class MenuSceneMain : MenuSceneBase
 		// Update in the Main phase.
 		if (!base.IsTutorialNow())
 		{
-			bool flag = false;
+			bool needsUpdateCheck = false;
 			switch (this.m_State)
 			{
 			case MenuSceneMain.MenuState.Home:
@@ -270,10 +270,10 @@ public class MenuSceneMain : MenuSceneBase
 			case MenuSceneMain.MenuState.DataInit:
 			case MenuSceneMain.MenuState.Raid_Top:
 			case MenuSceneMain.MenuState.Pvp_Top:
-				flag = true;
+				needsUpdateCheck = true;
 				break;
 			}
-			if (flag)
+			if (needsUpdateCheck)
 			{
 				this.CheckDateUpdate();
 				this.CheckDataDownload();
@@ -319,9 +319,9 @@ public class MenuSceneMain : MenuSceneBase
 				if (this.m_TempStateParam != null)
 				{
 					this.ClearTakeStateParam();
-					foreach (KeyValuePair<string, string> current in this.m_TempStateParam.Param)
+					foreach (KeyValuePair<string, string> entry in this.m_TempStateParam.Param)
 					{
-						this.SetTakeStateParam(current.Key, current.Value);
+						this.SetTakeStateParam(entry.Key, entry.Value);
 					}
 					this.ClearGiveStateParam();
 					this.m_TempStateParam = null;
@@ -464,23 +464,23 @@ public class MenuSceneMain : MenuSceneBase
 	public void CheckDateUpdate()
 	{
 		this.m_IsDateChange = false;
-		string @string = PlayerPrefs.GetString("login_time");
-		if (@string != null && @string != string.Empty)
+		string loginTime = PlayerPrefs.GetString("login_time");
+		if (loginTime != null && loginTime != string.Empty)
 		{
 			// The stored value is Unix seconds. Shifting it by the UTC offset puts it on the same
 			// local clock as GameTimer.GetNowTimeLocal, so the day strings compare like for like.
-			DateTime dateTime = UtilityFunc.ConvertUnixTimeToDateTime(long.Parse(@string)).AddSeconds(UtilityFunc.GetUtcOffset());
-			DateTime dateTime2 = UtilityFunc.ConvertUnixTimeToDateTime(GameTimer.GetNowTimeLocal());
-			string text = dateTime.ToString("yyyy/MM/dd");
-			string text2 = dateTime2.ToString("yyyy/MM/dd");
+			DateTime loginDateTime = UtilityFunc.ConvertUnixTimeToDateTime(long.Parse(loginTime)).AddSeconds(UtilityFunc.GetUtcOffset());
+			DateTime nowDateTime = UtilityFunc.ConvertUnixTimeToDateTime(GameTimer.GetNowTimeLocal());
+			string loginDay = loginDateTime.ToString("yyyy/MM/dd");
+			string nowDay = nowDateTime.ToString("yyyy/MM/dd");
 			// The login and the current time fall on different calendar days. This counts as a
 			// reset only if a full day has passed or the current time is already past 04:00.
 			// Example: login at 23:00 and now 02:00 the next day gives 3 hours with hour 2, so no
 			// reset. At 05:00 the next day, hour 5 is 4 or later, so it is a reset.
-			if (text != text2)
+			if (loginDay != nowDay)
 			{
-				TimeSpan timeSpan = dateTime2 - dateTime;
-				if (timeSpan.TotalHours >= 24 || dateTime2.Hour >= 4)
+				TimeSpan timeSpan = nowDateTime - loginDateTime;
+				if (timeSpan.TotalHours >= 24 || nowDateTime.Hour >= 4)
 				{
 					this.m_IsDateChange = true;
 				}
@@ -490,13 +490,13 @@ public class MenuSceneMain : MenuSceneBase
 				// Same calendar day: a reset happened only if the login was before today's 04:00
 				// and now is at or after it. Example: login at 03:30 and now 04:10 is a reset;
 				// login at 04:10 and now 23:00 is not.
-				DateTime t = new DateTime(dateTime2.Year, dateTime2.Month, dateTime2.Day, 4, 0, 0);
-				if (dateTime2 >= t && dateTime < t)
+				DateTime t = new DateTime(nowDateTime.Year, nowDateTime.Month, nowDateTime.Day, 4, 0, 0);
+				if (nowDateTime >= t && loginDateTime < t)
 				{
 					this.m_IsDateChange = true;
 				}
-				Debug.Log("now " + dateTime2);
-				Debug.Log("login" + dateTime);
+				Debug.Log("now " + nowDateTime);
+				Debug.Log("login" + loginDateTime);
 			}
 		}
 	}
@@ -747,20 +747,20 @@ public class MenuSceneMain : MenuSceneBase
 		ExternalDataHolder.Load();
 		base.InitRand();
 		this.InitBillingManager();
-		int num = 639;
-		int num2 = 1136;
-		float num3 = (float)Screen.height / Screen.width;
-		Debug.Log("aspect = " + num3);
+		int designWidth = 639;
+		int designHeight = 1136;
+		float aspect = (float)Screen.height / Screen.width;
+		Debug.Log("aspect = " + aspect);
 		// 1136 by 639 is about 1.778. Screens whose height-to-width ratio is at most 1.775 use a
 		// width of 640, so a slightly wider device maps onto 640 units.
-		if (num3 <= 1.775f)
+		if (aspect <= 1.775f)
 		{
-			num = 640;
+			designWidth = 640;
 		}
 		CCameraControl.Instance.SearchCamera();
-		CCameraControl.Instance.SetCameraAspect("Main Camera", num, num2);
-		CCameraControl.Instance.SetCameraAspect("Top Camera", num, num2);
-		CCameraControl.Instance.SetCameraAspect("Frame Camera", num, num2);
+		CCameraControl.Instance.SetCameraAspect("Main Camera", designWidth, designHeight);
+		CCameraControl.Instance.SetCameraAspect("Top Camera", designWidth, designHeight);
+		CCameraControl.Instance.SetCameraAspect("Frame Camera", designWidth, designHeight);
 		CCameraControl.Instance.SetCameraViewport("Frame Camera", 0f, 0f, 1f, 1f);
 		CCameraControl.Instance.SetCameraViewport("Top Camera", 0f, 0f, 1f, 1f);
 		TouchCollisionManager instance = TouchCollisionManager.Instance;
@@ -768,34 +768,34 @@ public class MenuSceneMain : MenuSceneBase
 		// registers its own.
 		instance.RemoveAll();
 		this.m_Root = new GameObject("Common");
-		GameObject gameObject = new GameObject("SsData");
-		gameObject.transform.parent = this.m_Root.transform;
-		gameObject.transform.localPosition = GameDefine.SCREEN_ORIGIN_POS;
-		this.m_SsRoot = gameObject;
+		GameObject ssRoot = new GameObject("SsData");
+		ssRoot.transform.parent = this.m_Root.transform;
+		ssRoot.transform.localPosition = GameDefine.SCREEN_ORIGIN_POS;
+		this.m_SsRoot = ssRoot;
 		SingletonMonoBehaviour<StatusMenu>.Instance.SetUpdateVisible(StatusMenu.VIEW.INVISIBLE);
 		Material mat = new Material(Shader.Find("Unlit/Texture"));
 		Texture tex = CResourceManager.Load("image/other/LB") as Texture;
 		CScreenFrame cScreenFrame = CScreenFrame.CreateSquareTile("ScreenFrame", 4f, 6f, mat, tex);
 		cScreenFrame.transform.localPosition = new Vector3(0f, 0f, -960f);
 		UtilityFunc.SetLayerRecursively(cScreenFrame.gameObject, LayerMask.NameToLayer("Top"));
-		MenuSprite component = MenuSceneBase.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
-		component.name = "_BG";
-		component.transform.parent = this.m_Root.transform;
-		component.transform.localPosition = new Vector3(-319f, 568f, MenuSceneMain.RENDER_PRIO_MENU_BG);
-		component.ChangeAnime("ssa/Menu/Home/assets/bg_anime_1_ssa", 0);
-		UtilityFunc.SetLayerRecursively(component.gameObject, LayerMask.NameToLayer("BG"));
-		this.m_MenuBg = component;
+		MenuSprite bgSprite = MenuSceneBase.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
+		bgSprite.name = "_BG";
+		bgSprite.transform.parent = this.m_Root.transform;
+		bgSprite.transform.localPosition = new Vector3(-319f, 568f, MenuSceneMain.RENDER_PRIO_MENU_BG);
+		bgSprite.ChangeAnime("ssa/Menu/Home/assets/bg_anime_1_ssa", 0);
+		UtilityFunc.SetLayerRecursively(bgSprite.gameObject, LayerMask.NameToLayer("BG"));
+		this.m_MenuBg = bgSprite;
 		this.m_BgType = MenuSceneMain.BgType.NORMAL;
-		this.m_Loading = MenuSceneBase.InstantiateLoadingObj(gameObject);
+		this.m_Loading = MenuSceneBase.InstantiateLoadingObj(ssRoot);
 		this.m_Loading.SetActive(false);
 		MenuSceneBase.SetLayer(this.m_Loading, LayerMask.NameToLayer("Top"), true);
-		GameObject gameObject2 = MenuSceneBase.InstantiateMessageDialog(null, "MenuMassageDialog");
-		this.m_MessageDialog = gameObject2.GetComponent<MenuMessageDialog>();
-		MenuSceneBase.SetLayer(gameObject2, LayerMask.NameToLayer("Top"), true);
-		GameObject gameObject3 = MenuSceneBase.InstantiateMenuSsSprite();
-		gameObject3.transform.parent = gameObject.transform;
-		gameObject3.transform.localPosition = new Vector3(0f, 0f, -100f);
-		this.m_BackBtn = gameObject3.GetComponent<MenuSprite>();
+		GameObject dialogObj = MenuSceneBase.InstantiateMessageDialog(null, "MenuMassageDialog");
+		this.m_MessageDialog = dialogObj.GetComponent<MenuMessageDialog>();
+		MenuSceneBase.SetLayer(dialogObj, LayerMask.NameToLayer("Top"), true);
+		GameObject backBtnObj = MenuSceneBase.InstantiateMenuSsSprite();
+		backBtnObj.transform.parent = ssRoot.transform;
+		backBtnObj.transform.localPosition = new Vector3(0f, 0f, -100f);
+		this.m_BackBtn = backBtnObj.GetComponent<MenuSprite>();
 		this.m_BackBtn.SetPlayAtStart(false);
 		this.m_BackBtn.ChangeAnime("ssa/Menu/Common/assets/button_back_ssa", 1);
 		this.m_BackBtn.CreateCollision("return");
@@ -823,12 +823,12 @@ public class MenuSceneMain : MenuSceneBase
 	/// </summary>
 	private void MenuReturnTouchEndedProc(MenuSpriteBase sprite, TouchScreen.TouchState state)
 	{
-		MenuSprite component = sprite.gameObject.GetComponent<MenuSprite>();
-		if (!this.m_IsButtonEnable && component.GetFrame() > 14f)
+		MenuSprite backBtn = sprite.gameObject.GetComponent<MenuSprite>();
+		if (!this.m_IsButtonEnable && backBtn.GetFrame() > 14f)
 		{
 			return;
 		}
-		component.Play(14, 19, false);
+		backBtn.Play(14, 19, false);
 	}
 	/// <summary>
 	/// A release counts as a press only if the touch also began on the button, so sliding onto it
@@ -893,14 +893,14 @@ public class MenuSceneMain : MenuSceneBase
 	{
 		if (flag)
 		{
-			MenuSprite component = this.m_Loading.GetComponent<MenuSprite>();
+			MenuSprite loadingSprite = this.m_Loading.GetComponent<MenuSprite>();
 			if (loading)
 			{
-				component.ChangeAnime("ssa/Fade/assets/ANM_LOAD_LOADING_ssa", 0);
+				loadingSprite.ChangeAnime("ssa/Fade/assets/ANM_LOAD_LOADING_ssa", 0);
 			}
 			else
 			{
-				component.ChangeAnime("ssa/Fade/assets/ANM_ONLINE_ONLINE_ssa", 0);
+				loadingSprite.ChangeAnime("ssa/Fade/assets/ANM_ONLINE_ONLINE_ssa", 0);
 			}
 		}
 		this.m_Loading.transform.localPosition = new Vector3(pos.x, pos.y, -980f);
@@ -989,10 +989,10 @@ public class MenuSceneMain : MenuSceneBase
 		this.FullFadeIn(0.2f, 0f);
 		this.ChangeMenuSceneProc(MenuSceneMain.MenuSceneProc.Init);
 		this.m_ReqChangeState = true;
-		int num = (int)MenuSceneMain.m_StartState;
-		if (-1 < num && num < 69)
+		int startState = (int)MenuSceneMain.m_StartState;
+		if (-1 < startState && startState < 69)
 		{
-			this.m_ChangeState = (MenuSceneMain.MenuState)num;
+			this.m_ChangeState = (MenuSceneMain.MenuState)startState;
 		}
 		else
 		{
