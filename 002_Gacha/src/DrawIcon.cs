@@ -630,24 +630,24 @@ public class DrawIcon
 	public static int GetPilotIconId(int pilot_id, int rarity)
 	{
 		M_pilot_rarity m_pilot_rarity = PilotTable.Get(pilot_id, rarity);
-		int num = pilot_id + 1;
-		string text = string.Empty;
-		int num2 = 0;
+		int thumb_no = pilot_id + 1;
+		string variant_char = string.Empty;
+		int variant = 0;
 		// A missing row or empty thumb id falls through with variant 0. A present id must be
 		// longer than 8 characters and have a numeric part before its last two characters, or
 		// Substring or int.Parse throws.
 		if (m_pilot_rarity != null && m_pilot_rarity.thumb_image_id != null && m_pilot_rarity.thumb_image_id.Length > 0)
 		{
-			string text2 = m_pilot_rarity.thumb_image_id.Substring(8);
-			num = int.Parse(text2.Substring(0, text2.Length - 2));
-			text = text2.Substring(text2.Length - 1);
-			switch (text)
+			string thumb_rest = m_pilot_rarity.thumb_image_id.Substring(8);
+			thumb_no = int.Parse(thumb_rest.Substring(0, thumb_rest.Length - 2));
+			variant_char = thumb_rest.Substring(thumb_rest.Length - 1);
+			switch (variant_char)
 			{
 			case "d":
-				num2 = 1;
+				variant = 1;
 				break;
 			case "e":
-				num2 = 2;
+				variant = 2;
 				break;
 			}
 		}
@@ -655,7 +655,7 @@ public class DrawIcon
 		{
 			Debug.Log("M_pilot_rarity NotFound !!!! id:" + pilot_id + " rarity:" + rarity);
 		}
-		return (pilot_id - 1) * 3 + num2;
+		return (pilot_id - 1) * 3 + variant;
 	}
 
 	public static int GetTrailIconId(int trail_id)
@@ -690,8 +690,8 @@ public class DrawIcon
 		if (chip != null)
 		{
 			// type_id must be numeric or int.Parse throws.
-			int num = int.Parse(chip.type_id);
-			switch (num)
+			int chip_type = int.Parse(chip.type_id);
+			switch (chip_type)
 			{
 			default:
 				result = 0;
@@ -726,13 +726,13 @@ public class DrawIcon
 	{
 		// The row must exist. A null row throws before the prefix check.
 		string thumb_image_id = DogtagTable.Get(dogtag_id.ToString()).thumb_image_id;
-		int num = thumb_image_id.IndexOf("dogtag_");
-		if (num != -1)
+		int prefix_pos = thumb_image_id.IndexOf("dogtag_");
+		if (prefix_pos != -1)
 		{
 			// "dogtag_7" gives frame 6. The remainder after removing the prefix must be a number.
 			// An id without the prefix gives frame 0.
-			int num2 = int.Parse(thumb_image_id.Replace("dogtag_", string.Empty));
-			return num2 - 1;
+			int dogtag_no = int.Parse(thumb_image_id.Replace("dogtag_", string.Empty));
+			return dogtag_no - 1;
 		}
 		Debug.Log("Failed GetDogtagIconId() !!!!!");
 		return 0;
@@ -742,16 +742,16 @@ public class DrawIcon
 	{
 		// Three army columns per rarity row, ten rows, then gray copies at +30. For example,
 		// rarity 4 and army 2 give 1 + 9 = 10, or 40 when grayed.
-		int num = army_type - 1 + (rarity - 1) * 3;
-		return num + ((!gray_out) ? 0 : 30);
+		int frame_no = army_type - 1 + (rarity - 1) * 3;
+		return frame_no + ((!gray_out) ? 0 : 30);
 	}
 
 	public static int GetFrameSmallGradeIconId(int rarity, int army_type, bool wepon_frame = false, bool gray_out = false)
 	{
 		// Rarity 2, army 3, weapon frame: 2 + 3 + 18 = 23. Adding gray_out gives 59.
-		int num = army_type - 1 + (rarity - 1) * 3;
-		num += ((!wepon_frame) ? 0 : 18);
-		return num + ((!gray_out) ? 0 : 36);
+		int frame_no = army_type - 1 + (rarity - 1) * 3;
+		frame_no += ((!wepon_frame) ? 0 : 18);
+		return frame_no + ((!gray_out) ? 0 : 36);
 	}
 
 	public static int GetPartsTypeIconId(int parts, int army_type, bool gray_out = false)
@@ -780,15 +780,15 @@ public class DrawIcon
 		}
 		// Four columns per row and 16 frames before the gray copies. For example, parts 2 (row 4)
 		// with army 1 gives 12, or 28 when grayed.
-		int num = (parts - 1) * 4 + army_type - 1;
-		return num + ((!gray_out) ? 0 : 16);
+		int frame_no = (parts - 1) * 4 + army_type - 1;
+		return frame_no + ((!gray_out) ? 0 : 16);
 	}
 
 	public static int GetPlanTypeIconId(int army_type, bool gray_out = false)
 	{
 		// The army is clamped to 1-3, giving 32-34, or 35-37 when grayed.
-		int num = 31 + ((!gray_out) ? 0 : 3);
-		return num + Mathf.Min(3, Mathf.Max(1, army_type));
+		int frame_no = 31 + ((!gray_out) ? 0 : 3);
+		return frame_no + Mathf.Min(3, Mathf.Max(1, army_type));
 	}
 
 	public static int GetMemberIconId(int unit_id)
