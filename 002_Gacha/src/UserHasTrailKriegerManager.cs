@@ -248,7 +248,7 @@ class UserHasTrailKriegerManager
 
 	public static int GetEquipChipNum(T_user_has_robot user_robo)
 	{
-		int num=0;
+		int equip_chip_num=0;
 		foreach(var chip_id in user_robo.custom_tip_id)
 		{
 			int id;
@@ -256,10 +256,10 @@ class UserHasTrailKriegerManager
 			// slots do not count.
 			if(int.TryParse(chip_id, out id) && id >0 )
 			{
-				num++;
+				equip_chip_num++;
 			}
 		}
-		return num;
+		return equip_chip_num;
 	}
 
 	/// <summary>

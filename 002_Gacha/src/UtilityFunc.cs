@@ -188,10 +188,10 @@ public static class UtilityFunc
 	/// </summary>
 	public static string ToStringSeparate(string value)
 	{
-		long num;
-		if (value != null && long.TryParse(value, NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture, out num))
+		long number;
+		if (value != null && long.TryParse(value, NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture, out number))
 		{
-			return ToStringSeparate(num);
+			return ToStringSeparate(number);
 		}
 		return value;
 	}
