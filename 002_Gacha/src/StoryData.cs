@@ -241,14 +241,14 @@ public class StoryData
 
 	public Sound.BGM GetSoundBGM(int bgm_id)
 	{
-		string value = this.m_BgmFileList[bgm_id];
-		return (Sound.BGM)Enum.Parse(typeof(Sound.BGM), value);
+		string file_name = this.m_BgmFileList[bgm_id];
+		return (Sound.BGM)Enum.Parse(typeof(Sound.BGM), file_name);
 	}
 
 	public Sound.SE GetSoundSE(int se_id)
 	{
-		string value = this.m_SeFileList[se_id];
-		return (Sound.SE)Enum.Parse(typeof(Sound.SE), value);
+		string file_name = this.m_SeFileList[se_id];
+		return (Sound.SE)Enum.Parse(typeof(Sound.SE), file_name);
 	}
 
 	public StoryData.StepData GetStep(int index)
@@ -268,9 +268,9 @@ public class StoryData
 		if (step_index >= 0 && step_index < this.m_StepList.Count)
 		{
 			string message = this.RemoveMessageTag(messege_cnt, this.m_StepList[step_index].message);
-			StoryData.StepData value = this.m_StepList[step_index];
-			value.message = message;
-			this.m_StepList[step_index] = value;
+			StoryData.StepData step = this.m_StepList[step_index];
+			step.message = message;
+			this.m_StepList[step_index] = step;
 		}
 	}
 
@@ -278,8 +278,8 @@ public class StoryData
 	{
 		// Removes from the given position through the next ']', so "a[x]b" at 1 becomes "ab". With
 		// no ']', IndexOf returns -1 and Remove throws.
-		int num = message.IndexOf(']', messege_cnt);
-		return message.Remove(messege_cnt, num + 1 - messege_cnt);
+		int tag_end = message.IndexOf(']', messege_cnt);
+		return message.Remove(messege_cnt, tag_end + 1 - messege_cnt);
 	}
 
 	public void AllRemoveMessageTag(int step_index)
@@ -326,7 +326,7 @@ public class StoryData
 	private void StoryTagParser(int story_id, XmlNodeList nodeList)
 	{
 		this.m_StoryId = story_id;
-		StoryData.StepData item = new StoryData.StepData();
+		StoryData.StepData step = new StoryData.StepData();
 		for (int i = 0; i < nodeList.Count; i++)
 		{
 			XmlNode xmlNode = nodeList[i];
@@ -340,117 +340,117 @@ public class StoryData
 			}
 			else if (xmlNode.Name == "step")
 			{
-				// Reset for each step because item is reused; -1 marks fields the XML left out.
+				// Reset for each step because step is reused; -1 marks fields the XML left out.
 				// The arrays are new each time so earlier steps do not share them.
-				item.id = -1;
-				item.frame = 0;
-				item.input = false;
-				item.bg = -1;
-				item.chara = new int[2];
-				item.face = new int[2];
-				item.pose = new int[2];
-				item.pos_x = new int[2];
+				step.id = -1;
+				step.frame = 0;
+				step.input = false;
+				step.bg = -1;
+				step.chara = new int[2];
+				step.face = new int[2];
+				step.pose = new int[2];
+				step.pos_x = new int[2];
 				for (int j = 0; j < 2; j++)
 				{
-					item.chara[j] = -1;
-					item.face[j] = -1;
-					item.pose[j] = -1;
-					item.pos_x[j] = -1;
+					step.chara[j] = -1;
+					step.face[j] = -1;
+					step.pose[j] = -1;
+					step.pos_x[j] = -1;
 				}
-				item.bgm = -1;
-				item.mes_dir = 0;
-				item.mes_chara = 0;
-				item.message = null;
-				item.voice = -1;
+				step.bgm = -1;
+				step.mes_dir = 0;
+				step.mes_chara = 0;
+				step.message = null;
+				step.voice = -1;
 				XmlNodeList childNodes = xmlNode.ChildNodes;
-				foreach (XmlNode xmlNode2 in childNodes)
+				foreach (XmlNode childNode in childNodes)
 				{
-					string name = xmlNode2.Name;
+					string name = childNode.Name;
 					switch (name)
 					{
 					case "id":
-						item.id = int.Parse(xmlNode2.InnerText);
+						step.id = int.Parse(childNode.InnerText);
 						break;
 					case "frame":
-						item.frame = int.Parse(xmlNode2.InnerText);
+						step.frame = int.Parse(childNode.InnerText);
 						break;
 					case "wait":
 						// A wait value of 1 means the step waits for player input; any other
 						// number means it does not.
-						item.input = (int.Parse(xmlNode2.InnerText) == 1);
+						step.input = (int.Parse(childNode.InnerText) == 1);
 						break;
 					case "bg":
-						item.bg = int.Parse(xmlNode2.InnerText);
+						step.bg = int.Parse(childNode.InnerText);
 						break;
 					case "chara_1":
-						item.chara[0] = int.Parse(xmlNode2.InnerText);
+						step.chara[0] = int.Parse(childNode.InnerText);
 						break;
 					case "face_1":
-						item.face[0] = int.Parse(xmlNode2.InnerText);
+						step.face[0] = int.Parse(childNode.InnerText);
 						break;
 					case "pose_1":
-						item.pose[0] = int.Parse(xmlNode2.InnerText);
+						step.pose[0] = int.Parse(childNode.InnerText);
 						break;
 					case "pos_1":
-						item.pos_x[0] = int.Parse(xmlNode2.InnerText);
+						step.pos_x[0] = int.Parse(childNode.InnerText);
 						break;
 					case "chara_2":
-						item.chara[1] = int.Parse(xmlNode2.InnerText);
+						step.chara[1] = int.Parse(childNode.InnerText);
 						break;
 					case "face_2":
-						item.face[1] = int.Parse(xmlNode2.InnerText);
+						step.face[1] = int.Parse(childNode.InnerText);
 						break;
 					case "pose_2":
-						item.pose[1] = int.Parse(xmlNode2.InnerText);
+						step.pose[1] = int.Parse(childNode.InnerText);
 						break;
 					case "pos_2":
-						item.pos_x[1] = int.Parse(xmlNode2.InnerText);
+						step.pos_x[1] = int.Parse(childNode.InnerText);
 						break;
 					case "bgm":
-						item.bgm = int.Parse(xmlNode2.InnerText);
+						step.bgm = int.Parse(childNode.InnerText);
 						break;
 					case "mes_dir":
-						item.mes_dir = int.Parse(xmlNode2.InnerText);
+						step.mes_dir = int.Parse(childNode.InnerText);
 						break;
 					case "mes_chara":
-						item.mes_chara = int.Parse(xmlNode2.InnerText);
+						step.mes_chara = int.Parse(childNode.InnerText);
 						break;
 					case "message":
-						item.message = xmlNode2.InnerText;
+						step.message = childNode.InnerText;
 						break;
 					case "voice":
-						item.voice = int.Parse(xmlNode2.InnerText);
+						step.voice = int.Parse(childNode.InnerText);
 						break;
 					}
 				}
-				this.m_StepList.Add(item);
+				this.m_StepList.Add(step);
 			}
 		}
 	}
 
 	public string StoryMessageTagParser(string message)
 	{
-		string text = message.Replace("[PLAYER]", UserStatusManager.GetUserName());
-		text = text.Replace("[ATTR]", UserStatusManager.GetAttrName());
-		return text;
+		string parsed = message.Replace("[PLAYER]", UserStatusManager.GetUserName());
+		parsed = parsed.Replace("[ATTR]", UserStatusManager.GetAttrName());
+		return parsed;
 	}
 
 	public string StoryMessageTagParser(int stepIdx)
 	{
 		// Overwrites the stored message, so the placeholders are replaced only once and the
 		// original text is lost.
-		string text = this.StoryMessageTagParser(this.m_StepList[stepIdx].message);
-		StoryData.StepData value = this.m_StepList[stepIdx];
-		value.message = text;
-		this.m_StepList[stepIdx] = value;
-		return text;
+		string parsed = this.StoryMessageTagParser(this.m_StepList[stepIdx].message);
+		StoryData.StepData step = this.m_StepList[stepIdx];
+		step.message = parsed;
+		this.m_StepList[stepIdx] = step;
+		return parsed;
 	}
 
 	public bool IsTagOnlyStep(int stepIdx)
 	{
 		// True when the message is only tags, for example "[PLAYER]", or is empty.
-		string value = this.AllRemoveMessageTag(this.m_StepList[stepIdx].message);
-		return value.Length == 0;
+		string bare_message = this.AllRemoveMessageTag(this.m_StepList[stepIdx].message);
+		return bare_message.Length == 0;
 	}
 
 	public void SetStoryName(string str)
