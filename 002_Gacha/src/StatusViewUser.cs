@@ -190,23 +190,23 @@ public class StatusViewUser : StatusViewBase
 		m_StatusObj.transform.parent = base.gameObject.transform;
 		m_StatusObj.transform.localPosition = new Vector3(0f, 0f, -10f);
 		float z = GameDefine.SCREEN_ORIGIN_POS.z;
-		string[] array = new string[2] { "icon_favo_anime_1_ssa", "trail_bace_anime_1_ssa" };
-		m_Status = new MenuSprite[array.Length];
-		Vector3 sCREEN_ORIGIN_POS = GameDefine.SCREEN_ORIGIN_POS;
-		z = sCREEN_ORIGIN_POS.z;
-		for (int i = 0; i < array.Length; i++)
+		string[] animeNames = new string[2] { "icon_favo_anime_1_ssa", "trail_bace_anime_1_ssa" };
+		m_Status = new MenuSprite[animeNames.Length];
+		Vector3 spritePos = GameDefine.SCREEN_ORIGIN_POS;
+		z = spritePos.z;
+		for (int i = 0; i < animeNames.Length; i++)
 		{
 			m_Status[i] = MenuSceneBase.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
-			m_Status[i].name = array[i];
+			m_Status[i].name = animeNames[i];
 			m_Status[i].transform.parent = m_StatusObj.transform;
-			m_Status[i].transform.localPosition = sCREEN_ORIGIN_POS;
+			m_Status[i].transform.localPosition = spritePos;
 			m_Status[i].SetPlayAtStart(false);
-			m_Status[i].ChangeAnime("ssa/Menu/status/assets/" + array[i], 1);
+			m_Status[i].ChangeAnime("ssa/Menu/status/assets/" + animeNames[i], 1);
 			m_Status[i].Stop(0);
 			// Each later sprite and text gets a z one unit lower, so later parts draw in front.
 			z -= 1f;
-			sCREEN_ORIGIN_POS.z = z;
-			switch (array[i])
+			spritePos.z = z;
+			switch (animeNames[i])
 			{
 			case "icon_favo_anime_1_ssa":
 				m_FavoIcon = m_Status[i];
@@ -312,9 +312,9 @@ public class StatusViewUser : StatusViewBase
 		{
 			// m_IsProtected must be "True" or "False" (any case); bool.Parse throws otherwise.
 			// True shows the remove-favourite button and the favourite icon.
-			bool flag = bool.Parse(other.m_IsProtected);
+			bool isProtected = bool.Parse(other.m_IsProtected);
 			m_BtnLeft.gameObject.SetActive(m_EnableLeftBtn);
-			if (flag)
+			if (isProtected)
 			{
 				m_BtnLeft.ChangeAnime("ssa/Menu/Status/assets/button_favo_del_ssa", 1);
 			}
@@ -322,7 +322,7 @@ public class StatusViewUser : StatusViewBase
 			{
 				m_BtnLeft.ChangeAnime("ssa/Menu/Status/assets/button_favo_ssa", 1);
 			}
-			m_FavoIcon.gameObject.SetActive(flag);
+			m_FavoIcon.gameObject.SetActive(isProtected);
 		}
 		else
 		{
@@ -455,8 +455,8 @@ public class StatusViewUser : StatusViewBase
 	{
 		if (m_BtnPersonalEnable && m_ButtonEnable && m_State == State.WAIT)
 		{
-			MenuSprite component = sprite.GetComponent<MenuSprite>();
-			component.Play(10, 13, false);
+			MenuSprite button = sprite.GetComponent<MenuSprite>();
+			button.Play(10, 13, false);
 		}
 	}
 
@@ -464,8 +464,8 @@ public class StatusViewUser : StatusViewBase
 	{
 		if (m_BtnPersonalEnable && m_ButtonEnable && m_State == State.WAIT)
 		{
-			MenuSprite component = sprite.GetComponent<MenuSprite>();
-			component.Play(14, 19, false);
+			MenuSprite button = sprite.GetComponent<MenuSprite>();
+			button.Play(14, 19, false);
 			if (state == TouchScreen.TouchState.Ended)
 			{
 				string collisionName = sprite.GetCollisionName();
