@@ -39,9 +39,9 @@ internal class StateTutorialManager : MonoBehaviour
 
 	public static bool IsComplete(StateTutorialManager.State st)
 	{
-		string text = "StateTutorial_key_" + st.ToString();
+		string key = "StateTutorial_key_" + st.ToString();
 		// A missing key counts as not complete, so a fresh install shows every tutorial.
-		return PlayerPrefs.HasKey(text) && PlayerPrefs.GetInt(text) == 1;
+		return PlayerPrefs.HasKey(key) && PlayerPrefs.GetInt(key) == 1;
 	}
 
 	public static void SetComplete(StateTutorialManager.State st)
@@ -135,33 +135,33 @@ internal class StateTutorialManager : MonoBehaviour
 	{
 		this.gameObject.SetActive(true);
 		this.m_BG.ChangeAnime("ssa/Menu/StateTutorial/assets/menu_tut_btl_base_ssa", 1);
-		string text = string.Empty;
-		string text2 = string.Empty;
+		string title = string.Empty;
+		string message = string.Empty;
 		switch (st)
 		{
 		case StateTutorialManager.State.Evol:
 			this.m_Window.ChangeAnime("ssa/Menu/StateTutorial/assets/menu_tut_syokaku_base_ssa", 0);
-			text = StringTable.Instance.GetText("menu_tut_shoukaku_title");
-			text2 = StringTable.Instance.GetText("menu_tut_shoukaku_text");
+			title = StringTable.Instance.GetText("menu_tut_shoukaku_title");
+			message = StringTable.Instance.GetText("menu_tut_shoukaku_text");
 			break;
 		case StateTutorialManager.State.Combine:
 			this.m_Window.ChangeAnime("ssa/Menu/StateTutorial/assets/menu_tut_kyouka_base_ssa", 0);
-			text = StringTable.Instance.GetText("menu_tut_kyouka_title");
-			text2 = StringTable.Instance.GetText("menu_tut_kyouka_text");
+			title = StringTable.Instance.GetText("menu_tut_kyouka_title");
+			message = StringTable.Instance.GetText("menu_tut_kyouka_text");
 			break;
 		case StateTutorialManager.State.Develop:
 			this.m_Window.ChangeAnime("ssa/Menu/StateTutorial/assets/menu_tut_sekkei_base_ssa", 0);
-			text = StringTable.Instance.GetText("menu_tut_sekkei_title");
-			text2 = StringTable.Instance.GetText("menu_tut_sekkei_text");
+			title = StringTable.Instance.GetText("menu_tut_sekkei_title");
+			message = StringTable.Instance.GetText("menu_tut_sekkei_text");
 			break;
 		case StateTutorialManager.State.Change:
 			this.m_Window.ChangeAnime("ssa/Menu/StateTutorial/assets/menu_tut_kaizou_base_ssa", 0);
-			text = StringTable.Instance.GetText("menu_tut_kaizou_title");
-			text2 = StringTable.Instance.GetText("menu_tut_kaizou_text");
+			title = StringTable.Instance.GetText("menu_tut_kaizou_title");
+			message = StringTable.Instance.GetText("menu_tut_kaizou_text");
 			break;
 		}
-		this.m_TextTitle.SetText(text);
-		this.m_TextMsg.SetText(text2);
+		this.m_TextTitle.SetText(title);
+		this.m_TextMsg.SetText(message);
 		// The fade parameters are 0.2 and 0, in that order.
 		this.m_Window.SetAlphaFadeIn(0.2f, 0f);
 	}
