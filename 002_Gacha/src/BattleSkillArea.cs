@@ -37,13 +37,13 @@ public class BattleSkillArea : MonoBehaviour
     {
         myTime += Time.deltaTime * speed;
 
-        float num = myTime;
-        num -= (int)num;
+        float sweep = myTime;
+        sweep -= (int)sweep;
         // 1 minus the fractional part: ramps from 1 down to 0 every 1/speed seconds.
-        num = 1.0f - num;
+        sweep = 1.0f - sweep;
 
         myMat.mainTextureScale = new Vector2(gridDiv, gridDiv);
-        myMat.SetVector("_Color", new Vector4(LightDiv, alpha, LighGain, num));
+        myMat.SetVector("_Color", new Vector4(LightDiv, alpha, LighGain, sweep));
         renderer.enabled = true;
 
     }

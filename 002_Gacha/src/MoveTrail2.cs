@@ -88,13 +88,13 @@ public class MoveTrail2 : MonoBehaviour
 		}
 
 		//テクスチャのオフセットをいじる
-		float a = Time.time * 1.0f;
-		// a cycles from 1 down to 0 each second. For example, at Time.time 2.25 it is 0.75. It is
+		float alpha = Time.time * 1.0f;
+		// alpha cycles from 1 down to 0 each second. For example, at Time.time 2.25 it is 0.75. It is
 		// written into _Color.w of the shared material.
-		a -= (int)a;
-		a = 1f - a;
+		alpha -= (int)alpha;
+		alpha = 1f - alpha;
 		Vector4 col = m_Renderer.sharedMaterial.GetVector("_Color");
-		col.w = a;
+		col.w = alpha;
 		m_Renderer.sharedMaterial.SetVector( "_Color", col );
 
 		// This is the index of the segment the robot is currently on. It is the dequeued count
