@@ -105,15 +105,15 @@ public class MoveLinePoint : MonoBehaviour
 		Ray ray = Camera.main.ScreenPointToRay(touchPos);
 		float maxDistance = 1000f;
 		int mask = 1 << LayerMask.NameToLayer("BattleFloor");
-		bool flag = false;
+		bool isFloorHit = false;
 		mask |= 1 << LayerMask.NameToLayer("BattleWall");
 		// Walls are in the mask so they block the ray; the point moves only when the first hit is
 		// floor below height 0.1.
 		if (Physics.Raycast(ray, out this.m_rayHitCash, maxDistance, mask) && this.m_rayHitCash.point.y < 0.1f && this.m_rayHitCash.collider.gameObject.layer == LayerMask.NameToLayer("BattleFloor"))
 		{
-			flag = true;
+			isFloorHit = true;
 		}
-		if (flag)
+		if (isFloorHit)
 		{
 			base.gameObject.transform.position = this.m_rayHitCash.point;
 			// End of the line is lifted 1 unit above the floor hit.

@@ -154,29 +154,29 @@ public class MoveTrail : MonoBehaviour
 		Ray ray = Camera.main.ScreenPointToRay(touchPos);
 		float maxDistance = 1000f;
 		int mask = 1 << LayerMask.NameToLayer("BattleFloor");
-		bool flag = false;
+		bool isFloorHit = false;
 		mask |= 1 << LayerMask.NameToLayer("BattleItem");
 		mask |= 1 << LayerMask.NameToLayer("BattleCamp");
 		// Camp touch colliders are on only for this raycast so a camp can block the ray; they are
 		// switched off again right after.
 		this.m_player.BattleManager.PlayerCamp.TouchCol.GetComponent<Collider>().enabled = true;
-		foreach (BattleCamp current in this.m_player.BattleManager.EnemyCampList)
+		foreach (BattleCamp camp in this.m_player.BattleManager.EnemyCampList)
 		{
-			current.TouchCol.GetComponent<Collider>().enabled = true;
+			camp.TouchCol.GetComponent<Collider>().enabled = true;
 		}
 		mask |= 1 << LayerMask.NameToLayer("BattleWall");
 		// Only a floor hit below height 0.2 counts; wall, item, camp or no hit leaves the trail
 		// where it was.
 		if (Physics.Raycast(ray, out this.m_rayHitCash, maxDistance, mask) && this.m_rayHitCash.point.y < 0.2f && this.m_rayHitCash.collider.gameObject.layer == LayerMask.NameToLayer("BattleFloor"))
 		{
-			flag = true;
+			isFloorHit = true;
 		}
 		this.m_player.BattleManager.PlayerCamp.TouchCol.GetComponent<Collider>().enabled = false;
-		foreach (BattleCamp current2 in this.m_player.BattleManager.EnemyCampList)
+		foreach (BattleCamp camp in this.m_player.BattleManager.EnemyCampList)
 		{
-			current2.TouchCol.GetComponent<Collider>().enabled = false;
+			camp.TouchCol.GetComponent<Collider>().enabled = false;
 		}
-		if (flag)
+		if (isFloorHit)
 		{
 			position = this.m_rayHitCash.point;
 			position.y = 1f;
@@ -184,7 +184,7 @@ public class MoveTrail : MonoBehaviour
 		}
 		// The first non-floor frame saves the last good point once; further points are dropped in
 		// SavePos until a floor hit clears the wall flag.
-		if (!flag && !this.m_isHitWall)
+		if (!isFloorHit && !this.m_isHitWall)
 		{
 			this.SavePos(position);
 			this.m_wallHitPos = position;
