@@ -178,8 +178,8 @@ public class GachaInfoManager
 			{
 				for( int i = 0; i < layoutJson.Count; i++ )
 				{
-					int num = ParseInt( layoutJson[i], LAYOUT_DEFAULT );
-					layout.Add( num > 0 ? num : LAYOUT_DEFAULT );
+					int perRow = ParseInt( layoutJson[i], LAYOUT_DEFAULT );
+					layout.Add( perRow > 0 ? perRow : LAYOUT_DEFAULT );
 				}
 			}
 			// The list is laid out row by row through this table, so it is padded with its last

@@ -744,18 +744,18 @@ public class HudLayoutManager : MonoBehaviour
         }
 
         //生存してる数をかぞえる
-        var num = 0;
+        var aliveCount = 0;
         foreach (var playerObj in BattleManager.Instance.PlayerRoboList)
         {
             if (!playerObj.GetComponent<BattlePlayerRobo>().IsDead())
             {
-                num++;
+                aliveCount++;
             }
         }
 
         //一機の時は集合なし
         float[] units = new float[] { 0, 0, 2, 3, 4, 5 };
-        float assemblyDist = units[Mathf.Clamp(num, 0, 5)];
+        float assemblyDist = units[Mathf.Clamp(aliveCount, 0, 5)];
         // The angle step divides by all units, dead ones included, so survivors may not spread
         // evenly around the circle. The first unit goes to 90 degrees, on the +Z side.
         float plusRot = Mathf.Deg2Rad * (360.0f / BattleManager.Instance.PlayerRoboList.Count);
