@@ -114,9 +114,9 @@ namespace FriendList
 					// Collision names are fixed strings, so two dialogs with buttons open at once
 					// would share "Decide" and "Cancel".
 					m_CancelBtn.CreateCollision("Cancel");
-					Vector2 a = TouchCollisionManager.Instance.GetCollisionInfo("Cancel").size;
+					Vector2 cancel_size = TouchCollisionManager.Instance.GetCollisionInfo("Cancel").size;
 					// The touch area is shrunk by 0.8 to match the 0.8 sprite scale.
-					TouchCollisionManager.Instance.SetSize("Cancel", new Vector2(a.x * 0.8f, a.y * 0.8f));
+					TouchCollisionManager.Instance.SetSize("Cancel", new Vector2(cancel_size.x * 0.8f, cancel_size.y * 0.8f));
 					m_CancelBtn.m_TouchBeganProc = TouchBeganProc;
 					m_CancelBtn.m_TouchEndedProc = TouchEndedProc;
 					break;
@@ -129,8 +129,8 @@ namespace FriendList
 			// Applied after the switch, so the decide button is scaled for both button types.
 			m_DecideBtn.transform.localScale = new Vector3(0.8f, 0.8f, 1);
 			m_DecideBtn.CreateCollision("Decide");
-			Vector2 b = TouchCollisionManager.Instance.GetCollisionInfo("Decide").size;
-			TouchCollisionManager.Instance.SetSize("Decide", new Vector2(b.x * 0.8f, b.y * 0.8f));
+			Vector2 decide_size = TouchCollisionManager.Instance.GetCollisionInfo("Decide").size;
+			TouchCollisionManager.Instance.SetSize("Decide", new Vector2(decide_size.x * 0.8f, decide_size.y * 0.8f));
 			m_DecideBtn.m_TouchBeganProc = TouchBeganProc;
 			m_DecideBtn.m_TouchEndedProc = TouchEndedProc;
 			return gameObject;
@@ -200,8 +200,8 @@ namespace FriendList
 				return;
 			}
 			// Any button not named "Decide" counts as cancel.
-			bool flag = sprite.GetCollisionName() == "Decide";
-			if (flag)
+			bool is_decide = sprite.GetCollisionName() == "Decide";
+			if (is_decide)
 			{
 				SoundPlayer.PlaySE(Sound.SE.SE002_SYS_DECIDE);
 				m_Select = SELECT.DECIDE;
