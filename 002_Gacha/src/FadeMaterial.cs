@@ -122,8 +122,8 @@ internal class FadeMaterial : MonoBehaviour {
 
 
 		// Step切り替え
-		bool flag =  StepUpdate();
-		if(flag)
+		bool step_changed =  StepUpdate();
+		if(step_changed)
 		{
 			// The leftover time below zero is dropped, so each step takes its full time again.
 			m_Timer = m_Time[m_Step];
