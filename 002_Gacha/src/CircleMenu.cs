@@ -1088,26 +1088,26 @@ if (m_MenuActiveIcon.GetFrame() < 30)
 	/// Maps a ring offset in degrees to a category relative to m_ActiveCategory, so the result
 	/// shifts whenever the active category changes. The sign is flipped, and 17 (about half of the
 	/// 35-degree step) is pushed away from zero so that the integer division rounds to the nearest
-	/// slot. Example: offset -20 gives num 20, then 37, 37/35 = 1, so the result is active+1.
+	/// slot. Example: offset -20 gives deg 20, then 37, 37/35 = 1, so the result is active+1.
 	/// Offset -10 gives 27/35 = 0, so the category stays the same.
 	/// </summary>
 	private Category AngleToCategory(float ang)
 	{
 		// The cast applies to ang before the negation, so fractional degrees are truncated toward
 		// zero first.
-		int num = (int)ang * -1;
+		int deg = (int)ang * -1;
 		
-		if( num < 0 )
+		if( deg < 0 )
 		{
-			num -= 17;
+			deg -= 17;
 		}
-		if( num > 0 )
+		if( deg > 0 )
 		{
-			num += 17;
+			deg += 17;
 		}
 		
 		int aa = (int)m_ActiveCategory;
-		aa = aa + (num / CIRCLE_ANGLE);
+		aa = aa + (deg / CIRCLE_ANGLE);
 		// Adding MAX before the modulo keeps a negative step in the range 0..5. This holds only
 		// while the step is at most one full ring, which means |offset| below about 227 degrees.
 		aa = (aa + (int)Category.MAX) % (int)Category.MAX;
