@@ -115,7 +115,7 @@ public class BattleShot : MonoBehaviour {
             };
 
             // 弾リソースから非出現中の弾を抽出
-            int num = 0;
+            int shotCount = 0;
             // Rolled once per salvo so all its missiles share one arc pattern.
             int rnd = UnityEngine.Random.Range(0, 100);
             int delayIdx = 0;
@@ -127,7 +127,7 @@ public class BattleShot : MonoBehaviour {
 
                     // Runs when the delay ends, so the muzzle position and direction are read at
                     // that moment, not at the call.
-                    Action a = () =>
+                    Action fire = () =>
                     {
                         // キャラの始点に誘導させる
                         Vector3 start = normalRobo ? normalRobo.GetShotFireTrans(false).position : _shotFireTrans.position;
@@ -161,16 +161,16 @@ public class BattleShot : MonoBehaviour {
 
                     // Missile n is delayed n × _interval, e.g. 0, 0.1 and 0.2 s for three missiles
                     // at 0.1.
-                    StartCoroutine(DelayShot(a, num * _interval));
-                    num++;
-                    if (num >= _num)
+                    StartCoroutine(DelayShot(fire, shotCount * _interval));
+                    shotCount++;
+                    if (shotCount >= _num)
                     {
                         break;
                     }
                 }
             }
             // Success only if _num free missiles were found; those already scheduled still fire.
-            if (num >= _num) { ret = true; }
+            if (shotCount >= _num) { ret = true; }
             else { Debug.LogError("弾を増やしてください。"); }
         }
         else if (m_bulletType == typeof(BattleBulletMachingun))
