@@ -166,11 +166,11 @@ public class BattleItemBox : MonoBehaviour
 		{
 			this.PlayItemPointEffect(base.gameObject.transform.position);
 		}
-		GameObject gameObject = UnityEngine.Object.Instantiate(Resources.Load("prefab/Battle/OutScene/Other/TreasureIcon")) as GameObject;
-		Transform transform = gameObject.transform;
-		transform.parent = base.transform;
-		transform.localPosition = Vector3.zero;
-		this.m_icon = gameObject.GetComponent<TreasureBoxIcon>();
+		GameObject iconObj = UnityEngine.Object.Instantiate(Resources.Load("prefab/Battle/OutScene/Other/TreasureIcon")) as GameObject;
+		Transform iconTrans = iconObj.transform;
+		iconTrans.parent = base.transform;
+		iconTrans.localPosition = Vector3.zero;
+		this.m_icon = iconObj.GetComponent<TreasureBoxIcon>();
 		this.m_icon.SetBoxType(this.Type);
 		// Draw offset: GroupID clamped to 19 plus 20 per box type, so types never overlap; e.g.
 		// Silver (1) group 3 gives 3 + 20 = 23.
@@ -254,17 +254,17 @@ public class BattleItemBox : MonoBehaviour
 			break;
 		case BattleItemBox.ItemBoxState.Appear:
 		{
-			float num;
+			float dropTime;
 			// Spot camera holds the drop for 2 seconds, otherwise 1.
 			if (this.ReinforceCamera == BattleItemBox.ReinforceCameraType.Spot)
 			{
-				num = 2f;
+				dropTime = 2f;
 			}
 			else
 			{
-				num = 1f;
+				dropTime = 1f;
 			}
-			if (this.m_stateWorkCnt >= num)
+			if (this.m_stateWorkCnt >= dropTime)
 			{
 				base.gameObject.transform.position = this.m_defPos;
 				this.PlayItemPointEffect(this.m_defPos);
@@ -313,26 +313,26 @@ public class BattleItemBox : MonoBehaviour
 	{
 		bool result = false;
 		this.m_itemGetCol.enabled = true;
-		foreach (GameObject current in BattleManager.Instance.PlayerRoboList)
+		foreach (GameObject robo in BattleManager.Instance.PlayerRoboList)
 		{
 			Vector3 point = default(Vector3);
-			point.x = current.transform.position.x;
+			point.x = robo.transform.position.x;
 			// Robo is tested at the box's own height, so only ground distance decides being inside
 			// the area.
 			point.y = this.m_itemGetCol.gameObject.transform.position.y;
-			point.z = current.transform.position.z;
+			point.z = robo.transform.position.z;
 			if (this.m_itemGetCol.bounds.Contains(point))
 			{
-				Vector3 vector = current.transform.position - base.gameObject.transform.position;
-				float magnitude = vector.magnitude;
+				Vector3 toRobo = robo.transform.position - base.gameObject.transform.position;
+				float distance = toRobo.magnitude;
 				Vector3 origin = base.gameObject.transform.position;
 				origin.y += 1f;
 				RaycastHit raycastHit;
 				// A BattleWall hit on the line from box (lifted 1 unit) to robo stops only that
 				// robo; the next one is still tried.
 				int mask = 1 << LayerMask.NameToLayer("BattleWall");
-				Ray ray = new Ray(origin, vector.normalized);
-				if (Physics.Raycast(ray, out raycastHit, magnitude, mask))
+				Ray ray = new Ray(origin, toRobo.normalized);
+				if (Physics.Raycast(ray, out raycastHit, distance, mask))
 				{
 					continue;
 				}
