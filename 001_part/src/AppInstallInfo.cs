@@ -28,13 +28,13 @@ public class AppInstallInfo
             using( AndroidJavaObject pm = currentActivity.Call< AndroidJavaObject >( "getPackageManager" ) )
             using( AndroidJavaObject appInfoList = pm.Call< AndroidJavaObject >( "getInstalledApplications" , 0 ) )
             {
-                int num = appInfoList.Call< int >("size");
+                int appCount = appInfoList.Call< int >("size");
                 // Scans every installed application and stops at the first exact, case-sensitive
                 // match.
-                for( int i = 0;i < num;i++ )
+                for( int i = 0;i < appCount;i++ )
                 {
-                    string temp = GetPackageName( appInfoList , i );
-                    if( !string.IsNullOrEmpty( temp ) && packageName.Equals( temp ) )
+                    string appPackage = GetPackageName( appInfoList , i );
+                    if( !string.IsNullOrEmpty( appPackage ) && packageName.Equals( appPackage ) )
                     {
                         isInstalled = true;
                         break;
