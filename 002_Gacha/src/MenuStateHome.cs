@@ -426,71 +426,71 @@ public class MenuStateHome : MenuStateBase
 					JsonData jsonData = JsonDataExtensions.ToObject(response.data);
 					if (jsonData != null && jsonData.GetJsonType() != JsonType.None)
 					{
-						JsonData field = jsonData.GetField("HomeBannerListData");
-						if (field != null && field.GetJsonType() == JsonType.Array)
+						JsonData homeBanners = jsonData.GetField("HomeBannerListData");
+						if (homeBanners != null && homeBanners.GetJsonType() == JsonType.Array)
 						{
-							for (int i = 0; i < field.Count; i++)
+							for (int i = 0; i < homeBanners.Count; i++)
 							{
-								JsonData jsonData2 = field[i];
-								if (jsonData2.GetJsonType() != JsonType.None)
+								JsonData homeBannerJson = homeBanners[i];
+								if (homeBannerJson.GetJsonType() != JsonType.None)
 								{
-									JsonData field2 = jsonData2.GetField("banner_id");
-									BannerList bannerList = new BannerList();
-									if (field2 != null)
+									JsonData bannerIdJson = homeBannerJson.GetField("banner_id");
+									BannerList homeBanner = new BannerList();
+									if (bannerIdJson != null)
 									{
-										bannerList.bannerId = field2.ToString();
+										homeBanner.bannerId = bannerIdJson.ToString();
 									}
-									JsonData field3 = jsonData2.GetField("banner_image_id");
-									if (field3 != null)
+									JsonData imageIdJson = homeBannerJson.GetField("banner_image_id");
+									if (imageIdJson != null)
 									{
-										bannerList.imageName = field3.ToString();
+										homeBanner.imageName = imageIdJson.ToString();
 									}
-									JsonData field4 = jsonData2.GetField("jump_to");
-									if (field4 != null)
+									JsonData jumpToJson = homeBannerJson.GetField("jump_to");
+									if (jumpToJson != null)
 									{
-										bannerList.nextState = field4.ToString();
+										homeBanner.nextState = jumpToJson.ToString();
 									}
 									// Entries with no image, or with "-1" as the image, are
 									// dropped, so every listed banner has an image to load.
-									if (bannerList.imageName != string.Empty && bannerList.imageName != "-1")
+									if (homeBanner.imageName != string.Empty && homeBanner.imageName != "-1")
 									{
-										this.m_BannerList.Add(bannerList);
+										this.m_BannerList.Add(homeBanner);
 									}
 								}
 							}
 						}
-						JsonData field5 = jsonData.GetField("EventBannerListData");
-						if (field5 != null && field5.GetJsonType() == JsonType.Array)
+						JsonData eventBanners = jsonData.GetField("EventBannerListData");
+						if (eventBanners != null && eventBanners.GetJsonType() == JsonType.Array)
 						{
-							for (int j = 0; j < field5.Count; j++)
+							for (int j = 0; j < eventBanners.Count; j++)
 							{
-								JsonData jsonData3 = field5[j];
-								if (jsonData3.GetJsonType() != JsonType.None)
+								JsonData eventBannerJson = eventBanners[j];
+								if (eventBannerJson.GetJsonType() != JsonType.None)
 								{
-									JsonData field6 = jsonData3.GetField("banner_id");
-									BannerList bannerList2 = new BannerList();
-									if (field6 != null)
+									JsonData bannerIdJson = eventBannerJson.GetField("banner_id");
+									BannerList eventBanner = new BannerList();
+									if (bannerIdJson != null)
 									{
-										bannerList2.bannerId = field6.ToString();
+										eventBanner.bannerId = bannerIdJson.ToString();
 									}
-									JsonData field7 = jsonData3.GetField("banner_image_id");
-									if (field7 != null)
+									JsonData imageIdJson = eventBannerJson.GetField("banner_image_id");
+									if (imageIdJson != null)
 									{
-										bannerList2.imageName = field7.ToString();
+										eventBanner.imageName = imageIdJson.ToString();
 									}
-									JsonData field8 = jsonData3.GetField("jump_to");
-									if (field8 != null)
+									JsonData jumpToJson = eventBannerJson.GetField("jump_to");
+									if (jumpToJson != null)
 									{
-										bannerList2.nextState = field8.ToString();
+										eventBanner.nextState = jumpToJson.ToString();
 									}
-									JsonData field9 = jsonData3.GetField("text");
-									if (field9 != null)
+									JsonData textJson = eventBannerJson.GetField("text");
+									if (textJson != null)
 									{
-										bannerList2.viewText = field9.ToString();
+										eventBanner.viewText = textJson.ToString();
 									}
-									if (bannerList2.imageName != string.Empty && bannerList2.imageName != "-1")
+									if (eventBanner.imageName != string.Empty && eventBanner.imageName != "-1")
 									{
-										this.m_EventList.Add(bannerList2);
+										this.m_EventList.Add(eventBanner);
 									}
 								}
 							}
