@@ -650,11 +650,11 @@ internal class MenuStateFriendList : MenuStateBase
 				friendView.m_CmnText[(FriendView.TEXT)j] = menuText;
 			}
 		}
-		MenuSprite menuSprite = friendView.m_CmnSprite[FriendView.SPRITE.BG];
-		menuSprite.SetPlayAtStart(isPlay: false);
-		menuSprite.transform.localPosition = new Vector3(16f, -10f, 0f);
-		menuSprite.ChangeAnime("ssa/Menu/PVP/assets/ranking_ste_anime_1_ssa", 1);
-		menuSprite.SetRenderEnable(enable: true);
+		MenuSprite bgSprite = friendView.m_CmnSprite[FriendView.SPRITE.BG];
+		bgSprite.SetPlayAtStart(isPlay: false);
+		bgSprite.transform.localPosition = new Vector3(16f, -10f, 0f);
+		bgSprite.ChangeAnime("ssa/Menu/PVP/assets/ranking_ste_anime_1_ssa", 1);
+		bgSprite.SetRenderEnable(enable: true);
 		T_other_user_status t_other_user_status = new T_other_user_status();
 		t_other_user_status.m_IsProtected = (friendData.m_Favorite ? "true" : "false");
 		t_other_user_status.m_RoboId = friendData.m_TrailId.ToString();
@@ -673,25 +673,25 @@ internal class MenuStateFriendList : MenuStateBase
 		// Detail must be re-enabled on each bind. SetDetailEnable may have switched it off while
 		// another row's detail was open.
 		friendView.m_TrailIcon.Detail = true;
-		MenuSprite menuSprite2 = friendView.m_CmnSprite[FriendView.SPRITE.FAVORITE];
+		MenuSprite favoriteSprite = friendView.m_CmnSprite[FriendView.SPRITE.FAVORITE];
 		// The favorite mark is reparented under the trail icon so it moves and scales with the
 		// icon. Its visibility is set for every row because the slot may have held a favorite
 		// before.
-		menuSprite2.transform.parent = friendView.m_TrailIcon.transform;
-		menuSprite2.transform.localPosition = new Vector3(0f, 10f, -10f);
-		menuSprite2 = DrawIcon.SetIconProtected(menuSprite2);
-		menuSprite2.SetRenderEnable(friendData.m_Favorite);
-		MenuSprite menuSprite3 = friendView.m_CmnSprite[FriendView.SPRITE.LINE];
+		favoriteSprite.transform.parent = friendView.m_TrailIcon.transform;
+		favoriteSprite.transform.localPosition = new Vector3(0f, 10f, -10f);
+		favoriteSprite = DrawIcon.SetIconProtected(favoriteSprite);
+		favoriteSprite.SetRenderEnable(friendData.m_Favorite);
+		MenuSprite lineSprite = friendView.m_CmnSprite[FriendView.SPRITE.LINE];
 		// A null animation name marks a freshly created slot. The divider is configured only once
 		// per slot.
-		if (menuSprite3.GetAnimName() == null)
+		if (lineSprite.GetAnimName() == null)
 		{
-			menuSprite3.transform.localPosition = new Vector3(0f, -92f, -5f);
-			menuSprite3.SetPlayAtStart(isPlay: false);
-			menuSprite3.ChangeAnime("ssa/Menu/PVP/assets/ranking_line_anime_1_ssa", 0);
+			lineSprite.transform.localPosition = new Vector3(0f, -92f, -5f);
+			lineSprite.SetPlayAtStart(isPlay: false);
+			lineSprite.ChangeAnime("ssa/Menu/PVP/assets/ranking_line_anime_1_ssa", 0);
 		}
 		// The divider is hidden under the last row.
-		menuSprite3.SetRenderEnable(request_data_index < m_FriendDataList.Count - 1);
+		lineSprite.SetRenderEnable(request_data_index < m_FriendDataList.Count - 1);
 		string str = string.Empty;
 		str = "Lv." + friendData.m_Level;
 		SetText(request_data_index, FriendView.TEXT.LEVEL, str);
