@@ -3550,9 +3550,9 @@ public class MenuStateMission : MenuStateBase
 	private void InitSprite()
 	{
 		// リスト表示背景
-		GameObject obj = MenuSceneBase.InstantiateMenuScroll();
-		obj.transform.parent = m_Root.transform;
-		MenuScroll ms = obj.GetComponent<MenuScroll>();
+		GameObject scrollObj = MenuSceneBase.InstantiateMenuScroll();
+		scrollObj.transform.parent = m_Root.transform;
+		MenuScroll ms = scrollObj.GetComponent<MenuScroll>();
 		ms.Create( MenuSceneBase.GetLayerScrollMenu(), 0.0f, new Vector2( 0, 0 ), new Vector2( 0, 0 ), false );
 
 		// 選択ロック
