@@ -379,39 +379,39 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 
 		public int GetEquipNum()
 		{
-			int num = 0;
+			int equipNum = 0;
 			// Only slots below slotLimit are counted, so chips stored in slots beyond the limit
 			// are ignored.
 			for (int i = 0; i < slotLimit; ++i)
 			{
-				if( data[i].slotState == SLOT_STATE.EQUIPED ) { ++num; }
+				if( data[i].slotState == SLOT_STATE.EQUIPED ) { ++equipNum; }
 			}
-			return num;
+			return equipNum;
 		}
 
 		public int GetTempEquipChipNum(int chip_id)
 		{
-			int num = 0;
+			int tempEquipNum = 0;
 			// Unlike the other counters this walks all six slots, including those past slotLimit.
 			foreach(var item in data)
 			{
 				if(item.slotState == SLOT_STATE.TEMP || item.slotState == SLOT_STATE.TEMP_LIMIT)
 				{
-					if(item.attachChipId == chip_id) { ++num; }
+					if(item.attachChipId == chip_id) { ++tempEquipNum; }
 				}
 			}
-			return num;
+			return tempEquipNum;
 		}
 
 		public int GetSelectNum()
 		{
 			int length = selectUserId.Length;
-			int num = 0;
+			int selectNum = 0;
 			for (int i = 0; i < length; ++i)
 			{
-				if (selectUserId[i] != 0) { ++num; }
+				if (selectUserId[i] != 0) { ++selectNum; }
 			}
-			return num;
+			return selectNum;
 		}
 
 		public int GetSelectIdx(int user_chip_id)
