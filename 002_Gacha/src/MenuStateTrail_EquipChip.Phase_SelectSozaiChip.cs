@@ -63,30 +63,30 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
               this.m_ChipSelectNotSelectDialog.Destroy();
               this.m_ChipSelectNotSelectDialog = null;
             }
-            // intList1 collects the condition ids that block this chip, intList2 the type ids of
-            // chips already attached, and intList3 the type ids of the other chips picked in this
-            // session.
-            List<int> intList1 = new List<int>();
-            List<int> intList2 = new List<int>();
-            List<int> intList3 = new List<int>();
+            // blockedConditionIds collects the condition ids that block this chip, attachedTypeIds
+            // the type ids of chips already attached, and selectedTypeIds the type ids of the other
+            // chips picked in this session.
+            List<int> blockedConditionIds = new List<int>();
+            List<int> attachedTypeIds = new List<int>();
+            List<int> selectedTypeIds = new List<int>();
             foreach (MenuStateTrail_EquipChip.SlotData data in this.m_Parent.m_TrailSlot.data)
             {
               if (data.attachChipId != 0)
               {
-                M_custom_tip m_custom_tip = null;
+                M_custom_tip attachedChip = null;
                 // A slot still waiting on a limit-break swap holds its chip in limit_temp, so the
                 // type comes from there and not from the slot's own id. Slots in any other state
                 // add no type.
                 if (data.slotState == MenuStateTrail_EquipChip.SLOT_STATE.TEMP_LIMIT)
                 {
-                  m_custom_tip = ChipTable.Get(this.m_Parent.m_TrailSlot.limit_temp.attachChipId);
+                  attachedChip = ChipTable.Get(this.m_Parent.m_TrailSlot.limit_temp.attachChipId);
                   if (!this.m_Parent.m_IsLimitChipChange)
                     Debug.LogWarning("ERROR: 通常のチップ選択に換装途中のレベル限界突破チップが紛れています !!!!!");
                 }
                 else if (data.slotState == MenuStateTrail_EquipChip.SLOT_STATE.EQUIPED)
-                  m_custom_tip = ChipTable.Get(data.attachChipId);
-                if (m_custom_tip != null)
-                  intList2.Add(int.Parse(m_custom_tip.type_id));
+                  attachedChip = ChipTable.Get(data.attachChipId);
+                if (attachedChip != null)
+                  attachedTypeIds.Add(int.Parse(attachedChip.type_id));
               }
             }
             for (int index = 0; index < this.m_Parent.m_TrailSlot.selectUserId.Length; ++index)
@@ -96,51 +96,51 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
               if (this.m_Parent.m_TrailSlot.selectUserId[index] != 0 && index != this.m_Parent.m_TrailSlot.selectIdx)
               {
                 M_custom_tip chip = ChipTable.Get(UserHasChipManager.Get(this.m_Parent.m_TrailSlot.selectUserId[index]).custom_tip_id);
-                intList3.Add(int.Parse(chip.type_id));
+                selectedTypeIds.Add(int.Parse(chip.type_id));
               }
             }
-            M_custom_tip chip1 = ChipTable.Get(UserHasChipManager.Get(this.m_Parent.m_TrailSlot.selectUserId[this.m_Parent.m_TrailSlot.selectIdx]).custom_tip_id);
-            M_robot m_robot = RobotTable.Get(this.m_Parent.m_BaseRoboData.trail_id);
-            int result = 0;
+            M_custom_tip check_chip = ChipTable.Get(UserHasChipManager.Get(this.m_Parent.m_TrailSlot.selectUserId[this.m_Parent.m_TrailSlot.selectIdx]).custom_tip_id);
+            M_robot robot = RobotTable.Get(this.m_Parent.m_BaseRoboData.trail_id);
+            int conditionId = 0;
             // A chip has up to three condition ids. Entries that do not parse as integers are
             // ignored, and ids outside 1 to 6 parse but never block.
-            string[] conditions = new string[3]{ chip1.attached_condition_id1, chip1.attached_condition_id2, chip1.attached_condition_id3 };
-            foreach (string s in conditions)
+            string[] conditions = new string[3]{ check_chip.attached_condition_id1, check_chip.attached_condition_id2, check_chip.attached_condition_id3 };
+            foreach (string conditionText in conditions)
             {
-              if (int.TryParse(s, out result))
+              if (int.TryParse(conditionText, out conditionId))
               {
-                bool flag = false;
-                switch (result)
+                bool isBlocked = false;
+                switch (conditionId)
                 {
                   case 1:
-                    flag = this.CheckConditionEquipSameType(int.Parse(chip1.type_id), intList2);
+                    isBlocked = this.CheckConditionEquipSameType(int.Parse(check_chip.type_id), attachedTypeIds);
                     break;
                   case 2:
-                    flag = this.CheckConditionMaximumSkillTimer(this.m_Parent.m_BaseRoboData, m_robot);
+                    isBlocked = this.CheckConditionMaximumSkillTimer(this.m_Parent.m_BaseRoboData, robot);
                     break;
                   case 3:
-                    flag = this.CheckConditionNotLimitTrailLevel(this.m_Parent.m_BaseRoboData);
+                    isBlocked = this.CheckConditionNotLimitTrailLevel(this.m_Parent.m_BaseRoboData);
                     break;
                   case 4:
-                    flag = this.CheckConditionMaximumTrailLevel(this.m_Parent.m_BaseRoboData, m_robot);
+                    isBlocked = this.CheckConditionMaximumTrailLevel(this.m_Parent.m_BaseRoboData, robot);
                     break;
                   case 5:
-                    flag = this.CheckConditionSelectSameType(int.Parse(chip1.type_id), intList3);
+                    isBlocked = this.CheckConditionSelectSameType(int.Parse(check_chip.type_id), selectedTypeIds);
                     break;
                   case 6:
-                    flag = this.CheckCounditionSelectLimit(int.Parse(chip1.type_id), intList3);
+                    isBlocked = this.CheckCounditionSelectLimit(int.Parse(check_chip.type_id), selectedTypeIds);
                     break;
                 }
                 // Every condition that holds is collected, so the dialog can list several reasons
                 // at once.
-                if (flag)
-                  intList1.Add(result);
+                if (isBlocked)
+                  blockedConditionIds.Add(conditionId);
               }
             }
             // The dialog exists only if some condition blocks the chip. When it is null on the
             // same frame, the flow goes straight on to CHECK_MAXIMUM.
-            if (intList1.Count > 0)
-              this.m_ChipSelectNotSelectDialog = new MenuStateTrail_EquipChip.ChipSelectNotSelectDialog(this.m_Parent, intList1);
+            if (blockedConditionIds.Count > 0)
+              this.m_ChipSelectNotSelectDialog = new MenuStateTrail_EquipChip.ChipSelectNotSelectDialog(this.m_Parent, blockedConditionIds);
           }
           if (this.m_ChipSelectNotSelectDialog != null)
           {
@@ -169,16 +169,16 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
               this.m_ChipSelectNotMaximumDialog = null;
             }
             M_custom_tip check_chip = ChipTable.Get(UserHasChipManager.Get(this.m_Parent.m_TrailSlot.selectUserId[this.m_Parent.m_TrailSlot.selectIdx]).custom_tip_id);
-            bool flag = false;
+            bool isWasted = false;
             // All three waste checks run, and any one of them shows a single warning. Confirming
             // keeps the chip even though part of its bonus is lost.
             if (this.CheckWithoutWasteLevel(this.m_Parent.m_BaseRoboData, check_chip))
-              flag = true;
+              isWasted = true;
             if (this.CheckWithoutWasteSkillLevel(this.m_Parent.m_BaseRoboData, check_chip))
-              flag = true;
+              isWasted = true;
             if (this.CheckWithoutWasteSkillTimer(this.m_Parent.m_BaseRoboData, check_chip))
-              flag = true;
-            if (flag)
+              isWasted = true;
+            if (isWasted)
               this.m_ChipSelectNotMaximumDialog = new MenuStateTrail_EquipChip.ChipSelectNotMaximumDialog(this.m_Parent);
           }
           if (this.m_ChipSelectNotMaximumDialog != null)
@@ -378,9 +378,9 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
       {
         if (this.m_Parent.m_TrailSlot.selectUserId[index] != 0)
         {
-          M_custom_tip m_custom_tip = ChipTable.Get(UserHasChipManager.Get(this.m_Parent.m_TrailSlot.selectUserId[index]).custom_tip_id);
-          if (m_custom_tip != null)
-            this.m_Parent.m_UseMoney += int.Parse(m_custom_tip.attach_money);
+          M_custom_tip selectedChip = ChipTable.Get(UserHasChipManager.Get(this.m_Parent.m_TrailSlot.selectUserId[index]).custom_tip_id);
+          if (selectedChip != null)
+            this.m_Parent.m_UseMoney += int.Parse(selectedChip.attach_money);
         }
       }
       this.m_TextParam[1] = UtilityFunc.ToStringSeparate(this.m_Parent.m_UseMoney);
@@ -435,21 +435,21 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
     {
       if (this.m_PhaseSub != MenuStateTrail_EquipChip.Phase_SelectSozaiChip.SubPhase.SELECT)
         return;
-      MenuSprite component = sprite.GetComponent<MenuSprite>();
+      MenuSprite button = sprite.GetComponent<MenuSprite>();
       // The clear button shows no press feedback and takes no action while nothing is picked.
-      if (component.GetCollisionName() == "col_selectsozai_clear" && this.m_Parent.m_TrailSlot.GetSelectNum() <= 0)
+      if (button.GetCollisionName() == "col_selectsozai_clear" && this.m_Parent.m_TrailSlot.GetSelectNum() <= 0)
         return;
-      component.Play(10, 15, false);
+      button.Play(10, 15, false);
     }
 
     private void TouchEndedProc(MenuSpriteBase sprite, TouchScreen.TouchState state)
     {
       if (this.m_PhaseSub != MenuStateTrail_EquipChip.Phase_SelectSozaiChip.SubPhase.SELECT)
         return;
-      MenuSprite component = sprite.GetComponent<MenuSprite>();
-      if (component.GetCollisionName() == "col_selectsozai_clear" && this.m_Parent.m_TrailSlot.GetSelectNum() <= 0)
+      MenuSprite button = sprite.GetComponent<MenuSprite>();
+      if (button.GetCollisionName() == "col_selectsozai_clear" && this.m_Parent.m_TrailSlot.GetSelectNum() <= 0)
         return;
-      component.Play(-1, 19, false);
+      button.Play(-1, 19, false);
       if (state != TouchScreen.TouchState.Ended)
         return;
       switch (sprite.GetCollisionName())
@@ -465,7 +465,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
           SoundPlayer.PlaySE(Sound.SE.SE003_SYS_CANCEL);
           this.m_Parent.ClearSozaiChipData();
           this.UpdateText();
-          component.Stop(20);
+          button.Stop(20);
           this.m_ChipParam.SetSlot(this.m_Parent.m_TrailSlot);
           this.m_MenuListChip.UpdateDrawItemList(false, false);
           break;
@@ -475,11 +475,11 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
     private DrawItem.SELECTABLE IsSelectableProc(DrawItem item)
     {
       // The data index 9 holds the user chip id.
-      int data = item.data[9];
-      int selectIdx = this.m_Parent.m_TrailSlot.GetSelectIdx(data);
+      int userChipId = item.data[9];
+      int selectIdx = this.m_Parent.m_TrailSlot.GetSelectIdx(userChipId);
       if (selectIdx != -1)
         return (DrawItem.SELECTABLE) (11 + selectIdx);
-      T_user_has_custom_tip chip = UserHasChipManager.Get(data);
+      T_user_has_custom_tip chip = UserHasChipManager.Get(userChipId);
       // Any is_protected value other than the exact string "false" grays the item out.
       if (chip != null && chip.is_protected != "false")
         return DrawItem.SELECTABLE.GRAY_OUT;
@@ -488,22 +488,22 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 
     private bool IsInvisibleProc(DrawItem item)
     {
-      int data = item.data[9];
-      T_user_has_custom_tip userHasCustomTipId = UserHasChipManager.Get(data);
-      M_custom_tip chip1 = ChipTable.Get(userHasCustomTipId.custom_tip_id);
-      M_custom_tip chip2 = ChipTable.Get(this.m_Parent.m_TrailSlot.limit_temp.attachChipId);
+      int userChipId = item.data[9];
+      T_user_has_custom_tip userChip = UserHasChipManager.Get(userChipId);
+      M_custom_tip chip = ChipTable.Get(userChip.custom_tip_id);
+      M_custom_tip limitTempChip = ChipTable.Get(this.m_Parent.m_TrailSlot.limit_temp.attachChipId);
       // Hidden unless the item is a type 8 chip whose value1 is greater than the chip being
       // swapped in limit_temp.
-      return !UserHasChipManager.CheckChipType(chip1, 8) || int.Parse(chip1.value1) <= int.Parse(chip2.value1);
+      return !UserHasChipManager.CheckChipType(chip, 8) || int.Parse(chip.value1) <= int.Parse(limitTempChip.value1);
     }
 
     private void SelectItemCallback(DrawItem item)
     {
       T_user_has_custom_tip itemData = new T_user_has_custom_tip();
       DrawItem.ConvertDrawItemToArg(item, ref itemData);
-      int data = item.data[43];
+      int selectable = item.data[43];
       // Items whose state is neither 0 nor the picked range of 11 to 20 ignore taps.
-      if (data != 0 && (data < 11 || data > 20))
+      if (selectable != 0 && (selectable < 11 || selectable > 20))
         return;
       this.SelectListItem(itemData);
       this.m_MenuListChip.UpdateDrawItemList(false, false);
@@ -513,15 +513,15 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 
     private void SelectListItem(T_user_has_custom_tip itemData)
     {
-      int int32 = int.Parse(itemData.user_has_custom_tip_id);
-      int selectIdx1 = this.m_Parent.m_TrailSlot.GetSelectIdx(int32);
+      int userChipId = int.Parse(itemData.user_has_custom_tip_id);
+      int selectIdx = this.m_Parent.m_TrailSlot.GetSelectIdx(userChipId);
       // In normal mode, tapping a picked chip unpicks it. Tapping an unpicked chip fills the
       // lowest free slot and starts the dialog check flow.
       if (!this.m_Parent.m_IsLimitChipChange)
       {
-        if (selectIdx1 != -1)
+        if (selectIdx != -1)
         {
-          this.m_Parent.m_TrailSlot.selectUserId[selectIdx1] = 0;
+          this.m_Parent.m_TrailSlot.selectUserId[selectIdx] = 0;
           this.m_ChipParam.SetSlot(this.m_Parent.m_TrailSlot);
         }
         else
@@ -536,9 +536,9 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
           this.m_PhaseSub = MenuStateTrail_EquipChip.Phase_SelectSozaiChip.SubPhase.SELECT_DIALOG;
         }
       }
-      else if (selectIdx1 != -1)
+      else if (selectIdx != -1)
       {
-        this.m_Parent.m_TrailSlot.selectUserId[selectIdx1] = 0;
+        this.m_Parent.m_TrailSlot.selectUserId[selectIdx] = 0;
         this.m_ChipParam.SetSlot(this.m_Parent.m_TrailSlot);
       }
       else
