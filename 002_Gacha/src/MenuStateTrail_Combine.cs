@@ -135,8 +135,8 @@ internal class MenuStateTrail_Combine : MenuStateBase
 		// Arriving with "selectID" (from the status screen) skips base selection and opens the
 		// preview with that unit. If the lookup returns null, the flow starts at base selection.
 		if( m_ParentScene.ContainsTakeStateParam("selectID") ){
-			string str			= m_ParentScene.GetTakeStateParam("selectID");
-			m_BaseRoboData		= UserHasTrailKriegerManager.Get( str );
+			string selectId			= m_ParentScene.GetTakeStateParam("selectID");
+			m_BaseRoboData		= UserHasTrailKriegerManager.Get( selectId );
 			if( m_BaseRoboData != null ){ m_PrevIsStatus = true; }
 		}
 
@@ -372,10 +372,10 @@ internal class MenuStateTrail_Combine : MenuStateBase
 				}
 				m_SozaiRoboData[SOZAI_ROBO_MAX-1] = null;
 				// 素材に追加しているオブジェクトを一括でクリアしている所にもやっておく.
-				int num = m_SozaiSelectIdxList.Count;
+				int selectNum = m_SozaiSelectIdxList.Count;
 				// Also removes the base unit's entry from the selection list so it stays in line
 				// with the slots. The key is compared as a string with user_trail_id.
-				for(int f=0;f<num;f++){
+				for(int f=0;f<selectNum;f++){
 					SelectData d = m_SozaiSelectIdxList[f];
 					if( d.userHasId.ToString() == m_BaseRoboData.user_trail_id ){
 						m_SozaiSelectIdxList.RemoveAt(f);
@@ -1257,7 +1257,7 @@ internal class MenuStateTrail_Combine : MenuStateBase
 		private DrawItem.SELECTABLE	IsSelectableProc( DrawItem item )
 		{
 			int key			= item.data[3];
-			int num			= m_Parent.m_SozaiSelectIdxList.Count;
+			int selectNum			= m_Parent.m_SozaiSelectIdxList.Count;
 
 			// The current base unit is always grayed as a material.
 			if( key == int.Parse( m_Parent.m_BaseRoboData.user_trail_id ) ){
@@ -1270,7 +1270,7 @@ internal class MenuStateTrail_Combine : MenuStateBase
 				return DrawItem.SELECTABLE.ALREADY_PARTY_GRAY_OUT;
 			}
 			
-			for(int idx = 0; idx < num; idx++) {
+			for(int idx = 0; idx < selectNum; idx++) {
 				// 選択済みならグレーアウト
 				if( key == m_Parent.m_SozaiSelectIdxList[ idx ].userHasId ){
 					// Picked items return ALREADY_SELECT_NUMBER + their order. This relies on
@@ -1367,10 +1367,10 @@ internal class MenuStateTrail_Combine : MenuStateBase
 			// キーが存在しているか探す
 			int chkNo					= -1;
 			int chkKey					= int.Parse(itemData.user_trail_id);
-			int num						= m_Parent.m_SozaiSelectIdxList.Count;
+			int selectNum						= m_Parent.m_SozaiSelectIdxList.Count;
 			
 			// 選択済みの物から選択されたロボが有るか探索.
-			for(int idx = 0; idx < num; idx++) {
+			for(int idx = 0; idx < selectNum; idx++) {
 				if( m_Parent.m_SozaiSelectIdxList[ idx ].userHasId == chkKey ){
 					chkNo			= idx;
 					break;
@@ -1386,22 +1386,22 @@ internal class MenuStateTrail_Combine : MenuStateBase
 				// stay the same.
 				m_Parent.m_SozaiSelectIdxList.RemoveAt(chkNo);
 				
-				num							= m_Parent.m_SozaiSelectIdxList.Count;
-				for(int idx = chkNo; idx < num; idx++) {
+				selectNum							= m_Parent.m_SozaiSelectIdxList.Count;
+				for(int idx = chkNo; idx < selectNum; idx++) {
 					m_Parent.m_SozaiRoboData[idx]	= m_Parent.m_SozaiRoboData[idx + 1];
 				}
-				m_Parent.m_SozaiRoboData[num]	= null;
+				m_Parent.m_SozaiRoboData[selectNum]	= null;
 			}
 			else {
 				// 選択が取れる数以上は無視
-				if(num >= SOZAI_ROBO_MAX) {
+				if(selectNum >= SOZAI_ROBO_MAX) {
 					return;
 				}
 
 				SoundPlayer.PlaySE(Sound.SE.SE002_SYS_DECIDE);
 				
 				// 新しく配列に追加.
-				m_Parent.m_SozaiRoboData[num]		= itemData;
+				m_Parent.m_SozaiRoboData[selectNum]		= itemData;
 				m_Parent.m_SozaiSelectIdxList.Add( new MenuStateTrail_Combine.SelectData( chkKey, drawId ) );
 			}
 		}
@@ -1961,33 +1961,33 @@ internal class MenuStateTrail_Combine : MenuStateBase
 							m_AddSkillLv		= 0;
 							// jsonメッセージ.
 							JsonData json	= JsonDataExtensions.ToObject( response.data );
-							JsonData field	= json.GetField( "RobotFusionResultData" );
-							if( field != null ){
-								JsonData field2	= field.GetField( "success" );
-								if( field2 != null ){
+							JsonData fusionResult	= json.GetField( "RobotFusionResultData" );
+							if( fusionResult != null ){
+								JsonData resultValue	= fusionResult.GetField( "success" );
+								if( resultValue != null ){
 									Debug.Log("--------setbonustype");
 									// Unknown values of "success" keep NORMAL.
-									switch( field2.ToString() ){
+									switch( resultValue.ToString() ){
 									case "0":	m_ExpBonusType = ExpBonusType.NORMAL; break;
 									case "1":	m_ExpBonusType = ExpBonusType.BONUS; break;
 									case "2":	m_ExpBonusType = ExpBonusType.BIG_BONUS; break;
 									}
 								}
-								field2	= field.GetField( "add_exp" );
-								if( field2 != null ){
+								resultValue	= fusionResult.GetField( "add_exp" );
+								if( resultValue != null ){
 									Debug.Log("--------setexp");
 									int setExp	= 0;
 									// A value that does not parse leaves the local exp estimate in
 									// place.
-									if( int.TryParse( field2.ToString(), out setExp )){
+									if( int.TryParse( resultValue.ToString(), out setExp )){
 										m_AddExp	= setExp;
 									}
 								}
-								field2	= field.GetField( "add_skill_level" );
-								if( field2 != null ){
+								resultValue	= fusionResult.GetField( "add_skill_level" );
+								if( resultValue != null ){
 									Debug.Log("--------setskilllv");
 									int setValue	= 0;
-									if( int.TryParse( field2.ToString(), out setValue )){
+									if( int.TryParse( resultValue.ToString(), out setValue )){
 										m_AddSkillLv= setValue;
 									}
 								}
@@ -2918,17 +2918,17 @@ internal class MenuStateTrail_Combine : MenuStateBase
 				bool isBlank					= true;
 				if( m_Parent.m_SozaiRoboData[i] != null ){ isBlank = false; m_SozaiNum++;}
 				
-				GameObject obj				= new GameObject("SozaiRobo_" + i);
-				obj.transform.parent		= m_SozaiData.transform;
+				GameObject sozaiObj				= new GameObject("SozaiRobo_" + i);
+				sozaiObj.transform.parent		= m_SozaiData.transform;
 				// Two rows of five, 109 apart. For example, slot 0 sits at (-218, 75) and slot 7
 				// at (0, -85).
-				obj.transform.localPosition = new Vector3((i % 5 - 2) * 109, 75 - i / 5 * 160, -5f);
+				sozaiObj.transform.localPosition = new Vector3((i % 5 - 2) * 109, 75 - i / 5 * 160, -5f);
 				if(!isBlank) {
-					SetupCardIcon( obj, int.Parse(m_Parent.m_SozaiRoboData[i].trail_id), COL_SOZAIROBO + i );
+					SetupCardIcon( sozaiObj, int.Parse(m_Parent.m_SozaiRoboData[i].trail_id), COL_SOZAIROBO + i );
 				}
 				else {
 					MenuSprite frame			= MenuSceneBase.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
-					frame.transform.parent		= obj.transform;
+					frame.transform.parent		= sozaiObj.transform;
 					frame.transform.localPosition = new Vector3( 0.0f, 0.0f, 0.0f );
 					frame.ChangeAnime("ssa/Menu/List/assets/icon_blank_anime_1_ssa", 1);
 					// Blank slots still get a collision, so tapping one opens material selection
@@ -2941,7 +2941,7 @@ internal class MenuStateTrail_Combine : MenuStateBase
 				if(!isBlank) {
 					MenuText message		= MenuSceneBase.InstantiateMenuText().GetComponent<MenuText>();
 					message.name			= "SozaiRobo_txt_" + i;
-					message.transform.parent = obj.transform;
+					message.transform.parent = sozaiObj.transform;
 					message.transform.localPosition = new Vector3( 0.0f, -75.0f, -1.0f );
 					message.SetAnchor(TextAnchor.MiddleCenter);
 					message.SetCharacterSize(10);
@@ -3369,10 +3369,10 @@ internal class MenuStateTrail_Combine : MenuStateBase
 				}
 				// All animation sounds are stopped and destroyed before the result screen; entries
 				// already destroyed are skipped.
-				foreach( GameObject obj in m_AnmSoundList ){
-					if( obj == null ){ continue; }
-					obj.GetComponent<SoundSource>().Stop();
-					Object.Destroy( obj );
+				foreach( GameObject soundObj in m_AnmSoundList ){
+					if( soundObj == null ){ continue; }
+					soundObj.GetComponent<SoundSource>().Stop();
+					Object.Destroy( soundObj );
 				}
 				
 				m_AnmSoundList.Clear();
@@ -3469,10 +3469,10 @@ internal class MenuStateTrail_Combine : MenuStateBase
 						m_AnimSozaiCardIcon[i].SetActive(false);
 					}
 					
-					foreach(GameObject obj in m_AnmSoundList){
-						if( obj == null ){ continue; }
-						obj.GetComponent<SoundSource>().Stop();
-						Object.Destroy( obj );
+					foreach(GameObject soundObj in m_AnmSoundList){
+						if( soundObj == null ){ continue; }
+						soundObj.GetComponent<SoundSource>().Stop();
+						Object.Destroy( soundObj );
 					}
 					m_AnmSoundList.Clear();
 				}
