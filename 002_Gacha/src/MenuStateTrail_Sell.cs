@@ -228,8 +228,8 @@ internal class MenuStateTrail_Sell : MenuStateBase
 
 			m_Text = new Dictionary<int, MenuTextFade>();
 			// Text.Max is the count of text slots, and the dictionary is keyed by (int)Text.
-			const int num = (int)Text.Max;
-			for (int i = 0; i < num; i++)
+			const int textCount = (int)Text.Max;
+			for (int i = 0; i < textCount; i++)
 			{
 				GameObject text = MenuSceneBase.InstantiateMenuTextFade();
 				text.transform.parent = dialog.transform;
@@ -250,10 +250,10 @@ internal class MenuStateTrail_Sell : MenuStateBase
 
 			m_Text[(int)Text.Confirm].SetText(StringTable.Instance.GetText("dialog_text_sell_confirm"));
 
-			GameObject obj = MenuSceneBase.InstantiateMenuSsSprite();
-			obj.transform.parent = dialog.transform;
-			obj.transform.localPosition = new Vector3(0.0f, -174.0f, -2.5f);
-			m_SelectFrame = obj.GetComponent<MenuSprite>();
+			GameObject frameObj = MenuSceneBase.InstantiateMenuSsSprite();
+			frameObj.transform.parent = dialog.transform;
+			frameObj.transform.localPosition = new Vector3(0.0f, -174.0f, -2.5f);
+			m_SelectFrame = frameObj.GetComponent<MenuSprite>();
 			m_SelectFrame.ChangeAnime("ssa/Dialog/assets/status2_anime_1_ssa", 1);
 			m_SelectFrame.SetRenderEnable(false);
 		}
@@ -402,30 +402,30 @@ internal class MenuStateTrail_Sell : MenuStateBase
             m_SellItemRoot.transform.localPosition = new Vector3(0.0f, 60.0f, -5.0f);
             m_SellItemRoot.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
 
-            int num = m_Parent.m_SellItemList.Count;
+            int sellNum = m_Parent.m_SellItemList.Count;
 
             Vector3 ofs = Vector3.zero;
             // Cells are 110 × 0.9 = 99 wide and 125 × 0.9 = 112.5 high. With up to 5 items, ofs.x
-            // = -(num-1)·99/2 centers one row; for 3 items x is -99, 0, 99. With more than 5
+            // = -(sellNum-1)·99/2 centers one row; for 3 items x is -99, 0, 99. With more than 5
             // items, ofs = (-198, 56.25) gives two rows of five, at y 56.25 and -56.25. The list
             // is capped at 10, so there are never more than two rows.
-            if (num > SELL_ICON_NUM)
+            if (sellNum > SELL_ICON_NUM)
             {
                 ofs.x = -(SELL_ICON_WIDTH * scale) * 2;
                 ofs.y = (SELL_ICON_HEIGHT * scale) / 2;
             }
             else
             {
-                ofs.x = -(num - 1) * (SELL_ICON_WIDTH * scale) / 2;
+                ofs.x = -(sellNum - 1) * (SELL_ICON_WIDTH * scale) / 2;
             }
 
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < sellNum; i++)
             {
                 string objName = "SellItem" + i;
                 string typeName = string.Empty;
 
-                GameObject obj = new GameObject();
-                obj.transform.parent = m_SellItemRoot.transform;
+                GameObject iconObj = new GameObject();
+                iconObj.transform.parent = m_SellItemRoot.transform;
 
                 DrawItem item = m_Parent.m_SellItemList[i];
                 switch (((DrawItem.DATA_TYPE)item.data[(int)DrawItem.DATA_INDEX._TYPE]))
@@ -436,9 +436,9 @@ internal class MenuStateTrail_Sell : MenuStateBase
 
                             M_robot trail = RobotTable.Get(item.data[(int)DrawItem.DATA.TRAILKRIEGER_ID]);
 
-                            DrawIcon.CreateIconTrailBG(obj, false);
-                            DrawIcon.CreateIconTrail(obj, int.Parse(trail.id));
-                            DrawIcon.CreateIconFrameSmallGrade(obj, int.Parse(trail.rarity), int.Parse(trail.attr_id), false, false);
+                            DrawIcon.CreateIconTrailBG(iconObj, false);
+                            DrawIcon.CreateIconTrail(iconObj, int.Parse(trail.id));
+                            DrawIcon.CreateIconFrameSmallGrade(iconObj, int.Parse(trail.rarity), int.Parse(trail.attr_id), false, false);
                         }
                         break;
                     case DrawItem.DATA_TYPE.USER_HAS_PARTS:
@@ -446,10 +446,10 @@ internal class MenuStateTrail_Sell : MenuStateBase
                             typeName = "_Parts";
 
                             M_robot_parts parts = RobotPartsTable.Get(item.data[(int)DrawItem.DATA.PARTS_ID].ToString());
-                            DrawIcon.CreateIconTrailBG(obj, true);
-                            DrawIcon.CreateIconParts(obj, int.Parse(parts.id));
-                            DrawIcon.CreateIconFrameSmallGrade(obj, int.Parse(parts.rarity), int.Parse(parts.attr_id), false, false);
-                            DrawIcon.CreateIconPartsType(obj, RobotPartsTable.GetPartsType(parts), RobotPartsTable.GetArmyType(parts), false);
+                            DrawIcon.CreateIconTrailBG(iconObj, true);
+                            DrawIcon.CreateIconParts(iconObj, int.Parse(parts.id));
+                            DrawIcon.CreateIconFrameSmallGrade(iconObj, int.Parse(parts.rarity), int.Parse(parts.attr_id), false, false);
+                            DrawIcon.CreateIconPartsType(iconObj, RobotPartsTable.GetPartsType(parts), RobotPartsTable.GetArmyType(parts), false);
                         }
                         break;
                     case DrawItem.DATA_TYPE.USER_HAS_CHIP:
@@ -457,21 +457,21 @@ internal class MenuStateTrail_Sell : MenuStateBase
                             typeName = "_Chip";
 
                             M_custom_tip chip = ChipTable.Get(item.data[(int)DrawItem.DATA.CHIP_ID]);
-                            DrawIcon.CreateIconChip(obj, int.Parse(chip.id));
-                            DrawIcon.CreateIconFrameNonArmy(obj, int.Parse(chip.rarity), false);
+                            DrawIcon.CreateIconChip(iconObj, int.Parse(chip.id));
+                            DrawIcon.CreateIconFrameNonArmy(iconObj, int.Parse(chip.rarity), false);
                         }
                         break;
                 }
 
                 // Names come out like "SellItem0_Trail", with no suffix for an unknown type.
-                obj.transform.name = objName + typeName;
+                iconObj.transform.name = objName + typeName;
 
                 Vector3 offset = Vector3.zero;
                 offset.x = (i % SELL_ICON_NUM) * (SELL_ICON_WIDTH * scale);
                 offset.y = (i / SELL_ICON_NUM) * -(SELL_ICON_HEIGHT * scale);
 
-                obj.transform.localPosition = offset + ofs;
-                obj.transform.localScale = new Vector3(scale, scale, scale);
+                iconObj.transform.localPosition = offset + ofs;
+                iconObj.transform.localScale = new Vector3(scale, scale, scale);
             }
         }
 
@@ -996,8 +996,8 @@ internal class MenuStateTrail_Sell : MenuStateBase
 		int[] selectIndex = new int[3] {0,0,0};
 		// Each pick is counted under its own type, so each tab's badge shows how many of its items
 		// are in the shared selection.
-		int num = m_SellItemList.Count;
-		for(int i=0;i<num;i+=1)
+		int sellNum = m_SellItemList.Count;
+		for(int i=0;i<sellNum;i+=1)
 		{
 			switch ((DrawItem.DATA_TYPE)m_SellItemList[i].data[(int)DrawItem.DATA_INDEX._TYPE])
 			{
