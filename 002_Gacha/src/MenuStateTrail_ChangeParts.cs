@@ -1375,14 +1375,14 @@ class MenuStateTrail_ChangeParts : MenuStateBase
                 plate.SetSize(90.0f, 40.0f);
                 plate.SetVisible(true);
 
-                int num = UserHasTrailKriegerManager.GetTrailOwnNum(m.id);
+                int ownNum = UserHasTrailKriegerManager.GetTrailOwnNum(m.id);
                 MenuText oldTxtNumber = MenuSceneBase.InstantiateMenuText().GetComponent<MenuText>();
                 oldTxtNumber.name = "Parts_txtHaveStr";
                 oldTxtNumber.transform.parent = m_BaseTrailIcon.transform;
                 oldTxtNumber.transform.localPosition = new Vector3(0.0f, -75.0f, 5.0f);
                 oldTxtNumber.SetAnchor(TextAnchor.MiddleCenter);
                 oldTxtNumber.SetCharacterSize(9.0f);
-                oldTxtNumber.SetText("所持:" + num);
+                oldTxtNumber.SetText("所持:" + ownNum);
             }
 
             // パーツのアイコン
@@ -1426,10 +1426,10 @@ class MenuStateTrail_ChangeParts : MenuStateBase
                     oldTxtNum.SetCharacterSize(9);
                     oldTxtNum.SetInterval(0.5f);
                     oldTxtNum.SetLoopType( MenuTextFade.Loop.Loop );
-                    int num = UserHasPartsManager.GetPartsOwnNum(partsId);
-                    oldTxtNum.SetText( num.ToString() );
+                    int ownNum = UserHasPartsManager.GetPartsOwnNum(partsId);
+                    oldTxtNum.SetText( ownNum.ToString() );
                     // 足りない場合は赤く表示
-                    if (num == 0)
+                    if (ownNum == 0)
                     {
                         oldTxtNum.SetFadeEnable( true );
                         oldTxtNum.SetFadeColor( 0, Color.red );
@@ -1449,12 +1449,12 @@ class MenuStateTrail_ChangeParts : MenuStateBase
 
                     // The label and number are shifted left as the count gains digits (1, 2, or
                     // 3+), keeping the "所持:" pair roughly centred.
-                    if( num < 10 )
+                    if( ownNum < 10 )
                     {
                         oldTxtStr.transform.localPosition = new Vector3(19.0f, -75.0f, -5.0f);
                         oldTxtNum.transform.localPosition = new Vector3(21.0f, -75.0f, -5.0f);
                     }
-                    else if( num < 100 )
+                    else if( ownNum < 100 )
                     {
                         oldTxtStr.transform.localPosition = new Vector3(16.0f, -75.0f, -5.0f);
                         oldTxtNum.transform.localPosition = new Vector3(18.0f, -75.0f, -5.0f);
@@ -2014,14 +2014,14 @@ class MenuStateTrail_ChangeParts : MenuStateBase
 
             if (col == COL_START)           // 開発開始ボタン
             {
-                string str = StringTable.Instance.GetText("dialog_text_develop_confirm");
+                string confirmText = StringTable.Instance.GetText("dialog_text_develop_confirm");
                 string sellparts = string.Empty;
                 // The part taken off by the conversion is shown in the confirmation with its sell
                 // price. The same text is kept in m_SellStr for the dialog shown on the result
                 // screen.
                 M_robot_parts m = RobotPartsTable.Get(m_TrailRecipe.detach_robot_parts_id);
                 sellparts = StringTable.Instance.GetText(m.name_text_id);
-                str = string.Format(str, sellparts, UtilityFunc.ToStringSeparate( m.sell_money ));
+                confirmText = string.Format(confirmText, sellparts, UtilityFunc.ToStringSeparate( m.sell_money ));
 
                 m_SellStr = StringTable.Instance.GetText("menu_changeparts_sell_parts");
                 m_SellStr = string.Format(m_SellStr, sellparts, UtilityFunc.ToStringSeparate(m.sell_money));
@@ -2031,7 +2031,7 @@ class MenuStateTrail_ChangeParts : MenuStateBase
                 m_PhaseSub = SubPhase.CONFIRM;
                 m_Parent.m_ParentScene.MessageDialogUseBG();
                 m_Parent.m_ParentScene.DispMessageDialogMideum(
-                    str,
+                    confirmText,
                     MenuMessageDialog.Type.YesNo,
                     delegate(bool isYes)
                     {
