@@ -1265,8 +1265,8 @@ internal class MenuStateTrail_Combine : MenuStateBase
 			}
 
 			// Party members are grayed out and cannot be used as materials.
-			int idx2		= PartyUnitManager.data.IsInPartyTrailKrieger( key );
-			if( 0 <= idx2 ){
+			int partyIdx		= PartyUnitManager.data.IsInPartyTrailKrieger( key );
+			if( 0 <= partyIdx ){
 				return DrawItem.SELECTABLE.ALREADY_PARTY_GRAY_OUT;
 			}
 			
