@@ -939,13 +939,13 @@ public class MenuStateResult : MenuStateBase
 	
 	// 指定した入手物の数をカウント
 	private int GetIteTypemNum( int type, List<ResponseItemDataParse.ItemInfo> list ) {
-		int num = 0;
+		int itemNum = 0;
 		for( int i = 0; i < list.Count; i++ ) {
 			if( list[i].type == type ) {
-				num++;
+				itemNum++;
 			}
 		}
-		return num;
+		return itemNum;
 	}
 
 	// 初回入手演出作成
@@ -2398,10 +2398,10 @@ public class MenuStateResult : MenuStateBase
 			if(frame > 0 && e_index == 0)
 			{
 				int en_offset = m_MaxEn-m_BeforeMaxEn;
-				string str = string.Empty;
-				if(en_offset > 0) { str = StringTable.Instance.GetFormat("menu_result_player_mes", en_offset.ToString(), m_MaxEn.ToString())+"\n"; }
-				str += StringTable.Instance.GetText("menu_result_player_en_full");
-				m_Text[(int)TEXT.MESSAGE].SetText( str );
+				string message = string.Empty;
+				if(en_offset > 0) { message = StringTable.Instance.GetFormat("menu_result_player_mes", en_offset.ToString(), m_MaxEn.ToString())+"\n"; }
+				message += StringTable.Instance.GetText("menu_result_player_en_full");
+				m_Text[(int)TEXT.MESSAGE].SetText( message );
 				m_Text[(int)TEXT.MESSAGE].SetRenderEnable(true, false);
 			}
 			
