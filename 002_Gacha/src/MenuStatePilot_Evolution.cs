@@ -1588,10 +1588,10 @@ internal class MenuStatePilot_Evolution : MenuStateBase
 				menuAnim.transform.localPosition = new Vector3(-319f, 568f, 0f);
 				menuAnim.ChangeAnime("ssa/Menu/PilotEvol/assets/bace_pilot_anime_1_ssa",1);
 				
-				GameObject obj = new GameObject("_Status");
-				obj.transform.parent = m_NowPilot.transform;
-				CreatePilotData(obj, m_SelectPilotId, m_BaseRarity, m_Parent.m_SelectPilotData.level, COL_NOWPILOT, true,m_LevelMax);
-				obj.transform.localPosition = new Vector3(-320, 0, 0);
+				GameObject statusObj = new GameObject("_Status");
+				statusObj.transform.parent = m_NowPilot.transform;
+				CreatePilotData(statusObj, m_SelectPilotId, m_BaseRarity, m_Parent.m_SelectPilotData.level, COL_NOWPILOT, true,m_LevelMax);
+				statusObj.transform.localPosition = new Vector3(-320, 0, 0);
 			}
 			
 			if( m_EvolRecipe != null )
@@ -1607,22 +1607,22 @@ internal class MenuStatePilot_Evolution : MenuStateBase
 					menuAnim.transform.localPosition = new Vector3(-319f, 568f, 0f);
 					menuAnim.ChangeAnime("ssa/Menu/PilotEvol/assets/shoukaku_pilot_anime_1_ssa",1);
 
-					MenuSprite menuAnim2 = MenuSceneBase.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
-					menuAnim2.name = "Base";
-					menuAnim2.transform.parent = m_EvolPilot.transform;
-					menuAnim2.transform.localPosition = new Vector3(-319f, 568f, 0f);
-					menuAnim2.ChangeAnime("ssa/Menu/PilotEvol/assets/shoukaku_pilot_eff_anime_1_ssa",0);
+					MenuSprite effAnim = MenuSceneBase.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
+					effAnim.name = "Base";
+					effAnim.transform.parent = m_EvolPilot.transform;
+					effAnim.transform.localPosition = new Vector3(-319f, 568f, 0f);
+					effAnim.ChangeAnime("ssa/Menu/PilotEvol/assets/shoukaku_pilot_eff_anime_1_ssa",0);
 
-					MenuSprite menuAnim3 = MenuSceneBase.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
-					menuAnim3.name = "Base";
-					menuAnim3.transform.parent = m_EvolPilot.transform;
-					menuAnim3.transform.localPosition = new Vector3(-319f, 568f, -5f);
-					menuAnim3.ChangeAnime("ssa/Menu/PilotEvol/assets/arrow_anime_1_ssa",0);
+					MenuSprite arrowAnim = MenuSceneBase.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
+					arrowAnim.name = "Base";
+					arrowAnim.transform.parent = m_EvolPilot.transform;
+					arrowAnim.transform.localPosition = new Vector3(-319f, 568f, -5f);
+					arrowAnim.ChangeAnime("ssa/Menu/PilotEvol/assets/arrow_anime_1_ssa",0);
 					
-					GameObject obj = new GameObject("_Status");
-					obj.transform.parent = m_EvolPilot.transform;
-					CreatePilotData(obj, m_SelectPilotId, m_NextRarity,"1",COL_EVOLPILOT);
-					obj.transform.localPosition = new Vector3(-320, -475, 0);
+					GameObject statusObj = new GameObject("_Status");
+					statusObj.transform.parent = m_EvolPilot.transform;
+					CreatePilotData(statusObj, m_SelectPilotId, m_NextRarity,"1",COL_EVOLPILOT);
+					statusObj.transform.localPosition = new Vector3(-320, -475, 0);
 				}
 			}
 			else
@@ -1671,20 +1671,20 @@ internal class MenuStatePilot_Evolution : MenuStateBase
 					{
 						bool noSozai = false;
 						string id = m_EvolRecipe[i].dog_tag_id;
-						string num = m_EvolRecipe[i].dog_tag_quantity;
+						string quantity = m_EvolRecipe[i].dog_tag_quantity;
 						
 						M_dog_tag dogtag = DogtagTable.Get(id.ToString());
 						UserHasDogtagData has = UserHasDogtagManager.Get(id.ToString());
 
-						GameObject obj = new GameObject("DogTag"+i+"_icon");
-						obj.transform.parent = m_DogTag.transform;
+						GameObject iconObj = new GameObject("DogTag"+i+"_icon");
+						iconObj.transform.parent = m_DogTag.transform;
 						// Icons are spaced 110 apart and centred on index 2, so up to five recipe
 						// entries run from x=-220 to 220 (DOGTAG_MAX).
-						obj.transform.localPosition = new Vector3((i-2)*110,25, -2);
+						iconObj.transform.localPosition = new Vector3((i-2)*110,25, -2);
 						
 						MenuSprite icon = MenuSceneBase.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
 						icon.name = "DogTag"+i+"_tex";
-						icon.transform.parent = obj.transform;
+						icon.transform.parent = iconObj.transform;
 						icon.transform.localPosition = Vector3.zero;
 						DrawIcon.SetIconDogtag(icon, int.Parse(dogtag.id));
 						// Each icon's collision name ends with its recipe index, for example
@@ -1707,7 +1707,7 @@ internal class MenuStatePilot_Evolution : MenuStateBase
 						textFeatherNum.SetShadow(true);
 						textFeatherNum.SetShadowPos(new Vector3(1.5f, -1.5f, 2f));
 						textFeatherNum.SetAnchor(TextAnchor.MiddleRight);
-						textFeatherNum.SetText("x"+num);
+						textFeatherNum.SetText("x"+quantity);
 						textFeatherNum.SetCharacterSize(14);
 
 						MenuTextBlink textNum = MenuSceneBase.InstantiateMenuTextBlink().GetComponent<MenuTextBlink>();
@@ -1726,7 +1726,7 @@ internal class MenuStatePilot_Evolution : MenuStateBase
 						string text = string.Empty;
 						if(has == null)
 						{
-							text = "所持:0/"+num;
+							text = "所持:0/"+quantity;
 							m_SozaiMissing = true;
 							noSozai = true;
 						}
@@ -1734,9 +1734,9 @@ internal class MenuStatePilot_Evolution : MenuStateBase
 						{
 							// The owned count is capped at 999 for display only. The shortage
 							// check below uses the real count.
-							text = "所持:"+Mathf.Min(999,has.m_Value)+"/"+num;
+							text = "所持:"+Mathf.Min(999,has.m_Value)+"/"+quantity;
 							// 素材がたりない
-							if( int.Parse(num) > has.m_Value )
+							if( int.Parse(quantity) > has.m_Value )
 							{
 								m_SozaiMissing = true;
 								noSozai = true;
@@ -1871,10 +1871,10 @@ internal class MenuStatePilot_Evolution : MenuStateBase
 						menuAnim.transform.localPosition = new Vector3(-319f, 605f, 0f);
 						menuAnim.ChangeAnime("ssa/Menu/PilotEvol/assets/shoukaku_pilot_anime_1_ssa",1);
 						
-						GameObject obj = new GameObject("_Status");
-						obj.transform.parent = m_Result.transform;
-						CreatePilotData(obj, m_SelectPilotId, m_NextRarity,"1", null, false);
-						obj.transform.localPosition = new Vector3(-375, -425, 0);
+						GameObject statusObj = new GameObject("_Status");
+						statusObj.transform.parent = m_Result.transform;
+						CreatePilotData(statusObj, m_SelectPilotId, m_NextRarity,"1", null, false);
+						statusObj.transform.localPosition = new Vector3(-375, -425, 0);
 
 						// 枠
 						MenuSprite bg = MenuSceneBase.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
@@ -2436,11 +2436,11 @@ internal class MenuStatePilot_Evolution : MenuStateBase
 
 			if( useFace )
 			{
-				MenuSprite menuAnim2 = MenuSceneBase.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
-				menuAnim2.name = "NameLine";
-				menuAnim2.transform.parent = parent.transform;
-				menuAnim2.transform.localPosition = new Vector3(0f, 568f - parent.transform.localPosition.y, -5f);
-				menuAnim2.ChangeAnime("ssa/Menu/PilotEvol/assets/name_line_anime_1_ssa",1);
+				MenuSprite nameLineAnim = MenuSceneBase.InstantiateMenuSsSprite().GetComponent<MenuSprite>();
+				nameLineAnim.name = "NameLine";
+				nameLineAnim.transform.parent = parent.transform;
+				nameLineAnim.transform.localPosition = new Vector3(0f, 568f - parent.transform.localPosition.y, -5f);
+				nameLineAnim.ChangeAnime("ssa/Menu/PilotEvol/assets/name_line_anime_1_ssa",1);
 				
 				GameObject bace_icon = new GameObject("pilot_base_icon");
 				bace_icon.transform.parent = parent.transform;
@@ -2744,9 +2744,9 @@ internal class MenuStatePilot_Evolution : MenuStateBase
 
 					++m_EvolState;
 
-					GameObject obj = SoundPlayer.InstantinateSoundObject(Sound.SE.SE042_MN_UPGRADE1);
-					obj.GetComponent<SoundSource>().Play();
-					m_EvolSoundList.Add(obj);
+					GameObject soundObj = SoundPlayer.InstantinateSoundObject(Sound.SE.SE042_MN_UPGRADE1);
+					soundObj.GetComponent<SoundSource>().Play();
+					m_EvolSoundList.Add(soundObj);
 				}
 				
 				// The second sound starts at frame 12 during the first segment. m_EvolSound keeps
@@ -2756,9 +2756,9 @@ internal class MenuStatePilot_Evolution : MenuStateBase
 					if( m_EvolAnimCardFront.GetFrame() >= 12f )
 					{
 						++m_EvolSound;
-						GameObject obj = SoundPlayer.InstantinateSoundObject(Sound.SE.SE043_MN_UPGRADE2);
-						obj.GetComponent<SoundSource>().Play();
-						m_EvolSoundList.Add(obj);
+						GameObject soundObj = SoundPlayer.InstantinateSoundObject(Sound.SE.SE043_MN_UPGRADE2);
+						soundObj.GetComponent<SoundSource>().Play();
+						m_EvolSoundList.Add(soundObj);
 					}
 				}
 				break;
@@ -2777,14 +2777,14 @@ internal class MenuStatePilot_Evolution : MenuStateBase
 					break;
 				}
 			
-				foreach( GameObject obj in m_EvolSoundList)
+				foreach( GameObject soundObj in m_EvolSoundList)
 				{
-					if( obj == null )
+					if( soundObj == null )
 					{
 						continue;
 					}
-					obj.GetComponent<SoundSource>().Stop();
-					GameObject.Destroy(obj);
+					soundObj.GetComponent<SoundSource>().Stop();
+					GameObject.Destroy(soundObj);
 				}
 				m_EvolSoundList.Clear();
 				// The list is set to null so the next CreateEvolAnimation makes a new one.
