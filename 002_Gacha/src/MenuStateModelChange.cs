@@ -433,36 +433,36 @@ public class MenuStateModelChange : MenuStateBase
 						this.m_ModelChangeDialog.Destroy();
 						this.m_ModelChangeDialog = null;
 					}
-					string text = this.m_InputTextBox[0].GetInputText();
-					string text2 = this.m_InputTextBox[1].GetInputText();
+					string pass = this.m_InputTextBox[0].GetInputText();
+					string rePass = this.m_InputTextBox[1].GetInputText();
 					// A box showing only its placeholder returns the placeholder text cut to
 					// INPUT_LENGTH (12) characters; matching that prefix treats the box as empty.
 					// This assumes the placeholder string is at least 12 characters long,
 					// otherwise Substring throws.
-					if (StringTable.Instance.GetText("menu_modelchange_pass").Substring(0, INPUT_LENGTH) == text)
+					if (StringTable.Instance.GetText("menu_modelchange_pass").Substring(0, INPUT_LENGTH) == pass)
 					{
-						text = string.Empty;
+						pass = string.Empty;
 					}
-					if (StringTable.Instance.GetText("menu_issuance_repass_input").Substring(0, INPUT_LENGTH) == text2)
+					if (StringTable.Instance.GetText("menu_issuance_repass_input").Substring(0, INPUT_LENGTH) == rePass)
 					{
-						text2 = string.Empty;
+						rePass = string.Empty;
 					}
 					// Password checks run in order: first box shorter than 6, then second box
 					// shorter than 6, then mismatch. Only the first failing rule shows a dialog,
 					// so "abc" in both boxes reports the first box, never a mismatch.
-					if (text.Length < 6)
+					if (pass.Length < 6)
 					{
 						this.m_ModelChangeDialog = MissionDialogBase.InstantiateDialogObject<ModelChangePassEmpty>().GetComponent<ModelChangePassEmpty>();
 						this.m_ModelChangeDialog.Init(this.m_Root);
 						this.m_Step = STEP.DIALOG;
 					}
-					else if (text2.Length < 6)
+					else if (rePass.Length < 6)
 					{
 						this.m_ModelChangeDialog = MissionDialogBase.InstantiateDialogObject<ModelChangeRePassEmpty>().GetComponent<ModelChangeRePassEmpty>();
 						this.m_ModelChangeDialog.Init(this.m_Root);
 						this.m_Step = STEP.DIALOG;
 					}
-					else if (text != text2)
+					else if (pass != rePass)
 					{
 						this.m_ModelChangeDialog = MissionDialogBase.InstantiateDialogObject<ModelChangePassDiff>().GetComponent<ModelChangePassDiff>();
 						this.m_ModelChangeDialog.Init(this.m_Root);
@@ -472,7 +472,7 @@ public class MenuStateModelChange : MenuStateBase
 					{
 						// The password is kept on the owning state so the connect step reads it on
 						// a later frame, after the input boxes are disabled.
-						this.m_State.m_InputPass = text;
+						this.m_State.m_InputPass = pass;
 						this.m_Step = STEP.CONNECT;
 					}
 					// The dim plate, menu ring and return button are locked for every outcome,
@@ -758,10 +758,10 @@ public class MenuStateModelChange : MenuStateBase
 			{
 				// ID and password are read from the boxes at send time, not copied when Decide was
 				// pressed; the boxes are disabled meanwhile so they cannot change.
-				string inputText = this.m_InputTextBox[0].GetInputText();
-				string inputText2 = this.m_InputTextBox[1].GetInputText();
+				string inputId = this.m_InputTextBox[0].GetInputText();
+				string inputPass = this.m_InputTextBox[1].GetInputText();
 				this.m_State.m_ParentScene.SetActiveConnecting(true);
-				new ConnectContinue(this.m_State.m_ParentScene, inputText, inputText2, delegate(ConnectBase connect, ResponseData response)
+				new ConnectContinue(this.m_State.m_ParentScene, inputId, inputPass, delegate(ConnectBase connect, ResponseData response)
 				{
 					this.m_State.m_ParentScene.SetActiveConnecting(false);
 					// The callback closes the waiting dialog and routes every result through
