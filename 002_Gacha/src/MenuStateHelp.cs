@@ -590,11 +590,11 @@ public class MenuStateHelp : MenuStateBase {
 				bool first = true;
 				float posY = 0.0f;
 				List<T_user_has_item> items = UserHasItemManager.Get();
-				int num = items.Count;
+				int itemCount = items.Count;
 				int imgNo = -1;
-				if(num > 0)
+				if(itemCount > 0)
 				{
-					for(int i = 0; i < num; i++)
+					for(int i = 0; i < itemCount; i++)
 					{
 						string itemID = items[i].item_id;
 						imgNo = ItemTable.GetItemImgFrame(itemID);
@@ -656,8 +656,8 @@ public class MenuStateHelp : MenuStateBase {
 				
 				// ウィンドウ中身のスクロール用インスタンスを作ります.
 				int depth = MenuSceneBase.GetLayerScrollMenu2();
-				GameObject obj = MenuSceneBase.InstantiateMenuScroll();
-				m_MessageWindowScroll = obj.GetComponent<MenuScroll>();
+				GameObject scrollObj = MenuSceneBase.InstantiateMenuScroll();
+				m_MessageWindowScroll = scrollObj.GetComponent<MenuScroll>();
 				m_MessageWindowScroll.transform.parent = m_Root.transform;
 				// スクロール子要素作成.ｙサイズは要素数によって変わるのでこの時点では0、あとで入れておく.
 				m_MessageWindowScroll.Create(depth, 0.0f, new Vector2(-20.0f, -10.0f), new Vector2(540.0f, 720.0f), true, "HelpWindowScroll", 0.0f);
@@ -724,8 +724,8 @@ public class MenuStateHelp : MenuStateBase {
 		if(GetPhase() != (int)Phase.WINDOW) return;
 		if(GetPhaseSec() < StateChangeSec) return;
 
-		MenuSprite obj = sprite.GetComponent<MenuSprite>();
-		obj.Play(10, 13, false);
+		MenuSprite closeBtn = sprite.GetComponent<MenuSprite>();
+		closeBtn.Play(10, 13, false);
 	}
 
 	void TouchEndedProc_Close(MenuSpriteBase sprite, TouchScreen.TouchState state)
@@ -733,8 +733,8 @@ public class MenuStateHelp : MenuStateBase {
 		if(GetPhase() != (int)Phase.WINDOW) return;
 		if(GetPhaseSec() < StateChangeSec) return;
 
-		MenuSprite obj = sprite.GetComponent<MenuSprite>();
-		obj.Play(14, 19, false);
+		MenuSprite closeBtn = sprite.GetComponent<MenuSprite>();
+		closeBtn.Play(14, 19, false);
 		// The window closes only on a true release, not on a cancelled touch.
 		if(state == TouchScreen.TouchState.Ended)
 		{
