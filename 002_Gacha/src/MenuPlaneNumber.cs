@@ -72,16 +72,16 @@ public class MenuPlaneNumber : MenuSpriteBase
         int tex_index = 0;
         for (int i = 0; i < m_Digit; ++i)
         {
-            bool flag = true;
+            bool is_visible = true;
             // Unused leading planes are hidden only when there is neither zero fill nor a comma.
             // With commas, every plane shows, and missing high digits display as 0.
             if (m_IsFillZero == false && m_IsCommaUse == false && i >= strlen)
             {
                 m_PlaneArray[i].gameObject.SetActive(false);
-                flag = false;
+                is_visible = false;
             }
 
-            if (flag)
+            if (is_visible)
             {
                 // tex_index counts only digit planes, so commas do not shift the place value. For
                 // example, 1234567 gives planes 0-2 = 7, 6, 5, plane 3 = comma, and planes 4-6 =
@@ -137,12 +137,12 @@ public class MenuPlaneNumber : MenuSpriteBase
     {
         // Each digit plane is parented here with unit scale, so its pixel scale from SetSsce is
         // the drawn size.
-        GameObject obj = MenuSceneBase.InstantiateMenuPlane();
-        obj.transform.parent = transform;
-        obj.transform.localPosition = new Vector3(pos_x, 0, 0);
-        obj.transform.localScale = new Vector3(1, 1, 1);
+        GameObject plane_obj = MenuSceneBase.InstantiateMenuPlane();
+        plane_obj.transform.parent = transform;
+        plane_obj.transform.localPosition = new Vector3(pos_x, 0, 0);
+        plane_obj.transform.localScale = new Vector3(1, 1, 1);
 
-        plane = obj.GetComponent<MenuPlane>();
+        plane = plane_obj.GetComponent<MenuPlane>();
         plane.SetTexture(tex);
         plane.SetSsce(ssce, cell);
     }
