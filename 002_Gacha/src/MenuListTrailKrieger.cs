@@ -1163,23 +1163,23 @@ internal class MenuListTrailKrieger : MenuListBase
     {
         if (m_ListNumText != null)
         {
-            int num = 0;
+            int itemNum = 0;
             int max = 0;
             if (m_IsLibrary)
             {
                 // The library count always shows 0 against the total master row count.
-                num = 0;
+                itemNum = 0;
                 max = RobotTable.Get().Length;
             }
             else
             {
                 // The takeoff entry is an extra row in the owned list, so it is subtracted from
                 // the shown count when takeoff is enabled.
-                num = m_ItemMax - (m_EnableTakeoff ? 1 : 0);
+                itemNum = m_ItemMax - (m_EnableTakeoff ? 1 : 0);
                 max = UserStatusManager.GetTrailStorageMax();
             }
 
-            m_ListNumText.SetText(num.ToString() + "/" + max.ToString());
+            m_ListNumText.SetText(itemNum.ToString() + "/" + max.ToString());
         }
     }
 
