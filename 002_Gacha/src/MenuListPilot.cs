@@ -320,11 +320,11 @@ internal class MenuListPilot : MenuListBase
             // seen makes sure each pilot_id produces only one book entry, taken from its first
             // row.
             int zukan_id = 0;
-            List<int> list = new List<int>();
+            List<int> seenPilotIds = new List<int>();
             foreach (M_pilot_rarity prp in pilot) {
-                if (!list.Contains(int.Parse(prp.pilot_id))) {
+                if (!seenPilotIds.Contains(int.Parse(prp.pilot_id))) {
                     zukan_id = int.Parse(prp.pilot_id);
-                    list.Add(zukan_id);
+                    seenPilotIds.Add(zukan_id);
 
                 } else {    // データ表示済み
                     continue;
@@ -725,12 +725,12 @@ internal class MenuListPilot : MenuListBase
             // Two text objects share one position. With two parameters they use the paired fade
             // materials to alternate, with one fading out while the other fades in.
             for( int i = 0; i < 2; ++i ) {
-                var obj = MenuSceneBase.InstantiateMenuText();
-                MenuSceneBase.SetLayer(obj, m_Layer, true);
-                obj.transform.parent = item.m_Obj.transform;
-                obj.transform.localPosition = new Vector3(0.0f, -80.0f, -50f);
+                var textObj = MenuSceneBase.InstantiateMenuText();
+                MenuSceneBase.SetLayer(textObj, m_Layer, true);
+                textObj.transform.parent = item.m_Obj.transform;
+                textObj.transform.localPosition = new Vector3(0.0f, -80.0f, -50f);
 
-                item.m_IconParams[i] = obj.GetComponent<MenuText>();
+                item.m_IconParams[i] = textObj.GetComponent<MenuText>();
 
                 item.m_IconParams[i].SetCharacterSize(10.0f);
                 item.m_IconParams[i].SetAnchor(TextAnchor.MiddleCenter);
@@ -871,24 +871,24 @@ internal class MenuListPilot : MenuListBase
     public override void UpdateListItemNumText()
     {
         if ( m_ListNumText != null ) {
-            int num = 0;
+            int itemNum = 0;
             int all = 0;
 
             // In library mode the count shows as "0/total", where total is the number of rows in
             // the master table.
             if (m_IsLibrary) {
-                num = 0;
+                itemNum = 0;
                 all = PilotTable.Get().Length;
             } else {
                 // In the owned list the take-off slot is counted in m_ItemMax, so it is subtracted
                 // when that slot is enabled.
-                num = m_ItemMax - (m_EnableTakeoff ? 1 : 0);
+                itemNum = m_ItemMax - (m_EnableTakeoff ? 1 : 0);
                 all = 0;
             }
             if (all != 0) {
-                m_ListNumText.SetText(num.ToString() + "/" + all.ToString());
+                m_ListNumText.SetText(itemNum.ToString() + "/" + all.ToString());
             } else {
-                m_ListNumText.SetText(num.ToString());
+                m_ListNumText.SetText(itemNum.ToString());
             }
         }
     }
