@@ -237,8 +237,8 @@ internal class MenuListInviteBonus : MenuListBase {
 
 		//全項目を回す
 		T_invite_bonus[]	entries = InviteBonusDataManager.Get();
-		int					num		= entries.Length;
-		for (int i = 0; i < num; i++) {
+		int					entry_num		= entries.Length;
+		for (int i = 0; i < entry_num; i++) {
 			// 描画アイテム作成
 			var item = new DrawItem();
 
