@@ -622,7 +622,7 @@ internal abstract class MenuListBase
 		// Index 0 of item.data is read as the data type, and each type looks up its owned record.
 		// is_protected is a string parsed with bool.Parse, so any value other than "True" or
 		// "False" throws.
-		switch((DrawItem.DATA_TYPE)item.data[0]){
+		switch((DrawItem.DATA_TYPE)item.data[(int)DrawItem.DATA.DATA_TYPE]){
 		case DrawItem.DATA_TYPE.USER_HAS_PILOT:
 			T_user_has_pilot user_pilot = UserHasPilotManager.Get(item.data[(int)DrawItem.DATA.USER_HAS_PILOT_ID]);
 			if(user_pilot != null && user_pilot.is_new){

@@ -376,11 +376,11 @@ internal class MenuListChip : MenuListBase
 				
 				DrawItem.ConvertArgToDrawItem(chip_data[i], ref item_data , 1);
 				
-				// The catalogue entry with id "0" gets data slot 38 set to 1. The slot is
-				// addressed by raw number, not by a DrawItem.DATA name.
+				// The catalogue entry with id "0" gets data slot 38 (IS_BLANK) set to 1. No
+				// other entry is given that value here.
 				if(chip_data[i].id == "0")
 				{
-					item_data.data[38] = 1;
+					item_data.data[(int)DrawItem.DATA.IS_BLANK] = 1;
 				}
 				
 				m_ItemDataList.Add(item_data);

@@ -189,7 +189,7 @@ internal class MenuListParts
                 // given that value here.
                 if (m_robot_parts.id == "0")
                 {
-                    drawItem.data[38] = 1;
+                    drawItem.data[(int)DrawItem.DATA.IS_BLANK] = 1;
                 }
 
                 this.m_ItemDataList.Add(drawItem);
@@ -239,12 +239,12 @@ internal class MenuListParts
                 {
                     // Slot 43 stores the selectable state, and slot 47 stores the sort priority
                     // used by DataListSort.
-                    drawItem.data[43] = (int)this.m_IsSelectableProc(drawItem);
+                    drawItem.data[(int)DrawItem.DATA.SELECTABLE] = (int)this.m_IsSelectableProc(drawItem);
                 }
 
                 if (this.m_SortPriorityProc != null)
                 {
-                    drawItem.data[47] = this.m_SortPriorityProc(drawItem);
+                    drawItem.data[(int)DrawItem.DATA.SORT_PRIORITY] = this.m_SortPriorityProc(drawItem);
                 }
 
                 this.m_ItemDataList.Add(drawItem);
@@ -280,7 +280,7 @@ internal class MenuListParts
         M_robot_parts mPartsData = null;
         // The master table row is looked up by the part id in data slot 6. Detail texts are built
         // from that row.
-        mPartsData = RobotPartsTable.Get(drawItem.data[6].ToString());
+        mPartsData = RobotPartsTable.Get(drawItem.data[(int)DrawItem.DATA.PARTS_ID].ToString());
         if (item.m_Root == null)
         {
             // A new root needs its layer set, and its touch callbacks attached, exactly once.
@@ -375,21 +375,21 @@ internal class MenuListParts
                     case 3:
                         // Attribute values map to colours: 1 is red, 2 is cyan, and 3 is green.
                         // The same mapping is used for the thumbnail text.
-                        switch (drawItem.data[12])
+                        switch (drawItem.data[(int)DrawItem.DATA.BATTLE_TYPE])
                         {
                             case 1:
                                 // The string key is "attr_name_0" followed by the value, giving
                                 // keys such as attr_name_01. This assumes the value stays a single
                                 // digit.
-                                item.m_InfoParams[k].SetText(StringTable.Instance.GetText("attr_name_0" + drawItem.data[12]));
+                                item.m_InfoParams[k].SetText(StringTable.Instance.GetText("attr_name_0" + drawItem.data[(int)DrawItem.DATA.BATTLE_TYPE]));
                                 item.m_InfoParams[k].SetMaterial(this.m_FontMaterial[MenuListParts.FontColor.Red]);
                                 break;
                             case 2:
-                                item.m_InfoParams[k].SetText(StringTable.Instance.GetText("attr_name_0" + drawItem.data[12]));
+                                item.m_InfoParams[k].SetText(StringTable.Instance.GetText("attr_name_0" + drawItem.data[(int)DrawItem.DATA.BATTLE_TYPE]));
                                 item.m_InfoParams[k].SetMaterial(this.m_FontMaterial[MenuListParts.FontColor.Cyan]);
                                 break;
                             case 3:
-                                item.m_InfoParams[k].SetText(StringTable.Instance.GetText("attr_name_0" + drawItem.data[12]));
+                                item.m_InfoParams[k].SetText(StringTable.Instance.GetText("attr_name_0" + drawItem.data[(int)DrawItem.DATA.BATTLE_TYPE]));
                                 item.m_InfoParams[k].SetMaterial(this.m_FontMaterial[MenuListParts.FontColor.Green]);
                                 break;
                             default:
@@ -433,7 +433,7 @@ internal class MenuListParts
         item.m_Root.transform.localPosition = localPosition;
 
         // Set icon info
-        if (item.SetIconParts(drawItem.data[6]))
+        if (item.SetIconParts(drawItem.data[(int)DrawItem.DATA.PARTS_ID]))
         {
             // A changed icon creates new sprites under the root, which also need the layer applied
             // below.

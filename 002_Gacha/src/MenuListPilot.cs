@@ -223,7 +223,7 @@ internal class MenuListPilot : MenuListBase
                     // is excluded, and key 38 must be present and 0. Entries that lack key 38
                     // never open a detail view here.
                     if( idx != -1 && m_ItemDataList[idx].data[(int)DrawItem.DATA.GENERAL] != (int)DrawIcon.TYPE.TAKEOFF
-                        && m_ItemDataList[idx].data.ContainsKey(38) && m_ItemDataList[idx].data[38] == 0) {
+                        && m_ItemDataList[idx].data.ContainsKey((int)DrawItem.DATA.IS_BLANK) && m_ItemDataList[idx].data[(int)DrawItem.DATA.IS_BLANK] == 0) {
                         // Only pilot material types open the detail view. In library mode the
                         // entry must also have a status of CLEAR, so locked and in-progress book
                         // entries cannot be inspected.
@@ -344,25 +344,25 @@ internal class MenuListPilot : MenuListBase
                 // for "half", and LOCK for any other status.
                 if (p != null) {
                     DrawItem.ConvertArgToDrawItem(PilotTable.Get(p.pilot_id, p.rarity), ref d, 1);
-                    d.data[38] = 0;
+                    d.data[(int)DrawItem.DATA.IS_BLANK] = 0;
                     if (p.status == "full") {
-                        d.data[22] = (int)DrawIcon.STATUS.CLEAR;
+                        d.data[(int)DrawItem.DATA.ZUKAN_STATE] = (int)DrawIcon.STATUS.CLEAR;
                     } else if (p.status == "half") {
-                        d.data[22] = (int)DrawIcon.STATUS.PROGRESS;
+                        d.data[(int)DrawItem.DATA.ZUKAN_STATE] = (int)DrawIcon.STATUS.PROGRESS;
                     } else {
-                        d.data[22] = (int)DrawIcon.STATUS.LOCK;
+                        d.data[(int)DrawItem.DATA.ZUKAN_STATE] = (int)DrawIcon.STATUS.LOCK;
                     }
                 } else {
                     // A pilot with no dictionary record is drawn from the master row, is marked
                     // with 38 = 1 and is locked. Because of the 38 = 1 mark it is drawn as a blank
                     // icon and cannot be long-pressed.
                     DrawItem.ConvertArgToDrawItem(prp, ref d, 1);
-                    d.data[38] = 1;
-                    d.data[22] = (int)DrawIcon.STATUS.LOCK;
+                    d.data[(int)DrawItem.DATA.IS_BLANK] = 1;
+                    d.data[(int)DrawItem.DATA.ZUKAN_STATE] = (int)DrawIcon.STATUS.LOCK;
                 }
 
                 if (m_IsSelectableProc != null) {
-                    d.data[43] = (int)m_IsSelectableProc(d);
+                    d.data[(int)DrawItem.DATA.SELECTABLE] = (int)m_IsSelectableProc(d);
                 }
 
                 m_ItemDataList.Add(d);
@@ -398,14 +398,14 @@ internal class MenuListPilot : MenuListBase
                 DrawItem.ConvertArgToDrawItem(user_has_pilot_list[i], ref thumb);
 
                 if (m_IsInvisibleProc != null && m_IsInvisibleProc(thumb)) {
-                    thumb.data[38] = 1; // box 外スペース
+                    thumb.data[(int)DrawItem.DATA.IS_BLANK] = 1; // box 外スペース
                 } else {
 
                     if (m_IsSelectableProc != null) {
-                        thumb.data[43] = (int)m_IsSelectableProc(thumb);
+                        thumb.data[(int)DrawItem.DATA.SELECTABLE] = (int)m_IsSelectableProc(thumb);
                     }
                     if(m_SortPriorityProc!=null) {
-                        thumb.data[47] = m_SortPriorityProc(thumb);
+                        thumb.data[(int)DrawItem.DATA.SORT_PRIORITY] = m_SortPriorityProc(thumb);
                     }
 
                     m_ItemDataList.Add(thumb);
@@ -449,7 +449,7 @@ internal class MenuListPilot : MenuListBase
             takeoff = true;
         }
         bool blank = false; // アイテム配置用ブランク
-        if (data.data.ContainsKey(38) && data.data[38] == 1) {
+        if (data.data.ContainsKey((int)DrawItem.DATA.IS_BLANK) && data.data[(int)DrawItem.DATA.IS_BLANK] == 1) {
             blank = true;
         }
 
@@ -754,7 +754,7 @@ internal class MenuListPilot : MenuListBase
         }
 
         bool blank = false; // blank か
-        if (m_ItemDataList[request_data_index].data.ContainsKey(38) && m_ItemDataList[request_data_index].data[38] == 1) {
+        if (m_ItemDataList[request_data_index].data.ContainsKey((int)DrawItem.DATA.IS_BLANK) && m_ItemDataList[request_data_index].data[(int)DrawItem.DATA.IS_BLANK] == 1) {
             blank = true;
         }
 
@@ -768,7 +768,7 @@ internal class MenuListPilot : MenuListBase
         // パラメータフォント設定
         // 文字色設定, BG設定
 
-        if (blank || (m_IsLibrary && data.data.ContainsKey(22) && data.data[22] != (int)DrawIcon.STATUS.CLEAR)) {
+        if (blank || (m_IsLibrary && data.data.ContainsKey((int)DrawItem.DATA.ZUKAN_STATE) && data.data[(int)DrawItem.DATA.ZUKAN_STATE] != (int)DrawIcon.STATUS.CLEAR)) {
             item.m_IconParams[0].SetRenderEnable(true, false);
             item.m_IconParams[1].SetRenderEnable(false, false);
             item.m_IconParams[0].SetMaterial(m_FontMaterial[FontColor.White]);

@@ -279,10 +279,10 @@ internal class MenuListTrailKrieger : MenuListBase
                 {
                     int idx = GetTouchItemIdx();
 					// ダイアログ出すのは入手済みかつマジックナンバー以外
-					if ( idx != -1 && m_ItemDataList [idx].data [ 0 ] != 12 && m_ItemDataList[idx].data.ContainsKey(38) && m_ItemDataList[idx].data[38] == 0)
+					if ( idx != -1 && m_ItemDataList [idx].data [ (int)DrawItem.DATA.DATA_TYPE ] != 12 && m_ItemDataList[idx].data.ContainsKey((int)DrawItem.DATA.IS_BLANK) && m_ItemDataList[idx].data[(int)DrawItem.DATA.IS_BLANK] == 0)
 					{
 						// ライブラリならFULLのみ
-						if( m_IsLibrary == false || (m_IsLibrary == true && m_ItemDataList[idx].data.ContainsKey(22) && m_ItemDataList[idx].data[22] == 2))
+						if( m_IsLibrary == false || (m_IsLibrary == true && m_ItemDataList[idx].data.ContainsKey((int)DrawItem.DATA.ZUKAN_STATE) && m_ItemDataList[idx].data[(int)DrawItem.DATA.ZUKAN_STATE] == 2))
 						{
 							// ステータスウィンドウが存在したら消す
 	                        if (m_StatusViewBase != null)
@@ -325,7 +325,7 @@ internal class MenuListTrailKrieger : MenuListBase
                     bool isHasBox = !m_IsLibrary;
                     // The key slot differs between owned and library data, so it is looked up from
                     // the data type in slot 0.
-                    int idKey = DrawItem.GetDataTypeEachIdKey((DrawItem.DATA_TYPE)m_StatusViewItem.data[0], isHasBox);
+                    int idKey = DrawItem.GetDataTypeEachIdKey((DrawItem.DATA_TYPE)m_StatusViewItem.data[(int)DrawItem.DATA.DATA_TYPE], isHasBox);
                     // Defaults used when no owned record is read; the library path overrides only
                     // the id, so level stays "1" and user id stays "-1".
                     string trail_id = "1";
@@ -549,7 +549,7 @@ internal class MenuListTrailKrieger : MenuListBase
         bool is_takeoff = false;
         // Data slot 0 holding 12 marks the placeholder entry used for takeoff; it gets the takeoff
         // icon and no detail text.
-        if (item_data.data[0] == 12)
+        if (item_data.data[(int)DrawItem.DATA.DATA_TYPE] == 12)
         {
             is_takeoff = true;
         }
@@ -951,7 +951,7 @@ internal class MenuListTrailKrieger : MenuListBase
         DrawItem item_data = m_ItemDataList[request_data_index];
 
         // テイクオフ用データかアイコンリスト以外なら表示しない
-        if (item_data.data[0] == 12 || m_IsIconList == false)
+        if (item_data.data[(int)DrawItem.DATA.DATA_TYPE] == 12 || m_IsIconList == false)
         {
             item.m_IconName.SetRenderEnable(false, false);
             item.m_IconParams[0].SetRenderEnable(false, false);

@@ -200,7 +200,7 @@ internal class MenuListTrailPlan : MenuListBase
 			bool is_krieger = false;
 			// is_krieger is fixed as false, so trail_id always comes straight from the item's
 			// data. Level and user id stay at their defaults of "1" and "-1".
-			int dataTypeEachIdKey = DrawItem.GetDataTypeEachIdKey((DrawItem.DATA_TYPE)m_StatusViewItem.data[0], is_krieger);
+			int dataTypeEachIdKey = DrawItem.GetDataTypeEachIdKey((DrawItem.DATA_TYPE)m_StatusViewItem.data[(int)DrawItem.DATA.DATA_TYPE], is_krieger);
 			string trail_id = "1";
 			string trail_level = "1";
 			string user_trail_id = "-1";
@@ -303,11 +303,11 @@ internal class MenuListTrailPlan : MenuListBase
 				{
 					// Slots 43 and 47 of the data array hold the selectable flag and the sort
 					// priority filled in by the callbacks. Sorting reads slot 47 afterwards.
-					item.data[43] = (int)m_IsSelectableProc(item);
+					item.data[(int)DrawItem.DATA.SELECTABLE] = (int)m_IsSelectableProc(item);
 				}
 				if (m_SortPriorityProc != null)
 				{
-					item.data[47] = m_SortPriorityProc(item);
+					item.data[(int)DrawItem.DATA.SORT_PRIORITY] = m_SortPriorityProc(item);
 				}
 				m_ItemDataList.Add(item);
 			}
@@ -343,18 +343,18 @@ internal class MenuListTrailPlan : MenuListBase
 		bool is_takeoff = false;
 		// A data type of 12 marks a takeoff entry. It gets the takeoff icon, and no parts, money
 		// or detail text is drawn for it.
-		if (drawItem.data[0] == 12)
+		if (drawItem.data[(int)DrawItem.DATA.DATA_TYPE] == 12)
 		{
 			is_takeoff = true;
 		}
 		if (!is_takeoff)
 		{
 			// With a base trail set, the parts check is for converting from that base rather than
-			// for a fresh develop. In both cases the key is the robot id stored in data[4].
-			is_parts_enough = ((m_BaseTrail == 0) ? UserHasTrailPlanManager.IsDevelopPartsEnough(drawItem.data[4].ToString()) : UserHasTrailPlanManager.IsChangePartsEnough(drawItem.data[4].ToString(), m_BaseTrail.ToString()));
+			// for a fresh develop. In both cases the key is the robot id stored in data[(int)DrawItem.DATA.TRAILPLAN_ID].
+			is_parts_enough = ((m_BaseTrail == 0) ? UserHasTrailPlanManager.IsDevelopPartsEnough(drawItem.data[(int)DrawItem.DATA.TRAILPLAN_ID].ToString()) : UserHasTrailPlanManager.IsChangePartsEnough(drawItem.data[(int)DrawItem.DATA.TRAILPLAN_ID].ToString(), m_BaseTrail.ToString()));
 			// produce_money is parsed with int.Parse, so a value that is not numeric throws here.
 			// Takeoff entries skip this block, so both flags stay false for them.
-			if (UserStatusManager.GetUserMoney() >= int.Parse(UserHasTrailPlanManager.GetRobot(drawItem.data[4]).produce_money))
+			if (UserStatusManager.GetUserMoney() >= int.Parse(UserHasTrailPlanManager.GetRobot(drawItem.data[(int)DrawItem.DATA.TRAILPLAN_ID]).produce_money))
 			{
 				is_enough = true;
 			}
@@ -492,8 +492,8 @@ internal class MenuListTrailPlan : MenuListBase
 		}
 		else if (!m_IsIconList)
 		{
-			M_robot_convert convert = RobotConvertTable.Get(drawItem.data[4].ToString(), m_BaseTrail.ToString());
-			M_robot robot = RobotTable.Get(drawItem.data[4]);
+			M_robot_convert convert = RobotConvertTable.Get(drawItem.data[(int)DrawItem.DATA.TRAILPLAN_ID].ToString(), m_BaseTrail.ToString());
+			M_robot robot = RobotTable.Get(drawItem.data[(int)DrawItem.DATA.TRAILPLAN_ID]);
 			item.m_InfoParams[0].SetText(StringTable.Instance.GetText(robot.name_text_id));
 			item.m_InfoParams[0].transform.localPosition = new Vector3(-52f, 84f, -20f);
 			item.m_InfoParams[0].transform.transform.gameObject.SetActive(true);
@@ -630,11 +630,11 @@ internal class MenuListTrailPlan : MenuListBase
 		}
 		else
 		{
-			if (item.SetIconTrailPlan(drawItem.data[4], m_IsIconList))
+			if (item.SetIconTrailPlan(drawItem.data[(int)DrawItem.DATA.TRAILPLAN_ID], m_IsIconList))
 			{
 				is_layer_update = true;
 			}
-			T_raid_killer mainRaid = RaidAttackerManager.GetMainRaid(drawItem.data[4]);
+			T_raid_killer mainRaid = RaidAttackerManager.GetMainRaid(drawItem.data[(int)DrawItem.DATA.TRAILPLAN_ID]);
 			if (mainRaid != null && item.SetSpriteRaidAttacker(true, int.Parse(mainRaid.boss_category_id)))
 			{
 				is_layer_update = true;
@@ -797,9 +797,9 @@ internal class MenuListTrailPlan : MenuListBase
 		else
 		{
 			DrawItem drawItem = m_ItemDataList[request_data_index];
-			if (drawItem.data[0] == 4 || drawItem.data[0] == 5)
+			if (drawItem.data[(int)DrawItem.DATA.DATA_TYPE] == 4 || drawItem.data[(int)DrawItem.DATA.DATA_TYPE] == 5)
 			{
-				M_robot robot = RobotTable.Get(drawItem.data[4]);
+				M_robot robot = RobotTable.Get(drawItem.data[(int)DrawItem.DATA.TRAILPLAN_ID]);
 				string text = StringTable.Instance.GetText(robot.weapon_main_name_id);
 				item.m_IconName.SetText(text);
 				// Names of 6 or more characters drop to size 7 so they fit within the icon width.
@@ -829,7 +829,7 @@ internal class MenuListTrailPlan : MenuListBase
 			// The thumbnail can show one or two parameters. When there are two, they cross-fade
 			// using opposing fade materials, and the colour follows battle type, with 1 red, 2
 			// cyan and 3 green.
-			GetDrawItemThumbParamKey((DrawItem.DATA_TYPE)drawItem.data[0], out param_keys[0], out param_keys[1], (DrawItem.DATA)(m_IsLibrary ? 21 : 12), m_IsLibrary);
+			GetDrawItemThumbParamKey((DrawItem.DATA_TYPE)drawItem.data[(int)DrawItem.DATA.DATA_TYPE], out param_keys[0], out param_keys[1], (DrawItem.DATA)(m_IsLibrary ? 21 : 12), m_IsLibrary);
 			bool is_single = param_keys[1] == -1;
 			if (is_single)
 			{
