@@ -1145,7 +1145,7 @@ internal class MenuStatePilot_Evolution : MenuStateBase
 		private void SelectItemCallback(DrawItem item)
 		{
 			// 一覧から選択　情報を送る
-			switch( (DrawItem.SELECTABLE)item.data[43] )
+			switch( (DrawItem.SELECTABLE)item.data[(int)DrawItem.DATA.SELECTABLE] )
 			{
 			case DrawItem.SELECTABLE.CAN:
 			// Pilots already in a party can still be promoted. They are only marked and sorted
@@ -1207,7 +1207,7 @@ internal class MenuStatePilot_Evolution : MenuStateBase
 		
 		private int SortPriorityProc(DrawItem item)
 		{
-			DrawItem.SELECTABLE data = (DrawItem.SELECTABLE)item.data[43];
+			DrawItem.SELECTABLE data = (DrawItem.SELECTABLE)item.data[(int)DrawItem.DATA.SELECTABLE];
 			
 			switch(data)
 			{

@@ -301,13 +301,13 @@ internal class MenuStateTrail_Box : MenuStateBase
 	private bool IsItemPartySelected(DrawItem item)
 	{
 		// マシンだったら.
-		if (item.data[0] == (int)GameDefine.UNIT_TYPE.MACHINE)
+		if (item.data[(int)DrawItem.DATA.DATA_TYPE] == (int)GameDefine.UNIT_TYPE.MACHINE)
 		{
 			List<PartyUnitData> list = PartyUnitManager.data.Get();
 			foreach (PartyUnitData puData in list)
 			{
 				// 選択中.
-				if (puData.m_UserTrailKriegerId == item.data[3])
+				if (puData.m_UserTrailKriegerId == item.data[(int)DrawItem.DATA.USER_TRAILKRIEGER_ID])
 				{
 					return true;
 				}

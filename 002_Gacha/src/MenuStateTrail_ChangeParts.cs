@@ -707,7 +707,7 @@ class MenuStateTrail_ChangeParts : MenuStateBase
         //==============================================================================
         private DrawItem.SELECTABLE IsSelectableProc(DrawItem item)
         {
-            int idKey = DrawItem.GetDataTypeEachIdKey((DrawItem.DATA_TYPE)item.data[0], true);
+            int idKey = DrawItem.GetDataTypeEachIdKey((DrawItem.DATA_TYPE)item.data[(int)DrawItem.DATA.DATA_TYPE], true);
             int trailOwnId = item.data[idKey];
 
             // ロックチェック

@@ -90,11 +90,11 @@ internal class MenuStateTrail_Combine : MenuStateBase
 	{
 		/// <summary>
 		/// Key of the selected material; IsSelectableProc and SelectListItem compare it with
-		/// item.data[3].
+		/// item.data[(int)DrawItem.DATA.USER_TRAILKRIEGER_ID].
 		/// </summary>
 		public int userHasId;
 		/// <summary>
-		/// Draw index passed in from item.data[42] when the material is picked.
+		/// Draw index passed in from item.data[(int)DrawItem.DATA.DRAW_INDEX] when the material is picked.
 		/// </summary>
 		public int drawId;
 		public SelectData( int id, int drawid ){ userHasId = id; drawId = drawid; }
@@ -697,8 +697,8 @@ internal class MenuStateTrail_Combine : MenuStateBase
 		private DrawItem.SELECTABLE	IsSelectableProc( DrawItem item )
 		{
 			// The index of the id key inside item.data depends on the data type stored in
-			// item.data[0].
-			int	setIdKeyValue	= DrawItem.GetDataTypeEachIdKey( (DrawItem.DATA_TYPE)item.data[0], true );
+			// item.data[(int)DrawItem.DATA.DATA_TYPE].
+			int	setIdKeyValue	= DrawItem.GetDataTypeEachIdKey( (DrawItem.DATA_TYPE)item.data[(int)DrawItem.DATA.DATA_TYPE], true );
 			// キー情報取得.
 			int key				= item.data[ setIdKeyValue ];
 			// 選択済みなら不許可.
@@ -715,7 +715,7 @@ internal class MenuStateTrail_Combine : MenuStateBase
 		// リストアイテムの非表示判定関数.
 		private bool	IsInvisibleProc( DrawItem item )
 		{
-			int	setIdKeyValue	= DrawItem.GetDataTypeEachIdKey( (DrawItem.DATA_TYPE)item.data[0], true );
+			int	setIdKeyValue	= DrawItem.GetDataTypeEachIdKey( (DrawItem.DATA_TYPE)item.data[(int)DrawItem.DATA.DATA_TYPE], true );
 			// キー情報取得.
 			int key				= item.data[ setIdKeyValue ];
 			T_user_has_robot uhr	= UserHasTrailKriegerManager.Get( key );
@@ -735,7 +735,7 @@ internal class MenuStateTrail_Combine : MenuStateBase
 		private int	SortPriorityProc( DrawItem item )
 		{
 			// Party members get priority 1 and everything else 2.
-			int key				= item.data[3];
+			int key				= item.data[(int)DrawItem.DATA.USER_TRAILKRIEGER_ID];
 			
 			// 選択済みならここで数を増やす.
 			int idx				= PartyUnitManager.data.IsInPartyTrailKrieger( key );
@@ -751,7 +751,7 @@ internal class MenuStateTrail_Combine : MenuStateBase
 		// リスト選択された時の.
 		void SelectItemCallback( DrawItem item ){
 			// 選択可能な時だけ選択肢に入れる
-			switch((DrawItem.SELECTABLE)item.data[43]){
+			switch((DrawItem.SELECTABLE)item.data[(int)DrawItem.DATA.SELECTABLE]){
 			case DrawItem.SELECTABLE.CAN:
 			case DrawItem.SELECTABLE.ALREADY_PARTY:
 				// オブジェクトのキー
@@ -1256,7 +1256,7 @@ internal class MenuStateTrail_Combine : MenuStateBase
 		// リストアイテムの選択可能関数.
 		private DrawItem.SELECTABLE	IsSelectableProc( DrawItem item )
 		{
-			int key			= item.data[3];
+			int key			= item.data[(int)DrawItem.DATA.USER_TRAILKRIEGER_ID];
 			int selectNum			= m_Parent.m_SozaiSelectIdxList.Count;
 
 			// The current base unit is always grayed as a material.
@@ -1302,8 +1302,8 @@ internal class MenuStateTrail_Combine : MenuStateBase
 		private int	SortPriorityProc( DrawItem item )
 		{
 			// Grayed items get priority 3 and the rest 2.
-			DrawItem.SELECTABLE				sel	= (DrawItem.SELECTABLE)item.data[43];
-			int key				= item.data[3];
+			DrawItem.SELECTABLE				sel	= (DrawItem.SELECTABLE)item.data[(int)DrawItem.DATA.SELECTABLE];
+			int key				= item.data[(int)DrawItem.DATA.USER_TRAILKRIEGER_ID];
 			
 			// 上フレームに行きたい物.
 			switch( sel ){
@@ -1346,11 +1346,11 @@ internal class MenuStateTrail_Combine : MenuStateBase
 				return;
 			}
 
-			int key			= item.data[43];
+			int key			= item.data[(int)DrawItem.DATA.SELECTABLE];
 			// 選択可能な時だけ選択肢に入れる
 			if( key == (int)DrawItem.SELECTABLE.CAN || ( (int)DrawItem.SELECTABLE.ALREADY_SELECT_NUMBER <= key && key <= (int)DrawItem.SELECTABLE.ALREADY_SELECT_NUMBER_END ) ){
 				// 素材機選択.
-				SelectListItem( itemData, item.data[42] );
+				SelectListItem( itemData, item.data[(int)DrawItem.DATA.DRAW_INDEX] );
 				
 				// 素材機選択状態の表示を更新して、経験値が来る場所と消費する場所を更新
 				m_MenuListRobo.UpdateDrawItemList(false);

@@ -475,7 +475,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
     private DrawItem.SELECTABLE IsSelectableProc(DrawItem item)
     {
       // The data index 9 holds the user chip id.
-      int userChipId = item.data[9];
+      int userChipId = item.data[(int)DrawItem.DATA.USER_CHIP_ID];
       int selectIdx = this.m_Parent.m_TrailSlot.GetSelectIdx(userChipId);
       if (selectIdx != -1)
         return (DrawItem.SELECTABLE) (11 + selectIdx);
@@ -488,7 +488,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 
     private bool IsInvisibleProc(DrawItem item)
     {
-      int userChipId = item.data[9];
+      int userChipId = item.data[(int)DrawItem.DATA.USER_CHIP_ID];
       T_user_has_custom_tip userChip = UserHasChipManager.Get(userChipId);
       M_custom_tip chip = ChipTable.Get(userChip.custom_tip_id);
       M_custom_tip limitTempChip = ChipTable.Get(this.m_Parent.m_TrailSlot.limit_temp.attachChipId);
@@ -501,7 +501,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
     {
       T_user_has_custom_tip itemData = new T_user_has_custom_tip();
       DrawItem.ConvertDrawItemToArg(item, ref itemData);
-      int selectable = item.data[43];
+      int selectable = item.data[(int)DrawItem.DATA.SELECTABLE];
       // Items whose state is neither 0 nor the picked range of 11 to 20 ignore taps.
       if (selectable != 0 && (selectable < 11 || selectable > 20))
         return;

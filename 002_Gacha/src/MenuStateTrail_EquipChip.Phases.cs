@@ -368,7 +368,7 @@ public partial class ChipParamView{
     int SortPriorityProc(DrawItem item){
       // This reads data index 3 directly, while IsSelectableProc looks up the key by data type.
       // Both are expected to give the trail id.
-      int base_user_trail_id = item.data[3];
+      int base_user_trail_id = item.data[(int)DrawItem.DATA.USER_TRAILKRIEGER_ID];
       int party_idx = PartyUnitManager.data.IsInPartyTrailKrieger( base_user_trail_id );
       // Sort priority order is party members (1), then selectable units (2), then grayed-out units
       // (3).
@@ -390,7 +390,7 @@ public partial class ChipParamView{
         if(m_Parent.m_BaseRoboData != null){
           pre_id = m_Parent.m_BaseRoboData.user_trail_id;
         }
-        m_Parent.m_BaseRoboData = UserHasTrailKriegerManager.Get(item.data[3]);
+        m_Parent.m_BaseRoboData = UserHasTrailKriegerManager.Get(item.data[(int)DrawItem.DATA.USER_TRAILKRIEGER_ID]);
         m_MenuListRobo.UpdateDrawItemList(false, false);
         // Status mode is dropped only when a different unit is picked. Picking the same unit again
         // keeps it.

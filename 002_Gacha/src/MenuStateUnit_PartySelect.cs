@@ -2200,7 +2200,7 @@ public override MenuStateBase.Command CreateCommand( string type, bool press, in
 		}
 		// ---------------
 		// 外して終わり
-		if( item.data[0] == 12 ) {
+		if( item.data[(int)DrawItem.DATA.DATA_TYPE] == 12 ) {
 			if( m_IsPilotSelect ) {
 				if( m_TempUnitManager.GetPartyUnit( m_UnitId ).m_UserPilotId != -1 ) {
 					SoundPlayer.PlaySE(Sound.SE.SE003_SYS_CANCEL);
@@ -2222,11 +2222,11 @@ public override MenuStateBase.Command CreateCommand( string type, bool press, in
 		}
 		// ------------
 		// セット
-		else if( item.data[0] == 0 || item.data[0] == 1 ) { // パイロット,部隊更改
-			T_user_has_pilot user_has_pilot = UserHasPilotManager.Get( item.data[1] );
+		else if( item.data[(int)DrawItem.DATA.DATA_TYPE] == 0 || item.data[(int)DrawItem.DATA.DATA_TYPE] == 1 ) { // パイロット,部隊更改
+			T_user_has_pilot user_has_pilot = UserHasPilotManager.Get( item.data[(int)DrawItem.DATA.PILOT_ID] );
 			// Column 43 is read as the selectable state; 0 means CAN, so the item is placed
 			// straight into this slot.
-			if( item.data[43] == 0 ) {//SELECTABLE.CAN
+			if( item.data[(int)DrawItem.DATA.SELECTABLE] == 0 ) {//SELECTABLE.CAN
 				SoundPlayer.PlaySE(Sound.SE.SE002_SYS_DECIDE);
 
 				m_SelectUnitMain.SetPilot( m_UnitId, user_has_pilot );
@@ -2240,12 +2240,12 @@ public override MenuStateBase.Command CreateCommand( string type, bool press, in
 				PartyUnitData touch_unit = null;
 				// The item is already in another slot or in this one. null means it is not in the
 				// temporary party, and then nothing happens.
-				touch_unit = m_TempUnitManager.FindPartyPilot( item.data[1] );
+				touch_unit = m_TempUnitManager.FindPartyPilot( item.data[(int)DrawItem.DATA.PILOT_ID] );
 				
 				// 含まれてた or 元のイニシャルユニット
 				if( touch_unit != null ) {
 					// ものが同一だったら外す
-					if( m_SelectUnitMain.m_UserHasPilot != null && item.data[1].ToString() == m_SelectUnitMain.m_UserHasPilot.pilot_id ) {
+					if( m_SelectUnitMain.m_UserHasPilot != null && item.data[(int)DrawItem.DATA.PILOT_ID].ToString() == m_SelectUnitMain.m_UserHasPilot.pilot_id ) {
 						SoundPlayer.PlaySE(Sound.SE.SE003_SYS_CANCEL);
 
 						m_SelectUnitMain.SetPilot( m_UnitId, new T_user_has_pilot() );
@@ -2282,9 +2282,9 @@ public override MenuStateBase.Command CreateCommand( string type, bool press, in
 
 			
 		}
-		else if( item.data[0] == 2 || item.data[0] == 3 ) { // 搭乗機、部隊搭乗機更改
-			T_user_has_robot user_has_trailkrieger = UserHasTrailKriegerManager.Get( item.data[3] );
-			if( item.data[43] == 0 ) {//SELECTABLE.CAN
+		else if( item.data[(int)DrawItem.DATA.DATA_TYPE] == 2 || item.data[(int)DrawItem.DATA.DATA_TYPE] == 3 ) { // 搭乗機、部隊搭乗機更改
+			T_user_has_robot user_has_trailkrieger = UserHasTrailKriegerManager.Get( item.data[(int)DrawItem.DATA.USER_TRAILKRIEGER_ID] );
+			if( item.data[(int)DrawItem.DATA.SELECTABLE] == 0 ) {//SELECTABLE.CAN
 				SoundPlayer.PlaySE(Sound.SE.SE002_SYS_DECIDE);
 
 				m_SelectUnitMain.SetTrailKrieger( m_UnitId, user_has_trailkrieger );
@@ -2295,12 +2295,12 @@ public override MenuStateBase.Command CreateCommand( string type, bool press, in
 			else {
 				// 選ばれているユニット内に含まれていないか探す
 				PartyUnitData touch_unit = null;
-				touch_unit = m_TempUnitManager.FindPartyTrail( item.data[3] );
+				touch_unit = m_TempUnitManager.FindPartyTrail( item.data[(int)DrawItem.DATA.USER_TRAILKRIEGER_ID] );
 				
 				// 含まれてた or 元のイニシャルユニット
 				if( touch_unit != null ) {
 					// ものが同一だったら外す
-					if( m_SelectUnitMain.m_UserHasTrailKrieger != null && item.data[3] == int.Parse( m_SelectUnitMain.m_UserHasTrailKrieger.user_trail_id ) ) {
+					if( m_SelectUnitMain.m_UserHasTrailKrieger != null && item.data[(int)DrawItem.DATA.USER_TRAILKRIEGER_ID] == int.Parse( m_SelectUnitMain.m_UserHasTrailKrieger.user_trail_id ) ) {
 						SoundPlayer.PlaySE(Sound.SE.SE003_SYS_CANCEL);
 
 						m_SelectUnitMain.SetTrailKrieger( m_UnitId, new T_user_has_robot() );
