@@ -279,10 +279,10 @@ internal class MenuListTrailKrieger : MenuListBase
                 {
                     int idx = GetTouchItemIdx();
 					// ダイアログ出すのは入手済みかつマジックナンバー以外
-					if ( idx != -1 && m_ItemDataList [idx].data [ (int)DrawItem.DATA.DATA_TYPE ] != 12 && m_ItemDataList[idx].data.ContainsKey((int)DrawItem.DATA.IS_BLANK) && m_ItemDataList[idx].data[(int)DrawItem.DATA.IS_BLANK] == 0)
+					if ( idx != -1 && m_ItemDataList [idx].data [ (int)DrawItem.DATA.DATA_TYPE ] != (int)DrawItem.DATA_TYPE.TAKEOFF && m_ItemDataList[idx].data.ContainsKey((int)DrawItem.DATA.IS_BLANK) && m_ItemDataList[idx].data[(int)DrawItem.DATA.IS_BLANK] == 0)
 					{
 						// ライブラリならFULLのみ
-						if( m_IsLibrary == false || (m_IsLibrary == true && m_ItemDataList[idx].data.ContainsKey((int)DrawItem.DATA.ZUKAN_STATE) && m_ItemDataList[idx].data[(int)DrawItem.DATA.ZUKAN_STATE] == 2))
+						if( m_IsLibrary == false || (m_IsLibrary == true && m_ItemDataList[idx].data.ContainsKey((int)DrawItem.DATA.ZUKAN_STATE) && m_ItemDataList[idx].data[(int)DrawItem.DATA.ZUKAN_STATE] == (int)DrawItem.ZUKAN_STATE.FULL))
 						{
 							// ステータスウィンドウが存在したら消す
 	                        if (m_StatusViewBase != null)
@@ -421,15 +421,15 @@ internal class MenuListTrailKrieger : MenuListBase
                     {
                         // ZUKAN_STATE maps status "full" to 2, "half" to 1 and anything else to 0;
                         // only 2 reveals the name and allows the detail view.
-                        item.data[(int)DrawItem.DATA.ZUKAN_STATE] = 2;
+                        item.data[(int)DrawItem.DATA.ZUKAN_STATE] = (int)DrawItem.ZUKAN_STATE.FULL;
                     }
                     else if (dictionary.status == "half")
                     {
-                        item.data[(int)DrawItem.DATA.ZUKAN_STATE] = 1;
+                        item.data[(int)DrawItem.DATA.ZUKAN_STATE] = (int)DrawItem.ZUKAN_STATE.HALF;
                     }
                     else
                     {
-                        item.data[(int)DrawItem.DATA.ZUKAN_STATE] = 0;
+                        item.data[(int)DrawItem.DATA.ZUKAN_STATE] = (int)DrawItem.ZUKAN_STATE.CLOSE;
                     }
                 }
                 else
@@ -549,7 +549,7 @@ internal class MenuListTrailKrieger : MenuListBase
         bool is_takeoff = false;
         // Data slot 0 holding 12 marks the placeholder entry used for takeoff; it gets the takeoff
         // icon and no detail text.
-        if (item_data.data[(int)DrawItem.DATA.DATA_TYPE] == 12)
+        if (item_data.data[(int)DrawItem.DATA.DATA_TYPE] == (int)DrawItem.DATA_TYPE.TAKEOFF)
         {
             is_takeoff = true;
         }
@@ -951,7 +951,7 @@ internal class MenuListTrailKrieger : MenuListBase
         DrawItem item_data = m_ItemDataList[request_data_index];
 
         // テイクオフ用データかアイコンリスト以外なら表示しない
-        if (item_data.data[(int)DrawItem.DATA.DATA_TYPE] == 12 || m_IsIconList == false)
+        if (item_data.data[(int)DrawItem.DATA.DATA_TYPE] == (int)DrawItem.DATA_TYPE.TAKEOFF || m_IsIconList == false)
         {
             item.m_IconName.SetRenderEnable(false, false);
             item.m_IconParams[0].SetRenderEnable(false, false);
@@ -973,7 +973,7 @@ internal class MenuListTrailKrieger : MenuListBase
         }
 
         // 未入手か図鑑で完全入手でなければ名前を伏せる
-        if ( is_missing  || (m_IsLibrary && item_data.data.ContainsKey((int)DrawItem.DATA.ZUKAN_STATE) && item_data.data[(int)DrawItem.DATA.ZUKAN_STATE] != 2))
+        if ( is_missing  || (m_IsLibrary && item_data.data.ContainsKey((int)DrawItem.DATA.ZUKAN_STATE) && item_data.data[(int)DrawItem.DATA.ZUKAN_STATE] != (int)DrawItem.ZUKAN_STATE.FULL))
         {
             item.m_IconName.SetText("???");
             item.m_IconName.SetMaterial(m_Mat[FontColor.Gray]);
@@ -1020,7 +1020,7 @@ internal class MenuListTrailKrieger : MenuListBase
         bool is_double_text = (upDownTextKey [1] != -1);
 
         // 図鑑データの場合白黒テキスト描画(取得済み、未取得はtxt別)
-        if (is_missing || (m_IsLibrary && item_data.data.ContainsKey((int)DrawItem.DATA.ZUKAN_STATE) && item_data.data[(int)DrawItem.DATA.ZUKAN_STATE] != 2))
+        if (is_missing || (m_IsLibrary && item_data.data.ContainsKey((int)DrawItem.DATA.ZUKAN_STATE) && item_data.data[(int)DrawItem.DATA.ZUKAN_STATE] != (int)DrawItem.ZUKAN_STATE.FULL))
         {
             item.m_IconParams[0].SetRenderEnable(true, false);
             item.m_IconParams[1].SetRenderEnable(false, false);

@@ -343,7 +343,7 @@ internal class MenuListTrailPlan : MenuListBase
 		bool is_takeoff = false;
 		// A data type of 12 marks a takeoff entry. It gets the takeoff icon, and no parts, money
 		// or detail text is drawn for it.
-		if (drawItem.data[(int)DrawItem.DATA.DATA_TYPE] == 12)
+		if (drawItem.data[(int)DrawItem.DATA.DATA_TYPE] == (int)DrawItem.DATA_TYPE.TAKEOFF)
 		{
 			is_takeoff = true;
 		}
@@ -797,7 +797,7 @@ internal class MenuListTrailPlan : MenuListBase
 		else
 		{
 			DrawItem drawItem = m_ItemDataList[request_data_index];
-			if (drawItem.data[(int)DrawItem.DATA.DATA_TYPE] == 4 || drawItem.data[(int)DrawItem.DATA.DATA_TYPE] == 5)
+			if (drawItem.data[(int)DrawItem.DATA.DATA_TYPE] == (int)DrawItem.DATA_TYPE.DRAW_TRAILPLAN || drawItem.data[(int)DrawItem.DATA.DATA_TYPE] == (int)DrawItem.DATA_TYPE.USER_HAS_TRAILPLAN)
 			{
 				M_robot robot = RobotTable.Get(drawItem.data[(int)DrawItem.DATA.TRAILPLAN_ID]);
 				string text = StringTable.Instance.GetText(robot.weapon_main_name_id);

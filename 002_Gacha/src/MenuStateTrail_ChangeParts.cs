@@ -1191,9 +1191,9 @@ class MenuStateTrail_ChangeParts : MenuStateBase
         //==============================================================================
         private void SelectItemCallback(DrawItem item)
         {
-            // SELECTABLE is compared against 0 directly here, unlike the enum check used in the
+            // SELECTABLE is compared against CAN directly here, unlike the enum check used in the
             // unit list.
-            if (item.data[(int)DrawItem.DATA.SELECTABLE] == 0)
+            if (item.data[(int)DrawItem.DATA.SELECTABLE] == (int)DrawItem.SELECTABLE.CAN)
             {
                 // 選択したドールの情報を記憶
                 T_user_has_robot_plan planInfo = new T_user_has_robot_plan();

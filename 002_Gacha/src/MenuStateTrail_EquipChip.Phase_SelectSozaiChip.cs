@@ -478,7 +478,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
       int userChipId = item.data[(int)DrawItem.DATA.USER_CHIP_ID];
       int selectIdx = this.m_Parent.m_TrailSlot.GetSelectIdx(userChipId);
       if (selectIdx != -1)
-        return (DrawItem.SELECTABLE) (11 + selectIdx);
+        return (DrawItem.SELECTABLE) ((int)DrawItem.SELECTABLE.ALREADY_SELECT_NUMBER + selectIdx);
       T_user_has_custom_tip chip = UserHasChipManager.Get(userChipId);
       // Any is_protected value other than the exact string "false" grays the item out.
       if (chip != null && chip.is_protected != "false")
@@ -503,7 +503,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
       DrawItem.ConvertDrawItemToArg(item, ref itemData);
       int selectable = item.data[(int)DrawItem.DATA.SELECTABLE];
       // Items whose state is neither 0 nor the picked range of 11 to 20 ignore taps.
-      if (selectable != 0 && (selectable < 11 || selectable > 20))
+      if (selectable != (int)DrawItem.SELECTABLE.CAN && (selectable < (int)DrawItem.SELECTABLE.ALREADY_SELECT_NUMBER || selectable > (int)DrawItem.SELECTABLE.ALREADY_SELECT_NUMBER_END))
         return;
       this.SelectListItem(itemData);
       this.m_MenuListChip.UpdateDrawItemList(false, false);

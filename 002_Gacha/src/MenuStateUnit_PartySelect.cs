@@ -1084,8 +1084,8 @@ public override MenuStateBase.Command CreateCommand( string type, bool press, in
 				if( item == null ) {
 					return false;
 				}
-				// A value of 1 in the selectable field blocks the release from selecting.
-				if(item.data[(int)DrawItem.DATA.SELECTABLE] == 1) {
+				// GRAY_OUT in the selectable field blocks the release from selecting.
+				if(item.data[(int)DrawItem.DATA.SELECTABLE] == (int)DrawItem.SELECTABLE.GRAY_OUT) {
 					return false;
 				}
 
@@ -1117,7 +1117,7 @@ public override MenuStateBase.Command CreateCommand( string type, bool press, in
 				if( item == null ) {
 					return false;
 				}
-				if(item.data[(int)DrawItem.DATA.SELECTABLE] == 1) {
+				if(item.data[(int)DrawItem.DATA.SELECTABLE] == (int)DrawItem.SELECTABLE.GRAY_OUT) {
 					return false;
 				}
 				if(GetPhase() == (int)Phase.Update) {
@@ -2200,7 +2200,7 @@ public override MenuStateBase.Command CreateCommand( string type, bool press, in
 		}
 		// ---------------
 		// 外して終わり
-		if( item.data[(int)DrawItem.DATA.DATA_TYPE] == 12 ) {
+		if( item.data[(int)DrawItem.DATA.DATA_TYPE] == (int)DrawItem.DATA_TYPE.TAKEOFF ) {
 			if( m_IsPilotSelect ) {
 				if( m_TempUnitManager.GetPartyUnit( m_UnitId ).m_UserPilotId != -1 ) {
 					SoundPlayer.PlaySE(Sound.SE.SE003_SYS_CANCEL);
@@ -2222,11 +2222,11 @@ public override MenuStateBase.Command CreateCommand( string type, bool press, in
 		}
 		// ------------
 		// セット
-		else if( item.data[(int)DrawItem.DATA.DATA_TYPE] == 0 || item.data[(int)DrawItem.DATA.DATA_TYPE] == 1 ) { // パイロット,部隊更改
+		else if( item.data[(int)DrawItem.DATA.DATA_TYPE] == (int)DrawItem.DATA_TYPE.DRAW_PILOT || item.data[(int)DrawItem.DATA.DATA_TYPE] == (int)DrawItem.DATA_TYPE.USER_HAS_PILOT ) { // パイロット,部隊更改
 			T_user_has_pilot user_has_pilot = UserHasPilotManager.Get( item.data[(int)DrawItem.DATA.PILOT_ID] );
 			// Column 43 is read as the selectable state; 0 means CAN, so the item is placed
 			// straight into this slot.
-			if( item.data[(int)DrawItem.DATA.SELECTABLE] == 0 ) {//SELECTABLE.CAN
+			if( item.data[(int)DrawItem.DATA.SELECTABLE] == (int)DrawItem.SELECTABLE.CAN ) {//SELECTABLE.CAN
 				SoundPlayer.PlaySE(Sound.SE.SE002_SYS_DECIDE);
 
 				m_SelectUnitMain.SetPilot( m_UnitId, user_has_pilot );
@@ -2282,9 +2282,9 @@ public override MenuStateBase.Command CreateCommand( string type, bool press, in
 
 			
 		}
-		else if( item.data[(int)DrawItem.DATA.DATA_TYPE] == 2 || item.data[(int)DrawItem.DATA.DATA_TYPE] == 3 ) { // 搭乗機、部隊搭乗機更改
+		else if( item.data[(int)DrawItem.DATA.DATA_TYPE] == (int)DrawItem.DATA_TYPE.DRAW_TRAILKRIEGER || item.data[(int)DrawItem.DATA.DATA_TYPE] == (int)DrawItem.DATA_TYPE.USER_HAS_TRAILKRIEGER ) { // 搭乗機、部隊搭乗機更改
 			T_user_has_robot user_has_trailkrieger = UserHasTrailKriegerManager.Get( item.data[(int)DrawItem.DATA.USER_TRAILKRIEGER_ID] );
-			if( item.data[(int)DrawItem.DATA.SELECTABLE] == 0 ) {//SELECTABLE.CAN
+			if( item.data[(int)DrawItem.DATA.SELECTABLE] == (int)DrawItem.SELECTABLE.CAN ) {//SELECTABLE.CAN
 				SoundPlayer.PlaySE(Sound.SE.SE002_SYS_DECIDE);
 
 				m_SelectUnitMain.SetTrailKrieger( m_UnitId, user_has_trailkrieger );
