@@ -829,7 +829,7 @@ internal class MenuListTrailPlan : MenuListBase
 			// The thumbnail can show one or two parameters. When there are two, they cross-fade
 			// using opposing fade materials, and the colour follows battle type, with 1 red, 2
 			// cyan and 3 green.
-			GetDrawItemThumbParamKey((DrawItem.DATA_TYPE)drawItem.data[(int)DrawItem.DATA.DATA_TYPE], out param_keys[0], out param_keys[1], (DrawItem.DATA)(m_IsLibrary ? 21 : 12), m_IsLibrary);
+			GetDrawItemThumbParamKey((DrawItem.DATA_TYPE)drawItem.data[(int)DrawItem.DATA.DATA_TYPE], out param_keys[0], out param_keys[1], m_IsLibrary ? DrawItem.DATA.ZUKAN_ID : DrawItem.DATA.BATTLE_TYPE, m_IsLibrary);
 			bool is_single = param_keys[1] == -1;
 			if (is_single)
 			{
