@@ -475,10 +475,10 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
     private DrawItem.SELECTABLE IsSelectableProc(DrawItem item)
     {
       // The data index 9 holds the user chip id.
-      int userChipId = item.data[9];
+      int userChipId = item.data[(int)DrawItem.DATA.USER_CHIP_ID];
       int selectIdx = this.m_Parent.m_TrailSlot.GetSelectIdx(userChipId);
       if (selectIdx != -1)
-        return (DrawItem.SELECTABLE) (11 + selectIdx);
+        return (DrawItem.SELECTABLE) ((int)DrawItem.SELECTABLE.ALREADY_SELECT_NUMBER + selectIdx);
       T_user_has_custom_tip chip = UserHasChipManager.Get(userChipId);
       // Any is_protected value other than the exact string "false" grays the item out.
       if (chip != null && chip.is_protected != "false")
@@ -488,7 +488,7 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
 
     private bool IsInvisibleProc(DrawItem item)
     {
-      int userChipId = item.data[9];
+      int userChipId = item.data[(int)DrawItem.DATA.USER_CHIP_ID];
       T_user_has_custom_tip userChip = UserHasChipManager.Get(userChipId);
       M_custom_tip chip = ChipTable.Get(userChip.custom_tip_id);
       M_custom_tip limitTempChip = ChipTable.Get(this.m_Parent.m_TrailSlot.limit_temp.attachChipId);
@@ -501,9 +501,9 @@ internal partial class MenuStateTrail_EquipChip : MenuStateBase
     {
       T_user_has_custom_tip itemData = new T_user_has_custom_tip();
       DrawItem.ConvertDrawItemToArg(item, ref itemData);
-      int selectable = item.data[43];
+      int selectable = item.data[(int)DrawItem.DATA.SELECTABLE];
       // Items whose state is neither 0 nor the picked range of 11 to 20 ignore taps.
-      if (selectable != 0 && (selectable < 11 || selectable > 20))
+      if (selectable != (int)DrawItem.SELECTABLE.CAN && (selectable < (int)DrawItem.SELECTABLE.ALREADY_SELECT_NUMBER || selectable > (int)DrawItem.SELECTABLE.ALREADY_SELECT_NUMBER_END))
         return;
       this.SelectListItem(itemData);
       this.m_MenuListChip.UpdateDrawItemList(false, false);
