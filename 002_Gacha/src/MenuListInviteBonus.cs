@@ -253,9 +253,9 @@ internal class MenuListInviteBonus : MenuListBase {
 			} 
 
 			if (m_IsSelectableProc != null) {
-				item.data[(int)DrawItem.DATA.IS_SELECTABLE] = (m_IsSelectableProc(item) != DrawItem.SELECTABLE.CAN) ? 1 : 0;
+				item.data[(int)DrawItem.DATA.IS_SELECTABLE] = (m_IsSelectableProc(item) != DrawItem.SELECTABLE.CAN) ? (int)DrawItem.SELECTABLE.GRAY_OUT : (int)DrawItem.SELECTABLE.CAN;
 			} else {
-				item.data[(int)DrawItem.DATA.IS_SELECTABLE] = 0;
+				item.data[(int)DrawItem.DATA.IS_SELECTABLE] = (int)DrawItem.SELECTABLE.CAN;
 			}
 			if (m_SortPriorityProc != null) {
 				item.data[(int)DrawItem.DATA.SORT_PRIORITY] = m_SortPriorityProc(item);

@@ -692,9 +692,9 @@ internal class MenuStateTrail_Develop : MenuStateBase
 		// リストボタンタップ
 		private void SelectItemCallback(DrawItem item)
 		{
-			// Only items whose SELECTABLE field is 0 can be selected; any other value ignores the
+			// Only items whose SELECTABLE field is CAN can be selected; any other value ignores the
 			// tap.
-			if( item.data[(int)DrawItem.DATA.SELECTABLE] == 0 )
+			if( item.data[(int)DrawItem.DATA.SELECTABLE] == (int)DrawItem.SELECTABLE.CAN )
 			{
 			// 新規計画生成
 				// リスト情報をロボ情報として扱うためにロボ情報として保持する
