@@ -179,16 +179,16 @@ public class StoryResData {
 				StoryData.StepData step = m_StoryData.GetStep(i);
 
 				for (int j = 0; j < 2; j++) {
-				// 0 is no character (the "none" entry); it has no file to load.
-				if (step.chara[j] == 0) {
-					continue;
-				}
-				string path = m_StoryData.GetCharaFileName(step.chara[j]);
+					// 0 is no character (the "none" entry); it has no file to load.
+					if (step.chara[j] == 0) {
+						continue;
+					}
+					string path = m_StoryData.GetCharaFileName(step.chara[j]);
 
-				if (path != string.Empty
-				&& false == m_CharaPathList.Contains(path)) {
-					m_CharaPathList.Add(path);
-				}
+					if (path != string.Empty
+					&& false == m_CharaPathList.Contains(path)) {
+						m_CharaPathList.Add(path);
+					}
 				}
 			}
 
