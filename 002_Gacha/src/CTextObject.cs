@@ -181,8 +181,8 @@ public class CTextObject : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Setters skip inactive sub meshes, so after enabling subs their text, size and anchor must be
-	/// pushed again; that is why the last three calls follow.
+	/// Setters skip inactive sub meshes, so after enabling subs their text, size, anchor and layer
+	/// must be pushed again; that is why the calls after the switch follow.
 	/// </summary>
 	public void setFontStyle( STYLE st ){
 		this.style = st;
@@ -209,6 +209,10 @@ public class CTextObject : MonoBehaviour {
 		this.setText( viewText );
 		this.setFontSize( fontSize );
 		this.setAnchor( anchor );
+		setMeshLayer( txtSub1, this.gameObject.layer );
+		setMeshLayer( txtSub2, this.gameObject.layer );
+		setMeshLayer( txtSub3, this.gameObject.layer );
+		setMeshLayer( txtSub4, this.gameObject.layer );
 	}
 //アニメ
 	public void setAnimation( Vector2 from, Vector2 to, int frm ){
