@@ -61,6 +61,7 @@ public class RaidTests
 		host = MissionPath.StartAs("Helper");
 		GameServer.Player helper = MissionPath.Player();
 		int energy = GameServer.State.Energy(helper);
+		lock (GameServer.State.Lock) GameServer.State.AddItem(helper, 2, 1);
 		try
 		{
 			MissionPath.LogIn(host);
@@ -85,6 +86,26 @@ public class RaidTests
 			Assert.True(damage > 0);
 			Assert.True(host.RunUntil(() => helped.RaidBossDamage == damage, 600));
 			Assert.Equal(energy, GameServer.State.Energy(helper));
+
+			// a full attack left at the party setting by the back key, then the item attack's auto battle: it takes
+			// the item and no energy
+			ResultToRaidTop(host);
+			int stamina = UserStatusManager.GetUserStamina();
+			HelpAttack(host, "raid_help_btn_atk_full");
+			Assert.True(host.RunUntilState("PartySetting", 600));
+			host.Step(60);
+			host.Back();
+			Assert.True(host.RunUntilState("Raid_HelpList", 600));
+			HelpAttack(host, "raid_help_btn_atk_item");
+			Assert.True(host.RunUntilCollision("raid_top_dialog_btn_l_ItemAttackDialog", 300));
+			host.Step(60);
+			Assert.True(host.TapCollision("raid_top_dialog_btn_l_ItemAttackDialog"));
+			Assert.True(host.RunUntilState("PartySetting", 600));
+			host.Step(60);
+			Assert.True(host.TapCollision("party_setting_auto"));
+			Assert.True(host.RunUntilState("Raid_Result", 1200));
+			Assert.Equal(0, GameServer.State.ItemCount(helper, 2));
+			Assert.Equal(stamina, UserStatusManager.GetUserStamina());
 		}
 		finally
 		{
@@ -174,6 +195,23 @@ public class RaidTests
 			else if (host.CollisionScreenPos("NextSelect") != null) host.TapCollision("NextSelect");
 			return host.CurrentState == "Raid_Top";
 		}, 100));
+	}
+
+	/// <summary>The raid top's help list, its first call's attack dialog, the attack button given.</summary>
+	static void HelpAttack(GameHost host, string attack)
+	{
+		if (host.CurrentState == "Raid_Top")
+		{
+			Assert.True(host.RunUntilCollision("raid_top_icon_1", 600));
+			host.Step(40);
+			Assert.True(host.TapCollision("raid_top_icon_1"));
+		}
+		Assert.True(host.RunUntil(() => host.CollisionNames().Exists(n => n.StartsWith("RaidView_Col_")), 900));
+		host.Step(60);
+		Assert.True(host.TapCollision(host.CollisionNames().Find(n => n.StartsWith("RaidView_Col_"))));
+		Assert.True(host.RunUntilCollision(attack, 300));
+		host.Step(60);
+		Assert.True(host.TapCollision(attack));
 	}
 
 	/// <summary>Yes (or OK) on the message dialog the raid top opens.</summary>

@@ -1458,6 +1458,7 @@ internal class MenuStateRaid_HelpList : MenuStateBase
 				case COLNAME_DIALOG_BTN_ITEMATK:
 					// An item attack uses no stamina.
 					m_Cost					= 0;
+					BattleSetting.instance.m_MissionCost		= m_Cost;
 					RaidStatusManager.SetAttackType( RaidStatusManager.ATK_TYPE.ITEM_ATK );
 
 					// 攻撃アイテムを取得
