@@ -33,6 +33,9 @@ public class LoginTests
 			host.Stop();
 		}
 
+		// the second start's text check answered without text update data: the download goes on to the login
+		GameServer.Handler text = GameServer.Program.Routes["get/text/update"];
+		GameServer.Program.Routes["get/text/update"] = req => new System.Text.Json.Nodes.JsonObject();
 		host = MissionPath.Restart();
 		try
 		{
@@ -42,6 +45,7 @@ public class LoginTests
 		}
 		finally
 		{
+			GameServer.Program.Routes["get/text/update"] = text;
 			host.Stop();
 		}
 	}

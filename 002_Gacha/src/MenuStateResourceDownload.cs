@@ -299,11 +299,9 @@ public class MenuStateResourceDownload : MenuStateBase
 									m_NewTextVersion = version;
 									m_text_update = true;
 								}
-
-								// When the response has no text data, the sub-step stays at
-								// Connecting and the check never moves on.
-								m_CheckInfoPhase = CheckInfoPhase.Table;
 							}
+
+							m_CheckInfoPhase = CheckInfoPhase.Table;
 						}
 						else
 						{
