@@ -630,10 +630,14 @@ internal class MenuStateRaid_HelpList : MenuStateBase
 	//----------------------------------------------------
 	private void HelperRaidClear( MenuListItemManager.DrawObj item, int request_data_index )
 	{
-		// This removes the row's touch collision by name before its view is destroyed.
-		TouchCollisionManager.Instance.Remove( COL_RAID_VIEW + request_data_index.ToString() );
-
 		ViewRaid			view		= m_ViewRaid[ GetChangeDataIdxToObjIdx( request_data_index ) ];
+
+		// This removes the row's touch collision, by the padded and timestamped name its base sprite
+		// was given, before its view is destroyed.
+		if( view.m_BaseSprite != null )
+		{
+			TouchCollisionManager.Instance.Remove( view.m_BaseSprite.GetCollisionName() );
+		}
 
 		view.Destroy();
 	}
