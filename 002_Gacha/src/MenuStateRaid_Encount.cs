@@ -90,9 +90,10 @@ public class MenuStateRaid_Encount : MenuStateBase {
 	}
 
 	public override void StateOut() {
-		// The next state is always PVP matching start, even from the return button, which
-		// overrides the Title state set before this call.
-		m_NextState = (int)MenuSceneMain.MenuState.Pvp_Matching_Start;
+		// The next state is PVP matching start unless the return button has already chosen Title.
+		if( m_NextState == -1 ){
+			m_NextState = (int)MenuSceneMain.MenuState.Pvp_Matching_Start;
+		}
 		SetPhase((int)Phase.OUT);
 	}
 
