@@ -415,16 +415,11 @@ public class MenuMessageDialog : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// The callback runs before the close tween starts, so a callback that reopens the dialog is
-	/// then shrunk and deactivated by this close.
+	/// The callback runs after the close tween has started and the circle menu is enabled again,
+	/// so a callback that reopens the dialog stops this close and keeps the circle menu disabled.
 	/// </summary>
 	public void HideWindow(bool isYes = true)
 	{
-		//コールバック実行
-		if (m_CallbackProc != null)
-		{
-			m_CallbackProc(isYes);
-		}
 		// Both x and y tween to CLOSE_SEC (0.1), so the window shrinks to a tenth of its size and
 		// is then deactivated by CloseHandler.
 		iTween.ScaleTo(m_Root, iTween.Hash("name","close_tween" , "x",CLOSE_SEC,"y",CLOSE_SEC ,"easeType", "easeInCubic", "loopType", "none", "time", CLOSE_SEC,"delay", 0, "oncomplete", "CloseHandler",
@@ -439,6 +434,11 @@ public class MenuMessageDialog : MonoBehaviour
 
 		
 		CircleMenu.Instance.SetEnable(true);
+		//コールバック実行
+		if (m_CallbackProc != null)
+		{
+			m_CallbackProc(isYes);
+		}
 	}
 	
 	/// <summary>
