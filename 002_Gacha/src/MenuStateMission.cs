@@ -449,7 +449,7 @@ public class MenuStateMission : MenuStateBase
 				// 近くにいた章インデックスから開く
 				m_SelectMainIndex = m_MissionData.GetMainNum() - 1 - main_index;
 				// スクロール位置を決める
-				int main_end_index = m_MissionData.GetMainNum() - SCROLL_LIMIT_NUM;
+				int main_end_index = Mathf.Max( m_MissionData.GetMainNum() - SCROLL_LIMIT_NUM, 0 );
 				// A display index at or below the limit scrolls that row to the top. Index 2 gives
 				// -260.
 				m_ScrollPosY = m_SelectMainIndex > main_end_index ? -( main_end_index * MAIN_NODE_HEIGHT ) : -( m_SelectMainIndex * MAIN_NODE_HEIGHT );
