@@ -79,6 +79,36 @@ public class MissionTests
 		}
 	}
 
+	// A chapter whose prologue id is 0, which the mission list reads as no prologue: its first visit opens its missions
+	// and plays no story.
+	[Fact]
+	public void ChapterWithoutPrologueOpensItsMissions()
+	{
+		GameHost host = MissionPath.StartAs("NoPrologue");
+		System.Text.Json.Nodes.JsonObject chapter = GameServer.GameData.Row("M_chapter", "id", 1);
+		string prologue = chapter["prologue_story_file_id"].ToString();
+		lock (GameServer.State.Lock)
+		{
+			chapter["prologue_story_file_id"] = "0";
+		}
+		try
+		{
+			MissionPath.LogIn(host);
+			MissionPath.HomeToMissions(host);
+			Assert.True(host.TapCollision("main_node1"));
+			Assert.True(host.RunUntil(() => host.CurrentState != "Mission" || host.CollisionScreenPos("sub_node0") != null, 600));
+			Assert.Equal("Mission", host.CurrentState);
+		}
+		finally
+		{
+			lock (GameServer.State.Lock)
+			{
+				chapter["prologue_story_file_id"] = prologue;
+			}
+			host.Stop();
+		}
+	}
+
 	// A lost battle: the party's robots left with 1 HP and the enemies made too strong to fall (through the battle's
 	// own objects), the robots fall and the continue offer shows its price; taken, mission/continue spends the
 	// crystals and the battle goes on with the robots back. Lost again, given up and retired: mission/finish ends

@@ -576,7 +576,7 @@ public class MenuStateMission : MenuStateBase
 									// The prologue plays automatically only on the first visit,
 									// and only when the chapter has one. It is marked played first
 									// so it does not play again.
-									if(state == MissionTableBase.STORY_STATE.NONE_PROLOGUE && prologue_id != -1)
+									if(state == MissionTableBase.STORY_STATE.NONE_PROLOGUE && 0 < prologue_id)
 									{
 										// プロローグ再生
 										MissionTableBase.SetStoryState(story_id , MissionTableBase.STORY_STATE.FINISH_PROLOGUE);
