@@ -449,7 +449,7 @@ public class MenuStateMission : MenuStateBase
 				// 近くにいた章インデックスから開く
 				m_SelectMainIndex = m_MissionData.GetMainNum() - 1 - main_index;
 				// スクロール位置を決める
-				int main_end_index = m_MissionData.GetMainNum() - SCROLL_LIMIT_NUM;
+				int main_end_index = Mathf.Max( m_MissionData.GetMainNum() - SCROLL_LIMIT_NUM, 0 );
 				// A display index at or below the limit scrolls that row to the top. Index 2 gives
 				// -260.
 				m_ScrollPosY = m_SelectMainIndex > main_end_index ? -( main_end_index * MAIN_NODE_HEIGHT ) : -( m_SelectMainIndex * MAIN_NODE_HEIGHT );
@@ -576,7 +576,7 @@ public class MenuStateMission : MenuStateBase
 									// The prologue plays automatically only on the first visit,
 									// and only when the chapter has one. It is marked played first
 									// so it does not play again.
-									if(state == MissionTableBase.STORY_STATE.NONE_PROLOGUE && prologue_id != -1)
+									if(state == MissionTableBase.STORY_STATE.NONE_PROLOGUE && 0 < prologue_id)
 									{
 										// プロローグ再生
 										MissionTableBase.SetStoryState(story_id , MissionTableBase.STORY_STATE.FINISH_PROLOGUE);
