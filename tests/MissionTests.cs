@@ -171,6 +171,39 @@ public class MissionTests
 		}
 	}
 
+	// A robot sent across its own camp: its path runs into the camp, so it walks round by the camp's corners and then
+	// goes on to the point it was sent to. (Both sides are made too strong to fall, so the battle lasts the walk.)
+	[Fact]
+	public void RobotSentAcrossTheCampWalksRoundItToItsGoal()
+	{
+		GameHost host = MissionPath.StartAs("Walker");
+		try
+		{
+			MissionPath.LogIn(host);
+			MissionPath.OpenChapter(host);
+			Sortie(host);
+			BattleManager.Instance.PlayerRoboList.ForEach(r => r.GetComponent<BattleChara>().HP = 100000);
+			BattleManager.Instance.EnemyRoboList.ForEach(e => e.GetComponent<BattleChara>().HP = 100000);
+			// the first robot stands in front of the camp; sent behind it, as a drag of its face icon to the floor sends it
+			BattlePlayerRobo robo = BattleManager.Instance.PlayerRoboList[0].GetComponent<BattlePlayerRobo>();
+			Vector3 camp = BattleManager.Instance.PlayerCamp.transform.position;
+			Vector3 goal = camp + new Vector3(0f, 0f, -30f);
+			Assert.True(robo.transform.position.z > camp.z + 20f && Mathf.Abs(robo.transform.position.x - camp.x) < 1f);
+			robo.SetMoveDestination(goal);
+			float aside = 0f;
+			Assert.True(host.RunUntil(() =>
+			{
+				aside = Mathf.Max(aside, Mathf.Abs(robo.transform.position.x - camp.x));
+				return Vector3.Distance(robo.transform.position, goal) < 5f;
+			}, 4000));
+			Assert.True(aside > 20f);
+		}
+		finally
+		{
+			host.Stop();
+		}
+	}
+
 	/// <summary>The battle in play won: the enemies left 1 HP fall to the robots, and the result shows (its first-clear message closed).</summary>
 	static void Win(GameHost host)
 	{

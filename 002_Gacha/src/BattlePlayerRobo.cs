@@ -699,10 +699,10 @@ public class BattlePlayerRobo : BattleNormalRobo
 				{
 					if (this.NavMeshAgent.hasPath)
 					{
-						this.NavMeshAgent.ResetPath();
-						// Read the destination after ResetPath and keep it, so relay tracing can
+						// Read the destination before ResetPath and keep it, so relay tracing can
 						// return to the interrupted goal once the relay points run out.
 						this.m_swipeGoalPrevRelay = this.NavMeshAgent.destination;
+						this.NavMeshAgent.ResetPath();
 						this.m_isExistGoalPrevRelay = true;
 					}
 					else
