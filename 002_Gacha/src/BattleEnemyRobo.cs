@@ -764,8 +764,8 @@ public class BattleEnemyRobo : BattleNormalRobo
 				// Saves the current goal before the relay points, so the robo resumes it once the
 				// relay queue empties.
 				if (NavMeshAgent.hasPath) {
-					NavMeshAgent.ResetPath();
 					m_swipeGoalPrevRelay = NavMeshAgent.destination;
+					NavMeshAgent.ResetPath();
 					m_isExistGoalPrevRelay = true;
 				} else {
 					m_isExistGoalPrevRelay = false;

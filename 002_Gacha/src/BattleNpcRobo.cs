@@ -472,8 +472,8 @@ public class BattleNpcRobo : BattleNormalRobo
 				case TraceRelayStep.StartRelay:
 					if (NavMeshAgent.hasPath)
 					{
-						NavMeshAgent.ResetPath();
 						m_swipeGoalPrevRelay = NavMeshAgent.destination;
+						NavMeshAgent.ResetPath();
 						m_isExistGoalPrevRelay = true;
 					}
 					else

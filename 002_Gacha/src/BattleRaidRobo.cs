@@ -1612,8 +1612,8 @@ public class BattleRaidRobo : BattleRobo
                     // once the relay queue is empty, that goal is restored.
                     if (NavMeshAgent.hasPath)
                     {
-                        NavMeshAgent.ResetPath();
                         m_swipeGoalPrevRelay = NavMeshAgent.destination;
+                        NavMeshAgent.ResetPath();
                         m_isExistGoalPrevRelay = true;
                     }
                     else
