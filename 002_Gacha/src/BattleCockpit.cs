@@ -484,8 +484,8 @@ public class BattleCockpit : MonoBehaviour
             if (RoboSelectionS)
             {
                 RoboSelectionS.SetRoboAttackType(m_TargetRobo.AttackType);
+                RoboSelectionS.SetTarget(m_TargetRobo.transform);
             }
-            RoboSelectionS.SetTarget(m_TargetRobo.transform);
             // NaviActive moves under the unit's parent, so it follows the unit rather than the
             // HUD.
             NaviActive.transform.parent = m_TargetRobo.transform.parent;
