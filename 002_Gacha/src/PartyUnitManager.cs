@@ -551,8 +551,8 @@ class PartyUnitManager {
 
             // 古い順にパイロットとロボをパーティに突っ込む
             for( int i=0; i<unit_num; i++ ) {
-                // The unit stores pilot_id where other code stores the user pilot id given to
-                // UserHasPilotManager.Get. The robot side uses user_trail_id. The i-th oldest
+                // The unit stores pilot_id, the key UserHasPilotManager.Get takes and the party
+                // select screen stores. The robot side uses user_trail_id. The i-th oldest
                 // pilot goes with the i-th oldest robot.
                 SetUnit( party_id,i, int.Parse(pilot_list[i].pilot_id), int.Parse(robo_list[i].user_trail_id) );
             }
