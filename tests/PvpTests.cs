@@ -32,8 +32,8 @@ public class PvpTests
 	}
 
 	// Two players matched and their battle: each logs in (the party comes with the login's data) and opens the PvP
-	// top as the start's state option does; the second player is the start (Host) in its own process, which joins
-	// first and opens the session; this process joins it as the client. Both go on to the party screen and sortie;
+	// top as the start's state option does; this process joins first and opens the session; the second player, the
+	// start (Host) in its own process, joins it as the client. Both go on to the party screen and sortie;
 	// the versus stage loads on both sides with the other's party as enemies, the two wait for each other at the
 	// start and play until the time is up, and both come to the PvP result.
 	[Fact]
@@ -67,14 +67,15 @@ public class PvpTests
 			CloseTopDialogs(host);
 			Assert.True(host.RunUntilCollision("pvp_top_btl_join", 600));
 			host.Step(30);
-			// the other player searches first (its game frames run while it waits, so this one joins at once)
+			// this player searches first (its frames run at about real speed, so its matching time lasts while the other
+			// starts; the other runs its frames as fast as it can, and its own matching time is over in a moment)
+			Assert.True(host.TapCollision("pvp_top_btl_join"));
+			Assert.True(host.RunUntil(() => UnityEngine.Network.isServer, 1200));
 			other.Start();
 			other.BeginOutputReadLine();
-			Assert.True(WaitFor(output, "=== state Pvp_Matching", 120000), output.ToString());
-			Assert.True(host.TapCollision("pvp_top_btl_join"));
-			Assert.True(RunRealTime(host, "PartySetting", 30000), output.ToString());
+			Assert.True(RunRealTime(host, "PartySetting", 60000), output.ToString());
 			Assert.True(PVPNetworkManager.Instance.isConnected());
-			Assert.True(UnityEngine.Network.isClient);
+			Assert.True(UnityEngine.Network.isServer);
 			Assert.Equal(BattleSetting.BATTLE_TYPE.PVP, BattleSetting.instance.m_BattleType);
 			Assert.True(WaitFor(output, "=== state PartySetting", 60000), output.ToString());
 			host.Step(60);
