@@ -74,11 +74,7 @@ public class RaidTests
 			host.Step(40);
 			Assert.True(host.TapCollision("raid_top_icon_1"));
 			Assert.True(host.RunUntil(() => host.ScreenShows("Caller"), 900));
-			host.Step(60);
-			Assert.True(host.TapCollision(host.CollisionNames().Find(n => n.StartsWith("RaidView_Col_"))));
-			Assert.True(host.RunUntilCollision("raid_help_btn_atk_normal", 300));
-			host.Step(60);
-			Assert.True(host.TapCollision("raid_help_btn_atk_normal"));
+			HelpAttack(host, "raid_help_btn_atk_normal");
 			Assert.True(host.RunUntilState("PartySetting", 600));
 			BattleRaidRobo boss = Sortie(host);
 			int damage = 0;
